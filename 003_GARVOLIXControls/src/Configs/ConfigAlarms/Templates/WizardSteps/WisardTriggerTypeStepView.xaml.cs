@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardSteps;
+using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardSteps.AlarmWindowsSteps;
+using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardSteps.OpenWindowsSteps;
+using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardSteps.PlaySoundSteps;
+
+namespace GARVOLIX.Controls.Configs.ConfigAlarms.Templates.WizardSteps
+{
+    /// <summary>
+    /// Шаг выбора типа триггера
+    /// Взаимодействие с пользователем
+    /// </summary>
+    public partial class WisardTriggerTypeStepView
+    {
+        /// <summary>
+        /// Конструктор представления для шага создания перехода.
+        /// </summary>
+        public WisardTriggerTypeStepView()
+        {
+            // Loads the layout from the paired XAML. The trigger type step has no code-behind
+            // logic, so the choice of trigger is handled in XAML bindings.
+            InitializeComponent();
+        }
+    }
+}

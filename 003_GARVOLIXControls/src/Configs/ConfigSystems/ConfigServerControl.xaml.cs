@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace GARVOLIX.Controls.Configs.ConfigSystems
+{
+    public partial class ConfigServerControl : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML content; there is no code-behind logic.
+        /// </summary>
+        public ConfigServerControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

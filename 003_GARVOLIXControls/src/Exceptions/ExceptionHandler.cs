@@ -1,0 +1,4 @@
+namespace GARVOLIX.Controls.Exceptions
+{
+	public delegate void ExceptionHandler(ExceptionEventArgs args);
+}

@@ -1,0 +1,4 @@
+namespace GARVOLIX.Controls.Player.CommonControls.CustomRoutedEventArgs
+{
+	public delegate void FindRecordStartRoutedEventHandler(object sender, FindRecordStartRoutedEventArgs e);
+}

@@ -1,0 +1,9 @@
+using GARVOLIX.MarshalObjects.Marshal.Device;
+
+namespace GARVOLIX.Controls.Surveillance.Panels
+{
+	public interface IStreamTypeView
+	{
+		void SetStreamName(MarshalStreamTypes streamType);
+	}
+}

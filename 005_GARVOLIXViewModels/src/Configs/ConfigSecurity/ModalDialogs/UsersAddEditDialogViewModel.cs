@@ -1,0 +1,19 @@
+using DevExpress.Xpf.Mvvm;
+using GARVOLIX.Client.Configs;
+using GARVOLIX.Client.Configs.ConfigSecurity;
+using GARVOLIX.Client.Exceptions;
+using GARVOLIX.Utils.Helpers;
+
+namespace GARVOLIX.ViewModels.Configs.ConfigSecurity.ModalDialogs
+{
+    /// <summary>
+    /// An empty view model with no state or behaviour of its own.
+    /// </summary>
+    public sealed class UsersAddEditDialogViewModel : ViewModelBase 
+    {
+        public UsersAddEditDialogViewModel()
+        {
+        }
+
+    }
+}

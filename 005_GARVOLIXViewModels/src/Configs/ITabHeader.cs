@@ -1,0 +1,13 @@
+namespace GARVOLIX.ViewModels.Configs
+{
+    /// <summary>
+    /// Интерфейс заголовка таба
+    /// </summary>
+    public interface ITabHeader
+    {
+        /// <summary>
+        /// Заголовок таба
+        /// </summary>
+        string Header { get; }
+    }
+}

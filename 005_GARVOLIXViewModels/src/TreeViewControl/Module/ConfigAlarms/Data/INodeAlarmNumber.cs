@@ -1,0 +1,19 @@
+using GARVOLIX.Client.Device;
+using GARVOLIX.Task.Core.Enums;
+using GARVOLIX.MarshalObjects.Marshal.Perimeters;
+using GARVOLIX.ViewModels.Imaging.IconsProvider;
+using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
+using GARVOLIX.ViewModels.Utilities;
+using GARVOLIX.Utils;
+
+namespace GARVOLIX.ViewModels.TreeViewControl.Module.ConfigAlarms.Data
+{
+    /// <summary>
+    /// Node data for one alarm input: its number and the device it belongs to.
+    /// </summary>
+    public interface INodeAlarmNumber
+    {
+        int AlarmInputNumber { get; }
+        clDevice Device { get; }
+    }
+}

@@ -1,0 +1,189 @@
+using GARVOLIX.Client.Addressing;
+using GARVOLIX.Client.Archive;
+using GARVOLIX.Client.Configs;
+using GARVOLIX.Client.Device;
+using GARVOLIX.Client.DeviceControl;
+using GARVOLIX.Client.Exceptions;
+using GARVOLIX.Client.Fonds;
+using GARVOLIX.Client.Interfaces;
+using GARVOLIX.Client.Users;
+using GARVOLIX.MarshalObjects;
+using GARVOLIX.MarshalObjects.Marshal.Archive;
+using GARVOLIX.MarshalObjects.Marshal.Archive.CompressedRecords;
+using GARVOLIX.MarshalObjects.Marshal.Events;
+using GARVOLIX.MarshalObjects.MarshalEnums.Archive;
+using GARVOLIX.MarshalObjects.MarshalEnums.Events;
+using GARVOLIX.MarshalObjects.TaskParameters.DeviceVideoParameters;
+using GARVOLIX.ViewModels.Devices;
+using GARVOLIX.ViewModels.Holders;
+using GARVOLIX.ViewModels.Ioc;
+using GARVOLIX.ViewModels.TreeViewControl.Capture;
+using GARVOLIX.ViewModels.TreeViewControl.CD_Team;
+using GARVOLIX.ViewModels.TreeViewControl.CD_Team.Data;
+using GARVOLIX.ViewModels.TreeViewControl.Common;
+using GARVOLIX.ViewModels.TreeViewControl.Controller;
+using GARVOLIX.ViewModels.TreeViewControl.Helpers;
+using GARVOLIX.ViewModels.TreeViewControl.Helpers.ExportRecord;
+using GARVOLIX.ViewModels.TreeViewControl.Module.AllArchiveEvents.Data;
+using GARVOLIX.ViewModels.TreeViewControl.Module.ServerStateModule;
+using GARVOLIX.ViewModels.TreeViewControl.Module.ServerStateModule.Data;
+using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase;
+using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
+using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.NodeInterface;
+using System;
+using GARVOLIX.ViewModels.TreeViewControl.Capture.Data;
+using GARVOLIX.ViewModels.TreeViewControl.Common.Events;
+using GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime;
+using GARVOLIX.ViewModels.TreeViewControl.Template.Data.EventViewer;
+using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.NodeInterface.NodeCtrl;
+
+namespace GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime.Data
+{
+    /// <summary>
+    /// Leaf for a single recording; it supplies playback times and export data for that record.
+    /// </summary>
+    public class TimeNodeData : NodeDataBase, INodeDataPlay, INodeSelectCtrl,
+        INodeExportRecord,
+        INodeExportChannel,
+        INodeLeaf
+    {
+        public readonly string Name;
+        private readonly clChannel _сhannel;
+        public readonly clPlayBackDeviceRecord Data;
+
+        #region Конструкторы
+
+        public TimeNodeData(clChannel сhannel, clPlayBackDeviceRecord data)
+        {
+            _сhannel = сhannel;
+            // The constructor reads Vendor and Server from the channel, so a channel without a
+            // vendor cannot be used here.
+            VendorType = сhannel.Vendor.Id;
+            Server = сhannel.Server;
+            Data = data;
+            // The caption is the record's ToString text, captured once at construction.
+            Name = data.ToString();
+        }
+
+        #endregion Конструкторы
+
+        public override string NodeImageKey
+        {
+            get { return null; }
+        }
+
+        public override string NodeImageKey2
+        {
+            get
+            {
+                // Record types not listed here get no secondary icon.
+                switch (Data.RecordEventType)
+                {
+                    case MarshalRecordEventType.Alarm:
+                        return DriversDeviceTimeModule.Icons.AlarmIconTime;
+
+                    case MarshalRecordEventType.Motion:
+                        return DriversDeviceTimeModule.Icons.MoveIconTime;
+
+                    case MarshalRecordEventType.Ordinary:
+                        return DriversDeviceTimeModule.Icons.OrdinaryIconTime;
+
+                    case MarshalRecordEventType.Manual:
+                        return DriversDeviceTimeModule.Icons.ManualIconTime;
+
+                    case MarshalRecordEventType.External:
+                        return DriversDeviceTimeModule.Icons.ExternalIconTime;
+                }
+
+                return String.Empty;
+            }
+        }
+
+        public override string NodeCaption
+        {
+            get { return Name; }
+        }
+
+        public override string NodeHint
+        {
+            // The indexer throws when the holder has no entry for this record's event type.
+            get { return VideoTypeHolder.Instance.VideoTypes[Data.RecordEventType].Name; }
+        }
+
+        public override bool EqualsTo(ItemData obj)
+        {
+            var eNode = obj as TimeNodeData;
+            if (eNode == null) return false;
+            // Records are compared by reference, so nodes match only when they wrap the same
+            // record object.
+            return Data == eNode.Data && Name == eNode.Name;
+        }
+
+        public override int GetHashCodeDict()
+        {
+            // Hashing allows a null name, but EqualsTo also requires the same record.
+            return (Name == null ? 0 : Name.GetHashCode()) ^ GetType().GetHashCode();
+        }
+
+        #region INodeDataPlay
+
+        public bool IsExplorer
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// Empty file name and path mark the playback source as the device record, not a local
+        /// file.
+        /// </summary>
+        public string FileName
+        {
+            get { return string.Empty; }
+        }
+
+        public string Path
+        {
+            get { return string.Empty; }
+        }
+
+        public DateTime StartTime
+        {
+            get { return Data.StartTime; }
+        }
+
+        public DateTime? StopTime
+        {
+            get { return Data.EndTime; }
+        }
+
+        public clArchiveEvent Event
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// Never assigned in the code shown here, so it stays null.
+        /// </summary>
+        public string DeviceChannelName { get; private set; }
+
+        public int VendorType { get; private set; }
+
+        public clConfigServer Server { get; private set; }
+        #endregion INodeDataPlay
+
+        #region INodeExportRecord
+        clPlayBackDeviceRecord INodeExportRecord.Record
+        {
+            get { return Data; }
+        }
+
+        #endregion
+
+        #region INodeExportChannel
+        clChannel INodeExportChannel.Channel
+        {
+            get { return _сhannel; }
+        }
+        #endregion
+    }
+}

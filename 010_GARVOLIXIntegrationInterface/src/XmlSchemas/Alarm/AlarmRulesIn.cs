@@ -1,0 +1,12 @@
+using System.Runtime.Serialization;
+using GARVOLIX.IntegrationInterface.XmlSchemas.Common;
+
+namespace GARVOLIX.IntegrationInterface.XmlSchemas.Alarm
+{
+	/// <summary>
+	/// The request needs only the session header.
+	/// </summary>
+	[DataContract]
+	public class AlarmRulesIn : DocumentInBase
+	{ }
+}

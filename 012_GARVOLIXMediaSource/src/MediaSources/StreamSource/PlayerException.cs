@@ -1,0 +1,20 @@
+using System;
+
+namespace GARVOLIX.MediaSource.MediaSources.StreamSource
+{
+    /// <summary>
+    /// Base class for Exceptions thrown by media source
+    /// </summary>
+    public class PlayerException : Exception
+    {
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        /// <param name="message"> The message that describes the error </param>
+        /// <param name="innerException"> The Exception that caused this Exception </param>
+        public PlayerException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+    }
+}

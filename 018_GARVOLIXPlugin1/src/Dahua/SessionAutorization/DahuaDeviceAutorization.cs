@@ -1,0 +1,23 @@
+using GARVOLIX.PluginCore.Base.SessionAutorization;
+using GARVOLIX.PluginCore.Info;
+
+namespace GARVOLIX.Plugin1.Dahua.SessionAutorization
+{
+    internal sealed class DahuaDeviceAutorization : BaseDeviceAutorization<IDahuaSessionHolder, IDahuaSessionAutorization,int>,IDahuaDeviceAutorization
+    {
+        public DahuaDeviceAutorization(IDahuaSessionHolder autorizationHolder) : base(autorizationHolder)
+        {
+        }
+
+        protected override int VendorId => 1;
+
+        /// <summary>
+        /// Login is attempted only when both login and password are non-empty.
+        /// </summary>
+        protected override bool CanConnectingWithAutorization(DeviceInfo deviceInfo)
+        {
+            return !string.IsNullOrEmpty(deviceInfo.AutorizationInfo.Login)
+                && !string.IsNullOrEmpty(deviceInfo.AutorizationInfo.Password);
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using GARVOLIX.PluginCore.Base.SessionAutorization;
+using GARVOLIX.PluginCore.Info;
+
+namespace GARVOLIX.Plugin3.Sunell.SessionAutorization {
+  internal sealed class SunellDeviceAutorization : BaseDeviceAutorization<ISunellSessionHolder, ISunellSessionAutorization, int>, ISunellDeviceAutorization {
+    #region Constructors
+
+    public SunellDeviceAutorization(ISunellSessionHolder autorizationHolder)
+      : base(autorizationHolder) { }
+
+    #endregion
+
+    #region Overrides of BaseDeviceAutorization
+
+    protected override int VendorId => 3;
+
+    /// <summary>
+    /// Connecting needs both a login and a password; null or empty in either refuses the
+    /// connection.
+    /// </summary>
+    protected override bool CanConnectingWithAutorization(DeviceInfo deviceInfo) {
+      return !string.IsNullOrEmpty(deviceInfo.AutorizationInfo.Login)
+          && !string.IsNullOrEmpty(deviceInfo.AutorizationInfo.Password);
+    }
+
+    #endregion
+
+    /// <summary>
+    /// Closes every session held for this ip and port, whatever its serial number.
+    /// </summary>
+    public void AutoCloseSessionId(string ip, ushort port) {
+      var keys = _autorizationHolder.GetKeysBySessionId(ip, port);
+      AutoCloseSession(keys);
+    }
+  }
+}

@@ -1,0 +1,23 @@
+using GARVOLIX.PluginCore.Base.Streams;
+
+namespace GARVOLIX.Plugin4.Xm.Streams
+{
+    /// <summary>
+    /// Binds the stream holder, the stream type and int session ids for this vendor.
+    /// </summary>
+    internal class XmDeviceStream:BaseDeviceStream<IXmStreamHolder, IXmStream, int>, IXmDeviceStream
+    {
+        public XmDeviceStream(IXmStreamHolder streamHolder):base(streamHolder)
+        {
+        }
+
+        /// <summary>
+        /// Must match the VendorId returned by XmVendorImp.
+        /// </summary>
+        protected override int VendorId
+        {
+            get { return 4; }
+        }
+    }   
+
+}

@@ -1,0 +1,19 @@
+using System;
+
+namespace GARVOLIX.PluginCore.Results.DeviceRecords
+{
+    /// <summary>
+    /// Serializable so it can cross application domain boundaries.
+    /// </summary>
+    [Serializable]
+    public class RawFileNotExistException : Exception
+    {
+        public string FilePath { get; private set; }
+
+        public RawFileNotExistException(string filePath) : base()
+        {
+            // The path is kept for the caller; the message is left at the base default.
+            FilePath = filePath;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+namespace GARVOLIX.Synchronization.Enums
+{
+    /// <summary>
+    /// Synchronization stage
+    /// </summary>
+    public enum SyncStagedProgress
+    {
+        /// <summary>
+        /// Synchronization started
+        /// </summary>
+        Started,
+
+        /// <summary>
+        /// Synchronization stop
+        /// </summary>
+        Stopped,
+
+        /// <summary>
+        /// Synchronization error
+        /// </summary>
+        Error
+    }
+}

@@ -1,0 +1,13 @@
+namespace GARVOLIX.TaskClient.Tasks.Export
+{
+    /// <summary>
+    /// Запустить обработку
+    /// </summary>
+    public interface IStartExportQueue
+    {
+        /// <summary>
+        /// Запустить обработку
+        /// </summary>
+        void Start();
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using GARVOLIX.MarshalObjects.Tasks.TaskMsg;
+
+namespace GARVOLIX.TaskClient.Tasks.Export.Messages
+{
+    /// <summary>
+    /// Export sub task message to client for restart
+    /// </summary>
+    [Serializable]
+    public class ExportRestartOnClientMsg : BpMsg
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Sources;
+
+namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Interfaces.Rules
+{
+    public interface IAlarmSourceExternalImp : IAlarmSourceBaseImp<MarshalAlarmSourceExternal>
+    {
+        /// <summary>
+        /// Returns the external sources tied to the user, each filled with its user and alarm rule.
+        /// </summary>
+        List<MarshalAlarmSourceExternal> GetByUserGuid(Guid guid);
+    }
+}

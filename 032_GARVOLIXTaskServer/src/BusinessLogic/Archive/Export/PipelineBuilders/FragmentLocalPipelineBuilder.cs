@@ -1,0 +1,15 @@
+using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Steps.Transport;
+
+namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.PipelineBuilders
+{
+    /// <summary>
+    /// Local copy followed by a cut step.
+    /// </summary>
+    internal class FragmentLocalPipelineBuilder : PipelineBuilder<LocalCopyTransport>
+    {
+        public FragmentLocalPipelineBuilder()
+            : base(true)
+        {
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using GARVOLIX.MarshalObjects.Marshal.SystemLogs;
+using GARVOLIX.Repository.Interfaces.SystemLogs;
+using GARVOLIX.TaskServer.BusinessLogic.Analytics.Statistics.Interfaces;
+using GARVOLIX.TaskServer.BusinessLogic.SystemLogs.Interfaces;
+using GARVOLIX.TaskServer.Core;
+using GARVOLIX.TaskServer.Core.Analytics.Facade;
+using GARVOLIX.TaskServer.Core.Analytics.Storage;
+using GARVOLIX.Repository.Exceptions;
+using GARVOLIX.TaskServer.Core.Resources;
+using GARVOLIX.TaskServer.BusinessLogic.Configs.Interfaces;
+using GARVOLIX.Utils;
+using GARVOLIX.Task.Core.Logger;
+using GARVOLIX.MarshalObjects.Extensions;
+using GARVOLIX.TaskServer.Core.Interfaces;
+using GARVOLIX.TaskServer.Core.Sync.Storage;
+using GARVOLIX.TaskServer.Core.SystemLogs.Recording;
+
+namespace GARVOLIX.TaskServer.BusinessLogic.SystemLogs
+{
+    class EventSubtypeImp : IEventSubtypeImp
+    {
+        readonly IEventSubtypeRepository _eventSubtypeRepository = IoCServiceServer.Instance.Get<IEventSubtypeRepository>();
+        readonly IEventConcreteTypeImp _eventConcreteTypeImp = IoCServiceServer.Instance.Get<IEventConcreteTypeImp>();
+
+        /// <summary>
+        /// Returns the subtypes of one general type. Each one is filled with its concrete types by
+        /// a separate query per subtype.
+        /// </summary>
+        public List<MarshalEventSubtype> GetAll(Guid eventGeneralTypeGuid)
+        {
+            var eventSubtypes = _eventSubtypeRepository.GetAll(eventGeneralTypeGuid);
+
+            foreach (MarshalEventSubtype eventSubtype in eventSubtypes)
+            {
+                // Fills ConcreteTypes in place on the repository objects.
+                eventSubtype.ConcreteTypes = _eventConcreteTypeImp.GetAll(eventSubtype.Guid);
+            }
+            return eventSubtypes;
+        }
+    }
+}

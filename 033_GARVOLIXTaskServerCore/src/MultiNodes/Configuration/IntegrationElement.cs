@@ -1,0 +1,38 @@
+using System.Configuration;
+using GARVOLIX.MarshalObjects.Configuration;
+
+namespace GARVOLIX.TaskServer.Core.MultiNodes.Configuration
+{
+    /// <summary>
+    /// Конфигурация интеграции
+    /// </summary>
+    public class IntegrationElement : EndpointElementBase
+    {
+        protected const string IsEnabledName = "isEnabled";
+
+        /// <summary>
+        /// Включена интеграция или нет
+        /// </summary>
+        [ConfigurationProperty(IsEnabledName, DefaultValue = "False")]
+        public bool IsEnabled
+        {
+            // A value that cannot be parsed reads as false.
+            get { bool result; bool.TryParse(this[IsEnabledName].ToString(), out result); return result; }
+            set { this[IsEnabledName] = value.ToString(); }
+        }
+
+        /// <summary>
+        /// Overridden as an auto-property, so this value is kept in a field and not in the
+        /// configuration property collection.
+        /// </summary>
+        [ConfigurationProperty("ip", DefaultValue = "")]
+        public override string Ip { get; set; }
+        
+        protected override ConfigurationPropertyCollection GetProperties()
+        {
+            ConfigurationPropertyCollection retval = base.GetProperties();
+            retval.Add(new ConfigurationProperty(IsEnabledName, typeof(bool), false, ConfigurationPropertyOptions.None));
+            return retval;
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using GARVOLIX.MarshalObjects.Tasks;
+
+namespace GARVOLIX.TaskServer.Core.Tasks
+{
+    /// <summary>
+    /// Snapshot of a task's state; completed tasks are never tracked, monitored or requestable.
+    /// </summary>
+    public struct TaskStatusData
+    {
+        public BizTask Task;
+        public byte[] SerializedTask;
+        public BpTrackMode TrackMode;
+        
+        public bool IsMonitored;
+        public bool IsCompleted;
+        public bool IsRequestable;
+
+        public TaskStatusData(BizTask task, byte[] serializedTask)
+        {
+            Task = task;
+            SerializedTask = serializedTask;
+            IsCompleted = (task.Status == BpStatus.Completed);
+
+            if (IsCompleted)
+            {
+                TrackMode = BpTrackMode.TrackNone;
+                IsMonitored = false;
+                IsRequestable = false;
+            }
+            else
+            {
+                TrackMode = Task.TrackMode;
+                IsMonitored = ShouldBeMonitored(task);
+                IsRequestable = Task.IsRequestable;
+            }
+        }
+
+        /// <summary>
+        /// Serializes the task here and marks it completed regardless of its Status.
+        /// </summary>
+        public static TaskStatusData CreateForComplete(BizTask task)
+        {
+            return new TaskStatusData(task);
+        }
+
+        private TaskStatusData(BizTask task)
+        {
+            Task = task;
+            SerializedTask = TaskSerializer.GetByteArrayFromTask((Task));
+            IsCompleted = true;
+            TrackMode = BpTrackMode.TrackNone;
+            IsMonitored = false;
+            IsRequestable = false;
+        }
+
+        /// <summary>
+        /// True only when this task is Aborted and some descendant, at any depth, is also Aborted
+        /// and itself has an Aborted descendant. A leaf therefore always yields false.
+        /// </summary>
+        private static bool ShouldBeMonitored(BizTask task)
+        {
+            var _result = (task.Status == BpStatus.Aborted);
+
+            if(!_result)
+                return false;
+
+            foreach (var child in task.ChildTasks)
+            {
+                if(ShouldBeMonitored(child))
+                    return true;
+            }
+
+            return false;
+        }
+    }
+}
