@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 
 namespace GARVOLIX.Utils.Helpers
 {
-    public static class ToObservableCollectionHelper
+    public static class ObservableCollectionHelper
     {
         /// <summary>
         /// A null list throws when enumerated; an empty list yields an empty collection.

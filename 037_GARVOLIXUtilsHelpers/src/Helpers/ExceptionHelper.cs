@@ -1,0 +1,64 @@
+using System;
+
+namespace GARVOLIX.Utils.Helpers
+{
+    /// <summary>
+    /// Helper class to throw the usual argument exceptions.
+    /// </summary>
+    public static class ExceptionHelper
+    {
+        /// <summary>
+        /// Throws an ArgumentException if the object is null.
+        /// </summary>
+        public static void ThrowIfArgumentIsNull(this object obj, string message = "")
+        {
+            if (obj == null)
+                throw new ArgumentException(message);
+        }
+
+        /// <summary>
+        /// Throws an ArgumentException if the date is DateTime.MinValue (a date that was never set).
+        /// </summary>
+        public static void ThrowIfArgumentIsNull(this DateTime obj, string message = "")
+        {
+            if (obj == DateTime.MinValue)
+                throw new ArgumentException(message);
+        }
+
+        /// <summary>
+        /// Throws an ArgumentException if the value is zero (an id that was never set).
+        /// </summary>
+        public static void ThrowIfArgumentIsNull(this int obj, string message = "")
+        {
+            if (obj == default(int))
+                throw new ArgumentException(message);
+        }
+
+        /// <summary>
+        /// Throws an ArgumentNullException if the value is zero (an id that was never set).
+        /// </summary>
+        public static void ThrowIfArgumentIsNull(this long arg, string message = "")
+        {
+            if (arg == default(long))
+                throw new ArgumentNullException("arg", message);
+        }
+
+        /// <summary>
+        /// Throws an ArgumentNullException if the guid is Guid.Empty.
+        /// </summary>
+        public static void ThrowIfArgumentIsNull(this Guid arg, string message = "")
+        {
+            if (arg == Guid.Empty)
+                throw new ArgumentNullException("arg", message);
+        }
+
+        /// <summary>
+        /// Throws an ArgumentNullException if the string is null or empty.
+        /// </summary>
+        public static void ThrowIfArgumentIsNull(this string arg, string message = "")
+        {
+            if (string.IsNullOrEmpty(arg))
+                throw new ArgumentNullException("arg", message);
+        }
+    }
+}
