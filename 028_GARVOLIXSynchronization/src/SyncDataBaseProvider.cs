@@ -138,7 +138,7 @@ namespace GARVOLIX.Synchronization
             }
             CommitDatabase();
             Dispose();
-            _logger.Debug(Resource.SyncDatabaseProvider_EndSessionEnd);
+            _logger.Debug(Resource.SyncDatabaseProvider_EndSessionEnd, isRollback);
         }
 
         private void PrepareDatabase()

@@ -33,7 +33,7 @@ namespace GARVOLIX.IntegrationInterface.XmlSchemas
         /// </summary>
         [MessageBodyMember]
         [XmlIgnore]
-        public Stream FileContent;
+        public System.IO.Stream FileContent;
     }
 
     /// <summary>

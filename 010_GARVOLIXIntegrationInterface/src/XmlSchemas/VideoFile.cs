@@ -130,7 +130,7 @@ namespace GARVOLIX.IntegrationInterface.XmlSchemas
     /// </summary>
     [MessageBodyMember]
     [XmlIgnore]
-    public Stream FileContent;
+    public System.IO.Stream FileContent;
   }
 
   /// <summary>
@@ -164,6 +164,6 @@ namespace GARVOLIX.IntegrationInterface.XmlSchemas
     /// </summary>
     [MessageBodyMember]
     [XmlIgnore]
-    public Stream FileContent;
+    public System.IO.Stream FileContent;
   }
 }

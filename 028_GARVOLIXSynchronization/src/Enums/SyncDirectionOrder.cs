@@ -13,6 +13,11 @@ namespace GARVOLIX.Synchronization.Enums
         /// <summary>
         /// From the main database
         /// </summary>
-        Download
+        Download,
+
+        /// <summary>
+        /// From the mobile device, then from the main database
+        /// </summary>
+        UploadAndDownload
     }
 }

@@ -14,7 +14,8 @@ namespace GARVOLIX.Tests.Utils
             using (var timer = new TimerAction(1, () => Interlocked.Increment(ref runs)))
             {
                 timer.Restart(TimeSpan.FromMilliseconds(30));
-                Thread.Sleep(300);
+                SpinWait.SpinUntil(() => runs > 0, 5000);
+                Thread.Sleep(200);
 
                 Assert.Equal(1, runs);
                 Assert.False(timer.IsStarted);
@@ -28,8 +29,9 @@ namespace GARVOLIX.Tests.Utils
             using (var timer = new TimerAction(1, () => Interlocked.Increment(ref runs), true))
             {
                 timer.Restart(TimeSpan.FromMilliseconds(20));
-                Thread.Sleep(400);
+                SpinWait.SpinUntil(() => runs >= 3, 5000);
                 timer.Stop();
+                Thread.Sleep(100);
                 int afterStop = runs;
                 Thread.Sleep(150);
 

@@ -1,7 +1,13 @@
-using System.Runtime.Serialization;
+﻿using System.Runtime.Serialization;
 
-namespace GARVOLIX.IntegrationInterface.XmlSchemas.MessageEnum
+namespace GARVOLIX.IntegrationInterface.XmlSchemas
 {
+  /// <summary>
+  /// Holds the message codes as MessageEnum.MessageError, the form the service code names them in
+  /// under a plain using of the XmlSchemas namespace.
+  /// </summary>
+  public static class MessageEnum
+  {
   #region Сообщения
 
   /// <summary>
@@ -14,19 +20,23 @@ namespace GARVOLIX.IntegrationInterface.XmlSchemas.MessageEnum
     /// Нет ошибки.
     /// </summary>
     [EnumMember]
-    NotError = 0,
+    MessageOk = 0,
     #region Session
 
     /// <summary>
     /// Ошибка авторизации сессии.
     /// </summary>
     [EnumMember]
-    SessionAutorization = 101,
+    ErrorAutorization = 101,
+    /// <summary>
+    /// Неверный логин или пароль: отдается с кодом 101 и текстом ошибки авторизации.
+    /// </summary>
+    MessageIncorectPassword = ErrorAutorization,
     /// <summary>
     /// Сессия не найдена.
     /// </summary>
     [EnumMember]
-    SessionNotExist = 103,
+    ErrorSessionNotExist = 103,
 
     #endregion // Session
 
@@ -36,7 +46,7 @@ namespace GARVOLIX.IntegrationInterface.XmlSchemas.MessageEnum
     /// Сервер не найден.
     /// </summary>
     [EnumMember]
-    PerimeterNotFounded = 200,
+    ErrorPerimeterNotFounded = 200,
     /// <summary>
     /// Сервер уже подписан.
     /// </summary>
@@ -56,27 +66,27 @@ namespace GARVOLIX.IntegrationInterface.XmlSchemas.MessageEnum
     /// Устройстов удалено.
     /// </summary>
     [EnumMember]
-    PerimeterDeviceIsDeleted = 300,
+    ErrorPerimeterDeviceIsDeleted = 300,
     /// <summary>
     /// Устройстов удаляется.
     /// </summary>
     [EnumMember]
-    PerimeterDeviceIsDeleting = 301,
+    ErrorPerimeterDeviceIsDeleting = 301,
     /// <summary>
     /// Устройстов подключается.
     /// </summary>
     [EnumMember]
-    PerimeterDeviceIsConnecting = 302,
+    ErrorPerimeterDeviceIsConnecting = 302,
     /// <summary>
     /// Устройстов не подключается.
     /// </summary>
     [EnumMember]
-    PerimeterDeviceIsError = 303,
+    ErrorPerimeterDeviceIsError = 303,
     /// <summary>
     /// Канал находится в ошибке.
     /// </summary>
     [EnumMember]
-    PerimeterChannelIsError = 304,
+    ErrorPerimeterChannelIsError = 304,
     /// <summary>
     /// Стрим находится в ошибке.
     /// </summary>
@@ -86,17 +96,17 @@ namespace GARVOLIX.IntegrationInterface.XmlSchemas.MessageEnum
     /// Устройство не найдено.
     /// </summary>
     [EnumMember]
-    DeviceNotFound = 306,
+    ErrorDeviceNotFound = 306,
     /// <summary>
     /// Канал не найден.
     /// </summary>
     [EnumMember]
-    ChannelNotFound = 307,
+    ErrorChannelNotFound = 307,
     /// <summary>
     /// Стрим не найден.
     /// </summary>
     [EnumMember]
-    StreamNotFound = 308,
+    ErrorStreamNotFound = 308,
 
     #endregion // Perimeter
 
@@ -120,17 +130,17 @@ namespace GARVOLIX.IntegrationInterface.XmlSchemas.MessageEnum
     /// Нет доступа к каналу.
     /// </summary>
     [EnumMember]
-    ArhiveChannelNotAccess = 403,
+    ErrorArhiveChannelNotAccess = 403,
     /// <summary>
     /// Файл с такими параметрами не найден.
     /// </summary>
     [EnumMember]
-    ArhiveNotFindFile = 404,
+    ErrorArhiveNotFindFile = 404,
     /// <summary>
     /// Ответ на запрос будет позже.
     /// </summary>
     [EnumMember]
-    ArchivePacketNotReady = 405,
+    ErrorArchivePacketNotReady = 405,
     #endregion // VideoRecord
 
     #region PTZ
@@ -138,7 +148,7 @@ namespace GARVOLIX.IntegrationInterface.XmlSchemas.MessageEnum
     /// PTZ не поддерживается.
     /// </summary>
     [EnumMember]
-    PtzNotSupport = 501,
+    ErrorPtzNotSupport = 501,
     /// <summary>
     /// Такого PTZ пресета нет.
     /// </summary>
@@ -153,7 +163,7 @@ namespace GARVOLIX.IntegrationInterface.XmlSchemas.MessageEnum
     /// Ошибка на устройстве при выполнении команды.
     /// </summary>
     [EnumMember]
-    PtzCommandError = 505,
+    ErrorPtzCommandError = 505,
     #endregion // PTZ
 
     #region Snapshots
@@ -185,22 +195,22 @@ namespace GARVOLIX.IntegrationInterface.XmlSchemas.MessageEnum
     /// Ошибка в правиле.
     /// </summary>
     [EnumMember]
-    AlarmRulesError = 701,
+    ErrorAlarmRulesError = 701,
     /// <summary>
     /// Правило не найдено.
     /// </summary>
     [EnumMember]
-    AlarmRulesNotExist = 702,
+    ErrorAlarmRulesNotExist = 702,
     /// <summary>
     /// GUID события правила пустое.
     /// </summary>
     [EnumMember]
-    AlarmRuleExternalEventGuidIsEmpty = 703,
+    ErrorAlarmRuleExternalEventGuidIsEmpty = 703,
     /// <summary>
     /// Нет доступа у оператора.
     /// </summary>
     [EnumMember]
-    AlarmRulesAccessDenied = 704,
+    ErrorAlarmRulesAccessDenied = 704,
 
     #endregion // AlarmRule
 
@@ -209,7 +219,7 @@ namespace GARVOLIX.IntegrationInterface.XmlSchemas.MessageEnum
     /// Адрес для стримиинга не найден.
     /// </summary>
     [EnumMember]
-    StreamingAdressNotFound = 801,
+    ErrorStreamingAdressNotFound = 801,
 
     #endregion // Streaming
 
@@ -219,7 +229,7 @@ namespace GARVOLIX.IntegrationInterface.XmlSchemas.MessageEnum
     /// Нет доступа к каналу.
     /// </summary>
     [EnumMember]
-    SecurityAccessChannel = 901,
+    ErrorSecurityAccessChannel = 901,
 
     #endregion // Secutity
 
@@ -239,9 +249,10 @@ namespace GARVOLIX.IntegrationInterface.XmlSchemas.MessageEnum
     /// Отсутсвует файл записи.
     /// </summary>
     [EnumMember]
-    SurvGridNotExist = 1100,
+    ErrorSurvGridNotExist = 1100,
 
     #endregion // RecordFile
   }
   #endregion // Сообщения
+  }
 }
