@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GARVOLIX.Exceptions;
-using GARVOLIX.MarshalObjects.Database;
-using GARVOLIX.MarshalObjects.Tasks.Requests;
 using GARVOLIX.MarshalObjects.Tasks.Resources;
 using GARVOLIX.MarshalObjects.Tasks.TaskMsg;
 

@@ -2,7 +2,6 @@ namespace GARVOLIX.MarshalObjects.Tasks
 {
     using System.Threading;
 
-    using GARVOLIX.MarshalObjects.Database;
     using GARVOLIX.MarshalObjects.Tasks.TaskMsg;
     using GARVOLIX.MarshalObjects.Utils;
 

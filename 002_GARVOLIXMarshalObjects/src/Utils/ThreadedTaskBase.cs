@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using GARVOLIX.CallContext;
 using GARVOLIX.Utils.Logger;
 
 namespace  GARVOLIX.MarshalObjects.Utils

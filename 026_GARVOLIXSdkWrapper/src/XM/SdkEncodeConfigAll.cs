@@ -1,4 +1,3 @@
-using GARVOLIX.SdkWrapper.Core.Interop;
 using System.Runtime.InteropServices;
 
 // 2013/05/02 SDK_CONFIG_ENCODE结构体

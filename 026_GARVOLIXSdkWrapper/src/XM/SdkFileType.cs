@@ -1,4 +1,3 @@
-using GARVOLIX.SdkWrapper.Core.Interop;
 
 namespace GARVOLIX.SdkWrapper.XM
 {

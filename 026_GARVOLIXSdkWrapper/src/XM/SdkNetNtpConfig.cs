@@ -1,4 +1,3 @@
-using GARVOLIX.SdkWrapper.Core.Interop;
 using System;
 using System.Runtime.InteropServices;
 

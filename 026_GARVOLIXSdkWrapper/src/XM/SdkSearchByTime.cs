@@ -1,4 +1,3 @@
-using GARVOLIX.SdkWrapper.Core.Interop;
 using System.Runtime.InteropServices;
 
 namespace GARVOLIX.SdkWrapper.XM

@@ -102,7 +102,7 @@ namespace GARVOLIX.MarshalObjects.Tasks.Alarms
           Channel = br.ReadObject<MarshalChannel>();
           break;
         default:
-          throw new Exceptions.DeserializeVersionException(GetType(), typeof(StartAlarmRuleTask), markVersion);
+          throw new GARVOLIX.Exceptions.DeserializeVersionException(GetType(), typeof(StartAlarmRuleTask), markVersion);
       }
     }
 

@@ -106,7 +106,7 @@ namespace GARVOLIX.MarshalObjects.Tasks.Alarms
           Channel = br.ReadObject<MarshalChannel>();
           break;
         default:
-          throw new Exceptions.DeserializeVersionException(GetType(), typeof(StartAlarmTemplateTask), markVersion);
+          throw new GARVOLIX.Exceptions.DeserializeVersionException(GetType(), typeof(StartAlarmTemplateTask), markVersion);
       }
     }
 

@@ -81,7 +81,7 @@ namespace GARVOLIX.MarshalObjects.Tasks.Alarms
           StartTriggerInfo = br.ReadObject<StartTriggerInfo>();
           break;
         default:
-          throw new Exceptions.DeserializeVersionException(GetType(), typeof(StartTriggerAlarmTask), markVersion);
+          throw new GARVOLIX.Exceptions.DeserializeVersionException(GetType(), typeof(StartTriggerAlarmTask), markVersion);
       }
     }
 

@@ -88,7 +88,7 @@ namespace GARVOLIX.MarshalObjects.Tasks.Alarms
           StartTriggerInfo = br.ReadObject<StartTriggerInfo>();
           break;
         default:
-          throw new Exceptions.DeserializeVersionException(GetType(), typeof(StartTriggerOpenWindowTask), markVersion);
+          throw new GARVOLIX.Exceptions.DeserializeVersionException(GetType(), typeof(StartTriggerOpenWindowTask), markVersion);
       }
     }
 

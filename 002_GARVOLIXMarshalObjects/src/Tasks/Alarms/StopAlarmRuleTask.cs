@@ -70,7 +70,7 @@ namespace GARVOLIX.MarshalObjects.Tasks.Alarms
           TaskResult = br.ReadObject<StartAlarmRuleTaskResult>();
           break;
         default:
-          throw new Exceptions.DeserializeVersionException(GetType(), typeof(StopAlarmRuleTask), markVersion);
+          throw new GARVOLIX.Exceptions.DeserializeVersionException(GetType(), typeof(StopAlarmRuleTask), markVersion);
       }
     }
 

@@ -2,7 +2,6 @@ using GARVOLIX.Exceptions;
 using GARVOLIX.MarshalObjects.CustomSerialization;
 using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Marshal.Device;
-using GARVOLIX.MarshalObjects.Tasks.Helpers;
 using GARVOLIX.MarshalObjects.Tasks.Resources;
 using System;
 using System.Collections.Generic;

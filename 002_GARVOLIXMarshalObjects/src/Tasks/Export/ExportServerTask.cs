@@ -4,9 +4,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 
 using GARVOLIX.MarshalObjects.CustomSerialization;
-using GARVOLIX.MarshalObjects.Marshal.Addresses;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
-using GARVOLIX.MarshalObjects.Marshal.Archive.Blocks;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Marshal.Export;
 using GARVOLIX.MarshalObjects.Tasks.Export.Messages;

@@ -6,7 +6,6 @@ using GARVOLIX.MarshalObjects.Exceptions;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Tasks.Resources;
-using GARVOLIX.MarshalObjects.Database;
 using GARVOLIX.MarshalObjects.Utils;
 
 

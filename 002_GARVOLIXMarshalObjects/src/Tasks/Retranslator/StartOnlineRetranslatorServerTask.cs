@@ -1,16 +1,10 @@
 using System;
 using System.Runtime.Serialization;
-using GARVOLIX.Bp;
-using GARVOLIX.Bp.TaskResult;
 using GARVOLIX.Exceptions;
 using GARVOLIX.MarshalObjects.Marshal.Retranslator;
 using GARVOLIX.MarshalObjects;
-using GARVOLIX.MarshalObjects.BizExceptions;
 using GARVOLIX.MarshalObjects.CustomSerialization;
-using GARVOLIX.MarshalObjects.Media;
-using GARVOLIX.MarshalObjects.Retranslator;
 using GARVOLIX.MarshalObjects.Tasks;
-using GARVOLIX.Utils.Exceptions;
 
 namespace GARVOLIX.MarshalObjects.Tasks.Retranslator
 {

@@ -102,7 +102,7 @@ namespace GARVOLIX.PluginCore.Base.SessionAutorization
                 var errorMessage = String.Format(PluginCoreResources.BaseSessionAutorization_SessionIsDisposed,
                     sessionKey.DeviceInfo);
                 var executeResult = new TaskExecuteResult(TimeSpan.Zero, errorMessage);
-                var stopResult = new SessionStartResult<T>(vendorId, sessionKey, default(T), executeResult);
+                ISessionStartResult<T> stopResult = new SessionStartResult<T>(vendorId, sessionKey, default(T), executeResult);
                 return stopResult.InTask();
             }
 
@@ -221,7 +221,7 @@ namespace GARVOLIX.PluginCore.Base.SessionAutorization
             {
                 var errorMessage = String.Format(PluginCoreResources.BaseSessionAutorization_SessionUse, deviceInfo, stramInfo);
                 var executeResult = new TaskExecuteResult(TimeSpan.Zero, errorMessage);
-                var stopResult = new SessionStopResult<T>(_sessionId, sessionKey, executeResult);
+                ISessionStopResult<T> stopResult = new SessionStopResult<T>(_sessionId, sessionKey, executeResult);
                 return stopResult.InTask();
             }
 
@@ -232,7 +232,7 @@ namespace GARVOLIX.PluginCore.Base.SessionAutorization
             {
                 var errorMessage = String.Format(PluginCoreResources.BaseDeviceAutorization_SesionNotExist, deviceInfo, stramInfo);
                 var executeResult = new TaskExecuteResult(TimeSpan.Zero, errorMessage);
-                var stopResult = new SessionStopResult<T>(_sessionId, sessionKey, executeResult);
+                ISessionStopResult<T> stopResult = new SessionStopResult<T>(_sessionId, sessionKey, executeResult);
                 return stopResult.InTask();
             }
 

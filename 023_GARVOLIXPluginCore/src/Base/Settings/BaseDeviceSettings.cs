@@ -13,7 +13,6 @@ using GARVOLIX.PluginCore.Base.Settings.Lockers;
 using GARVOLIX.PluginCore.Base.VendorPartImp;
 using GARVOLIX.PluginCore.Base.SessionAutorization.Results;
 using GARVOLIX.PluginCore.Enums;
-using GARVOLIX.PluginCore.Enums.Extensions;
 using GARVOLIX.PluginCore.Helpers;
 using GARVOLIX.PluginCore.Info;
 using GARVOLIX.PluginCore.Info.Connect;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Ninject;
-using GarvoLix_PluginCore.Properties;
 using GARVOLIX.PluginCore.Base.Alarm;
 using GARVOLIX.PluginCore.Base.SessionAutorization;
 using GARVOLIX.PluginCore.Base.SessionAutorization.Info;
@@ -101,7 +100,7 @@ namespace GARVOLIX.PluginCore.Base.VendorPartImp
                 .ContinueWith(sessionTask =>
                               ReadTemplateResult(
                                   string.Format(PluginCoreResources.BaseVendorSettingsImp_GetPtzInformation, rtspInformationInfo.DeviceInfo, rtspInformationInfo.ChannelNumber), sessionTask,
-                                  sessTask => new RtspInformationResult(rtspInformationInfo, sessTask.Result, null),
+                                  sessTask => ReadInSession(() => _deviceSettings.GetStreamRtspLinkAsync(sessTask, rtspInformationInfo, token).Result, rtspInformationInfo.DeviceInfo, token),
                                   (sessTask, errorResult) => new RtspInformationResult(rtspInformationInfo, null, errorResult), token), token);
             // Blocks the continuation thread until the authorized session and its result builder
             // finish. A pending StartAsync therefore holds a thread-pool thread for the whole
@@ -164,7 +163,7 @@ namespace GARVOLIX.PluginCore.Base.VendorPartImp
                 .ContinueWith(sessionTask =>
                               ReadTemplateResult(
                                   string.Format(PluginCoreResources.BaseVendorSettingsImp_GetDeviceInformationAsync, informationInfo.DeviceInfo), sessionTask,
-                                   sessTask => new DeviceInformationResult(informationInfo, sessTask.Result, null),
+                                   sessTask => ReadInSession(() => _deviceSettings.GetDeviceInformationAsync(sessTask, token).Result, informationInfo.DeviceInfo, token),
                                   (sessTask, errorResult) => new DeviceInformationResult(informationInfo, null, errorResult), token), token);
 
             return taskResult.Result;
@@ -186,7 +185,7 @@ namespace GARVOLIX.PluginCore.Base.VendorPartImp
                 .ContinueWith(sessionTask =>
                               ReadTemplateResult(
                                   string.Format(PluginCoreResources.BaseVendorSettingsImp_GetPtzInformation, ptzInfo.DeviceInfo, ptzInfo.ChannelNumber), sessionTask,
-                                    sessTask => new PtzInformationResult(ptzInfo, sessTask.Result, null),
+                                    sessTask => ReadInSession(() => _deviceSettings.GetPtzInformationAsync(sessTask, ptzInfo, token).Result, ptzInfo.DeviceInfo, token),
                                   (sessTask, errorResult) => new PtzInformationResult(ptzInfo, null, errorResult), token), token);
             return taskResult.Result;
         }
@@ -206,7 +205,7 @@ namespace GARVOLIX.PluginCore.Base.VendorPartImp
                 .ContinueWith(sessionTask =>
                               ReadTemplateResult(
                                   string.Format(PluginCoreResources.BaseVendorSettingsImp_GetEncodingInformation, settingsInfo.DeviceInfo, settingsInfo.ChannelNumber), sessionTask,
-                                  sessTask => new SettingsInformationResult(settingsInfo, sessTask.Result, null),
+                                  sessTask => ReadInSession(() => _deviceSettings.GetSettingsInformationAsync(sessTask, settingsInfo, token).Result, settingsInfo.DeviceInfo, token),
                                   (sessTask, errorResult) => new SettingsInformationResult(settingsInfo, new SettingsInitializationResult(new Dictionary<string, string>()), errorResult), token), token);
             return taskResult.Result;
         }
@@ -224,7 +223,7 @@ namespace GARVOLIX.PluginCore.Base.VendorPartImp
                 .ContinueWith(sessionTask =>
                               ReadTemplateResult(
                                   string.Format(PluginCoreResources.BaseVendorSettingsImp_SetEncodingInformation, setSettingsInfo.DeviceInfo), sessionTask,
-                                   sessTask => new SetSettingsInformationResult(setSettingsInfo, sessTask.Result, null),
+                                   sessTask => ReadInSession(() => _deviceSettings.SetSettingsInformationAsync(sessTask, setSettingsInfo, token).Result, setSettingsInfo.DeviceInfo, token),
                                   (sessTask, errorResult) =>
                                   new SetSettingsInformationResult(setSettingsInfo,
                                                                    new SetSettingsInitializationResult(setSettingsInfo.ChannelsNumbers.Select(channelNumber => new SetSettingsResult(setSettingsInfo.DeviceInfo.Guid, channelNumber, false, 0, PluginCoreResources.Autorization_Error)).ToList()),
@@ -235,6 +234,22 @@ namespace GARVOLIX.PluginCore.Base.VendorPartImp
         }
 
         #endregion
+
+        /// <summary>
+        /// Runs the read on the session just opened and then asks for that session to be closed,
+        /// whether the read succeeded or threw.
+        /// </summary>
+        private TResult ReadInSession<TResult>(Func<TResult> read, DeviceInfo deviceInfo, CancellationToken token)
+        {
+            try
+            {
+                return read();
+            }
+            finally
+            {
+                StopSession(deviceInfo, token);
+            }
+        }
 
         /// <summary>
         /// Takes the authorization part from the container rather than using _deviceAutorization.

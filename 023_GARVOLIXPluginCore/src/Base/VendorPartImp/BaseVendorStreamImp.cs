@@ -236,7 +236,7 @@ namespace GARVOLIX.PluginCore.Base.VendorPartImp
                     sessTask =>
                     {
                         var streamManager = IoCPluginCore.Instance.Get<TST>();
-                        var taskStopStreamResult = streamManager.Stop(sessTask, streamObserver, token);
+                        var taskStopStreamResult = streamManager.StopAsync(sessTask, streamObserver, token);
                         // The session is released only after the stream stop finishes, so the
                         // session is never closed under a stream that is still stopping.
                         taskStopStreamResult.ContinueWith(taskStopStream =>

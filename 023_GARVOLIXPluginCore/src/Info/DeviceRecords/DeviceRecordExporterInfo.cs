@@ -1,5 +1,4 @@
 using System;
-using GARVOLIX.PluginCore.Results.DeviceRecords.Enum;
 
 namespace GARVOLIX.PluginCore.Info.DeviceRecords
 {

@@ -1,6 +1,5 @@
 using System;
 using GARVOLIX.Exceptions;
-using GARVOLIX.MarshalObjects.Tasks.Messages.Satellite.Handlers;
 using GARVOLIX.MarshalObjects.Tasks.Resources;
 
 namespace GARVOLIX.MarshalObjects.Tasks.Messages.Satellite

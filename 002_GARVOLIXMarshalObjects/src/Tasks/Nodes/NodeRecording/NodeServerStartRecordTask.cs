@@ -134,7 +134,7 @@ namespace GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording
             }
             else
             {
-                throw new Exceptions.DeserializeVersionException(GetType(), typeof(NodeServerStartRecordTask), version);
+                throw new GARVOLIX.Exceptions.DeserializeVersionException(GetType(), typeof(NodeServerStartRecordTask), version);
             }
         }
 

@@ -120,7 +120,7 @@ namespace GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording
             }
             else
             {
-                throw new Exceptions.DeserializeVersionException(GetType(), typeof(StartRecordProgressData), version);
+                throw new GARVOLIX.Exceptions.DeserializeVersionException(GetType(), typeof(StartRecordProgressData), version);
             }
         }
 

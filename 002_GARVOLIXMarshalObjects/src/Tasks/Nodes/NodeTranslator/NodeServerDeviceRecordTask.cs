@@ -225,7 +225,7 @@ namespace GARVOLIX.MarshalObjects.Tasks.Nodes.NodeTranslator
             }
             else
             {
-                throw new Exceptions.DeserializeVersionException(GetType(), typeof(NodeServerDeviceRecordTask), version);
+                throw new GARVOLIX.Exceptions.DeserializeVersionException(GetType(), typeof(NodeServerDeviceRecordTask), version);
             }
         }
 

@@ -181,7 +181,7 @@ namespace GARVOLIX.MarshalObjects.Tasks.Nodes.NodeTranslator
             }
             else
             {
-                throw new Exceptions.DeserializeVersionException(GetType(), typeof (NodeServerLocalFileTask), version);
+                throw new GARVOLIX.Exceptions.DeserializeVersionException(GetType(), typeof (NodeServerLocalFileTask), version);
             }
         }
 

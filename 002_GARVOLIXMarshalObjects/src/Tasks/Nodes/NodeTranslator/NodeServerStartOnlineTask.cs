@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Threading;
 using GARVOLIX.MarshalObjects.CustomSerialization;
+using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Marshal.Retranslator.Nodes;
 using GARVOLIX.MarshalObjects.Tasks.Resources;
 using GARVOLIX.MarshalObjects.Tasks.Retranslator;
@@ -335,7 +336,7 @@ namespace GARVOLIX.MarshalObjects.Tasks.Nodes.NodeTranslator
         private string GetStreamDescription()
         {
             // Any StreamType other than Main is described as additional.
-            return StreamType == (uint)SubscriberStreamType.Main
+            return StreamType == (uint)MarshalStreamTypes.MainStream
                        ? TaskResources.TextMain
                        : TaskResources.TextAdditional;
         }

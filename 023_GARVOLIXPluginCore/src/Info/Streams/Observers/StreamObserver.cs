@@ -17,7 +17,10 @@ namespace GARVOLIX.PluginCore.Info.Streams.Observers
         public StreamObserver(Action<byte[]> action)
         {
             _action = action;
+            Id = Guid.NewGuid();
         }
+
+        public Guid Id { get; private set; }
         
         /// <summary>
         /// The buffer is passed through as is, so the callback sees the same array instance the
