@@ -129,6 +129,12 @@ namespace GARVOLIX.SdkWrapper.Dahua
         AutoReconnectFaild,                                 /*!< Automatic reconnection failed*/
         RealplayFaildEvent,                                 /*!< Monitoring failed events*/
 		PlaybackFaildEvent,			                        /*!< Record play failed events*/
-        IvsTrafficRealflowinfo		                        /*!< Realtime statistical flow information*/
+        IvsTrafficRealflowinfo,		                        /*!< Realtime statistical flow information*/
+
+        // Names the callers in other parts use for the members above.
+        Motion = MotionAlarmEx,
+        MotionDetect = MotionAlarmEx,
+        ExternalAlarm = AlarmAlarmEx,
+        ALARM_ALARM_EX = AlarmAlarmEx
     }
 }

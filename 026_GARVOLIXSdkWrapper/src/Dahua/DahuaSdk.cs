@@ -41,7 +41,11 @@ namespace GARVOLIX.SdkWrapper.Dahua
         /// <summary>The video render</summary>
         VideoRender = 0x0003,
         /// <summary>The audio render</summary>
-        AudioRender = 0x0004
+        AudioRender = 0x0004,
+
+        // Names the callers in other parts use for the members above.
+        SourceBuffer = VideoSrc,
+        DecodeBufferType = VideoRender
     }
 
     #endregion

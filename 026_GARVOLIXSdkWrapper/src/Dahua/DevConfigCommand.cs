@@ -55,5 +55,15 @@ namespace GARVOLIX.SdkWrapper.Dahua
         DhDevMachineCfg = 74,
         //配置Rtsp
         DhDevRtspCfg	= 76,
+
+        // Names the callers in other parts use for the members above.
+        SystemInfo = DhDevDevicecfg,
+        NetCfg = DhDevNetCfg,
+        ChannelCfg = DhDevChannelcfg,
+        SourceColor = DhDevChannelcfg,
+        RecordCfg = DhDevRecordcfg,
+        TimeCfg = DhDevTimecfg,
+        AutoMaintainCfg = DhDevAutomtcfg,
+        NtpCfg = DhDevNtpCfg
     }
 }

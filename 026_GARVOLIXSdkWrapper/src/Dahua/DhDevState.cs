@@ -8,6 +8,9 @@ namespace GARVOLIX.SdkWrapper.Dahua
         /// <summary>
         /// 软件信息
         /// </summary>
-        Software = 15
+        Software = 15,
+
+        // Names the callers in other parts use for the members above.
+        VersionBsp = Software
     }
 }

@@ -70,6 +70,27 @@ namespace GARVOLIX.SdkWrapper.Dahua
         /// <summary>
         /// A count of extended commands, not a command to send.
         /// </summary>
-        ExtTotal							//扩展功能总数
+        ExtTotal, //扩展功能总数
+
+        // Names the callers in other parts use for the members above.
+        DH_EXTPTZ_UP_CONTROL = UpControl,
+        DH_EXTPTZ_DOWN_CONTROL = DownControl,
+        DH_EXTPTZ_LEFT_CONTROL = LeftControl,
+        DH_EXTPTZ_RIGHT_CONTROL = RightControl,
+        DH_EXTPTZ_ZOOM_ADD = ZoomAddControl,
+        DH_EXTPTZ_ZOOM_DEC = ZoomDecControl,
+        DH_EXTPTZ_FOCUS_ADD = FocusAddControl,
+        DH_EXTPTZ_FOCUS_DEC = FocusDecControl,
+        DH_EXTPTZ_APERTURE_ADD = ApertureAddControl,
+        DH_EXTPTZ_APERTURE_DEC = ApertureDecControl,
+        DH_EXTPTZ_POINTSET_CONTROL = PointMoveControl,
+        DH_EXTPTZ_FUNCMENU_CONTROL = PointLoopControl,
+        DH_EXTPTZ_LEFTTOP = ExtLeftTop,
+        DH_EXTPTZ_RIGHTTOP = ExtRightTop,
+        DH_EXTPTZ_LEFTDOWN = ExtLeftDown,
+        DH_EXTPTZ_RIGHTDOWN = ExtRightDown,
+        DH_EXTPTZ_LEFTBORDER = ExtSetLeftBorder,
+        DH_EXTPTZ_RIGHTBORDER = ExtRightBorder,
+        DH_EXTPTZ_MAPTRACK = ExtFastGoto
     }
 }

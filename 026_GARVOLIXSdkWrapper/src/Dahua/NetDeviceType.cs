@@ -205,5 +205,32 @@ namespace GARVOLIX.SdkWrapper.Dahua
         /// 型号为EI/EIVS/MEGA
         /// </summary>
         NetEivs,
+
+        // Names the callers in other parts use for the members above.
+        DVR_NONREALTIME_MACE = NetDvrNonrealtimeMace,
+        DVR_NONREALTIME = NetDvrNonrealtime,
+        NVS_MPEG1 = NetNvsMpeg1,
+        DVR_MPEG1_2 = NetDvrMpeg1_2,
+        DVR_MPEG1_8 = NetDvrMpeg1_8,
+        DVR_MPEG4_8 = NetDvrMpeg4_8,
+        DVR_MPEG4_16 = NetDvrMpeg4_16,
+        DVR_MPEG4_SX2 = NetDvrMpeg4Sx2,
+        DVR_MPEG4_ST2 = NetDvrMpeg4St2,
+        DVR_MPEG4_SH2 = NetDvrMepg4Sh2,
+        DVR_MPEG4_GBE = NetDvrMpeg4Gbe,
+        DVR_MPEG4_NVSII = NetDvrMpeg4Nvsii,
+        DVR_STD_NEW = NetDvrStdNew,
+        DVR_DDNS = NetDvrDdns,
+        DVR_ATM = NetDvrAtm,
+        NB_SERIAL = NetNbSerial,
+        LN_SERIAL = NetLnSerial,
+        SDIPC = NetSdipSerial,
+        NVS_B = NetNvsB,
+        NVS_C = NetNvsC,
+        NVS_S = NetNvsS,
+        NVS_E = NetNvsE,
+        DVR_NEW_PROTOCOL = NetDvrNewProtocol,
+        DVR_N5 = NetDvrN5,
+        DVR_N51 = NetDvrN51
     }
 }

@@ -63,5 +63,12 @@ namespace GARVOLIX.SdkWrapper.Dahua
         /// 12画面实时监视
         /// </summary>
         Multiplay12 = 11,
+
+        // Names the callers in other parts use for the members above.
+        Realplay = RealPlay,
+        Realplay_0 = RealPlay0,
+        Realplay_1 = RealPlay1,
+        Realplay_2 = RealPlay2,
+        Realplay_3 = RealPlay3
     }
 }

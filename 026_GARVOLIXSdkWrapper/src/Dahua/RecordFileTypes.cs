@@ -64,6 +64,10 @@ namespace GARVOLIX.SdkWrapper.Dahua
         /// <summary>
         /// 查找透明串数据文件porttranenum是串口号(从0开始)
         /// </summary>
-        SearchAllTransparentSerialDataVideoFile = 16
+        SearchAllTransparentSerialDataVideoFile = 16,
+
+        // Names the callers in other parts use for the members above.
+        ALL = AllVideoFiles,
+        All = AllVideoFiles
     }
 }

@@ -13,6 +13,10 @@ namespace GARVOLIX.SdkWrapper.Dahua
         /// <summary>
         /// 文件码流
         /// </summary>
-        File
+        File,
+
+        // Names the callers in other parts use for the members above.
+        STREAME_FILE = File,
+        StreamMode = File
     }
 }

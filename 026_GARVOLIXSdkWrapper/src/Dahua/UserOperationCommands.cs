@@ -38,6 +38,10 @@ namespace GARVOLIX.SdkWrapper.Dahua
         /// <summary>
         /// 修改用户密码
         /// </summary>
-        EditUserPassword
+        EditUserPassword,
+
+        // Names the callers in other parts use for the members above.
+        Add = AddUser,
+        UserModifyPassword = EditUserPassword
     }
 }

@@ -19,6 +19,9 @@ namespace GARVOLIX.SdkWrapper.Hik
         /// <summary>
         /// 压缩能力，输出类型NET_DVR_COMPRESSION_ABILITY
         /// </summary>
-        CompressionAbility = 0x00000400
+        CompressionAbility = 0x00000400,
+
+        // Names the callers in other parts use for the members above.
+        Ptz = DeviceAbilityInfo
     }
 }

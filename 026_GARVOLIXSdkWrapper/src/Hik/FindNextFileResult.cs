@@ -33,6 +33,14 @@ namespace GARVOLIX.SdkWrapper.Hik
         /// <summary>
         /// 查找文件的时候异常.
         /// </summary>
-        FileException = 1004
+        FileException = 1004,
+
+        // Names the callers in other parts use for the members above.
+        NET_DVR_FILE_SUCCESS = FileSuccess,
+        Success = FileSuccess,
+        NextFile = FileSuccess,
+        NET_DVR_ISFINDING = IsFinding,
+        IsRunning = IsFinding,
+        SearchLimited = IsFinding
     }
 }

@@ -163,5 +163,9 @@ namespace GARVOLIX.SdkWrapper.Hik
         DvcsStateAlarm = 0x5001,
         DiagnosisUpload = 0x5100,
         #endregion
+
+        // Names the callers in other parts use for the members above.
+        COMM_ALARM_V30 = AlarmV30,
+        AlarmInfoCallBackV30 = AlarmV30
     }
 }

@@ -23,6 +23,12 @@ namespace GARVOLIX.SdkWrapper.Hik
         VcaSceneChange = 11,
         ArrayException = 12,
         ResolutionMismatch = 13,
-        AllocDecodeResourceFail = 14
+        AllocDecodeResourceFail = 14,
+
+        // Names the callers in other parts use for the members above.
+        COMM_ALARM_INPUT = SensorAlarm,
+        AlarmInput = SensorAlarm,
+        COMM_VIDEO_MOTION = MotionDetection,
+        MotionDetect = MotionDetection
     }
 }

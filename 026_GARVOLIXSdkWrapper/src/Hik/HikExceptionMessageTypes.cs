@@ -30,6 +30,11 @@ namespace GARVOLIX.SdkWrapper.Hik
         /// <summary>
         /// Alarm reconnect success is the last code, 0x8016.
         /// </summary>
-        AlarmReconnectSuccess = 0x8016			//Alarm
+        AlarmReconnectSuccess = 0x8016, //Alarm
+
+        // Names the callers in other parts use for the members above.
+        EXCEPTION_ALARMRECONNECT = AlarmReconnect,
+        NETWORK_RECV_ERROR = Alarm,
+        RESUME_LINK = AlarmReconnectSuccess
     }
 }

@@ -65,6 +65,26 @@ namespace GARVOLIX.SdkWrapper.Hik
         DelSeq = 43,				/* 删除cruise的值 */
         StopCruise = 44,			/* 停止巡航 */
         DeleteCruise = 45,		/* 删除整条cruise路径 */
-        DeleteAllCruise = 46		/* 删除所有cruise路径 */
+        DeleteAllCruise = 46,		/* 删除所有cruise路径 */
+
+        // Names the callers in other parts use for the members above.
+        TILT_UP = TiltUp,
+        TILT_DOWN = TiltDown,
+        PAN_LEFT = PanLeft,
+        PAN_RIGHT = PanRight,
+        UP_LEFT = UpLeft,
+        UP_RIGHT = UpRight,
+        DOWN_LEFT = DownLeft,
+        DOWN_RIGHT = DownRight,
+        PAN_AUTO = PanAuto,
+        ZOOM_IN = ZoomIn,
+        ZOOM_OUT = ZoomOut,
+        FOCUS_NEAR = FocusNear,
+        FOCUS_FAR = FocusFar,
+        IRIS_OPEN = IrisOpen,
+        IRIS_CLOSE = IrisClose,
+        RUN_SEQ = RunSeq,
+        STOP_SEQ = StopSeq,
+        GOTO_PRESET = GoToPreset
     }
 }

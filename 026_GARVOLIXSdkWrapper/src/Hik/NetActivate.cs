@@ -320,7 +320,15 @@ namespace GARVOLIX.SdkWrapper.Hik
         PlayFast = 5,
         PlaySlow = 6,
         PlayNormal = 7,
-        PlayGetTime = 14
+        PlayGetTime = 14,
+
+        // Names the callers in other parts use for the members above.
+        Start = PlayStart,
+        Pause = PlayPause,
+        Resume = PlayRestart,
+        FastForward = PlayFast,
+        SlowForward = PlaySlow,
+        PlayBackGetPlayedTimeEx = PlayGetTime
     }
 
     /// <summary>
@@ -332,7 +340,10 @@ namespace GARVOLIX.SdkWrapper.Hik
         SysHead = 1,
         StreamData = 2,
         ChangeForward = 10,
-        ChangeReverse = 11
+        ChangeReverse = 11,
+
+        // Names the callers in other parts use for the members above.
+        Video = StreamData
     }
 
     /// <summary>

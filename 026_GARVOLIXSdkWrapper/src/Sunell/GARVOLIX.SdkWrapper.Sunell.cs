@@ -122,6 +122,10 @@ namespace GARVOLIX.SdkWrapper.Sunell
         /// 2：表示IPV6
         /// </summary>
         Ipv6 = 2,
+
+        // Names the callers in other parts use for the members above.
+        AF_INET = Ipv4,
+        ipv4 = Ipv4
     }
 
     /// <summary>
@@ -261,6 +265,8 @@ namespace GARVOLIX.SdkWrapper.Sunell
         /// </summary>
         RecordAlarm = 5,
 
+        // Names the callers in other parts use for the members above.
+        DEV_ALARM_SCECURITY = SecurityAlarm
     }
     /// <summary>
     /// 硬盘报警辅类型
@@ -332,7 +338,17 @@ namespace GARVOLIX.SdkWrapper.Sunell
         /// 255 still fits in a single byte, so it can come back from a byte-sized field as well as
         /// an int.
         /// </summary>
-        Unknown = 255
+        Unknown = 255,
+
+        // Names the callers in other parts use for the members above.
+        EmCbrpMpeg4 = Mpeg4,
+        EmHhmH264 = H264,
+        Mjpeg = MJpeg,
+        H264base = H264,
+        H264released = H264Main,
+        H264high = H264High,
+        G711a = G711Alaw,
+        G721 = G726
     }
     /// <summary>
     /// 录像报警辅类型
@@ -400,6 +416,10 @@ namespace GARVOLIX.SdkWrapper.Sunell
         /// outside the enum and must be handled as unknown.
         /// </summary>
         TypeVideoLost = 4,
+
+        // Names the callers in other parts use for the members above.
+        DEV_ALARM_SENSOR = AlarmIo,
+        DEV_ALARM_SVIDEO_ABERRANT = Motiondetect
     }
     /// <summary>
     /// 发送端视频流格式
@@ -422,6 +442,9 @@ namespace GARVOLIX.SdkWrapper.Sunell
         /// PS流编码类型 BKND【.mps格式】
         /// </summary>
         PsStream = 4,
+
+        // Names the callers in other parts use for the members above.
+        RawOrH264Hsp = EsStream
     }
     /// <summary>
     /// 设备时区参数
@@ -611,6 +634,41 @@ namespace GARVOLIX.SdkWrapper.Sunell
         /// (GMT -01:00)亚速尔群岛
         /// </summary>
         TimeZone32 = 0,
+
+        // Names the callers in other parts use for the members above.
+        UTC_0 = TimeZone0,
+        UTC_1 = TimeZone1,
+        UTC_2 = TimeZone2,
+        UTC_3 = TimeZone3,
+        UTC_3_30 = TimeZone4,
+        UTC_4 = TimeZone5,
+        UTC_4_30 = TimeZone6,
+        UTC_5 = TimeZone7,
+        UTC_5_30 = TimeZone8,
+        UTC_5_45 = TimeZone9,
+        UTC_6 = TimeZone10,
+        UTC_6_30 = TimeZone11,
+        UTC_7 = TimeZone12,
+        UTC_8 = TimeZone13,
+        UTC_9 = TimeZone14,
+        UTC_9_30 = TimeZone15,
+        UTC_10 = TimeZone16,
+        UTC_11 = TimeZone17,
+        UTC_12 = TimeZone18,
+        UTC_13 = TimeZone19,
+        UTC_N1 = TimeZone20,
+        UTC_N2 = TimeZone21,
+        UTC_N3 = TimeZone22,
+        UTC_N3_30 = TimeZone23,
+        UTC_N4 = TimeZone24,
+        UTC_N5 = TimeZone25,
+        UTC_N6 = TimeZone26,
+        UTC_N7 = TimeZone27,
+        UTC_N8 = TimeZone28,
+        UTC_N9 = TimeZone29,
+        UTC_N10 = TimeZone30,
+        UTC_N11 = TimeZone31,
+        UTC_N12 = TimeZone32
     }
     /// <summary>
     /// 传输协议

@@ -185,7 +185,11 @@ namespace GARVOLIX.SdkWrapper.XM
 		/// <summary>
 		/// This is a count sentinel (value 5), not a real file type.
 		/// </summary>
-		MEDIA_FILE_NUM
+		MEDIA_FILE_NUM,
+
+		// Names the callers in other parts use for the members above.
+		H264 = MEDIA_FILE_H264,
+		Avi = MEDIA_FILE_AVI
 	}
 	public enum MediaPackType
 	{

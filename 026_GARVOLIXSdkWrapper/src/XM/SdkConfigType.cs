@@ -456,8 +456,21 @@ namespace GARVOLIX.SdkWrapper.XM
         ,E_SDK_OPERATION_UTC_TIME_SETTING   // 特殊操作鱼眼校时
 
         ,E_SDK_CFG_INTELBRAS_SPECIAL_INFO   // 特殊配置
-        , E_SDK_CFG_SPVMN_PLATFORM_SIP      // spvmn平台配置 sip 结构
+        , E_SDK_CFG_SPVMN_PLATFORM_SIP,     // spvmn平台配置 sip 结构
 
         /************ End of Config **************/
+
+        // Names the callers in other parts use for the members above.
+        SDK_USER_CONFIG = E_SDK_CONFIG_USER,
+        SDK_USER_ADD = E_SDK_CONFIG_ADD_USER,
+        SDK_PWD_MODIFY = E_SDK_CONFIG_MODIFY_PSW,
+        SDK_VIDEO_AUDIO_OSD = E_SDK_CONFIG_SYSNORMAL,
+        SDK_ENCODE = E_SDK_CONFIG_SYSENCODE,
+        XM_DEV_ENCODE = E_SDK_CONFIG_SYSENCODE,
+        SDK_RECORD_CONFIG = E_SDK_CONFIG_RECORD,
+        SDK_AUTOMT_CONFIG = E_SDK_CONFIG_AUTO,
+        SDK_NTP_CONFIG = E_SDK_CONFIG_NET_NTP,
+        SDK_TIME = E_SDK_CONFIG_SYS_TIME,
+        SDK_NET_RTSP_CONFIG = E_SDK_CONFIG_NET_RTSP
     }
 }

@@ -1,4 +1,3 @@
-
 namespace GARVOLIX.SdkWrapper.XM
 {
     /// <summary>
@@ -45,6 +44,14 @@ namespace GARVOLIX.SdkWrapper.XM
         /// <summary>
         /// Holds the count, 28, and is not a real event.
         /// </summary>
-        SDK_EVENT_CODE_NR
+        SDK_EVENT_CODE_NR,
+
+        // Names the callers in other parts use for the members above.
+        AlarmLocal = SDK_EVENT_CODE_LOCAL_ALARM,
+        TI_AlarmLocal = SDK_EVENT_CODE_LOCAL_ALARM,
+        TI_NetAlarm = SDK_EVENT_CODE_NET_ALARM,
+        TI_VideoMotion = SDK_EVENT_CODE_VIDEO_MOTION,
+        VideoLost = SDK_EVENT_CODE_VIDEO_LOSS,
+        TI_TempLossEvent = SDK_EVENT_CODE_VIDEO_LOSS
     }
 }

@@ -1,4 +1,3 @@
-
 namespace GARVOLIX.SdkWrapper.XM
 {
     /// <summary>
@@ -26,5 +25,17 @@ namespace GARVOLIX.SdkWrapper.XM
         /// Follows SDK_PIC_IDXIMG, so it is 16; it is not a count of the members.
         /// </summary>
         SDK_TYPE_NUM,
+
+        // Names the callers in other parts use for the members above.
+        ALL = SDK_RECORD_ALL,
+        FILE_TYPE_ALL = SDK_RECORD_ALL,
+        VIDEO_SENSOR = SDK_RECORD_ALARM,
+        FILE_TYPE_ALARM = SDK_RECORD_ALARM,
+        VIDEO_MOTION = SDK_RECORD_DETECT,
+        FILE_TYPE_MOTION = SDK_RECORD_DETECT,
+        TIMING = SDK_RECORD_REGULAR,
+        FILE_TYPE_TIMING = SDK_RECORD_REGULAR,
+        MANUAL = SDK_RECORD_MANUAL,
+        FILE_TYPE_MANUAL = SDK_RECORD_MANUAL
     }
 }

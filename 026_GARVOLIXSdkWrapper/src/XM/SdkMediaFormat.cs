@@ -1,4 +1,3 @@
-
 namespace GARVOLIX.SdkWrapper.XM
 {
     /// <summary>

@@ -1,4 +1,3 @@
-
 namespace GARVOLIX.SdkWrapper.XM
 {
     public enum SdkPlayBackAction
@@ -18,5 +17,14 @@ namespace GARVOLIX.SdkWrapper.XM
         /// </summary>
         SDK_PLAY_BACK_SLOW,                //慢放(参数为慢放倍数)0、4、8、12、16、20对应1、1/2、1/4、1/8、1/16、1/20倍数
         SDK_PLAY_BACK_SEEK_PERCENT,    //定位到指定百分比位置
+
+        // Names the callers in other parts use for the members above.
+        PlayBackAction_PAUSE = SDK_PLAY_BACK_PAUSE,
+        PlayBackAction_RESUME = SDK_PLAY_BACK_CONTINUE,
+        PlayBackAction_SET_TIME = SDK_PLAY_BACK_SEEK,
+        PlayBackAction_FAST1 = SDK_PLAY_BACK_FAST,
+        NormalForward = SDK_PLAY_BACK_FAST,
+        PlayBackAction_SLOW1 = SDK_PLAY_BACK_SLOW,
+        NormalBackward = SDK_PLAY_BACK_SLOW
     }
 }

@@ -46,5 +46,11 @@ namespace GARVOLIX.SdkWrapper.Dahua.StreamAnalyzer
 		/// Marks the end of playback data; no more frames follow after it.
 		/// </summary>
 		DataEnd				= 262,	/**标识从回放接口获得的录像数据取完，以后再取不到了*/
+
+		// Names the callers in other parts use for the members above.
+		VF_KEYFRAME = VideoIFrame,
+		VF_I = VideoIFrame,
+		VF_P = VideoPFrame,
+		VF_B = VideoBFrame
 	}
 }

@@ -10,6 +10,9 @@ namespace GARVOLIX.SdkWrapper.Dahua.StreamAnalyzer
         /// </summary>
         Failed = -1,
         Successfull = 0,
-        BufferAreaNull
+        BufferAreaNull,
+
+        // Names the callers in other parts use for the members above.
+        GMF_NoAvalilabeData = BufferAreaNull
     }
 }

@@ -12,5 +12,8 @@ namespace GARVOLIX.SdkWrapper.Dahua.StreamAnalyzer
         FrameTypeVideo = 1,
         FrameTypeAudio = 2,
         FrameTypeData = 3,
+
+        // Names the callers in other parts use for the members above.
+        MT_Video = FrameTypeVideo
     }
 }
