@@ -2,6 +2,7 @@ using System;
 using GARVOLIX.Plugin2.HikVision.VendorPartImp;
 using GARVOLIX.PluginCore;
 using GARVOLIX.PluginCore.Base;
+using GARVOLIX.PluginCore.Enums;
 using GARVOLIX.SdkWrapper.Hik;
 using GARVOLIX.Plugin2.HikVision.DeviceRecords;
 using GARVOLIX.Plugin2.HikVision.SessionAutorization;
@@ -17,7 +18,7 @@ namespace GARVOLIX.Plugin2.HikVision
     {
         private FExceptionCallBack _cbExceptionCallBack;
 
-        protected override int VendorId { get { return (int)VendorTypes.HIK; } }
+        protected override int VendorId { get { return (int)Vendor.HikVision; } }
 
         protected override void InitializationInternal()
         {

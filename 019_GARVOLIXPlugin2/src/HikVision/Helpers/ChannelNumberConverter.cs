@@ -33,7 +33,7 @@ namespace GARVOLIX.Plugin2.HikVision.Helpers
             if (orderNum <= chanNum) 
                 return orderNum - 1;
             if (orderNum >= startDChan)
-                return chanNum + startDChan - orderNum + 1;
+                return chanNum + orderNum - startDChan;
 
             return INVALID_NUMBER;
         }

@@ -7,7 +7,6 @@ using GARVOLIX.PluginCore.Base.Ptz;
 using GARVOLIX.PluginCore.Base.SessionAutorization.Results;
 using GARVOLIX.PluginCore.Info.Ptz;
 using GARVOLIX.SdkWrapper.Hik;
-using GARVOLIX.SdkWrapper.Hik.Enums;
 
 using PtzDirection = GARVOLIX.PluginCore.Info.Ptz.Enums.PtzDirection;
 

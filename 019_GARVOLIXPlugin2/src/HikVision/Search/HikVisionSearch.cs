@@ -64,9 +64,9 @@ namespace GARVOLIX.Plugin2.HikVision.Search
                 VendorId,
                 sadpDeviceInfo.Ipv4Address,
                 (int)sadpDeviceInfo.Port,
-                deviceName: sadpDeviceInfo.DevDesc,
-                serialId: sadpDeviceInfo.SerialNo,
-                mac: sadpDeviceInfo.Mac,
+                deviceType: sadpDeviceInfo.DevDesc,
+                serialNo: sadpDeviceInfo.SerialNo,
+                macAddress: sadpDeviceInfo.Mac,
                 onvifInfo: null
             );
 

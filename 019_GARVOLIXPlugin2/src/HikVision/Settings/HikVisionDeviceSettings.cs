@@ -17,11 +17,9 @@ using GARVOLIX.PluginCore.Enums;
 using GARVOLIX.PluginCore.Exceptions;
 using GARVOLIX.PluginCore.Helpers;
 using GARVOLIX.PluginCore.Info.Settings;
-using GARVOLIX.PluginCore.Plugins;
 using GARVOLIX.PluginCore.Results;
 using static GARVOLIX.PluginCore.PluginCoreResources;
 using GARVOLIX.PluginCore.Results.DeviceInformation;
-using GARVOLIX.PluginCore.TaskManager;
 using GARVOLIX.PluginCore.Results.Settings;
 
 using GARVOLIX.SdkWrapper;
@@ -30,10 +28,7 @@ using GARVOLIX.PluginCore.Info.Ptz;
 using GARVOLIX.Plugin2.HikVision.SessionAutorization;
 using GARVOLIX.PluginCore.Info;
 using GARVOLIX.PluginCore.Results.Ptz;
-using GARVOLIX.PluginCore.Exceptions.Settings;
 using GARVOLIX.PluginCore.Results.Streams.Enums;
-using GARVOLIX.PluginCore.Extensions;
-using GARVOLIX.PluginCore.Tasks;
 
 namespace GARVOLIX.Plugin2.HikVision.Settings
 {
@@ -400,7 +395,7 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 			// arrays are copied element by element into the user's existing arrays.
 			CopyRights(adminStructure, ref userStructure);
 
-			SetSettings(DvrConfigCommands.NET_DVR_SET_USERCFG_V30, userInfo, sessionId);
+			SetSettings(DvrConfigCommands.SetUserCfgV30, userInfo, sessionId);
 		}
 
 		private void UpdateUserPassword(int sessionId, Guid deviceGuid, IDictionary<string, string> settings)
@@ -411,7 +406,7 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 			var oldPassword = ExtractValue(SettingsKeys.UserOldPassword, settings);
 
 			var i = 0;
-			while (userInfo.struUser[i].sUserName[0] > 0 && i++ < 32)
+			while (i < 32 && userInfo.struUser[i].sUserName[0] > 0)
 			{
 				var userNameStr = Encoding.ASCII.GetString(userInfo.struUser[i].sUserName).Trim('\0');
 				var userOldPassword = Encoding.ASCII.GetString(userInfo.struUser[i].sPassword).Trim('\0');
@@ -420,9 +415,10 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 					var passwordArray = Encoding.ASCII.GetBytes(ExtractValue(SettingsKeys.UserNewPassword, settings));
 					Array.Copy(passwordArray, userInfo.struUser[i].sPassword, Math.Min(passwordArray.Length, 16));
 
-					SetSettings(DvrConfigCommands.NET_DVR_SET_USERCFG_V30, userInfo, sessionId);
+					SetSettings(DvrConfigCommands.SetUserCfgV30, userInfo, sessionId);
 					return;
 				}
+				i++;
 			}
 
 			var message = PluginResource.NoUserWithSpecifiedNameAndPasswordRegistered;
@@ -652,7 +648,7 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 		/// </summary>
 		public NetDvrDeviceCfgV40 GetDeviceSettings(int sessionId, Guid deviceGuid)
 		{
-			return GetSettings<NetDvrDeviceCfgV40>(DvrConfigCommands.NET_DVR_GET_DEVICECFG_V40, sessionId, deviceGuid);
+			return GetSettings<NetDvrDeviceCfgV40>(DvrConfigCommands.GetDeviceCfgV40, sessionId, deviceGuid);
 		}
 
 		/// <summary>
@@ -660,7 +656,7 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 		/// </summary>
 		public NetDvrNetCfgV30 GetNetSettings(int sessionId, Guid deviceGuid)
 		{
-			return GetSettings<NetDvrNetCfgV30>(DvrConfigCommands.NET_DVR_GET_NETCFG_V30, sessionId, deviceGuid);
+			return GetSettings<NetDvrNetCfgV30>(DvrConfigCommands.GetNetCfgV30, sessionId, deviceGuid);
 		}
 
 		/// <summary>
@@ -693,7 +689,7 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 		/// <returns><see cref="NetDvrCompressionCfgV30"/></returns>
 		private NetDvrCompressionCfgV30 GetChannelEncodeSetting(int sessionId, Guid guid, int channelNumber)
 		{
-			return GetSettings<NetDvrCompressionCfgV30>(DvrConfigCommands.NET_DVR_GET_COMPRESSCFG_V30, sessionId, guid, channelNumber, false);
+			return GetSettings<NetDvrCompressionCfgV30>(DvrConfigCommands.GetCompressCfgV30, sessionId, guid, channelNumber, false);
 		}
 
 		private void SetChannelEncodeSettings(int sessionId, Guid deviceGuid, IDictionary<string, string> settingsCollection, int channelNumber)
@@ -703,37 +699,37 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 
 			FillEncodeStruct(ref encodingInfo, settingsCollection);
 
-			SetSettings(DvrConfigCommands.NET_DVR_SET_COMPRESSCFG_V30, encodingInfo, sessionId, channelNumber);
+			SetSettings(DvrConfigCommands.SetCompressCfgV30, encodingInfo, sessionId, channelNumber);
 		}
 
 		private NetDvrUserV30 GetUserSettings(int sessionId, Guid deviceGuid)
 		{
-			return GetSettings<NetDvrUserV30>(DvrConfigCommands.NET_DVR_GET_USERCFG_V30, sessionId, deviceGuid, useCache: false);
+			return GetSettings<NetDvrUserV30>(DvrConfigCommands.GetUserCfgV30, sessionId, deviceGuid, useCache: false);
 		}
 
 		private NetDvrTime GetTimeSettings(int sessionId, Guid deviceGuid)
 		{
-			return GetSettings<NetDvrTime>(DvrConfigCommands.NET_DVR_GET_TIMECFG, sessionId, deviceGuid, useCache: false);
+			return GetSettings<NetDvrTime>(DvrConfigCommands.GetTimeCfg, sessionId, deviceGuid, useCache: false);
 		}
 
 		private NetDvrNtpPara GetNtpSettings(int sessionId, Guid deviceGuid)
 		{
-			return GetSettings<NetDvrNtpPara>(DvrConfigCommands.NET_DVR_GET_NTPCFG, sessionId, deviceGuid, useCache: false);
+			return GetSettings<NetDvrNtpPara>(DvrConfigCommands.GetNtpCfg, sessionId, deviceGuid, useCache: false);
 		}
 
 		private NetDvrZoneAndDst GetTimeZoneSettings(int sessionId, Guid deviceGuid)
 		{
-			return GetSettings<NetDvrZoneAndDst>(DvrConfigCommands.NET_DVR_GET_TIMEZONE, sessionId, deviceGuid, useCache: false);
+			return GetSettings<NetDvrZoneAndDst>(DvrConfigCommands.GetZoneAndDstCfg, sessionId, deviceGuid, useCache: false);
 		}
 
 		private NetDvrRecordV40 GetRecordSettings(int sessionId, Guid deviceGuid, int channelNumber)
 		{
-			return GetSettings<NetDvrRecordV40>(DvrConfigCommands.NET_DVR_GET_RECORDCFG_NEW, sessionId, deviceGuid, channelNumber, false);
+			return GetSettings<NetDvrRecordV40>(DvrConfigCommands.GetRecordcfgV40, sessionId, deviceGuid, channelNumber, false);
 		}
 
 		private NetDvrAutoRebootCfg GetMaintenanceSettings(int sessionId, Guid deviceGuid)
 		{
-			return GetSettings<NetDvrAutoRebootCfg>(DvrConfigCommands.NET_DVR_GET_AUTO_REBOOT, sessionId, deviceGuid, useCache: false);
+			return GetSettings<NetDvrAutoRebootCfg>(DvrConfigCommands.GetAutoRebootCfg, sessionId, deviceGuid, useCache: false);
 		}
 
 		private void SetMaintenanceSettings(int sessionId, Guid deviceGuid, IDictionary<string, string> settings)
@@ -749,7 +745,7 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 			autoRebootCfg.StruRebootTime.ByHour = Convert.ToByte(timeOfDay.Hour);
 			autoRebootCfg.StruRebootTime.ByMinute = Convert.ToByte(timeOfDay.Minute);
 
-			SetSettings(DvrConfigCommands.NET_DVR_GET_AUTO_REBOOT, autoRebootCfg, sessionId);
+			SetSettings(DvrConfigCommands.SetAutoRebootCfg, autoRebootCfg, sessionId);
 		}
 
 		private void SetTimeSettings(int sessionId, Guid deviceGuid, IDictionary<string, string> settings)
@@ -769,7 +765,7 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 			timeInfo.dwMonth = (uint)date.Month;
 			timeInfo.dwDay = (uint)date.Day;
 
-			SetSettings(DvrConfigCommands.NET_DVR_SET_TIMECFG, timeInfo, sessionId);
+			SetSettings(DvrConfigCommands.SetTimeCfg, timeInfo, sessionId);
 		}
 
 		private void SetNtpSettings(int sessionId, Guid deviceGuid, IDictionary<string, string> settings)
@@ -813,7 +809,7 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 
 			// The struct is written for any time action, including ones other than "NTP" and
 			// "CLIENT", which leave it unchanged.
-			SetSettings(DvrConfigCommands.NET_DVR_SET_NTPCFG, ntpInfo, sessionId);
+			SetSettings(DvrConfigCommands.SetNtpCfg, ntpInfo, sessionId);
 		}
 
 		/// <summary>

@@ -202,7 +202,7 @@ namespace GARVOLIX.Plugin2.HikVision.Streams
             // The device query needs the SDK channel number, not the platform's.
             int channelNumber = _channelConverter.ToSdkDeviceChannelNumber(deviceGuid, streamInfo.ChannelNumber);
             var streamConfig = GetStructure<NetDvrCompressionCfgV30>((ptr, structSize) => 
-                            HikClient.GetDvrConfig(sessionId, DvrConfigCommands.NET_DVR_GET_COMPRESSCFG_V30, channelNumber, ptr, (UInt32)structSize));
+                            HikClient.GetDvrConfig(sessionId, DvrConfigCommands.GetCompressCfgV30, channelNumber, ptr, (UInt32)structSize));
 
             // The main stream reads the normal high record parameters, the extra stream the
             // network parameters; any other type returns a default struct.

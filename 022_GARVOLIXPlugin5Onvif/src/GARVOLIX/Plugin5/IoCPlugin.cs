@@ -11,7 +11,7 @@ using GARVOLIX.Plugin5.Onvif.SessionAutorization;
 using GARVOLIX.Plugin5.Onvif.Streams;
 using GARVOLIX.Plugin5.Onvif.VendorPartImp;
 using GARVOLIX.PluginCore;
-using GARVOLIX.PluginCore.Base.Search;
+using GARVOLIX.PluginCore.Base.DeviceSearch;
 
 namespace GARVOLIX.Plugin5
 {
@@ -52,6 +52,7 @@ namespace GARVOLIX.Plugin5
             container.Bind<IOnvifDeviceSearch>().To<OnvifDeviceSearch>();
 
             container.Bind<IOnvifDeviceAutorization>().To<OnvifDeviceAutorization>();
+            container.Bind<IOnvifSettingsHolder>().To<OnvifSettingsHolder>().InSingletonScope();
             container.Bind<IOnvifDeviceSettings>().To<OnvifDeviceSettings>();
             container.Bind<IOnvifDeviceStream>().To<OnvifDeviceStream>();
             container.Bind<IOnvifDevicePtz>().To<OnvifDevicePtz>();

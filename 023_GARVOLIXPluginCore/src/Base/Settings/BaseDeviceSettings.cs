@@ -546,9 +546,9 @@ namespace GARVOLIX.PluginCore.Base.Settings
         {
             // Enum.GetValues yields every named member, so any member whose value is 0 passes
             // HasFlag and is always in the list. Composite members are included whenever all their
-            // bits are set.
+            // bits are set. The plug-ins' alias names repeat a bit, so each value is taken once.
             var strList = Enum.GetValues(typeof(StreamTypes)).Cast<StreamTypes>()
-                .Where(strCapValue => streamCapTypes.HasFlag(strCapValue)).ToList();
+                .Where(strCapValue => streamCapTypes.HasFlag(strCapValue)).Distinct().ToList();
             return strList;
         }
 

@@ -112,7 +112,7 @@ namespace GARVOLIX.PluginCore.Base.VendorPartImp
             // An existing session is reused when one is found; otherwise a new session is started
             // and the read happens in a continuation.
             var sessionResult = _deviceAutorization.GetSession(startInfo, token);
-            if (sessionResult != null)
+            if (sessionResult != null && sessionResult.ExecuteResult.IsSuccess)
             {
                 var streamManager = IoCPluginCore.Instance.Get<TST>();
                 var taskResult = streamManager.GetCurrentStreamInformation(sessionResult, token);
@@ -147,7 +147,7 @@ namespace GARVOLIX.PluginCore.Base.VendorPartImp
             // Reconnection prefers the existing session and only starts a new one when none is
             // found, so a repeated call does not open a second session.
             var sessionResult = _deviceAutorization.GetSession(startInfo, token);
-            if (sessionResult != null)
+            if (sessionResult != null && sessionResult.ExecuteResult.IsSuccess)
                 return streamManager.ReconnectStream(sessionResult, token).InTask();
 
             var startSessionInfo = new StartSessionInfo(deviceInfo, streamInfo);

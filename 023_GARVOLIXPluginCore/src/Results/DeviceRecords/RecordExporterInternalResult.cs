@@ -28,5 +28,15 @@ namespace GARVOLIX.PluginCore.Results.DeviceRecords
             Files = files ?? new List<string>();
             TempFiles = tempFiles ?? new List<string>();
         }
+
+        /// <summary>
+        /// Один выходной файл и один временный файл
+        /// </summary>
+        /// <param name="file">Файл</param>
+        /// <param name="tempFile">Временный файл</param>
+        public RecordExporterInternalResult(string file, string tempFile)
+            : this(new List<string> { file }, new List<string> { tempFile })
+        {
+        }
     }
 }

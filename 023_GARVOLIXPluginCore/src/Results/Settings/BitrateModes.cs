@@ -5,6 +5,8 @@ namespace GARVOLIX.PluginCore.Results.Settings {
     public enum BitrateModes
     {
         CBR = 0,
-        VBR = 1
+        Cbr = CBR,
+        VBR = 1,
+        Vbr = VBR
     }
 }

@@ -64,7 +64,7 @@ namespace GARVOLIX.PluginCore.Base.Settings.Holders
         {
             // A missing key yields default(T). A stored value of another type throws
             // InvalidCastException on the cast.
-            var value = _collection.Where(pair => pair.Key.Equals(key)).Select(pair => new GenericSimpleKeyValuePair<IKeySettings, object>(pair.Key, pair.Value)).FirstOrDefault();
+            var value = _collection.Where(pair => pair.Key.Equals(key)).Select(pair => new GenericSimpleDictionaryEntry<IKeySettings, object>(pair.Key, pair.Value)).FirstOrDefault();
 
             return value == null
                 ? default(T)

@@ -2,12 +2,19 @@ using System;
 
 namespace GARVOLIX.PluginCore.Results.Alarm.Enum {
     /// <summary>
-    /// Serializable so alarm results can be passed across domain boundaries.
+    /// Serializable so alarm results can be passed across domain boundaries. The other names are
+    /// the plug-ins' words for the same two sources.
     /// </summary>
     [Serializable]
     public enum AlarmType
     {
         SourceInputNumber = 1,
+        Input = SourceInputNumber,
+        InputCondition = SourceInputNumber,
         SourceDetection = 2,
+        SourceDetect = SourceDetection,
+        Detection = SourceDetection,
+        Motion = SourceDetection,
+        Video = SourceDetection
     }
 }

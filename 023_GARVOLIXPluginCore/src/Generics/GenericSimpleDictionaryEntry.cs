@@ -4,9 +4,9 @@ namespace GARVOLIX.PluginCore.Generics
     /// Key and value read out of a holder; a class, so a lookup that finds nothing gives null
     /// rather than an empty pair.
     /// </summary>
-    public class GenericSimpleKeyValuePair<KEY, VALUE>
+    public class GenericSimpleDictionaryEntry<KEY, VALUE>
     {
-        public GenericSimpleKeyValuePair(KEY key, VALUE value)
+        public GenericSimpleDictionaryEntry(KEY key, VALUE value)
         {
             Key = key;
             Value = value;

@@ -1,0 +1,11 @@
+using GARVOLIX.PluginCore.Base.VendorPartImp;
+using GARVOLIX.Plugin2.HikVision.SessionAutorization;
+namespace GARVOLIX.Plugin2.HikVision.VendorPartImp
+{
+    /// <summary>
+    /// HikVision vendor part bound in IoCPlugin and resolved by HikVisionVendorImp.
+    /// </summary>
+    interface IHikVisionVendorSettingsImp : IBaseVendorSettingsImp<HikSessionId>
+    {
+    }
+}

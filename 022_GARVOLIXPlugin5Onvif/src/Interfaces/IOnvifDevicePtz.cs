@@ -1,0 +1,11 @@
+using GARVOLIX.PluginCore.Base.Ptz;
+
+namespace GARVOLIX.Plugin5.Onvif.Interfaces
+{
+    /// <summary>
+    /// PTZ control of ONVIF devices.
+    /// </summary>
+    public interface IOnvifDevicePtz : IBaseDevicePtz<string>
+    {
+    }
+}

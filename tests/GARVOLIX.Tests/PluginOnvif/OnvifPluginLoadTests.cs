@@ -1,0 +1,33 @@
+using System;
+using GARVOLIX.PluginCore;
+using Xunit;
+
+namespace GARVOLIX.Tests.PluginOnvif
+{
+    public class OnvifPluginLoadTests
+    {
+        /// <summary>
+        /// The server loads a plug-in by assembly and type name in a domain of its own; building
+        /// the manager registers the ONVIF parts and initializes the vendor with its alarm part.
+        /// </summary>
+        [Fact]
+        public void PluginManagerLoadsInItsOwnDomain()
+        {
+            var folder = AppDomain.CurrentDomain.BaseDirectory;
+            var domain = AppDomain.CreateDomain("OnvifDomain", null, new AppDomainSetup { ApplicationBase = folder });
+            try
+            {
+                var assemblyManager = (AssemblyManager)domain.CreateInstanceAndUnwrap(
+                    typeof(AssemblyManager).Assembly.FullName, typeof(AssemblyManager).FullName);
+
+                var pluginManager = assemblyManager.GetPluginManager<IPluginManager>("GARVOLIX.Plugin5.PluginManager", folder, "GARVOLIX.Plugin5.Onvif");
+
+                Assert.NotNull(pluginManager);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+    }
+}
