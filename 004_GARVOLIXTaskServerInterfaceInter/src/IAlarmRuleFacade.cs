@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using GARVOLIX.MarshalObjects;
-using GARVOLIX.MarshalObjects.Enumerations;
 using GARVOLIX.MarshalObjects.Marshal.Alarm;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules;
 using GARVOLIX.MarshalObjects.Marshal.Device;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using GARVOLIX.MarshalObjects;
-using GARVOLIX.MarshalObjects.Enumerations;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 
 namespace GARVOLIX.TaskServer.Interface.Interfaces

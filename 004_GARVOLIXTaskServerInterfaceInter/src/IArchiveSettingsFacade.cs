@@ -1,7 +1,6 @@
 using System;
 using System.ServiceModel;
 using GARVOLIX.MarshalObjects;
-using GARVOLIX.MarshalObjects.Enumerations;
 using GARVOLIX.MarshalObjects.Marshal.ArchiveSystemSettings;
 
 namespace GARVOLIX.TaskServer.Interface.Interfaces

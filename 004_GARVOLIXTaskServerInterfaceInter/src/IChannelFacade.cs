@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using GARVOLIX.MarshalObjects;
-using GARVOLIX.MarshalObjects.Archive.SnapShot;
 using GARVOLIX.MarshalObjects.Helpers;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.MarshalObjects.Marshal.Device;

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace GARVOLIX.MarshalObjects.Marshal
 {
@@ -7,8 +8,18 @@ namespace GARVOLIX.MarshalObjects.Marshal
     /// under. The known vendors are the static instances; an id read from the database or sent by
     /// a plugin turns into one of them through the explicit cast from int. Two vendors are equal
     /// when their ids are, so copies that came over the wire compare equal to the instances here.
+    /// Each vendor class must be listed here as a KnownType to be accepted where this base type is
+    /// declared.
     /// </summary>
     [Serializable]
+    [KnownType(typeof(MarshalVendorUnknown))]
+    [KnownType(typeof(MarshalVendorDahua))]
+    [KnownType(typeof(MarshalVendorHikVision))]
+    [KnownType(typeof(MarshalVendorSunell))]
+    [KnownType(typeof(MarshalVendorXm))]
+    [KnownType(typeof(MarshalVendorOnvif))]
+    [KnownType(typeof(MarshalVendorRtsp))]
+    [KnownType(typeof(MarshalVendorUndefined))]
     public abstract class MarshalVendor
     {
         #region Constants

@@ -24,6 +24,7 @@ namespace GARVOLIX.MarshalObjects.Tasks
         BpResultData _result;
         BpProgressData _progress;
         List<BizTask> _childTasks = new List<BizTask>();
+        ContextData _contextData;
 
         /// <summary>
         /// Уникальный идентификатор экземпляра задачи.
@@ -58,9 +59,22 @@ namespace GARVOLIX.MarshalObjects.Tasks
         public DateTime FinishTime { get; set; }
 
         /// <summary>
-        /// Контекст (машина, пользователь, культура) того, кто создал задачу.
+        /// Контекст (машина, пользователь, культура) того, кто запускает задачу; пока не задан,
+        /// берется у диспатчера при первом обращении (обычно при запуске или отправке на сервер).
         /// </summary>
-        public ContextData ContextData { get; set; }
+        public ContextData ContextData
+        {
+            get
+            {
+                if (_contextData == null && TaskDispatcher.Instance != null)
+                {
+                    _contextData = TaskDispatcher.Instance.GetContextData();
+                }
+
+                return _contextData;
+            }
+            set { _contextData = value; }
+        }
 
         /// <summary>
         /// Узел, на котором задача выполняется; выставляется диспетчером.
@@ -81,11 +95,6 @@ namespace GARVOLIX.MarshalObjects.Tasks
         public bool IsRoot
         {
             get { return ParentTask == null; }
-        }
-
-        public bool IsCompleted
-        {
-            get { return Status == BpStatus.Completed; }
         }
 
         /// <summary>
@@ -127,7 +136,6 @@ namespace GARVOLIX.MarshalObjects.Tasks
             Status = BpStatus.Created;
             Stage = BpStage.Created;
             CreateDate = DateTime.Now;
-            ContextData = TaskDispatcher.Instance != null ? TaskDispatcher.Instance.GetContextData() : null;
         }
 
         /// <summary>
@@ -143,12 +151,30 @@ namespace GARVOLIX.MarshalObjects.Tasks
             ContextData = origin.ContextData;
             RequestData = origin.RequestData;
 
+            CopyState(origin, cloneContext);
+        }
+
+        /// <summary>
+        /// Состояние копии по контексту: для Prototype - новый Id и начальное состояние, иначе -
+        /// состояние оригинала, копия прогресса и копии дочерних задач.
+        /// </summary>
+        void CopyState(BizTask origin, BpCloneContext cloneContext)
+        {
+            ParentTask = null;
+            _childTasks = new List<BizTask>();
+
             if (cloneContext == BpCloneContext.Prototype)
             {
                 Id = Guid.NewGuid();
                 Status = BpStatus.Created;
                 Stage = BpStage.Created;
+                CompleteExecution = false;
                 CreateDate = DateTime.Now;
+                StartTime = default(DateTime);
+                FinishTime = default(DateTime);
+                Node = null;
+                _result = null;
+                _progress = null;
                 return;
             }
 
@@ -175,9 +201,16 @@ namespace GARVOLIX.MarshalObjects.Tasks
         }
 
         /// <summary>
-        /// Фабричный метод копирования; каждый конкретный тип задачи возвращает копию своего типа.
+        /// Копия задачи. Задачи со своими полями переопределяют метод через копирующий
+        /// конструктор; без переопределения поля копируются как есть (поверхностно), а состояние -
+        /// по контексту, как в копирующем конструкторе.
         /// </summary>
-        public abstract BizTask Clone(BpCloneContext cloneContext);
+        public virtual BizTask Clone(BpCloneContext cloneContext)
+        {
+            var copy = (BizTask)MemberwiseClone();
+            copy.CopyState(this, cloneContext);
+            return copy;
+        }
 
         public virtual BpResultData GetResultInstance()
         {

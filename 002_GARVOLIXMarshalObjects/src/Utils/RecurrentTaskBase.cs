@@ -21,7 +21,7 @@ namespace GARVOLIX.MarshalObjects.Utils
         private DateTime _lastIterationTime = DateTime.MinValue;
         private DateTime _previousIterationTime = DateTime.MinValue;
 
-        public RecurrentTask(TimeSpan interval, Action body, string name, bool waitBeforeFirstCall)
+        public RecurrentTask(TimeSpan interval, Action body, string name, bool waitBeforeFirstCall = false)
             : this(interval, name, waitBeforeFirstCall)
         {
             _body = body;
@@ -30,7 +30,7 @@ namespace GARVOLIX.MarshalObjects.Utils
         /// <summary>
         /// interval is in milliseconds.
         /// </summary>
-        public RecurrentTask(int interval, Action body, string name, bool waitBeforeFirstCall)
+        public RecurrentTask(int interval, Action body, string name, bool waitBeforeFirstCall = false)
             : this(TimeSpan.FromMilliseconds(interval), body, name, waitBeforeFirstCall)
         {
         }

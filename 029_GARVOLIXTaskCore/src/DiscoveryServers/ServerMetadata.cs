@@ -2,7 +2,6 @@ using System;
 using System.ServiceModel;
 using GARVOLIX.MarshalObjects;
 using GARVOLIX.MarshalObjects.Configuration;
-using GARVOLIX.MarshalObjects.DataEncryptors;
 using GARVOLIX.Task.Core.NodeBase.Base;
 using GARVOLIX.Utils;
 using GARVOLIX.Utils.Logger;

@@ -5,7 +5,6 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Dispatcher;
 using System.Threading;
 using GARVOLIX.MarshalObjects;
-using GARVOLIX.Utils.Wcf;
 using GARVOLIX.Task.Core.Wcf.Holders;
 using GARVOLIX.Task.Core.NodeBase.Base;
 using System.Runtime.Remoting.Messaging;
@@ -33,18 +32,20 @@ namespace GARVOLIX.Task.Core.Wcf
                 (CallContextData)CallContext.GetData("CallContextData"), Thread.CurrentThread.CurrentUICulture);
             try
             {
-                var contextData = message.Headers.GetHeader<byte[]>("Context", "http://www.selvetra.ru", "ClientContextData");
+                // Mono's System.ServiceModel drops the header actor in transit, so the header is also taken without one;
+                // its OperationContext throws on ServiceSecurityContext, so the context is stored before that is read
+                var contextData = message.Headers.GetHeader<byte[]>(CustomRequestBase.hName, CustomRequestBase.hNameSpace, "ClientContextData", string.Empty);
                 var contextData2 = new ContextData();
                 contextData2.DeserializeInternal(contextData);
                 var ccd = new CallContextData(contextData2);
+                CallContext.SetData("CallContextData", ccd);
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo(ccd.MessageCulture);
                 // сохраняем мандатные данные для вызовов изнутри сервера
                 if (OperationContext.Current.ServiceSecurityContext != null &&
                     !OperationContext.Current.ServiceSecurityContext.IsAnonymous)
                 {
                     contextData2.UserLogin = ServiceSecurityContext.Current.PrimaryIdentity.Name;
                 }
-                CallContext.SetData("CallContextData", ccd);
-                Thread.CurrentThread.CurrentUICulture = new CultureInfo(ccd.MessageCulture);
             }
             catch
             {

@@ -66,17 +66,26 @@ namespace GARVOLIX.Tests.MarshalObjects
             table.Rows[0]["Name"] = "uno";
             table.Rows.Add(3, "three");
 
+            var set = new DataSet("S");
+            set.Tables.Add(table.Copy());
+
             var ms = new MemoryStream();
             using (var bw = new CustomBinaryWriter(ms))
             {
                 bw.Write(table);
+                bw.WriteObject(set);
             }
 
             DataTable read;
+            DataSet readSet;
             using (var br = new CustomBinaryReader(new MemoryStream(ms.ToArray())))
             {
                 read = br.ReadDataTable();
+                readSet = br.ReadObject<DataSet>();
             }
+
+            Assert.Equal("S", readSet.DataSetName);
+            Assert.Equal("uno", readSet.Tables["T"].Rows[0]["Name"]);
 
             Assert.Equal("T", read.TableName);
             Assert.Equal(3, read.Rows.Count);

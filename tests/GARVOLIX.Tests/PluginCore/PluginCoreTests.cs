@@ -26,7 +26,6 @@ using GARVOLIX.PluginCore.Results.DeviceRecords;
 using GARVOLIX.PluginCore.Results.Ptz;
 using GARVOLIX.PluginCore.Results.Settings;
 using Xunit;
-using Task = System.Threading.Tasks.Task;
 using ClientPtzDirection = GARVOLIX.MarshalObjects.Marshal.Ptz.PtzDirection;
 using PtzDirection = GARVOLIX.PluginCore.Info.Ptz.Enums.PtzDirection;
 
@@ -205,7 +204,7 @@ namespace GARVOLIX.Tests.PluginCore
         }
 
         [Fact]
-        public async Task DeviceInformationNotCachedIsReadOnASessionThatIsFreedAfterwards()
+        public async System.Threading.Tasks.Task DeviceInformationNotCachedIsReadOnASessionThatIsFreedAfterwards()
         {
             TestIoC.Ensure();
             var autorization = IoCPluginCore.Instance.Get<TestAutorization>();
@@ -218,14 +217,14 @@ namespace GARVOLIX.Tests.PluginCore
             // The session is handed back without waiting; once it is, cleanup logs out.
             for (var i = 0; i < 100 && !CountingSession.Logouts.ContainsKey(device.Guid); i++)
             {
-                await Task.Delay(20);
+                await System.Threading.Tasks.Task.Delay(20);
                 autorization.ClearResources(TimeSpan.Zero);
             }
             Assert.Equal(1, CountingSession.Logouts[device.Guid]);
         }
 
         [Fact]
-        public async Task PtzMovesUseTheSpeedSetForTheirChannelAndNeedAnOpenSession()
+        public async System.Threading.Tasks.Task PtzMovesUseTheSpeedSetForTheirChannelAndNeedAnOpenSession()
         {
             var ptz = new RecordingPtz();
             var device = NewDevice();
@@ -257,7 +256,7 @@ namespace GARVOLIX.Tests.PluginCore
         }
 
         [Fact]
-        public async Task RecordSearchReportsFailuresWithAnEmptyFileList()
+        public async System.Threading.Tasks.Task RecordSearchReportsFailuresWithAnEmptyFileList()
         {
             var device = NewDevice();
             var find = new FindRecordInfo(device, 0, DateTime.Today, DateTime.Today.AddHours(1));

@@ -12,13 +12,13 @@ namespace GARVOLIX.MarshalObjects.Marshal.Configs
 
         public string TcpIp { get; set; }
 
-        public int TcpPort { get; set; }
+        public ushort TcpPort { get; set; }
 
         public bool TcpIsEnabled { get; set; }
 
         public string HttpIp { get; set; }
 
-        public int HttpPort { get; set; }
+        public ushort HttpPort { get; set; }
 
         public bool HttpIsEnabled { get; set; }
     }

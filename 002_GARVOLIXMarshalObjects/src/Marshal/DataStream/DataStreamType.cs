@@ -21,5 +21,10 @@ namespace GARVOLIX.MarshalObjects.Marshal.DataStream
         /// Проигрывание видео в реальном времени
         /// </summary>
         DeviceRecordStreaming = 2,
+
+        /// <summary>
+        /// Снимок (кадр) канала; файл снимка удаляется, когда поток отдан
+        /// </summary>
+        Snapshot = 3,
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.ObjectModel;
 
 namespace GARVOLIX.MarshalObjects.Marshal.Schedule
 {
@@ -9,7 +9,7 @@ namespace GARVOLIX.MarshalObjects.Marshal.Schedule
     [Serializable]
     public class MarshalDailySchedule : MarshalObject
     {
-        private List<MarshalScheduleInterval> _intervals = new List<MarshalScheduleInterval>();
+        private ObservableCollection<MarshalScheduleInterval> _intervals = new ObservableCollection<MarshalScheduleInterval>();
 
         public Guid ScheduleGuid { get; set; }
 
@@ -20,7 +20,7 @@ namespace GARVOLIX.MarshalObjects.Marshal.Schedule
         /// </summary>
         public int DayType { get; set; }
 
-        public List<MarshalScheduleInterval> Intervals
+        public ObservableCollection<MarshalScheduleInterval> Intervals
         {
             get { return _intervals; }
             set { _intervals = value; }

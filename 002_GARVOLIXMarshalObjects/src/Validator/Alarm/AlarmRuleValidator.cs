@@ -2,7 +2,6 @@ using System;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Enums;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Sources;
-using GARVOLIX.MarshalObjects.Marshal.Devices;
 
 namespace GARVOLIX.MarshalObjects.Validator.Alarm
 {

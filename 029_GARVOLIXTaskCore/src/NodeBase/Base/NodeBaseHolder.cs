@@ -6,7 +6,6 @@ using GARVOLIX.MarshalObjects.Configuration;
 using GARVOLIX.MarshalObjects.Marshal.Configs;
 using GARVOLIX.MarshalObjects.MethodCallService;
 using GARVOLIX.MarshalObjects.Utils;
-using GARVOLIX.Utils.Collections;
 using GARVOLIX.Utils.Logger;
 
 namespace GARVOLIX.Task.Core.NodeBase.Base {
@@ -85,6 +84,13 @@ namespace GARVOLIX.Task.Core.NodeBase.Base {
 					_activeSatellites.Add(s, _collection[s]);
 				}
 			}
+		}
+
+		/// <summary>
+		/// Убрать узел из списка. Активность не трогает: вызывающий сначала делает SetInactive.
+		/// </summary>
+		public new void Remove(string name) {
+			base.Remove(name);
 		}
 
 		public int GetCount() {

@@ -55,7 +55,7 @@ namespace GARVOLIX.Task.Core.NodeBase.Base {
 		protected ClientEndpointElement CreateClientEndpointElement(string address, string ip, ushort port) {
 			var config = new ClientEndpointElement {
 				Ip = ip,
-				Protocol = address.GetProtocolFromAddress(),
+				Protocol = WCFAutomationHelper.GetProtocolFromAddress(address),
 				Port = port,
 			};
 			return config;
@@ -74,7 +74,7 @@ namespace GARVOLIX.Task.Core.NodeBase.Base {
 
 		private ChannelFactory<T> GetChannelFactory<T>(string wcfEndpointName, TransferMode transferMode) {
 			var epa = WCFAutomationHelper.GetEndpointAddress(wcfEndpointName, Config);
-			var factory = new ChannelFactory<T>(Config.GetBinding(transferMode), epa);
+			var factory = new ChannelFactory<T>(WCFAutomationHelper.GetBinding(Config, transferMode), epa);
 			ChangeBehaviors(factory);
 			return factory;
 		}
@@ -85,7 +85,7 @@ namespace GARVOLIX.Task.Core.NodeBase.Base {
 
 		private ChannelFactory<T> GetChannelFactory<T>(string wcfEndpointName, InstanceContext typeCallback, TransferMode transferMode = TransferMode.Buffered) {
 			var epa = WCFAutomationHelper.GetEndpointAddress(wcfEndpointName, Config);
-			var factory = new DuplexChannelFactory<T>(typeCallback, Config.GetDuplexBinding(transferMode), epa);
+			var factory = new DuplexChannelFactory<T>(typeCallback, WCFAutomationHelper.GetDuplexBinding(Config, transferMode), epa);
 			ChangeBehaviors(factory);
 			return factory;
 		}

@@ -5,11 +5,7 @@ using System.Threading;
 using System.Xml.Linq;
 using GARVOLIX.MarshalObjects.Utils;
 using GARVOLIX.Task.Core.NodeBase.DiscoveryBase.EventArgs;
-using GARVOLIX.TaskServer.Interface.Interfaces.Queue;
-using GARVOLIX.TaskServer.Interface.Interfaces.Task;
 using System.Linq;
-using GARVOLIX.TaskServer.Interface.Interfaces.Managers;
-using GARVOLIX.TaskServer.Interface.Interfaces.Statistic;
 using GARVOLIX.TaskServer.Interface.Interfaces.Network;
 using GARVOLIX.Utils.Logger;
 

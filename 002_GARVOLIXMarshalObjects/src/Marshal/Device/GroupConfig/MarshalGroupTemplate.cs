@@ -10,7 +10,7 @@ namespace GARVOLIX.MarshalObjects.Marshal.Device.GroupConfig
     [Serializable]
     public class MarshalGroupTemplate : MarshalObject
     {
-        private List<MarshalSettingValue> _values = new List<MarshalSettingValue>();
+        private ICollection<MarshalSettingValue> _values = new List<MarshalSettingValue>();
 
         public String Title { get; set; }
 
@@ -19,7 +19,7 @@ namespace GARVOLIX.MarshalObjects.Marshal.Device.GroupConfig
         /// <summary>
         /// Starts empty, so values can be added one by one.
         /// </summary>
-        public List<MarshalSettingValue> Values
+        public ICollection<MarshalSettingValue> Values
         {
             get { return _values; }
             set { _values = value; }

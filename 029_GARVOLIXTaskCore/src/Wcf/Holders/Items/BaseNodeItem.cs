@@ -2,10 +2,7 @@ using System;
 using System.ServiceModel;
 using GARVOLIX.MarshalObjects.Configuration;
 using GARVOLIX.MarshalObjects.CustomSerialization;
-using GARVOLIX.MarshalObjects.DataEncryptors;
 using GARVOLIX.MarshalObjects.WCF;
-using GARVOLIX.Task.Core.Wcf.Configuration;
-using GARVOLIX.Utils.Wcf;
 using ServiceHost = System.ServiceModel.ServiceHost;
 
 namespace GARVOLIX.Task.Core.Wcf.Holders.Items

@@ -1,6 +1,7 @@
 using System;
+using GARVOLIX.MarshalObjects.Marshal.Configs;
 
-namespace GARVOLIX.MarshalObjects.Marshal.Configs
+namespace GARVOLIX.MarshalObjects.Marshal
 {
     /// <summary>
     /// A data object that belongs to one server of the system.
