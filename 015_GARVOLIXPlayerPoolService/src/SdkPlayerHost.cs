@@ -78,7 +78,7 @@ namespace GARVOLIX.PlayerPoolService
 
             // A fresh Guid gives every player started in this process its own pipe address.
             var address = string.Format("net.pipe://localhost/{0}", Guid.NewGuid());
-            ServiceHost host = new ServiceHost(typeof(HwndPlayer));
+            ServiceHost host = new ServiceHost(typeof(SdkHwndPlayer));
             
             // The message size limit is 10 MiB (10 × 1024 × 1024). The unlimited receive timeout
             // keeps an idle player channel from being closed.

@@ -68,7 +68,7 @@ namespace GARVOLIX.PlayerService
 		{
 			// Only the streaming-link vendor uses rtspPath, timeout and the render options. Every
 			// other vendor ignores them and passes just openMode and hwnd.
-			if (vendorType == Marshal.MarshalVendor.Rtsp.Id)
+			if (vendorType == MarshalObjects.Marshal.MarshalVendor.Rtsp.Id)
 			{
 				Open(
 					rtspPath: rtspPath,

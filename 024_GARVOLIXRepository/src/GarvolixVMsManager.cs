@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Data.Entity.Validation;
 using System.Linq;
 using GARVOLIX.Data;
-using GARVOLIX.Utils.Helper;
 using GARVOLIX.TaskServer.Core.Trx;
 using System.Transactions;
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 
 using FirebirdSql.Data.FirebirdClient;
@@ -178,7 +179,7 @@ namespace GARVOLIX.InstallScripts.DbCreator
         {
             var fd = new FbScript(script);
             fd.Parse();
-            return fd.Results;
+            return fd.Results.Select(statement => statement.Text).ToList();
         }
     }
 }

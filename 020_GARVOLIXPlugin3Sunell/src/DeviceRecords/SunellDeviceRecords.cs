@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading;
 using GARVOLIX.PluginCore.Base.DeviceRecords;
+using GARVOLIX.PluginCore.Exceptions;
 using GARVOLIX.PluginCore.Info.DeviceRecords;
 using GARVOLIX.PluginCore.Results.DeviceRecords;
 
@@ -13,6 +14,14 @@ namespace GARVOLIX.Plugin3.Sunell.DeviceRecords {
     /// </summary>
     protected override List<DeviceRecordFile> FindDeviceRecordsInternal(int sessionId, FindRecordInfo findRecordInfo, CancellationToken token) {
       return new List<DeviceRecordFile>();
+    }
+
+    /// <summary>
+    /// Export downloads no raw data from a Sunell device, so there is nothing to repack: the
+    /// request is refused and the base class reports it as a failed result.
+    /// </summary>
+    protected override RecordExporterInternalResult DeviceRecordRePackInternal(DeviceRecordExporterInfo exporterInfo, CancellationToken token) {
+      throw new BusinessLogicException(PluginResource.SunellDeviceSettings_DeviceDoesNotSupportFeature);
     }
 
     #endregion

@@ -71,12 +71,12 @@ namespace GARVOLIX.Plugin3.Sunell.Search {
     public int SearchDevicesCb(int cmsHandle, NetVideoDeviceInfo netVideoDeviceInfo, nint dwUser) {
       var serchDeviceResult = new DeviceSearchResult(
         VendorId,
-        ip: netVideoDeviceInfo.LocalIp,
-        port: (int)netVideoDeviceInfo.ControlPort,
-        typeReceiver: $"{netVideoDeviceInfo.DeviceType}",
-        serialNumber: netVideoDeviceInfo.DeviceId,
-        tag: string.Empty,
-        onvifInfo: null);
+        netVideoDeviceInfo.LocalIp,
+        (int)netVideoDeviceInfo.ControlPort,
+        $"{netVideoDeviceInfo.DeviceType}",
+        netVideoDeviceInfo.DeviceId,
+        string.Empty,
+        null);
 
       RaiseOnFindDevice(serchDeviceResult);
       return 0;

@@ -6,6 +6,7 @@ using GARVOLIX.PluginCore.Base.SessionAutorization.Results;
 using GARVOLIX.PluginCore.Info;
 using GARVOLIX.PluginCore.Results;
 using GARVOLIX.SdkWrapper.Sunell;
+using DeviceInfo = GARVOLIX.PluginCore.Info.DeviceInfo;
 
 namespace GARVOLIX.Plugin3.Sunell.SessionAutorization {
   internal sealed class SunellSessionAutorization : BaseSessionAutorization<int>, ISunellSessionAutorization {

@@ -22,6 +22,8 @@ using System;
 using System.IO;
 using System.Net;
 using System.Threading;
+using DeviceInfo = GARVOLIX.PluginCore.Info.DeviceInfo;
+using StreamTypes = GARVOLIX.PluginCore.Enums.StreamTypes;
 
 namespace GARVOLIX.Plugin3.Sunell.Settings {
     internal sealed partial class SunellDeviceSettings
@@ -227,8 +229,7 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
             var stopWatch = new Stopwatch();
             stopWatch.Start();
             try {
-                var allAvStreamParam = GetUserSettings(session.SessionId, settingsInfo.DeviceInfo.Guid, false);
-                var settingsInformationResult = GetSettingsInitializationResult(allAvStreamParam);
+                var settingsInformationResult = GetUserSettings(session.SessionId, settingsInfo.DeviceInfo.Guid, false);
 
                 var taskExecuteResult = new TaskExecuteResult(stopWatch.Elapsed);
                 return new SettingsInformationResult(settingsInfo, settingsInformationResult, taskExecuteResult);
@@ -578,11 +579,33 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
             return ntpInfo;
         }
 
+        /// <summary>
+        /// The Sunell SDK offers no user management calls, so reading the account list is refused
+        /// the same way as maintenance; the caller's catch turns this into a failed result.
+        /// </summary>
+        private SettingsInitializationResult GetUserSettings(int sessionId, Guid deviceGuid, bool useCache) {
+            throw new BusinessLogicException(PluginResource.SunellDeviceSettings_DeviceDoesNotSupportFeature);
+        }
+
+        /// <summary>
+        /// Creating a device user is refused for the same reason as GetUserSettings.
+        /// </summary>
+        private void CreateUser(int sessionId, Guid deviceGuid, IDictionary<string, string> settings) {
+            throw new BusinessLogicException(PluginResource.SunellDeviceSettings_DeviceDoesNotSupportFeature);
+        }
+
+        /// <summary>
+        /// Changing a device user's password is refused for the same reason as GetUserSettings.
+        /// </summary>
+        private void UpdateUserPassword(int sessionId, IDictionary<string, string> settings) {
+            throw new BusinessLogicException(PluginResource.SunellDeviceSettings_DeviceDoesNotSupportFeature);
+        }
+
         private GARVOLIX.PluginCore.Enums.DeviceTypes ConvertToDeviceType(DeviceSummaryParam addionalInfo) {
             switch (addionalInfo.nDeviceType) {
-                case GARVOLIX.SdkWrapper.Sunell.DeviceTypes.Encoder:
+                case GARVOLIX.SdkWrapper.Sunell.DeviceTypes.DVS:
                     return GARVOLIX.PluginCore.Enums.DeviceTypes.TransmissionEquipment;
-                case GARVOLIX.SdkWrapper.Sunell.DeviceTypes.PTZ:
+                case GARVOLIX.SdkWrapper.Sunell.DeviceTypes.IpDome:
                     return GARVOLIX.PluginCore.Enums.DeviceTypes.PTZCamera;
                 case GARVOLIX.SdkWrapper.Sunell.DeviceTypes.IPC:
                     return GARVOLIX.PluginCore.Enums.DeviceTypes.Camera;
@@ -783,6 +806,15 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
         }
 
         private SunellEncoderType ConverVideoCodec(string sunellEncoderType) {
+            // Checked first: VideoEncodeModes also parses "H264HIGH", which would lose the profile.
+            if (sunellEncoderType == "H264BASE") {
+                return SunellEncoderType.H264base;
+            }
+
+            if (sunellEncoderType == "H264HIGH") {
+                return SunellEncoderType.H264high;
+            }
+
             VideoEncodeModes videoEncodeModes;
             if (Enum.TryParse(sunellEncoderType, out videoEncodeModes)) {
                 switch (videoEncodeModes) {
@@ -796,14 +828,6 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
                     default:
                             return SunellEncoderType.H264released;
                 }
-            }
-
-            if (sunellEncoderType== "H264BASE") {
-                return SunellEncoderType.H264base;
-            }
-
-            if (sunellEncoderType == "H264HIGH") {
-                return SunellEncoderType.H264high;
             }
 
             return SunellEncoderType.H264released;
@@ -864,12 +888,6 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
 
         private AudioEncodeModes ConvertAudioCodec(SunellEncoderType sunellEncoderType) {
             switch (sunellEncoderType) {
-                case SunellEncoderType.MPEG:
-                    return AudioEncodeModes.MPEG;
-
-                case SunellEncoderType.ADPCM:
-                    return AudioEncodeModes.ADPCM;
-
                 case SunellEncoderType.G711a:
                     return AudioEncodeModes.G711a;
 
@@ -888,12 +906,6 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
             AudioEncodeModes audioEncodeModes;
             if (Enum.TryParse(sunellEncoderType, out audioEncodeModes)) {
                 switch (audioEncodeModes) {
-                    case AudioEncodeModes.MPEG:
-                        return SunellEncoderType.MPEG;
-
-                    case AudioEncodeModes.ADPCM:
-                        return SunellEncoderType.ADPCM;
-
                     case AudioEncodeModes.G711a:
                         return SunellEncoderType.G711a;
 
@@ -904,11 +916,12 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
                         return SunellEncoderType.G722;
 
                     default:
-                        return SunellEncoderType.MPEG;
+                        return SunellEncoderType.G711a;
                 }
             }
 
-            return SunellEncoderType.MPEG;
+            // The SDK has no MPEG or ADPCM audio codec, so G711a is the fallback.
+            return SunellEncoderType.G711a;
         }
     }
 }

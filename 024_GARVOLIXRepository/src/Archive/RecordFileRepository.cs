@@ -559,7 +559,7 @@ namespace GARVOLIX.Repository.Archive
                     mEntity.SizeOnServer = fi.Length;
                 }
             }
-            catch (Exception)
+            catch (System.Exception)
             {
                 // ничего не делаем
             }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GARVOLIX.Data;
 using GARVOLIX.MarshalObjects.Marshal.Configs;
-using GARVOLIX.MarshalObjects.Marshal.Users;
 using GARVOLIX.Repository.Interfaces.Configs;
 
 namespace GARVOLIX.Repository.Configs

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.Caching;
 using GARVOLIX.Data;
 using GARVOLIX.MarshalObjects.Marshal;
-using GARVOLIX.Utils.Log;
 #endregion using directives
 
 
@@ -239,9 +238,9 @@ namespace GARVOLIX.Repository.DataCaching
         }
         private bool IsEnableCache()
         {
-            // Caching is active only in server cache mode; otherwise Put, Remove and Clear do
-            // nothing.
-            return Configuration.CacheMode == CacheMode.Server;
+            // Caching is active only in the default cache mode (the repository cache on, the EF
+            // cache off); otherwise Put, Remove and Clear do nothing.
+            return Configuration.CacheMode == CacheMode.Default;
         }
     }
 }

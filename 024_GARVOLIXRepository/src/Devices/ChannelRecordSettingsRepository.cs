@@ -18,7 +18,7 @@ namespace GARVOLIX.Repository.Devices
             // The key embeds the channel Guid, so each channel gets its own cache entry.
             string key = "ChannelRecordSettingsRepository_GetByChannelGuid_" + channelGuid;
             MarshalChannelRecordSettings cached;
-            if (_repositoryCache.Get(key, out cached, syncWithDb: false))
+            if (_repositoryCache.Get(key, out cached, false))
             {
                 return cached;
             }

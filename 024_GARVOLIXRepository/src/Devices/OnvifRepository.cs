@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using GARVOLIX.Data;
 using GARVOLIX.MarshalObjects.Marshal.Device;
-using GARVOLIX.Repository.Common;
 using GARVOLIX.Repository.Interfaces.Devices;
 
 namespace GARVOLIX.Repository.Devices

@@ -59,7 +59,7 @@ namespace GARVOLIX.Repository.LogTasks
                     _repositoryCache.Remove(GetCacheKeyForAll());
                     _repositoryCache.RemoveByContainsKey(KeyGetTrackedTasksFromDb);
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     // Failures are logged and swallowed, so callers cannot tell a failed save from
                     // a successful one.
@@ -117,7 +117,7 @@ namespace GARVOLIX.Repository.LogTasks
                     _repositoryCache.Remove(GetCacheKeyForAll());
                     _repositoryCache.RemoveByContainsKey(KeyGetTrackedTasksFromDb);
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     // Delete failures are logged with the save message and are not rethrown.
                     Logger.Error(TaskServer.Core.Resource.ExecutedTaskRepository_UnsuccessfulAttemptSave, ex.Message);

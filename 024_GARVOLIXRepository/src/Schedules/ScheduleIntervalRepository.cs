@@ -4,7 +4,6 @@ using System.Linq;
 using GARVOLIX.MarshalObjects.Marshal.Schedule;
 using GARVOLIX.Data;
 using GARVOLIX.Repository.Interfaces.Schedules;
-using GARVOLIX.TaskServer.Core.Domain.ControlSchedule;
 
 namespace GARVOLIX.Repository.Schedules
 {

@@ -3,7 +3,6 @@
 using System;
 using System.Linq;
 using GARVOLIX.Data;
-using GARVOLIX.Data.Extensions;
 using GARVOLIX.MarshalObjects.Marshal.Security;
 using GARVOLIX.Repository.Interfaces.Security;
 using GARVOLIX.TaskServer.Core;

@@ -127,8 +127,8 @@ namespace GARVOLIX.Repository.Surveillance
             // .ID is read directly from FirstOrDefault, so an unknown channel or grid GUID throws
             // NullReferenceException instead of saving an invalid foreign key.
             dbEntity.CHANNEL_ID = LinqHelper.FirstOrDefault(context.CHANNEL, channel => channel, mEntity.ChannelGuid, "GUID").ID;
-            // A cell with no stream type selected is saved with stream type ID 1.
-            dbEntity.STREAM_TYPE_ID = mEntity.SelectedStreamTypeId ?? 1;
+            // A cell with no stream type selected (0) is saved with stream type ID 1.
+            dbEntity.STREAM_TYPE_ID = mEntity.SelectedStreamTypeId != 0 ? mEntity.SelectedStreamTypeId : 1;
             // The flags are stored as short 0/1, and reading treats any value other than 1 as
             // false.
             dbEntity.IS_PLAY_SOUND = (short)(mEntity.IsSoundSwitchOn ? 1 : 0);

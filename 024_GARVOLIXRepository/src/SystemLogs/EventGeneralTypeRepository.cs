@@ -1,8 +1,6 @@
 using GARVOLIX.Data;
 using GARVOLIX.MarshalObjects.Marshal.SystemLogs;
-using GARVOLIX.MarshalObjects.Marshal.Timezone;
 using GARVOLIX.Repository.Interfaces.SystemLogs;
-using GARVOLIX.Repository.Interfaces.Timezone;
 using GARVOLIX.TaskServer.Core;
 using System;
 

@@ -152,7 +152,7 @@ namespace GARVOLIX.Repository.SystemMaintenance
             mEntity.Width = dbEntity.WIDTH_POSITION;
             // The stored type id is cast straight to the enum without a range check, so an unknown
             // id becomes an undefined enum value.
-            mEntity.WindowType = (Enums.WindowType)dbEntity.WINDOW_TYPE_ID;
+            mEntity.WindowType = (MarshalObjects.Marshal.SystemMaintenance.Enums.WindowType)dbEntity.WINDOW_TYPE_ID;
             mEntity.SurveillanceGridGuid = GetDbGuid<SURV_GRID>(dbEntity.SURV_GRID_ID, grid => grid.GUID);
             mEntity.WindowState = dbEntity.WINDOW_STATE;
             mEntity.MonitorNumber = dbEntity.MONITOR_NUMBER;

@@ -15,7 +15,7 @@ namespace GARVOLIX.Repository.Utils
       // The connection string is read on the calling thread, so the context is created and
       // disposed before the task starts.
       string connStr = GetConnStr();
-      Task.Factory.StartNew(() =>
+      System.Threading.Tasks.Task.Factory.StartNew(() =>
       {
         var dbValidation = new FbValidation(connStr)
         {

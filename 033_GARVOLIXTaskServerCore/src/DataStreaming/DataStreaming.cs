@@ -59,7 +59,7 @@ namespace GARVOLIX.TaskServer.Core.DataStreaming
                         // Deletion runs in the background with up to 50 attempts, so a file still
                         // briefly in use does not block completion of the request; failures are
                         // only logged.
-                        Task.Factory.StartNew(() => FileSystemHelper.DeleteFileOrDirectory(filePath, attemptNumber: 50, errorCallback: (error) => Logger.Error(error)));
+                        System.Threading.Tasks.Task.Factory.StartNew(() => FileSystemHelper.DeleteFileOrDirectory(filePath, attemptNumber: 50, errorCallback: (error) => Logger.Error(error)));
                     }
 
                 }

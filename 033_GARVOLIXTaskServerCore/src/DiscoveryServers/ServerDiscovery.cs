@@ -1,6 +1,5 @@
 using GARVOLIX.Task.Core.NodeBase.Base;
 using GARVOLIX.Task.Core.NodeBase.DiscoveryBase;
-using GARVOLIX.TaskServer.Core.MultiNodes.Server;
 
 namespace GARVOLIX.TaskServer.Core.DiscoveryServers
 {

@@ -1,8 +1,6 @@
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.Task.Core.NodeBase.DiscoveryBase;
-using GARVOLIX.Task.Core.NodeBase.DiscoveryBase.BasicSearch;
 using GARVOLIX.Task.Core.Wcf.Holders;
-using GARVOLIX.TaskServer.Core.MultiNodes.Server;
 
 namespace GARVOLIX.TaskServer.Core.DiscoveryServers
 {

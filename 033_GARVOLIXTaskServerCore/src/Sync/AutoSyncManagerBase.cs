@@ -50,7 +50,7 @@ namespace GARVOLIX.TaskServer.Core.Sync
 
             IsEnable = true;
             // SyncInternal runs every 10000 ms.
-            _syncTask = new RecurrentTask(INTERVAL, SyncInternal, "sync metadata database");
+            _syncTask = new RecurrentTask(INTERVAL, SyncInternal, "sync metadata database", false);
             _syncTask.Start();
             _isStarted = true;
         }

@@ -229,6 +229,14 @@ namespace GARVOLIX.TaskServer.Core.Tasks
 			return _taskHolder.GetExecutingCount();
 		}
 
+		/// <summary>
+		/// A node without a status store gives the task as it is executing here, or null.
+		/// </summary>
+		public override BizTask GetTaskStatus(Guid taskId)
+		{
+			return _taskHolder.GetTask(taskId);
+		}
+
 		public override ContextData GetContextData()
 		{
 			var cd = ContextDataHelper.GetCallContextData();
@@ -397,7 +405,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks
 
 		private void ExecuteInQueueStagesInternal(ServerTaskMetadata pm)
 		{
-			pm.Task.Status = BpStatus.Waiting;
+			pm.Task.Status = BpStatus.WaitInQueue;
 			// Saved as Waiting before it is queued, so a task that has not started yet still shows
 			// in the database.
 			SaveTaskInDatabase(pm.Task);
@@ -729,7 +737,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks
       get { return _nodeInformation; }
     }
 
-    private readonly BpRunningNode _nodeInformation = new BpRunningNode(BpRunningNode.Type.Main);
+    private readonly BpRunningNode _nodeInformation = new BpRunningNode(BpRunningNode.Type.MainServer);
 
     public MainServerTaskDispatcher(IServerNodeResolver taskResolver)
     {
@@ -822,7 +830,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks
 
 		private void ExecuteInQueueStagesInternal(ServerTaskMetadata pm)
 		{
-			pm.Task.Status = BpStatus.Waiting;
+			pm.Task.Status = BpStatus.WaitInQueue;
 			
 			// Unlike the base version, this saves nothing to the database and takes no lock.
 			_fixedQueueTaskPool.AddTask(new GARVOLIX.TaskServer.Core.Tasks.Queue.TaskInQueueMetadata(pm, token =>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.TaskServer.Core.Tasks.Messages;
+using TaskMsg = GARVOLIX.MarshalObjects.Tasks.TaskMsg;
 using GARVOLIX.TaskServer.Interface;
 
 namespace GARVOLIX.TaskServer.Core.Tasks

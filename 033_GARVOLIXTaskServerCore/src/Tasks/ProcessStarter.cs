@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using GARVOLIX.Utils.Localize;
 
 namespace GARVOLIX.TaskServer.Core.Tasks
 {

@@ -23,7 +23,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks
 
             if (IsCompleted)
             {
-                TrackMode = BpTrackMode.TrackNone;
+                TrackMode = BpTrackMode.None;
                 IsMonitored = false;
                 IsRequestable = false;
             }
@@ -48,18 +48,18 @@ namespace GARVOLIX.TaskServer.Core.Tasks
             Task = task;
             SerializedTask = TaskSerializer.GetByteArrayFromTask((Task));
             IsCompleted = true;
-            TrackMode = BpTrackMode.TrackNone;
+            TrackMode = BpTrackMode.None;
             IsMonitored = false;
             IsRequestable = false;
         }
 
         /// <summary>
-        /// True only when this task is Aborted and some descendant, at any depth, is also Aborted
-        /// and itself has an Aborted descendant. A leaf therefore always yields false.
+        /// True only when this task was aborted (its result is interrupted) and some descendant, at
+        /// any depth, was also aborted and itself has an aborted descendant. A leaf therefore always yields false.
         /// </summary>
         private static bool ShouldBeMonitored(BizTask task)
         {
-            var _result = (task.Status == BpStatus.Aborted);
+            var _result = (task.Result != null && task.Result.IsInterrupted);
 
             if(!_result)
                 return false;

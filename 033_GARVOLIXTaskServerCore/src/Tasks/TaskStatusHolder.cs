@@ -353,8 +353,8 @@ namespace GARVOLIX.TaskServer.Core.Tasks
             {
                 // Status is set before cloning, so the serialized copy that clients receive
                 // already says Complete.
-                completedTask.Status = BpStatus.Complete;
-                var committedTask = completedTask.Clone(BpCloneContext.Serialize);
+                completedTask.Status = BpStatus.Completed;
+                var committedTask = completedTask.Clone(BpCloneContext.Persistence);
 
                 var statusData = TaskStatusData.CreateForComplete(committedTask);
 
@@ -734,7 +734,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks
             {
                 var excNode = new BusinessLogicException(Resource.RunningTaskInterruptedByServerFailure);
                 queueClientTask.Result.SetFailed(excNode);
-                queueClientTask.Status = BpStatus.Complete;
+                queueClientTask.Status = BpStatus.Completed;
                 SaveTaskInDatabase(queueClientTask);
             }
         }   

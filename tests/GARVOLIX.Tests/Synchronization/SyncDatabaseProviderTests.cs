@@ -18,7 +18,7 @@ namespace GARVOLIX.Tests.Synchronization
     public class SyncDatabaseProviderTests : IDisposable
     {
         private static readonly Assembly Sqlite = Assembly.Load("Mono.Data.Sqlite, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
-        private readonly string _file = Path.GetTempFileName();
+        private readonly string _file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
         private static readonly Guid ThirdDevice = Guid.NewGuid();
         private readonly SqliteSyncProvider _provider;
 
@@ -29,6 +29,7 @@ namespace GARVOLIX.Tests.Synchronization
                     "create table CHANNEL (ID integer primary key, GUID char(38), DEVICE_ID integer)",
                     "insert into DEVICE values (1, 'd-1')", "insert into CHANNEL values (7, 'c-7', 1)",
                     "insert into DEVICE values (3, '" + ThirdDevice.ToString().ToUpper() + "')");
+            Scalar("select count(*) from sqlite_master"); // settles the new schema on disk before the session opens
             _provider.BeginSession(new SyncSessionContext(true));
         }
 

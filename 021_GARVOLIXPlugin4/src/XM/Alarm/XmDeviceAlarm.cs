@@ -131,10 +131,8 @@ namespace GARVOLIX.Plugin4.XM.Alarm
                     OnChannelAlarm(videoLost); //только для видео потерь
                     return true;
 
-                // Local, output and external alarm events are all reported as AlarmType.Input.
+                // Local (external input) alarm events are reported as AlarmType.Input.
                 case SdkEventCodeTypes.AlarmLocal:
-                case SdkEventCodeTypes.AlarmOut:
-                case SdkEventCodeTypes.AlarmExt:
                     var alarmInputKey = _alarmHolder.GetKey(loginId, AlarmType.Input);
                     if (alarmInputKey == null)
                     {

@@ -12,14 +12,12 @@ namespace GARVOLIX.Plugin4.XM.Converters
         {
             switch (netDeviceType)
             {
-                case SdkDeviceType.Scp3: return DeviceTypes.ChannelBox;  //3stream
-                case SdkDeviceType.ScpIpc: return DeviceTypes.IpChannel; //ipc
-                case SdkDeviceType.NvrIpc: return DeviceTypes.Nvr; //nvr
-                case SdkDeviceType.ScpHvr:
-                case SdkDeviceType.ScpMvr:
+                case SdkDeviceType.SDK_DEVICE_TYPE_NVS: return DeviceTypes.ChannelBox;  //3stream
+                case SdkDeviceType.SDK_DEVICE_TYPE_IPC: return DeviceTypes.IpChannel; //ipc
+                case SdkDeviceType.SDK_DEVICE_TYPE_HVR:
+                case SdkDeviceType.SDK_DEVICE_TYPE_MVR:
                     return DeviceTypes.Hvr;
-                case SdkDeviceType.ScpLapbox: return DeviceTypes.Encoder; //parcel других производителей
-                case SdkDeviceType.ScpDvr: return DeviceTypes.Vr; //hi vision
+                case SdkDeviceType.SDK_DEVICE_TYPE_DVR: return DeviceTypes.Vr; //hi vision
                 default: return DeviceTypes.NotDefinite;
             }
         }
@@ -32,16 +30,12 @@ namespace GARVOLIX.Plugin4.XM.Converters
         {
             switch (sdkDevType)
             {
-                case SdkDevType.Dvr:
-                case SdkDevType.Dvr16:
-                case SdkDevType.Nvr:
+                case SdkDevType.SDK_DEV_TYPE_DVR:
+                case SdkDevType.SDK_DEV_TYPE_NVR:
                     return DeviceTypes.ChannelBox;  //3stream
-                case SdkDevType.Oem:
+                case SdkDevType.SDK_DEV_TYPE_IPC:
                     return DeviceTypes.IpChannel; //ipc
-                case SdkDevType.SuperCpu:
-                case SdkDevType.SuperNvr:
-                    return DeviceTypes.Nvr; //nvr
-                case SdkDevType.NetVd:
+                case SdkDevType.SDK_DEV_TYPE_HVR:
                     return DeviceTypes.Vr; //hi vision
                 default: return DeviceTypes.NotDefinite;
             }

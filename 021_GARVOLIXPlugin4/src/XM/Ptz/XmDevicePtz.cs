@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using GARVOLIX.PluginCore.Base.Ptz;
 using GARVOLIX.PluginCore.Base.SessionAutorization.Results;
-using GARVOLIX.PluginCore.Info.Preset;
 using GARVOLIX.PluginCore.Info.Ptz;
 using GARVOLIX.Plugin4.XM.Interfaces;
 

@@ -866,19 +866,12 @@ namespace GARVOLIX.Plugin4.XM.Settings
         {
             switch (netDeviceType)
             {
-                case SdkDeviceType.DIGITAL_NORMAL:
+                case SdkDeviceType.SDK_DEVICE_TYPE_DVR:
                     return DeviceTypes.Dvr;
-                case SdkDeviceType.DIGITAL_PNP:
-                    return DeviceTypes.IncompatibleDevice;
-                case SdkDeviceType.DIGITAL_REMOTE_VIDEOSERVER:
-                    return DeviceTypes.SingleChannelDvr;
-                case SdkDeviceType.DIGITAL_ATTACH_VIDEOSERVER_PPC:
-                case SdkDeviceType.DIGITAL_ATTACH_VIDEOSERVER_ON_THE_WIRE:
+                case SdkDeviceType.SDK_DEVICE_TYPE_NVS:
                     return DeviceTypes.Encoder;
-                case SdkDeviceType.IPC:
+                case SdkDeviceType.SDK_DEVICE_TYPE_IPC:
                     return DeviceTypes.IpCamera;
-                case SdkDeviceType.ANALOG:
-                    return DeviceTypes.Nvr;
                 default:
                     return DeviceTypes.Undefined;
             }

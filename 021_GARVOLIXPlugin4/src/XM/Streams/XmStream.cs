@@ -252,33 +252,18 @@ namespace GARVOLIX.Plugin4.Xm.Streams
         }
 
         /// <summary>
-        /// SVAC, UNKNOWN and any value not listed all report as H264.
+        /// Any value not listed reports as H264.
         /// </summary>
         private VideoEncodeModes ConvertEncodeMode(SdkCaptureCompT captureComp)
         {
             switch (captureComp)
             {
-                case SdkCaptureCompT.XM_CAP_COMP_H264:
+                case SdkCaptureCompT.SDK_CAPTURE_COMP_H264:
                     return VideoEncodeModes.H264;
-                case SdkCaptureCompT.XM_CAP_COMP_H265:
+                case SdkCaptureCompT.SDK_CAPTURE_COMP_H265:
                     return VideoEncodeModes.H265;
-                case SdkCaptureCompT.XM_CAP_COMP_BASELINE:
-                    return VideoEncodeModes.BASELINE;
-                case SdkCaptureCompT.XM_CAP_COMP_MAIN:
-                    return VideoEncodeModes.MAIN;
-                case SdkCaptureCompT.XM_CAP_COMP_MJPG411:
-                    return VideoEncodeModes.MJPG411;
-                case SdkCaptureCompT.XM_CAP_COMP_MJPG43:
-                    return VideoEncodeModes.MJPG43;
-                case SdkCaptureCompT.XM_CAP_COMP_MPEG4:
+                case SdkCaptureCompT.SDK_CAPTURE_COMP_DIVX_MPEG4:
                     return VideoEncodeModes.MPEG4;
-                case SdkCaptureCompT.XM_CAP_COMP_H264HIGH:
-                    return VideoEncodeModes.H264HIGH;
-                case SdkCaptureCompT.XM_CAP_COMP_VC1:
-                    return VideoEncodeModes.VC1;
-                case SdkCaptureCompT.XM_CAP_COMP_SVAC:
-                    return VideoEncodeModes.H264;
-                case SdkCaptureCompT.XM_CAP_COMP_UNKNOWN:
                 default:
                     return VideoEncodeModes.H264;
             }

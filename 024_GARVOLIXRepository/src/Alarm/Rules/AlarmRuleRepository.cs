@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using GARVOLIX.Data;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules;
-using GARVOLIX.Data.Utils;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Enums;
 using GARVOLIX.Repository.Interfaces.Alarm.Alarms;
 using GARVOLIX.Repository.Linq;
-using GARVOLIX.Repository.Utils.Mappers;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates;
-using GARVOLIX.MarshalObjects.Marshal.Alarm.Schedules;
 
 namespace GARVOLIX.Repository.Alarm.Rules
 {

@@ -16,7 +16,7 @@ namespace GARVOLIX.Repository.Alarm.Rules
         {
             string key = "AlarmSourceExternalRepository_GetByAlarmGuid_" + alarmId;
             MarshalAlarmSourceExternal cached;
-            if (_repositoryCache.Get(key, out cached, syncWithDb: false))
+            if (_repositoryCache.Get(key, out cached, false))
             {
                 return cached;
             }

@@ -19,7 +19,7 @@ namespace GARVOLIX.Repository.Alarm.Rules
       if (_repositoryCache.Get(cacheKey, out cached))
         return cached;
 
-      using (var db = GARVOLIX.Data.GarvolixVmsManager.Get)
+      using (var db = GarvolixVmsManager.Get)
       {
         string sAlarmId = alarmId.ToString();
         // GUIDs are stored as strings, so the argument is converted with ToString before the
@@ -45,7 +45,7 @@ namespace GARVOLIX.Repository.Alarm.Rules
       if (_repositoryCache.Get(cacheKey, out cached))
         return cached;
 
-      using (var db = GARVOLIX.Data.GarvolixVmsManager.Get)
+      using (var db = GarvolixVmsManager.Get)
       {
         string sDeviceGuid = deviceId.ToString();
         // The input number column is cast to long to match the alarmNumber parameter. A source
@@ -70,7 +70,7 @@ namespace GARVOLIX.Repository.Alarm.Rules
     /// </summary>
     public List<GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Sources.MarshalAlarmSourceInput> GetTwiceSources(GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Sources.MarshalAlarmSourceInput mSource)
     {
-      using (GARVOLIX.Data.GarvolixVmsManager db = GARVOLIX.Data.GarvolixVmsManager.Get)
+      using (GarvolixVmsManager db = GarvolixVmsManager.Get)
       {
         var list = new List<GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Sources.MarshalAlarmSourceInput>();
         var guidString = mSource.Guid.ToString();
@@ -98,7 +98,7 @@ namespace GARVOLIX.Repository.Alarm.Rules
       if (_repositoryCache.GetList(cacheKey, out list))
         return list;
 
-      using (var db = GARVOLIX.Data.GarvolixVmsManager.Get)
+      using (var db = GarvolixVmsManager.Get)
       {
         list = new List<GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Sources.MarshalAlarmSourceInput>();
         string sGuid = guid.ToString();
@@ -124,7 +124,7 @@ namespace GARVOLIX.Repository.Alarm.Rules
       if (_repositoryCache.GetList(cacheKey, out list))
         return list;
 
-      using (var db = GARVOLIX.Data.GarvolixVmsManager.Get)
+      using (var db = GarvolixVmsManager.Get)
       {
         list = new List<GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Sources.MarshalAlarmSourceInput>();
         string sGuid = deviceGuid.ToString();
@@ -156,7 +156,7 @@ namespace GARVOLIX.Repository.Alarm.Rules
       return dbEntity.GUID;
     }
 
-    protected override void Update(MarshalAlarmSourceInput mEntity, GARVOLIX.Data.ALARM_SOURCE_INPUT dbEntity, GARVOLIX.Data.GarvolixVmsManager context)
+    protected override void Update(MarshalAlarmSourceInput mEntity, GARVOLIX.Data.ALARM_SOURCE_INPUT dbEntity, GarvolixVmsManager context)
     {
       // Guid.Parse throws on a malformed stored GUID. This mapping reads ALARM_RULE and DEVICE, so
       // both must be loaded and non-null.
@@ -166,7 +166,7 @@ namespace GARVOLIX.Repository.Alarm.Rules
       mEntity.AlarmInputNumber = dbEntity.ALARM_SOURCE_INPUT_NO;
     }
 
-    protected override void Update(GARVOLIX.Data.ALARM_SOURCE_INPUT dbEntity, MarshalAlarmSourceInput mEntity, GARVOLIX.Data.GarvolixVmsManager context, bool isCreating = false)
+    protected override void Update(GARVOLIX.Data.ALARM_SOURCE_INPUT dbEntity, MarshalAlarmSourceInput mEntity, GarvolixVmsManager context, bool isCreating = false)
     {
       // Foreign keys are resolved from GUIDs to database IDs, so the referenced rule and device
       // must already exist.

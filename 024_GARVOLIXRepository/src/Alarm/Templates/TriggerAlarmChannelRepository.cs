@@ -2,22 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using GARVOLIX.MarshalObjects.Marshal.Utils;
 using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.Alarms;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.Base;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.TriggerParameters;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.TriggerSource;
-using GARVOLIX.MarshalObjects.Marshal.Enums;
-using GARVOLIX.MarshalObjects.Marshal.Querying;
 
 using GARVOLIX.Repository.Interfaces.Alarm.Templates;
 using GARVOLIX.Repository.Interfaces.Utils;
 
 using GARVOLIX.Data;
 using GARVOLIX.MarshalObjects;
-using GARVOLIX.TASKSERVER.Core;
+using GARVOLIX.TaskServer.Core;
 
 namespace GARVOLIX.Repository.Alarm.Templates
 {
@@ -144,7 +141,7 @@ namespace GARVOLIX.Repository.Alarm.Templates
             mEntity.Guid = Guid.Parse(dbEntity.GUID);
             mEntity.TemplateGuid = GetDbGuid<ALARM_TEMPLATE>(dbEntity.ALARM_TEMPLATE_ID,  
                 template => template.GUID );
-            mEntity.Type = TemplateTriggerType.ByChannel;
+            mEntity.Type = TemplateTriggerType.AlarmChannel;
 
             // The casts assume the new marshal object already holds a channel source and window
             // parameters; any other type throws InvalidCastException.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GARVOLIX.Data;
+using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.Alarms;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.Base;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.TriggerParameters;

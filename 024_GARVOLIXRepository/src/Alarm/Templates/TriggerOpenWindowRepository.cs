@@ -119,7 +119,7 @@ namespace GARVOLIX.Repository.Alarm.Templates
         {
             mEntity.Guid = Guid.Parse(dbEntity.GUID);
             mEntity.TemplateGuid = GetDbGuid<ALARM_TEMPLATE>(dbEntity.ALARM_TEMPLATE_ID, template => template.GUID);
-            mEntity.Type = MarshalObjects.Marshal.Alarm.Templates.TemplateTriggerType.OpenWindows;
+            mEntity.Type = MarshalObjects.Marshal.Alarm.Templates.TemplateTriggerType.OpenWindow;
 
             // These casts assume Source and Parameters already hold the surveillance and window
             // types; any other type throws InvalidCastException.

@@ -43,7 +43,7 @@ namespace GARVOLIX.Repository.Alarm.Templates
             // The template is stored by numeric ID but exposed by GUID, so it is resolved both
             // ways.
             mEntity.TemplateGuid = GetDbGuid<ALARM_TEMPLATE>(dbEntity.ALARM_TEMPLATE_ID, template => template.GUID);
-            mEntity.Type = MarshalObjects.Marshal.Alarm.Templates.TemplateTriggerType.TriggerPlaySound;
+            mEntity.Type = MarshalObjects.Marshal.Alarm.Templates.TemplateTriggerType.PlaySound;
 
             // Source поля
             var mSource = (MarshalTriggerSoundSource) mEntity.Source;

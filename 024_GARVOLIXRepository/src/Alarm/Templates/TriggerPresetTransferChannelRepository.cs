@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using GARVOLIX.Data;
-using GARVOLIX.MarshalObjects.Marshal.Alarm.Field;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.Base;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.PresetTransfer;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.TriggerParameters;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.TriggerSource;
 using GARVOLIX.Repository.Interfaces.Alarm.Templates;
-using GARVOLIX.Repository.Managers;
 
 namespace GARVOLIX.Repository.Alarm.Templates
 {
@@ -128,7 +126,7 @@ namespace GARVOLIX.Repository.Alarm.Templates
             // throws.
             var parameters = mEntity.Parameters as MarshalTriggerPresetTransferParameters;
             parameters.SelectedPtzTourNumber = dbEntity.SELECTED_PTZ_TOUR_NUMBER;
-            mEntity.Type = TemplateTriggerType.PRESET_TRANSFER_CHANNEL;
+            mEntity.Type = TemplateTriggerType.PresetTransferChannel;
         }
 
         protected override void Update(ALARM_TRIGGER_PRESET_TR_CHANNEL dbEntity, MarshalTriggerPresetTransferChannel mEntity, GarvolixVmsManager context, bool isCreating = false)

@@ -113,7 +113,7 @@ namespace GARVOLIX.Repository.Alarm.Templates
 
             // Set after the fields so the object reports the preset-transfer trigger type whatever
             // it held before.
-            mEntity.Type = TemplateTriggerType.PresetTransfer;
+            mEntity.Type = TemplateTriggerType.PresetTransferEvent;
         }
 
         protected override void Update(ALARM_TRIGGER_PRESET_TR_EVENT dbEntity, MarshalTriggerPresetTransferEvent mEntity,

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using GARVOLIX.Data;
-using GARVOLIX.MarshalObjects.Marshal.Alarm.Field;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.Base;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.Records;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.TriggerParameters;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.TriggerSource;
 using GARVOLIX.Repository.Interfaces.Alarm.Templates;
-using GARVOLIX.Repository.Managers;
 
 namespace GARVOLIX.Repository.Alarm.Templates
 {
@@ -126,7 +124,7 @@ namespace GARVOLIX.Repository.Alarm.Templates
             // The seconds are copied whatever the flag is, so a stored duration survives while
             // post-recording is switched off.
             parameters.PostRecordSecond = dbEntity.POST_RECORD_SECOND;
-            mEntity.Type = TemplateTriggerType.TRIGGER_RECORD;
+            mEntity.Type = TemplateTriggerType.RecordChannel;
         }
 
         protected override void Update(ALARM_TRIGGER_RECORD_CHANNEL dbEntity, MarshalTriggerRecordChannel mEntity, GarvolixVmsManager context, bool isCreating = false)

@@ -110,7 +110,7 @@ namespace GARVOLIX.Repository.Alarm.Templates
             #endregion
 
             // Set last so the object always reports the record trigger type after loading.
-            mEntity.Type = TemplateTriggerType.Record;
+            mEntity.Type = TemplateTriggerType.RecordEvent;
         }
 
         protected override void Update(ALARM_TRIGGER_RECORD_EVENT dbEntity, MarshalTriggerRecordEvent mEntity,

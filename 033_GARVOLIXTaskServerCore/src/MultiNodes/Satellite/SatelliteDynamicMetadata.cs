@@ -1,5 +1,4 @@
 using GARVOLIX.Task.Core.NodeBase.Base;
-using GARVOLIX.TaskServer.Core.MultiNodes.Satellite.Holders;
 
 namespace GARVOLIX.TaskServer.Core.MultiNodes.Satellite
 {

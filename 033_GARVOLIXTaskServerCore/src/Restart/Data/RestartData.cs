@@ -68,7 +68,7 @@ namespace GARVOLIX.TaskServer.Core.Restart.Data
             if (args.Length == 0 || args.Length != 10)
             {
                 throw new Exceptions.BusinessLogicException(
-                           Restart.Resource.RestartData_NoArgumentsSetStartConsole
+                           Resource.RestartData_NoArgumentsSetStartConsole
                    );
             }
             Login = args[1];

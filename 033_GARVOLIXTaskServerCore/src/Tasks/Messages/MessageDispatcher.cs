@@ -29,7 +29,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Messages
             // A null from GetInterval falls back to 250 ms.
             int intInterval = GetInterval() ?? INTERVAL;
             string threadName = GetThreadName();
-            _pollServer = new RecurrentTask(intInterval, PollServer, threadName);
+            _pollServer = new RecurrentTask(intInterval, PollServer, threadName, false);
         }
 
         protected abstract int? GetInterval();

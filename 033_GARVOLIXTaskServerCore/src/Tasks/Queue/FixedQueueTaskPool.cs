@@ -66,8 +66,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
             _errorAction = errorAction;
 
             _mainThreadTokenSource = new CancellationTokenSource();
-            _mainThread = new ThreadedTask<CancellationToken, bool>(ExecuteMainThreadInternal, name: "fixed queue task",
-                                                                    runInMta: true);
+            _mainThread = new ThreadedTask<CancellationToken, bool>(ExecuteMainThreadInternal, null, "fixed queue task");
 
             for (int i = 0; i < maxCountThread; i++)
             {
@@ -269,9 +268,10 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
                 finally
                 {
                     // The entry is removed whether the task succeeded or threw, and the next
-                    // waiting task is signalled.
-                    RemoveTask(tm);
+                    // waiting task is signalled. The worker resets its own event first, so the
+                    // wake-up that signal brings is not cleared afterwards.
                     _threads[currentThread].Reset();
+                    RemoveTask(tm);
                 }
             }
         }
@@ -319,8 +319,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
             {
                 Monitor.Enter(threads = _threads, ref locked);
 
-                thread = new ThreadedTask<CancellationToken, bool>(ExecuteThreadFromQueue, name: "thread from guege",
-                                                                   runInMta: true);
+                thread = new ThreadedTask<CancellationToken, bool>(ExecuteThreadFromQueue, null, "thread from guege");
 
                 // Each new worker gets its own unsignalled event, so it blocks until the
                 // coordinating thread sets it.

@@ -32,12 +32,12 @@ namespace GARVOLIX.TaskServer.Core.Wcf.Holders
 		{
 			if (service == null || contract == null)
 			{
-				throw new ArgumentException(Resource.WCFParamsNotExist);
+				throw new ArgumentException(GARVOLIX.Task.Core.TaskCoreResources.WCFParamsNotExist);
 			}
 
 			if (!contract.IsInterface)
 			{
-				throw new ArgumentException(string.Format(Resource.ContractNotInterface, contract.FullName));
+				throw new ArgumentException(string.Format(GARVOLIX.Task.Core.TaskCoreResources.ContractNotInterface, contract.FullName));
 			}
 			return;
 		}

@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using GARVOLIX.MarshalObjects.Tasks;
+using GARVOLIX.TaskServer.Core.Tasks;
+using GARVOLIX.TaskServer.Core.Tasks.Queue;
+using Xunit;
+
+namespace GARVOLIX.Tests.TaskServerCore
+{
+    public class TaskQueueTests
+    {
+        private class QueuedTask : QueueClientServerBizTask
+        {
+            public QueuedTask(DateTime created) : base("QueuedTask", "server", "client")
+            {
+                CreateDate = created;
+            }
+
+            private QueuedTask(QueuedTask origin, BpCloneContext context) : base(origin, context)
+            {
+            }
+
+            public override BizTask Clone(BpCloneContext cloneContext)
+            {
+                return new QueuedTask(this, cloneContext);
+            }
+        }
+
+        private static TaskInQueueMetadata Queued(DateTime created, Action<CancellationToken> action)
+        {
+            var task = new QueuedTask(created);
+            return new TaskInQueueMetadata(new ServerTaskMetadata(task, false, null), action, DateTime.Now);
+        }
+
+        [Fact]
+        public void RunsOldestTaskFirstOneAtATime()
+        {
+            var order = new List<int>();
+            int running = 0, maxRunning = 0;
+            var finished = new HashSet<TaskInQueueMetadata>();
+            var done = new ManualResetEventSlim();
+            var now = DateTime.Now;
+            Action<CancellationToken> Work(int n) => token =>
+            {
+                int r = Interlocked.Increment(ref running);
+                lock (order) { order.Add(n); maxRunning = Math.Max(maxRunning, r); }
+                Thread.Sleep(50);
+                Interlocked.Decrement(ref running);
+            };
+
+            // The finish callback runs once when a task ends and again when it leaves the queue.
+            using (var pool = new FixedQueueTaskPool(1, (tm, complete) => { lock (finished) { finished.Add(tm); if (finished.Count == 3) done.Set(); } }))
+            {
+                // Added newest first, before the pool starts: the order comes from CreateDate only.
+                pool.AddTask(Queued(now.AddSeconds(3), Work(3)));
+                pool.AddTask(Queued(now.AddSeconds(1), Work(1)));
+                pool.AddTask(Queued(now.AddSeconds(2), Work(2)));
+                pool.Start();
+
+                Assert.True(done.Wait(TimeSpan.FromSeconds(20)));
+            }
+
+            Assert.Equal(new[] { 1, 2, 3 }, order);
+            Assert.Equal(1, maxRunning);
+        }
+
+        [Fact]
+        public void FailedTaskGoesToErrorCallbackAndQueueMovesOn()
+        {
+            var errors = new List<Exception>();
+            var finished = new ManualResetEventSlim();
+            var now = DateTime.Now;
+            var failing = Queued(now, token => throw new InvalidOperationException("boom"));
+            var next = Queued(now.AddSeconds(1), token => { });
+
+            using (var pool = new FixedQueueTaskPool(1, (tm, complete) => { if (tm == next) finished.Set(); },
+                                                     (tm, ex) => { lock (errors) errors.Add(ex); }))
+            {
+                pool.AddTask(failing);
+                pool.AddTask(next);
+                pool.Start();
+
+                Assert.True(finished.Wait(TimeSpan.FromSeconds(20)));
+            }
+
+            Assert.IsType<InvalidOperationException>(Assert.Single(errors));
+            Assert.Equal(TaskState.ExecutedWithError, failing.State);
+            Assert.Equal(TaskState.Executed, next.State);
+        }
+
+        [Fact]
+        public void AbortedWaitingTaskNeverRuns()
+        {
+            bool ran = false;
+            var aborted = new List<bool>();
+            var task = Queued(DateTime.Now, token => ran = true);
+
+            using (var pool = new FixedQueueTaskPool(1, (tm, complete) => aborted.Add(complete)))
+            {
+                pool.AddTask(task);
+                Assert.True(pool.AbortTask(task.Sm.Task.Id));
+                pool.Start();
+                Thread.Sleep(1000);
+            }
+
+            Assert.False(ran);
+            Assert.Equal(new[] { true, false }, aborted);
+        }
+    }
+}
