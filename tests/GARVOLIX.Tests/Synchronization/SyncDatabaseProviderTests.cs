@@ -29,7 +29,6 @@ namespace GARVOLIX.Tests.Synchronization
                     "create table CHANNEL (ID integer primary key, GUID char(38), DEVICE_ID integer)",
                     "insert into DEVICE values (1, 'd-1')", "insert into CHANNEL values (7, 'c-7', 1)",
                     "insert into DEVICE values (3, '" + ThirdDevice.ToString().ToUpper() + "')");
-            Scalar("select count(*) from sqlite_master"); // settles the new schema on disk before the session opens
             _provider.BeginSession(new SyncSessionContext(true));
         }
 
