@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Threading;
 using GARVOLIX.Task.Core.Wcf;
+using GARVOLIX.TaskServer.Core.MultiNodes;
 using GARVOLIX.TaskServer.Core.Tasks;
 using GARVOLIX.Utils.Logger;
 
@@ -28,6 +29,8 @@ namespace GARVOLIX.TaskServer.Core
         {
             Logger.Write(Resource.Starter_StartingServer);
             ExecutedTaskRepository = executedTaskRepository;
+            // Calls this node makes to other nodes carry its call context in the "Context" header.
+            CustomRequestInstance.Instance = new CustomRequest();
 
             FillHolders();
             Initialize();

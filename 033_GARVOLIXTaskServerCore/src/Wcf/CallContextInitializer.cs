@@ -31,24 +31,25 @@ namespace GARVOLIX.TaskServer.Core.Wcf
             //Установка контекста
             try
             {
+                // Mono drops the header's actor in transit, so the header is also taken without one.
                 var byteData = message.Headers.GetHeader<byte[]>(
                     "Context",
                     "http://www.vendor.example",
-                    new string[] {"ClientContextData"});
+                    new string[] {"ClientContextData", string.Empty});
                 var contextData = new ContextData();
                 contextData.DeserializeInternal(byteData);
 
 
                 var data = new CallContextData(contextData);
+                // Stored before the security context is read, which throws under Mono.
+                CallContext.SetData("CallContextData", data);
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo(data.MessageCulture);
                 if (OperationContext.Current.ServiceSecurityContext != null
                     && !OperationContext.Current.ServiceSecurityContext.IsAnonymous)
                 {
                     // установка пользователя из wcf-контекста безопасности.
                     contextData.UserLogin = ServiceSecurityContext.Current.PrimaryIdentity.Name;
                 }
-
-                CallContext.SetData("CallContextData", data);
-                Thread.CurrentThread.CurrentUICulture = new CultureInfo(data.MessageCulture);
             }
             catch
             {
