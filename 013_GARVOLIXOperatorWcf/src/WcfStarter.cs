@@ -2,7 +2,6 @@ using System;
 using System.ServiceModel;
 using System.ServiceModel.Description;
 
-using GARVOLIX.TaskClient.Core.Wcf.Poll.Contracts;
 using GARVOLIX.TaskClient.Core.Wcf.Poll.Holders;
 using GARVOLIX.TaskClient.WcfPlayer;
 using GARVOLIX.MarshalObjects.Configuration;

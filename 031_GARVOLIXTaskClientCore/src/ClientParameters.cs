@@ -522,8 +522,8 @@ namespace GARVOLIX.TaskClient.Core{
 
             // Both arguments are checked before any state changes, so a null argument leaves the
             // previous context in place.
-            ExceptionHelper.ThrowIfArgumentIsNull(userContext, "");
-            ExceptionHelper.ThrowIfArgumentIsNull(server, "");
+            GARVOLIX.Utils.Helpers.ExceptionHelper.ThrowIfArgumentIsNull(userContext, "");
+            GARVOLIX.Utils.Helpers.ExceptionHelper.ThrowIfArgumentIsNull(server, "");
             _userContext = userContext;
             // The context is stored before the server parameters are requested. If that request
             // throws, the new context remains set while the server-wide values keep their previous

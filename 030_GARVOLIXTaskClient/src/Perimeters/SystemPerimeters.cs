@@ -179,10 +179,10 @@ namespace GARVOLIX.TaskClient.Perimeters
 			var count = data.Device;
 			switch (data.State)
             {
-                case PerimeterState.New:
+                case PerimeterState.Add:
 					Add(count, true);
                     break;
-                case PerimeterState.Changed:
+                case PerimeterState.Update:
                     base.Update(count);
                     // A changed device may arrive without a channel list; in that case only the
                     // device record is updated.

@@ -11,12 +11,18 @@ using GARVOLIX.TaskClient.RecordingChannels.RecordingChannelEventArgs;
 
 namespace GARVOLIX.TaskClient.RecordingChannels
 {
+    using NodeStateChanged = GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.NodeStateChanged;
+
     public interface IRecordingChannelServers : IEventConsumer, IDisposable
     {
         event EventHandler<RecordingChannelChangedEventArgs> OnRecordingChannelChanged;
         event EventHandler<RecordingChannelChangedEventArgs> OnPreRecordingChannelChanged;
 
         void Update(IRecordingChannels recordingChannel, IRecordingChannels preRecordingChannel);
+
+        bool IsAnyTypeRecording(string serverId, Guid guid);
+
+        List<MarshalRecordEventType> GetTypes(string serverId, Guid guid);
     }
 
     public class RecordingChannelServers : IRecordingChannelServers
@@ -235,8 +241,8 @@ namespace GARVOLIX.TaskClient.RecordingChannels
         {
             if (_onPreRecordingChannelChanged != null)
             {
-                // Pre-recording has no per-type events, so the type is always None.
-                var channelRecordEvent = new ChannelRecordEvent(server, сhannelGuid, MarshalRecordEventType.None, isRecord);
+                // Pre-recording has no per-type events, so the type is always the empty default.
+                var channelRecordEvent = new ChannelRecordEvent(server, сhannelGuid, default(MarshalRecordEventType), isRecord);
                 _onPreRecordingChannelChanged(this, new RecordingChannelChangedEventArgs(channelRecordEvent));
             }
         }

@@ -20,7 +20,7 @@ namespace GARVOLIX.TaskClient.Tasks
 
         public FolderBrowserTask() : base(ID)
         {
-            TrackMode = BpTrackMode.NotTrack;
+            TrackMode = BpTrackMode.None;
         }
 
         /// <summary>

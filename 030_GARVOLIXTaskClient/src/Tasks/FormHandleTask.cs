@@ -17,7 +17,7 @@ namespace GARVOLIX.TaskClient.Tasks
 
         public FormHandleTask() : base(ID)
         {
-            TrackMode = BpTrackMode.NotTrack;
+            TrackMode = BpTrackMode.None;
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace GARVOLIX.TaskClient.Tasks
             Caption = caption;
             Message = message;
             IsDialog = isDialog;
-            TrackMode = BpTrackMode.NotTrack;
+            TrackMode = BpTrackMode.None;
             OwnerWindow = owner;
         }
 

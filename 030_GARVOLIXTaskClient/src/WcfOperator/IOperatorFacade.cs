@@ -3,7 +3,6 @@ using System.ServiceModel;
 using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.TaskClient.Helpers;
 using GARVOLIX.TaskClient.WcfPlayer;
-using GARVOLIX.TaskServer.Interface.Wcf;
 
 namespace GARVOLIX.TaskClient.WcfOperator
 {

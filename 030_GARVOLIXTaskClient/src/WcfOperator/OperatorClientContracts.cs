@@ -7,7 +7,6 @@ using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.Task.Core.Wcf;
 using GARVOLIX.TaskClient.Helpers;
 using GARVOLIX.TaskClient.WcfPlayer;
-using GARVOLIX.TaskServer.Interface.Wcf;
 
 namespace GARVOLIX.TaskClient.WcfOperator
 {

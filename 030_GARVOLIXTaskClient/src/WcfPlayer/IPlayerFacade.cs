@@ -6,7 +6,6 @@ using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.Task.Core.Wcf;
 using GARVOLIX.TaskClient.Core.Wcf;
 using GARVOLIX.TaskClient.Helpers;
-using GARVOLIX.TaskServer.Interface.Wcf;
 
 namespace GARVOLIX.TaskClient.WcfPlayer
 {

@@ -9,7 +9,6 @@ using GARVOLIX.Task.Core.Wcf;
 using GARVOLIX.TaskClient.Core.Wcf;
 using GARVOLIX.TaskClient.Helpers;
 using GARVOLIX.TaskClient.WcfOperator;
-using GARVOLIX.TaskServer.Interface.Wcf;
 
 namespace GARVOLIX.TaskClient.WcfPlayer
 {

@@ -1,3 +1,4 @@
+using GARVOLIX.Utils.FileSystem;
 using GARVOLIX.Utils.Helpers;
 
 namespace GARVOLIX.TaskClient.Core.CustomConfigFile

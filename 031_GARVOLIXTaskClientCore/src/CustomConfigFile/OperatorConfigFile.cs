@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using GARVOLIX.TaskClient.Core.VideoCellConfiguration;
+using GARVOLIX.Utils.FileSystem;
 using GARVOLIX.Utils.Helpers;
 
 namespace GARVOLIX.TaskClient.Core.CustomConfigFile

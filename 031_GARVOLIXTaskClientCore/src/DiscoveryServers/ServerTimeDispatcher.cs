@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using GARVOLIX.MarshalObjects.ObjectStore;
 using GARVOLIX.MarshalObjects.Utils;
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.TaskClient.Core.Wcf;

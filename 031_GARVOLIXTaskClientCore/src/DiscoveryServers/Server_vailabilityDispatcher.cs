@@ -2,7 +2,7 @@ using GARVOLIX.MarshalObjects.Utils;
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.Task.Core.Tasks.Events;
 using GARVOLIX.TaskClient.Core.Wcf;
-using GARVOLIX.MarshalObjects.Tasks.Events;
+using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 using GARVOLIX.TaskServer.Interface;
 
 
@@ -48,7 +48,7 @@ namespace GARVOLIX.TaskClient.Core.DiscoveryServers
 				{
 					if (active != serverMetadata.IsActive)
 					{
-						EventProducer.Instance.EnqueueEvent(new NodeStateChanged(serverMetadata.ConvertToMarshal()));
+						EventProducer.Instance.EnqueueEvent(new NodeStateChanged(serverMetadata.ServerId, serverMetadata.IsActive));
 					}
 				}
 			}

@@ -11,7 +11,6 @@ using GARVOLIX.MarshalObjects.Utils;
 using GARVOLIX.TaskClient.Core.Tasks.Events;
 using GARVOLIX.TaskClient.Core.Tasks.Messages;
 using GARVOLIX.TaskClient.Core.Wcf.Resources;
-using GARVOLIX.TaskServer.Interface.Wcf;
 using GARVOLIX.Utils.Logger;
 
 namespace GARVOLIX.TaskClient.Core.Tasks
@@ -25,7 +24,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
     {
         protected RootTaskCollection _rootTasks = new RootTaskCollection();
         protected ClientTaskMetadataHolder _taskHolder = new ClientTaskMetadataHolder();
-        private readonly BpRunningNode _nodeInformation = new BpRunningNode(BpRunningNode.Type.LocalClient);
+        private readonly BpRunningNode _nodeInformation = new BpRunningNode(BpRunningNode.Type.Client);
 
         public override Boolean IsServerSide
         {
@@ -71,7 +70,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
             finally
             {
                 // RemoveTask disposes the metadata, which marks a still-executing task as
-                // Completed and sets its stage to Clear.
+                // Completed and sets its stage to Complete.
                 _taskHolder.RemoveTask(task.Id);
             }
         }
@@ -177,6 +176,14 @@ namespace GARVOLIX.TaskClient.Core.Tasks
             throw new BusinessLogicException("CantStartSubsequentTaskOnClientSide");
         }
 
+        /// <summary>
+        /// Task queues are kept by the server's dispatcher; the client has none, so this always throws.
+        /// </summary>
+        public override void ClearQueue(BpClientWaitData clientWaitData)
+        {
+            throw new BusinessLogicException("CantClearQueueOnClientSide");
+        }
+
         #endregion
 
         #region Получение заданий в работе
@@ -249,7 +256,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
             {
                 try
                 {
-                    pm.Task.Stage = BpStage.Before;
+                    pm.Task.Stage = BpStage.BeforeExecute;
                     pm.Handler.BeforeExecute(pm.Task);
                 }
                 catch (Exception e)
@@ -333,7 +340,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
             {
                 try
                 {
-                    pm.Task.Stage = BpStage.After;
+                    pm.Task.Stage = BpStage.AfterExecute;
                     pm.Handler.AfterExecute(pm.Task);
                 }
                 catch (Exception e)
@@ -401,7 +408,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
             // instance.
             return TaskStatusCache.Instance.GetTaskStatus(taskId) ?? TrackedTaskStatusCache.Instance.GetTask(taskId) ??
                 (_taskHolder.GetTaskMetadata(taskId) is ClientTaskMetadata pm && pm.Task.IsRoot
-                    ? pm.Task.Clone(BpCloneContext.Local)
+                    ? pm.Task.Clone(BpCloneContext.Status)
                     : null);
         }
 
@@ -460,7 +467,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
             var result = _taskHolder.SendTaskMsg(taskId, msg);
             // A task not running locally is looked up in the status cache, and the message is
             // forwarded to its server if the task carries a server id.
-            if (result == SendTaskMsgResult.TaskNotFound)
+            if (result == SendTaskMsgResult.NotFound)
             {
                 BizTask task = TaskStatusCache.Instance.GetTaskStatus(taskId);
                 if (task != null && task is IClientServerBizTask cst)

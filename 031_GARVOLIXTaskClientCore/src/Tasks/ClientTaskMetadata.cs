@@ -51,7 +51,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
                 Handler.SetCancellationTokenSource(Cts);
             }
 
-            Task.Status = BpStatus.Executing;
+            Task.Status = BpStatus.Running;
             Task.StartTime = DateTime.Now;
 
             if (Task is IClientServerBizTask cst)
@@ -70,12 +70,12 @@ namespace GARVOLIX.TaskClient.Core.Tasks
 
         public void Dispose()
         {
-            if (Task.Status == BpStatus.Executing)
+            if (Task.Status == BpStatus.Running)
             {
                 Task.Status = BpStatus.Completed;
                 Task.FinishTime = DateTime.Now;
             }
-            Task.Stage = BpStage.Clear;
+            Task.Stage = BpStage.Complete;
         }
 
         public void SendOnServer()
@@ -91,7 +91,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
 
                 //Клонируем задчу, что бы не было проблем с циклическими ссылками
                 IClientServerBizTask tempCts =
-                    Task.Clone(BpCloneContext.Exchange) as IClientServerBizTask;
+                    Task.Clone(BpCloneContext.SendOnServer) as IClientServerBizTask;
 
                 //Note: requestedTask должна содержать информацию, по которой сервер может вызвать 
                 // ClientCallback для установление соединения.
@@ -104,15 +104,8 @@ namespace GARVOLIX.TaskClient.Core.Tasks
                     // caller's setting is restored on the returned task.
                     tempCts.Task.PopulateExceptions = false; // для отлавливания иземения статуса задачи
 
-                    // только для выполняющихся дочерних задач
-                    if (parent != null && 
-                        tempCts.Task.TrackMode.HasFlag(BpTrackMode.Tracked) && 
-                        !tempCts.Task.TrackMode.HasFlag(BpTrackMode.Immediate))
-                    {
-                        // Only tracked, non-immediate children with a parent get the Async_Task
-                        // flag.
-                        tempCts.Task.TrackMode |= BpTrackMode.Async_Task;
-                    }
+                    // Polls report the awaited task back; a tracked child's status updates reach
+                    // its parent through TaskStatusCache.
                     requestedTask = NonImmediateTaskSender.Instance.SendTaskToServer(Server, tempCts.Task);
                     requestedTask.PopulateExceptions = Task.PopulateExceptions;
                 }
@@ -167,13 +160,13 @@ namespace GARVOLIX.TaskClient.Core.Tasks
 
         public override SendTaskMsgResult SendMessage(BpMsg msg)
         {
-            var res = SendTaskMsgResult.MessageNotProcessed;
+            var res = SendTaskMsgResult.NotHandled;
             if (_isSentOnServer)
                 res = ProcessManager.GetProcessDispatcher(Server).SendTaskMsg(Task.Id, msg);
             // Falls back to the local handler when the server does not know the task or did not
             // handle the message.
-            if (res.HasAnyFlag(SendTaskMsgResult.TaskNotFound, SendTaskMsgResult.MessageNotProcessed))
-                res = Handler.HandleMessage(Task, msg) ? SendTaskMsgResult.MessageProcessed : SendTaskMsgResult.MessageRejected;
+            if (res.HasAnyFlag(SendTaskMsgResult.NotFound, SendTaskMsgResult.NotHandled))
+                res = Handler.HandleMessage(Task, msg) ? SendTaskMsgResult.Handled : SendTaskMsgResult.NotReceived;
             return res;
         }
 

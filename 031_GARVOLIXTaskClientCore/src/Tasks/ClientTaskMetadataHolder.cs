@@ -49,7 +49,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
         /// <param name="taskId">Идентификатор запущенной задачи</param>
         public void RemoveTask(Guid taskId)
         {
-            using (MethodCallService.ReaderWriterLockService.GetWriter(_lock))
+            using (MarshalObjects.MethodCallService.ReaderWriterLockService.GetWriter(_lock))
             {
                 ClientTaskMetadata result;
                 // An unknown id is ignored, so removing the same task twice is harmless.
@@ -86,14 +86,14 @@ namespace GARVOLIX.TaskClient.Core.Tasks
 
         internal SendTaskMsgResult SendTaskMsg(Guid taskId, BpMsg msg)
         {
-            var res = SendTaskMsgResult.TaskNotFound;
+            var res = SendTaskMsgResult.NotFound;
             if (this.TryGetValue(taskId, out var meta))
             {
                 res = meta.SendMessage(msg);
                 // A task found locally never reports TaskNotFound, so the dispatcher does not
                 // search the caches for it as well.
-                if (res == SendTaskMsgResult.TaskNotFound)
-                    res = SendTaskMsgResult.MessageNotProcessed;
+                if (res == SendTaskMsgResult.NotFound)
+                    res = SendTaskMsgResult.NotHandled;
             }
             return res;
         }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using GARVOLIX.MarshalObjects.MethodCallService;
 using GARVOLIX.MarshalObjects.Tasks;
-using GARVOLIX.MarshalObjects.Tasks.Attributes;
 
 namespace GARVOLIX.TaskClient.Core.Tasks
 {

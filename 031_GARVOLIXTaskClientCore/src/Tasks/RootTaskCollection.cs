@@ -38,7 +38,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
 
             // Clones are made while the read lock is held, so the values cannot change
             // mid-enumeration; callers get copies, not the live tasks.
-            using (MethodCallService.ReaderWriterLockService.GetReader(_lock))
+            using (MarshalObjects.MethodCallService.ReaderWriterLockService.GetReader(_lock))
             {
                 foreach (var data in _collection.Values)
                 {
@@ -54,7 +54,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
 
         public int GetCount()
         {
-            using (MethodCallService.ReaderWriterLockService.GetReader(_lock))
+            using (MarshalObjects.MethodCallService.ReaderWriterLockService.GetReader(_lock))
             {
                 return _collection.Count;
             }
@@ -64,7 +64,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
         {
             var retVal = new List<T>();
 
-            using (MethodCallService.ReaderWriterLockService.GetReader(_lock))
+            using (MarshalObjects.MethodCallService.ReaderWriterLockService.GetReader(_lock))
             {
                 retVal.AddRange(_collection.Values.Where(pData => pData.IsOfType<T>())
                     .Select(pData => pData.Collect()).Where(bp => bp != null).Select(bp => (T) bp));
@@ -88,7 +88,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
             // Tasks with neither tracking nor logging yield null and are skipped by
             // GetClonedTasks.
             return Task.TrackMode.HasTrackOrLog()
-                ? Task.Clone(BpCloneContext.Local)
+                ? Task.Clone(BpCloneContext.Status)
                 : null;
         }
 
@@ -101,7 +101,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
 
         public BizTask Collect()
         {
-            return Task.Clone(BpCloneContext.Local);
+            return Task.Clone(BpCloneContext.Status);
         }
     }
 

@@ -11,6 +11,8 @@ using GARVOLIX.Task.Core.Tasks.Events;
 
 namespace GARVOLIX.TaskClient.Core.Tasks
 {
+	using NodeStateChanged = GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.NodeStateChanged;
+
 	public class TaskStatusCache : IEventConsumer
 	{
 		public static readonly TaskStatusCache Instance = new TaskStatusCache();
@@ -159,13 +161,13 @@ namespace GARVOLIX.TaskClient.Core.Tasks
 				{
 					var bpTask = TaskSerializer.GetTaskFromByteArray(serializedTask);
 
-					// A completed task wakes its waiting sender; otherwise a task tracked by
-					// method gets a status update. Requestability is checked either way.
+					// A completed task wakes its waiting sender; otherwise a tracked task
+					// gets a status update. Requestability is checked either way.
 					if (bpTask.Status == BpStatus.Completed)
 					{
 						NonImmediateTaskSender.Instance.TaskCompleted(bpTask);
 					}
-					else if (bpTask.TrackMode.HasFlag(BpTrackMode.Method))
+					else if (bpTask.TrackMode.HasTrack())
 					{
 						_dispatcher.TryUpdateNonImmediateTaskStatus(bpTask);
 					}

@@ -44,7 +44,7 @@ namespace GARVOLIX.TaskClient.Handlers.Device
             }
             finally
             {
-                task.Status = BpStatus.Finished;
+                task.Status = BpStatus.Completed;
             }
         }
 

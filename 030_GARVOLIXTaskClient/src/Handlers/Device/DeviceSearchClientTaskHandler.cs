@@ -61,7 +61,7 @@ namespace GARVOLIX.TaskClient.Handlers.Device
             {
                 // Runs on success and abort alike, so listeners always get the stop event and the
                 // status cache entry is cleared.
-                task.Status = BpStatus.Finished;
+                task.Status = BpStatus.Completed;
                 task.SetProgressForShortTerm("StageEnd");
                 TrackedTaskStatusCache.Instance.CleanUp(task.Id);
                 EventHolder.Instance.AddEvent(new PerimeterDeviceFoundStop());

@@ -179,7 +179,7 @@ namespace GARVOLIX.TaskClient.Handlers.Export
                 Logger.Error(ex.StackTrace);
 
                 task.Result = new BpResultData { 
-                    ResultType = BpResultDataType.Exeption, 
+                    ResultType = BpResultDataType.Failed, 
                     FatalException = ex
                 };
 
@@ -303,7 +303,7 @@ namespace GARVOLIX.TaskClient.Handlers.Export
                     taskServer = TaskDispatcher.Instance.GetTaskStatus(taskServerGuid) as ExportServerTask;
                     // An aborted server task does not count toward the limit, so the loop keeps
                     // polling until the token is cancelled or progress arrives.
-                    if (taskServer != null && taskServer.Status == BpStatus.Aborted)
+                    if (taskServer != null && taskServer.Status == BpStatus.Completed && taskServer.Result.IsInterrupted)
                     {
                         //что-то пошло не так. нет прогресса с сервера, но задача на сервере снята с выполнения
                         continue;
@@ -359,7 +359,7 @@ namespace GARVOLIX.TaskClient.Handlers.Export
                 {
                     Thread.Sleep(250);
                     var taskServer = TaskDispatcher.Instance.GetTaskStatus(taskId);
-                    if (taskServer == null || taskServer.Status == BpStatus.Finished || taskServer.Status == BpStatus.Aborted)
+                    if (taskServer == null || taskServer.Status == BpStatus.Completed)
                     {
                         break;
                     }

@@ -3,12 +3,8 @@ using System.Runtime.Serialization;
 using GARVOLIX.MarshalObjects.CustomSerialization;
 using GARVOLIX.MarshalObjects.Marshal.Configs;
 using GARVOLIX.MarshalObjects.Marshal.Device;
-using GARVOLIX.MarshalObjects.Marshal.Enums;
-using GARVOLIX.MarshalObjects.Marshal.Users;
 using GARVOLIX.MarshalObjects.Tasks;
-using GARVOLIX.MarshalObjects.Tasks.Device;
 using GARVOLIX.Exceptions;
-using GARVOLIX.Security;
 
 namespace GARVOLIX.TaskClient.Tasks.Device
 {
@@ -116,11 +112,10 @@ namespace GARVOLIX.TaskClient.Tasks.Device
             Password = password;
             DeviceConfigServerGuid = deviceConfigServerGuid;
             UseSdkControlProtocol = useSdkControlProtocol;
-            // These three settings apply to every task built through this constructor. The clone
+            // These two settings apply to every task built through this constructor. The clone
             // constructor does not set them and leaves them to the base class.
-            TrackMode = BpTrackMode.OnlyFull;
+            TrackMode = BpTrackMode.TrackAndLog;
             PopulateExceptions = true;
-            StartedOnServer = false;
         }
 
         #endregion
@@ -221,9 +216,9 @@ namespace GARVOLIX.TaskClient.Tasks.Device
         public DeviceAddManualClientTask(DeviceAddManualClientTask origin, BpCloneContext cloneContext)
             : base(origin, cloneContext)
         {
-            // Task fields are copied only for BpCloneContext.CloneData. In any other context they
+            // Task fields are copied only for BpCloneContext.Status. In any other context they
             // keep their defaults: null strings, false flags and Guid.Empty.
-            if (cloneContext == BpCloneContext.CloneData)
+            if (cloneContext == BpCloneContext.Status)
             {
                 ServerId = origin.ServerId;
                 IpAddresses = origin.IpAddresses;

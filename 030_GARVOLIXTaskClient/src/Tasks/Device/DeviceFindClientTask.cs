@@ -38,7 +38,7 @@ namespace GARVOLIX.TaskClient.Tasks.Device
             ServerId = serverId;
             UseSdkProtocol = useSdkProtocol;
             UseOnvifProtocol = useOnvifProtocol;
-            TrackMode = BpTrackMode.StagesOnly;
+            TrackMode = BpTrackMode.Track;
             PopulateExceptions = true;
         }
 
@@ -56,7 +56,7 @@ namespace GARVOLIX.TaskClient.Tasks.Device
         {
             // Only a remote transfer carries the search settings; any other clone context leaves
             // ServerId null and both protocol flags false.
-            if (cloneContext == BpCloneContext.RemoteTransfer)
+            if (cloneContext == BpCloneContext.SendOnServer)
             {
                 ServerId = origin.ServerId;
                 UseSdkProtocol = origin.UseSdkProtocol;

@@ -2,12 +2,9 @@ using System;
 using System.Runtime.Serialization;
 using GARVOLIX.MarshalObjects.CustomSerialization;
 using GARVOLIX.MarshalObjects.Tasks;
-using GARVOLIX.MarshalObjects.Marshal.Enums;
 using GARVOLIX.MarshalObjects.Tasks.Export;
 using GARVOLIX.MarshalObjects.Marshal.Export;
 using GARVOLIX.Exceptions;
-using GARVOLIX.MarshalObjects.Marshal.Users;
-using GARVOLIX.Security;
 
 namespace GARVOLIX.TaskClient.Tasks.Export
 {
@@ -75,7 +72,7 @@ namespace GARVOLIX.TaskClient.Tasks.Export
             TaskServer = taskServer;
             PopulateExceptions = true;
 
-            TrackMode = BpTrackMode.OnlyFull;
+            TrackMode = BpTrackMode.TrackAndLog;
         }
 
         #region Сериализация
@@ -156,9 +153,9 @@ namespace GARVOLIX.TaskClient.Tasks.Export
         public ClientExportServerTask(ClientExportServerTask origin, BpCloneContext cloneContext)
             : base(origin, cloneContext)
         {
-            // PackInfo, ServerId and Directory are copied only for BpCloneContext.CloneData. In
+            // PackInfo, ServerId and Directory are copied only for BpCloneContext.Status. In
             // any other context they stay null.
-            if (cloneContext == BpCloneContext.CloneData)
+            if (cloneContext == BpCloneContext.Status)
             {
                 PackInfo = origin.PackInfo;
                 ServerId = origin.ServerId;

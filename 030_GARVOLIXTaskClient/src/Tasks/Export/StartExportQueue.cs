@@ -15,6 +15,8 @@ using GARVOLIX.Utils.Logger;
 
 namespace GARVOLIX.TaskClient.Tasks.Export
 {
+    using NodeStateChanged = GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.NodeStateChanged;
+
     /// <summary>
     /// Restarts this client's queued exports on each active server at startup, and again on a
     /// server that comes back after an outage longer than ServerTrueDisconnectTime.
@@ -64,7 +66,7 @@ namespace GARVOLIX.TaskClient.Tasks.Export
             // interrupted, and owned by this client id are restarted.
             var tasks = TaskDispatcher.Instance.GetAllTaskFromDatabase(serverId)
                 .Where(task => task is QueueClientServerBizTask
-                               && task.Status == BpStatus.WaitQueue
+                               && task.Status == BpStatus.WaitInQueue
                                && ((task.Result == null) || (!task.Result.IsFailedOrInterrupted))
                                && ((QueueClientServerBizTask)task).BpClientWaitData.ClientId == ClientParameters.GetClientId());
 
@@ -136,7 +138,7 @@ namespace GARVOLIX.TaskClient.Tasks.Export
                 return false;
 
             var result = taskDispatcher.SendTaskMsg(clientTask.Id, bpMsg);
-            return result == SendTaskMsgResult.TaskFound;
+            return result != SendTaskMsgResult.NotFound;
         }
     }
 }

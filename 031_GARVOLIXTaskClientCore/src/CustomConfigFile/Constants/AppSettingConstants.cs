@@ -147,6 +147,26 @@ namespace GARVOLIX.TaskClient.Core.CustomConfigFile.Constants
         /// <summary>
         /// logical - закрывать поток в окне уведомлений при переходе события в статус Finish.
         /// </summary>
-        AlarmWindowSettingsSecondVideoCloseOnFinish
+        AlarmWindowSettingsSecondVideoCloseOnFinish,
+
+        /// <summary>
+        /// Тема оформления приложения, выбранная пользователем.
+        /// </summary>
+        ApplicationTheme,
+
+        /// <summary>
+        /// Последняя выбранная тема DevExpress.
+        /// </summary>
+        LastSkinDevX,
+
+        /// <summary>
+        /// Горячая клавиша записи в видеоячейке.
+        /// </summary>
+        HotKeyForRecord,
+
+        /// <summary>
+        /// Горячая клавиша снимка экрана в видеоячейке.
+        /// </summary>
+        HotKeyForScreenshot
     }
 }

@@ -38,8 +38,8 @@ namespace GARVOLIX.TaskClient.Core.Wcf.Poll
 
 			var contract = ContractDescription.GetContract(serviceData.ContractType);
 
-			var binding = endpointConfig.GetBinding(serviceData.DataTransferMode, netTcpBinding);
-			var address = serviceData.ServiceName.GetEndpointAddress(endpointConfig);
+			var binding = WCFAutomationHelper.GetBinding(endpointConfig, serviceData.DataTransferMode, netTcpBinding);
+			var address = WCFAutomationHelper.GetEndpointAddress(serviceData.ServiceName, endpointConfig);
 
 			var endpoint = new ServiceEndpoint(contract, binding, address);
 			host.AddServiceEndpoint(endpoint);

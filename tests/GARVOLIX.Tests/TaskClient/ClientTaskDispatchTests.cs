@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using GARVOLIX.MarshalObjects.Tasks;
+using GARVOLIX.MarshalObjects.Tasks.Events;
+using GARVOLIX.MarshalObjects.Tasks.Messages.Satellite;
+using GARVOLIX.TaskClient.Core.Tasks;
+using GARVOLIX.TaskClient.Core.Tasks.Messages;
+using GARVOLIX.TaskClient.Handlers.Device;
+using GARVOLIX.TaskClient.Handlers.Export;
+using GARVOLIX.TaskClient.Handlers.Messages;
+using GARVOLIX.TaskClient.Tasks.Events;
+using Xunit;
+
+namespace GARVOLIX.Tests.TaskClient
+{
+    public class ClientTaskDispatchTests
+    {
+        private class StepTask : BizTask
+        {
+            public const string ID = "Tests.TaskClient.StepTask";
+            public readonly bool FailInExecute;
+
+            public StepTask(bool failInExecute) : base(ID)
+            {
+                FailInExecute = failInExecute;
+            }
+        }
+
+        private class StepHandler : TaskHandlerBase<StepTask>
+        {
+            public static readonly List<string> Steps = new List<string>();
+
+            public override void BeforeExecute(StepTask task) { Steps.Add("before"); }
+
+            public override void Execute(StepTask task)
+            {
+                Steps.Add("execute");
+                if (task.FailInExecute)
+                    throw new InvalidOperationException("execute failed");
+            }
+
+            public override void AfterExecute(StepTask task) { Steps.Add("after"); }
+            public override void OnError(StepTask task) { Steps.Add("error"); }
+            public override void OnFinish(StepTask task) { Steps.Add("finish"); }
+        }
+
+        /// <summary>Exposes the registrations the client starter makes on start.</summary>
+        private class RegisteringStarter : GARVOLIX.TaskClient.Starter
+        {
+            public void Register()
+            {
+                RegisterTaskHandlers();
+                RegisterEventTypes();
+                RegisterMessageHandlers();
+            }
+        }
+
+        [Fact]
+        public void ClientStarterRegistersItsHandlersEventsAndPollMessages()
+        {
+            new RegisteringStarter().Register();
+
+            Assert.Equal(typeof(DeviceSearchClientTaskHandler), TaskHandlerHolder.Instance.GetHandlerType("DeviceFindClientTask"));
+            Assert.Equal(typeof(ClientExportServerTaskHandler), TaskHandlerHolder.Instance.GetHandlerType("ClientExportServerTask.Export"));
+            Assert.IsType<TrackTasksMessageHandler>(MessageDispatcher.Instance.Handlers.GetHandler(TrackTasksMessage.ID));
+            Assert.IsType<GetEventsMessageHandler>(MessageDispatcher.Instance.Handlers.GetHandler(GetEventsMessage.ID));
+            Assert.IsType<GetRecordingMessageHandler>(MessageDispatcher.Instance.Handlers.GetHandler("GetRecordingMessage"));
+            Assert.IsType<PerimeterDeviceFoundStop>(EventTypeHolder.Instance.GetEventInstance("PerimeterDeviceFoundStop"));
+        }
+
+        [Fact]
+        public void LocalTaskRunsEveryStageOfItsHandlerInOrder()
+        {
+            TaskHandlerHolder.Instance.RegisterHandlerType(StepTask.ID, typeof(StepHandler));
+            StepHandler.Steps.Clear();
+
+            var task = new ClientTaskDispatcher().RunTask(new StepTask(false));
+
+            Assert.Equal(new[] { "before", "execute", "after", "finish" }, StepHandler.Steps);
+            Assert.Equal(BpStatus.Completed, task.Status);
+            Assert.Equal(BpStage.Complete, task.Stage);
+            Assert.False(task.Result.IsFailedOrInterrupted);
+        }
+
+        [Fact]
+        public void FailedExecuteSkipsAfterStageAndReportsTheError()
+        {
+            TaskHandlerHolder.Instance.RegisterHandlerType(StepTask.ID, typeof(StepHandler));
+            StepHandler.Steps.Clear();
+
+            var task = new ClientTaskDispatcher().RunTask(new StepTask(true));
+
+            Assert.Equal(new[] { "before", "execute", "error", "finish" }, StepHandler.Steps);
+            Assert.True(task.Result.IsFailed);
+            Assert.Equal(BpStatus.Completed, task.Status);
+        }
+
+        [Fact]
+        public void TrackedStatusOutlivesThePollThatNoLongerReportsIt()
+        {
+            var cache = TrackedTaskStatusCache.Instance;
+            var tracked = new StepTask(false) { TrackMode = BpTrackMode.Track };
+            var untracked = new StepTask(false) { TrackMode = BpTrackMode.None };
+
+            cache.StartCollectingTrackedTaskStatus();
+            cache.SetTasks("srv-1", new BizTask[] { tracked, untracked });
+            Assert.Null(cache.GetTask(tracked.Id));
+            cache.UpdateCache();
+
+            cache.StartCollectingTrackedTaskStatus();
+            cache.SetTasks("srv-1", new BizTask[0]);
+            cache.UpdateCache();
+
+            Assert.Same(tracked, cache.GetTask(tracked.Id));
+            Assert.Null(cache.GetTask(untracked.Id));
+            cache.CleanUp(tracked.Id);
+            Assert.Null(cache.GetTask(tracked.Id));
+        }
+    }
+}
