@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.SdkWrapper;
-using GARVOLIX.SdkWrapper.Structures;
 using NLog;
 
 namespace GARVOLIX.SdkEntities.DeviceOriented {
@@ -919,5 +918,17 @@ namespace GARVOLIX.SdkEntities.DeviceOriented {
         #endregion
 
         public abstract List<FilePlayer> QueryRecordFiles(DateTime timeStart, DateTime timeEnd);
+
+        /// <summary>
+        /// A live stream comes at the pace the device sends it, so its speed cannot be changed;
+        /// a stream that can (a played-back one) overrides these.
+        /// </summary>
+        public virtual void IncreaseSpeed() {
+            throw new NotSupportedException("Скорость живого потока изменить нельзя");
+        }
+
+        public virtual void DecreaseSpeed() {
+            throw new NotSupportedException("Скорость живого потока изменить нельзя");
+        }
     }
 }

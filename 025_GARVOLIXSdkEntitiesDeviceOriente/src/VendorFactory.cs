@@ -27,7 +27,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented
         /// <summary>
         /// The record info argument is the raw SDK structure, boxed.
         /// </summary>
-        public abstract IMarshalNetRecordFileInfo CreateNetRecordFileInfo(object netRecordFileInfoObject, MarshalRecordEventType recordEventType = MarshalRecordEventType.All);
+        public abstract IMarshalNetRecordFileInfo CreateNetRecordFileInfo(object netRecordFileInfoObject, MarshalRecordEventType recordEventType = MarshalRecordEventType.Another);
 
         public abstract PlayBackDeviceRecord CreatePlayBackDeviceRecord(IMarshalNetRecordFileInfo netRecordFileInfo, Channel coupledChannel);
     }

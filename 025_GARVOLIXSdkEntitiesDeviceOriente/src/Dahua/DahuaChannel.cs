@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using ChannelAbility = GARVOLIX.SdkWrapper.Dahua.ChannelAbility;
 using DhClient = GARVOLIX.SdkWrapper.Dahua.DhClient;
 using DhdevChannelCfg = GARVOLIX.SdkWrapper.Dahua.DhdevChannelCfg;
 using DhdevWatermarkCfg = GARVOLIX.SdkWrapper.Dahua.DhdevWatermarkCfg;
-using DhRemoteControlType = GARVOLIX.SdkWrapper.Dahua.DhRemoteControlType;
 using NetRecordStatus = GARVOLIX.SdkWrapper.Dahua.NetRecordStatus;
 using NetTime = GARVOLIX.SdkWrapper.Dahua.NetTime;
 using RecordFileTypes = GARVOLIX.SdkWrapper.Dahua.RecordFileTypes;
-using ReplayModes = GARVOLIX.SdkEntities.DeviceOriented.ReplayModes;
 
 namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
 {

@@ -67,7 +67,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
         /// <param name="netRecordFileInfoObject">Упакованная информация о записи.</param>
         /// <param name="recordEventType">Тип записи (не используется).</param>
         /// <returns>Если объект не является информацией о записи устройства, то возвращается null.</returns>
-        public override IMarshalNetRecordFileInfo CreateNetRecordFileInfo(object netRecordFileInfoObject, MarshalRecordEventType recordEventType = MarshalRecordEventType.All)
+        public override IMarshalNetRecordFileInfo CreateNetRecordFileInfo(object netRecordFileInfoObject, MarshalRecordEventType recordEventType = MarshalRecordEventType.Another)
         {
             try
             {

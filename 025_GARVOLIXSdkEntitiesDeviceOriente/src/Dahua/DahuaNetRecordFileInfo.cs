@@ -197,20 +197,20 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
         /// 2 - видеозапись по тревоге (RECORD_TYPE_ALARM)).</param>
         private MarshalRecordEventType GetRecordEventType(byte recordFileType)
         {
-            // Unknown codes map to Unspecified rather than throwing.
+            // Unknown codes map to Another rather than throwing.
             switch (recordFileType)
             {
                 case 0:
-                    return MarshalRecordEventType.JustByManual;
+                    return MarshalRecordEventType.ManualRecord;
 
                 case 1:
-                    return MarshalRecordEventType.Timer;
+                    return MarshalRecordEventType.Ordinary;
 
                 case 2:
                     return MarshalRecordEventType.Alarm;
 
                 default:
-                    return MarshalRecordEventType.Unspecified;
+                    return MarshalRecordEventType.Another;
             }
         }
     }

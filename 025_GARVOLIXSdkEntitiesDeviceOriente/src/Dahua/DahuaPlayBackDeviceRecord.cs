@@ -32,7 +32,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
 
         public override int DeviceVendorType
         {
-            get { return (int)VendorTypes.Dahua; }
+            get { return DeviceManager.DahuaId; }
         }
 
         private void PreparePlayBack()

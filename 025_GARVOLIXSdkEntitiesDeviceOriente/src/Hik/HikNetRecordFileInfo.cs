@@ -60,16 +60,16 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Hik
             switch (fileType)
             {
                 // Types 0 and 6 both count as scheduled recording. Any type not listed maps to
-                // Unknown.
+                // Another.
                 case 0:
                 case 6:
-                    return MarshalRecordEventType.Schedule;
+                    return MarshalRecordEventType.Ordinary;
                 case 1:
                     return MarshalRecordEventType.Alarm;
                 case 2:
-                    return MarshalRecordEventType.AlarmAndSchedule;
+                    return MarshalRecordEventType.Alarm;
                 default:
-                    return MarshalRecordEventType.Unknown;
+                    return MarshalRecordEventType.Another;
             }
         }
     }

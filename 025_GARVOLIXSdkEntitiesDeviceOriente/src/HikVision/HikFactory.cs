@@ -1,6 +1,7 @@
 using System;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.SdkEntities.DeviceOriented.Dahua;
+using GARVOLIX.SdkEntities.DeviceOriented.Hik;
 using GARVOLIX.SdkWrapper.Hik;
 
 namespace GARVOLIX.SdkEntities.DeviceOriented.HikVision
@@ -69,7 +70,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.HikVision
         /// <param name="netRecordFileInfoObject">Ваендорная-производная от класса структуры со свойствами записи.</param>
         /// <returns>Экземпляр класса свойств записи.</returns>
         public override IMarshalNetRecordFileInfo CreateNetRecordFileInfo(object netRecordFileInfoObject,
-            MarshalRecordEventType recordEventType = MarshalRecordEventType.All)
+            MarshalRecordEventType recordEventType = MarshalRecordEventType.Another)
         {
             // Only NetDvrFindDataV30 is accepted. The cast unboxes the struct, so any other type,
             // including a struct from another vendor, throws InvalidCastException and the method

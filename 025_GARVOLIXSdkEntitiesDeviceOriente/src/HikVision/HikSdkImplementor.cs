@@ -153,30 +153,30 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.HikVision
         {
             // The channel number is passed to the SDK unchanged, so the caller must use Hik's
             // channel numbering.
-            return GetStructure<NetDvrCompressionCfgV30>((ptr, structSize) => HikClient.GetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.NET_DVR_GET_COMPRESSCFG_V30, channelNumber, ptr, (uint)structSize));
+            return GetStructure<NetDvrCompressionCfgV30>((ptr, structSize) => HikClient.GetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.GetCompressCfgV30, channelNumber, ptr, (uint)structSize));
         }
 
         public NetDvrDeviceCfgV40 GetDeviceSettings(DeviceConnection deviceConnection)
         {
             // Device-wide settings use -1 as the channel, which has the same value as
             // InvalidChannel.
-            return GetStructure<NetDvrDeviceCfgV40>((ptr, structSize) => HikClient.GetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.NET_DVR_GET_DEVICECFG_V40, -1, ptr, (uint)structSize));
+            return GetStructure<NetDvrDeviceCfgV40>((ptr, structSize) => HikClient.GetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.GetDeviceCfgV40, -1, ptr, (uint)structSize));
         }
 
         public void SetDeviceSettings(DeviceConnection deviceConnection, NetDvrDeviceCfgV40 netDvrDeviceCfgV40)
         {
-            SetStructure(netDvrDeviceCfgV40, (ptr, structSize) => HikClient.SetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.NET_DVR_SET_DEVICECFG_V40, InvalidChannel, ptr, (uint)structSize));
+            SetStructure(netDvrDeviceCfgV40, (ptr, structSize) => HikClient.SetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.SetDeviceCfgV40, InvalidChannel, ptr, (uint)structSize));
         }
 
 
         public NetDvrNetCfgV30 GetNetworkSettings(DeviceConnection deviceConnection)
         {
-            return GetStructure<NetDvrNetCfgV30>((ptr, structSize) => HikClient.GetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.NET_DVR_GET_NETCFG_V30, InvalidChannel, ptr, (uint)structSize));
+            return GetStructure<NetDvrNetCfgV30>((ptr, structSize) => HikClient.GetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.GetNetCfgV30, InvalidChannel, ptr, (uint)structSize));
         }
 
         public void SetNetworkSettings(DeviceConnection deviceConnection, NetDvrNetCfgV30 netDvrNetCfgV30)
         {
-            SetStructure(netDvrNetCfgV30, (ptr, structSize) => HikClient.SetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.NET_DVR_SET_NETCFG_V30, InvalidChannel, ptr, (uint)structSize));
+            SetStructure(netDvrNetCfgV30, (ptr, structSize) => HikClient.SetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.SetNetCfgV30, InvalidChannel, ptr, (uint)structSize));
         }
 
 
@@ -193,7 +193,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.HikVision
 
         public NetDvrPiccfgV30 GetChannelSettings(DeviceConnection deviceConnection, int channelNumber)
         {
-            return GetStructure<NetDvrPiccfgV30>((ptr, structSize) => HikClient.GetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.NET_DVR_GET_PICCFG_V30, channelNumber, ptr, (uint)structSize));
+            return GetStructure<NetDvrPiccfgV30>((ptr, structSize) => HikClient.GetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.GetPicCfg, channelNumber, ptr, (uint)structSize));
         }
 
 
@@ -201,7 +201,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.HikVision
         {
             // Channel argument 1 is passed as given; the returned structure describes the device's
             // IP channels.
-            return GetStructure<NetDvrIpParaCfgV40>((ptr, structSize) => HikClient.GetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.NET_DVR_GET_IPPARACFG_V40, 1, ptr, (uint)structSize));
+            return GetStructure<NetDvrIpParaCfgV40>((ptr, structSize) => HikClient.GetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.GetIpParaCfgV40, 1, ptr, (uint)structSize));
         }
 
 
@@ -577,13 +577,13 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.HikVision
         [Obsolete("Не работает на моделях наших устройствах")]
         public NetDvrAutoRebootCfg GetRebootSetings(DeviceConnection deviceConnection)
         {
-            return GetStructure<NetDvrAutoRebootCfg>((ptr, structSize) => HikClient.GetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.NET_DVR_GET_DAS_REBOOT_CFG, -1, ptr, (uint)structSize));
+            return GetStructure<NetDvrAutoRebootCfg>((ptr, structSize) => HikClient.GetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.GetAutoRebootCfg, -1, ptr, (uint)structSize));
         }
 
         [Obsolete("Не работает на моделях наших устройствах")]
         public void SetRebootSetings(DeviceConnection deviceConnection, NetDvrAutoRebootCfg netDvrAutoRebootCfg)
         {
-            SetStructure(netDvrAutoRebootCfg, (ptr, structSize) => HikClient.SetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.NET_DVR_SET_DAS_REBOOT_CFG, -1, ptr, (uint)structSize));
+            SetStructure(netDvrAutoRebootCfg, (ptr, structSize) => HikClient.SetDvrConfig(((HikDeviceConnection)deviceConnection).LoginId, DvrConfigCommands.SetAutoRebootCfg, -1, ptr, (uint)structSize));
         }
     }
 }

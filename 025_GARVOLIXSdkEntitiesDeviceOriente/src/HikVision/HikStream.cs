@@ -273,7 +273,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.HikVision
                     case 2:
                         return MarshalEncodeModes.H265;
                     case 3:
-                        return MarshalEncodeModes.Mjpeg;
+                        return MarshalEncodeModes.Mjpg;
 
                     default:
                         return MarshalEncodeModes.H264;

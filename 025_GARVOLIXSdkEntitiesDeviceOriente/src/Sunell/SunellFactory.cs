@@ -44,7 +44,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Sunell
             return new SunellChannel(device, channelNumber, guid, nameStoredInDatabase, recordStreamType);
         }
 
-        public override IMarshalNetRecordFileInfo CreateNetRecordFileInfo(object netRecordFileInfoObject, MarshalRecordEventType recordEventType = MarshalRecordEventType.All)
+        public override IMarshalNetRecordFileInfo CreateNetRecordFileInfo(object netRecordFileInfoObject, MarshalRecordEventType recordEventType = MarshalRecordEventType.Another)
         {
             throw new NotImplementedException();
         }

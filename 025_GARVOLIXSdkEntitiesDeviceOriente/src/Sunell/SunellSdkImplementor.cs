@@ -236,7 +236,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Sunell
         public AllAvStreamParam GetAllAvStreamParam(DeviceConnection deviceConnection)
         {
             AllAvStreamParam param = new AllAvStreamParam();
-            SunellClient.GetGetAllAvStreamParam(((SunellDeviceConnection)deviceConnection).NHandle, ref param);
+            SunellClient.GetAllAvStreamParam(((SunellDeviceConnection)deviceConnection).NHandle, ref param);
             return param;
         }
 

@@ -163,11 +163,11 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Sunell
                 switch (streamSettings.nVideoEncoderType)
                 {
                     case SunellEncoderType.EmCbrpMpeg4:
-                        return MarshalEncodeModes.ENCODE_MODE_MPEG4;
+                        return MarshalEncodeModes.DivxMpeg4;
                     case SunellEncoderType.EmHhmH264:
-                        return MarshalEncodeModes.ENCODE_MODE_H264;
+                        return MarshalEncodeModes.H264;
                     default:
-                        return MarshalEncodeModes.ENCODE_MODE_MJPEG;
+                        return MarshalEncodeModes.Mjpg;
                 }
             }
             set { throw new NotImplementedException(); }

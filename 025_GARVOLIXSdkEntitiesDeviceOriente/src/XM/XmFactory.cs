@@ -60,7 +60,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
         /// <summary>
         /// The object must be an H264DvrFileData, or the cast throws.
         /// </summary>
-        public override IMarshalNetRecordFileInfo CreateNetRecordFileInfo(object netRecordFileInfoObject, MarshalRecordEventType recordEventType = MarshalRecordEventType.Schedule)
+        public override IMarshalNetRecordFileInfo CreateNetRecordFileInfo(object netRecordFileInfoObject, MarshalRecordEventType recordEventType = MarshalRecordEventType.Ordinary)
         {
             return new XmNetRecordFileInfo((H264DvrFileData)netRecordFileInfoObject, recordEventType);
         }

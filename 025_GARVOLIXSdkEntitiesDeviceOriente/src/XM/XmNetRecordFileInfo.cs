@@ -28,7 +28,8 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
             _endTime = (DateTime)h264DvrFileData.stEndTime;
             // Example: a size of 2048 gives 2; sizes under 1024 give 0.
             _size = (uint)(h264DvrFileData.size / 1024);
-            _stream = (MarshalStreamTypes)h264DvrFileData.StreamType;
+            // The SDK numbers the streams 0 (main) and 1 (extra), as RealPlayStart and playback use them.
+            _stream = h264DvrFileData.StreamType == 0 ? MarshalStreamTypes.MainStream : MarshalStreamTypes.ExtraStream1;
         }
 
         public string RecordFileName

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using NLog;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.MarshalObjects.Marshal.Device;
-using GARVOLIX.MarshalObjects.Tools;
 using GARVOLIX.SdkWrapper;
 using GARVOLIX.SdkWrapper.XM;
 using LogManager = NLog.LogManager;
@@ -44,18 +43,13 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
         {
             switch (netDeviceType)
             {
-                case SdkDeviceType.NET_DOME_SERIAL:
+                case SdkDeviceType.SDK_DEVICE_TYPE_IPC:
                     return DeviceTypes.Ipc;
-                case SdkDeviceType.NET_FULLHD_NVR_SERIAL:
+                case SdkDeviceType.SDK_DEVICE_TYPE_HVR:
                     return DeviceTypes.HDvr;
-                case SdkDeviceType.NET_NVR_N51_SERIES:
-                    return DeviceTypes.Nvr;
-                case SdkDeviceType.NET_7000_SERIES_NVS:
-                case SdkDeviceType.NET_9000_SERIES_NVS:
-                    return DeviceTypes.Svr;
-                case SdkDeviceType.NET_NVS_B:
+                case SdkDeviceType.SDK_DEVICE_TYPE_NVS:
                     return DeviceTypes.Nvs;
-                case SdkDeviceType.DVR:
+                case SdkDeviceType.SDK_DEVICE_TYPE_DVR:
                     return DeviceTypes.Dvr;
                 default:
                     return DeviceTypes.Other;
@@ -66,16 +60,15 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
         {
             switch (sdkDevType)
             {
-                case SdkDevType.NET_DEV_TYPE_IPC:
-                case SdkDevType.NET_DEV_TYPE_IPC1:
-                case SdkDevType.NET_DEV_TYPE_IPC2:
+                case SdkDevType.SDK_DEV_TYPE_IPC:
+                case SdkDevType.SDK_DEV_TYPE_POEIPC:
+                case SdkDevType.SDK_DEV_TYPE_RTSPIPC:
                     return DeviceTypes.Ipc;
-                case SdkDevType.NET_DEV_TYPE_HDVR:
+                case SdkDevType.SDK_DEV_TYPE_HVR:
                     return DeviceTypes.HDvr;
-                case SdkDevType.NET_DEV_TYPE_SVR:
-                case SdkDevType.NET_DEV_TYPE_NVR:
+                case SdkDevType.SDK_DEV_TYPE_NVR:
                     return DeviceTypes.Nvr;
-                case SdkDevType.NET_DEV_TYPE_DVR:
+                case SdkDevType.SDK_DEV_TYPE_DVR:
                     return DeviceTypes.Dvr;
                 default:
                     return DeviceTypes.Other;
@@ -209,7 +202,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
             // INVALID_CHANNEL (-1) asks for the configuration of all channels in one structure,
             // not for a single channel.
             SdkChannelNameConfigAll sdkChannelNameConfigAll = GetStructure<SdkChannelNameConfigAll>((ptr, structSize) =>
-                   XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.NET_SDK_CMD_CHANNELTITLE, INVALID_CHANNEL, ptr, (uint)structSize));
+                   XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.E_SDK_CONFIG_CHANNEL_NAME, INVALID_CHANNEL, ptr, (uint)structSize));
 
             // Each title is cut at its first NUL. GetRange throws if channelCount is greater than
             // the number of title slots in the structure.
@@ -222,7 +215,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
         public void SetChannelName(DeviceConnection deviceConnection, SdkChannelNameConfigAll sdkChannelNameConfigAll)
         {
             SetStructure(sdkChannelNameConfigAll, (ptr, structSize) =>
-                 XmClient.SetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.NET_SDK_CMD_CHANNELTITLE, INVALID_CHANNEL, ptr, (uint)structSize));
+                 XmClient.SetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.E_SDK_CONFIG_CHANNEL_NAME, INVALID_CHANNEL, ptr, (uint)structSize));
         }
 
         public int Login(string ip, ushort port, string userName, string password, ref H264DvrDeviceInfo h264DvrDeviceInfo, out int error)
@@ -239,43 +232,43 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
         public SdkEncodeStaticParamAll GetEncodeStaticParam(DeviceConnection deviceConnection)
         {
             return GetStructure<SdkEncodeStaticParamAll>((ptr, structSize) =>
-                XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.NET_EM_GET_ENCODE_INFO, INVALID_CHANNEL, ptr, (uint)structSize));
+                XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.E_SDK_CONFIG_ENCODE_STATICPARAM, INVALID_CHANNEL, ptr, (uint)structSize));
         }
 
         public SdkConfigNormal GetNormalConfig(DeviceConnection deviceConnection)
         {
             return GetStructure<SdkConfigNormal>((ptr, structSize) =>
-                XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.NET_SDK_CMD_ALL, 0, ptr, (uint)structSize));
+                XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.E_SDK_CONFIG_SYSNORMAL, 0, ptr, (uint)structSize));
         }
 
         public SdkSystemFunction GetConfigAbilitySysFunctions(DeviceConnection deviceConnection)
         {
             return GetStructure<SdkSystemFunction>((ptr, structSize) =>
-                XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.NET_SDK_GET_DEVSERVER_ABILITY, 0, ptr, (uint)structSize));
+                XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.E_SDK_CONFIG_ABILITY_SYSFUNC, 0, ptr, (uint)structSize));
         }
 
         public SdkEncodeConfigAll GetEncodeConfig(DeviceConnection deviceConnection)
         {
             return GetStructure<SdkEncodeConfigAll>((ptr, structSize) =>
-                XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.NET_SDK_CMD_ENCODE, INVALID_CHANNEL, ptr, (uint)structSize));
+                XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.E_SDK_CONFIG_SYSENCODE, INVALID_CHANNEL, ptr, (uint)structSize));
         }
 
         public SdkEncodeConfigAllSimpliify GetEncodeSimpliifyConfig(DeviceConnection deviceConnection)
         {
             return GetStructure<SdkEncodeConfigAllSimpliify>((ptr, structSize) =>
-                XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.NET_EM_CFG_ENCODECFG, INVALID_CHANNEL, ptr, (uint)structSize));
+                XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.E_SDK_CONFIG_SYSENCODE_SIMPLIIFY, INVALID_CHANNEL, ptr, (uint)structSize));
         }
 
         public SdkVideoChannelManage GetVideoChannelConfig(DeviceConnection deviceConnection)
         {
             return GetStructure<SdkVideoChannelManage>((ptr, structSize) =>
-                XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.NET_SDK_CMD_IPC_VIDEO_CHANNEL_MANAGE, INVALID_CHANNEL, ptr, (uint)structSize));
+                XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.E_SDK_CONFIG_CHNMODE, INVALID_CHANNEL, ptr, (uint)structSize));
         }
 
         public ConfigEncodeAbility GetEncodeAbility(DeviceConnection deviceConnection)
         {
             return GetStructure<ConfigEncodeAbility>((ptr, structSize) =>
-                XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.NET_SDK_GET_ENCODE_ABILITY, INVALID_CHANNEL, ptr, (uint)structSize));
+                XmClient.GetDevConfig(((XmDeviceConnection)deviceConnection).LoginId, SdkConfigType.E_SDK_CONFIG_ABILTY_ENCODE, INVALID_CHANNEL, ptr, (uint)structSize));
         }
 
         public override void SetRealDataCallBack(int playId, Delegate cbRealDataCallBack)
@@ -332,15 +325,15 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
 
             var excludeTypeList = new List<MarshalRecordEventType>
             {
-                MarshalRecordEventType.TimingRecordFlag,//3
-                MarshalRecordEventType.ManualRecordFlag,//4
-                MarshalRecordEventType.AlarmTriggerRecordFlag,//1
-                MarshalRecordEventType.MdTriggerRecordFlag,//2
+                MarshalRecordEventType.Ordinary,//3
+                MarshalRecordEventType.ManualRecord,//4
+                MarshalRecordEventType.Alarm,//1
+                MarshalRecordEventType.MoveDetection,//2
             };
 
             findinfo.nChannelN0 = channelId;
-            findinfo.startTime = timeStart;
-            findinfo.endTime = timeEnd;
+            findinfo.startTime = (H264DvrTime)timeStart;
+            findinfo.endTime = (H264DvrTime)timeEnd;
 
             try
             {
@@ -352,16 +345,16 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
                     int countItemsReturned = 0;
                     switch (excludeType)
                     {
-                        case MarshalRecordEventType.TimingRecordFlag:
+                        case MarshalRecordEventType.Ordinary:
                             findinfo.nFileType = SdkFileType.FILE_TYPE_TIMING;
                             break;
-                        case MarshalRecordEventType.ManualRecordFlag:
+                        case MarshalRecordEventType.ManualRecord:
                             findinfo.nFileType = SdkFileType.FILE_TYPE_MANUAL;
                             break;
-                        case MarshalRecordEventType.AlarmTriggerRecordFlag:
+                        case MarshalRecordEventType.Alarm:
                             findinfo.nFileType = SdkFileType.FILE_TYPE_ALARM;
                             break;
-                        case MarshalRecordEventType.MdTriggerRecordFlag:
+                        case MarshalRecordEventType.MoveDetection:
                             findinfo.nFileType = SdkFileType.FILE_TYPE_MOTION;
                             break;
                         default:
@@ -399,10 +392,10 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
             var downloadbyfileinfo = new H264DvrFileData
             {
                 hWnd = hWnd,
-                ch = channel.Id,
-                stBeginTime = netRecordFileInfo.StartTime,
-                stEndTime = netRecordFileInfo.EndTime,
-                StreamType = ((XmNetRecordFileInfo)netRecordFileInfo).Stream == MarshalStreamTypes.Main ? 0 : 1,
+                ch = channel.ChannelNumber,
+                stBeginTime = (SdkSystemTime)netRecordFileInfo.StartTime,
+                stEndTime = (SdkSystemTime)netRecordFileInfo.EndTime,
+                StreamType = ((XmNetRecordFileInfo)netRecordFileInfo).Stream == MarshalStreamTypes.MainStream ? 0 : 1,
                 sFileName = netRecordFileInfo.RecordFileName.ToCharArray(),
                 size = (int)netRecordFileInfo.Size,
             };
@@ -416,8 +409,8 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
             {
                 nChannelN0 = channelId,
                 hWnd = hWnd,
-                startTime = timeStart,
-                endTime = timeEnd,
+                startTime = (H264DvrTime)timeStart,
+                endTime = (H264DvrTime)timeEnd,
             };
 
             // Playback by time always asks for stream 1, not the main stream.
@@ -484,8 +477,8 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
             var findByTime = new H264DvrFindinfo
             {
                 nChannelN0 = channelId,
-                startTime = timeStart,
-                endTime = timeEnd,
+                startTime = (H264DvrTime)timeStart,
+                endTime = (H264DvrTime)timeEnd,
             };
             // Download by time saves to one file path and passes null as the last argument to the
             // SDK.
@@ -497,9 +490,9 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
             var downloadbyfileinfo = new H264DvrFileData
             {
                 ch = channel.ChannelNumber,
-                stBeginTime = netRecordFileInfo.StartTime,
-                stEndTime = netRecordFileInfo.EndTime,
-                StreamType = ((XmNetRecordFileInfo)netRecordFileInfo).Stream == MarshalStreamTypes.Main ? 0 : 1,
+                stBeginTime = (SdkSystemTime)netRecordFileInfo.StartTime,
+                stEndTime = (SdkSystemTime)netRecordFileInfo.EndTime,
+                StreamType = ((XmNetRecordFileInfo)netRecordFileInfo).Stream == MarshalStreamTypes.MainStream ? 0 : 1,
                 sFileName = netRecordFileInfo.RecordFileName.ToCharArray(),
                 size = (int)netRecordFileInfo.Size,
             };

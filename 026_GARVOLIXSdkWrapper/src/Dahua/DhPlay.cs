@@ -189,5 +189,17 @@ namespace GARVOLIX.SdkWrapper.Dahua
             if (!PLAY_StopAVIConvert(port))
                 throw GetLastException(port);
         }
+
+        [DllImport(DhPlayDll)]
+        private static extern bool PLAY_Pause(int port, uint pause);
+
+        /// <summary>
+        /// Freezes (pause = true) or resumes decoding on the port.
+        /// </summary>
+        public static void Pause(int port, bool pause)
+        {
+            if (!PLAY_Pause(port, pause ? 1u : 0u))
+                throw GetLastException(port);
+        }
     }
 }
