@@ -1,14 +1,11 @@
 using System.ServiceModel;
-using GARVOLIX.Integration.Classes;
 using GARVOLIX.Integration.Holders;
 using GARVOLIX.IntegrationInterface.XmlSchemas;
 using GARVOLIX.IntegrationInterface.XmlSchemas.Alarm;
-using GARVOLIX.IntegrationInterface.XmlSchemas.Enums;
 using GARVOLIX.IntegrationInterface.XmlSchemas.Operator;
 using GARVOLIX.IntegrationInterface.XmlSchemas.Perimeter;
 using GARVOLIX.IntegrationInterface.XmlSchemas.RecordFile;
 using GARVOLIX.IntegrationInterface.XmlSchemas.Video;
-using IntegrationFaultCode = GARVOLIX.IntegrationInterface.XmlSchemas.IntegrationFaultCode;
 namespace GARVOLIX.Integration
 {
     /// <summary>

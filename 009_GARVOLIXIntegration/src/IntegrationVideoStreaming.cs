@@ -7,7 +7,6 @@ using System.Runtime.Remoting.Contexts;
 using System.ServiceModel.Dispatcher;
 using System.Reflection;
 using System.IO;
-using GARVOLIX.IntegrationInterface.ErrorInformation;
 using GARVOLIX.IntegrationInterface.Exceptions;
 using GARVOLIX.IntegrationInterface.XmlSchemas;
 using GARVOLIX.Integration.Helpers;
@@ -50,7 +49,7 @@ namespace GARVOLIX.Integration
 
                 // Stream.Null is assigned first so the response never carries a null stream if the
                 // service call leaves FileContent unset.
-                l_response.FileContent = Stream.Null;
+                l_response.FileContent = System.IO.Stream.Null;
 
                 // The service may return a different response object, so the session, request and
                 // stream must all be read from this returned instance.
@@ -65,7 +64,7 @@ namespace GARVOLIX.Integration
             }
             catch (IntegrationBaseException ex)
             {
-                l_response.FileContent = Stream.Null;
+                l_response.FileContent = System.IO.Stream.Null;
                 // ex.Code is turned into a message through MessageHolder.GetMessage(int), which
                 // parses it as MessageError; a code that is not in that enum makes the parse throw
                 // here.
@@ -74,7 +73,7 @@ namespace GARVOLIX.Integration
             }
             catch (Exception ex)
             {
-                l_response.FileContent = Stream.Null;
+                l_response.FileContent = System.IO.Stream.Null;
                 // 1000 is the catch-all code for unexpected exceptions; only these are logged with
                 // a stack trace.
                 l_response.ErrorCode = 1000;
@@ -111,7 +110,7 @@ namespace GARVOLIX.Integration
                 l_stopwatch.Stop();
                 // Unlike the other methods, this rejection path also sets FileContent to
                 // Stream.Null explicitly.
-                l_response.FileContent = Stream.Null;
+                l_response.FileContent = System.IO.Stream.Null;
                 return l_response;
             }
 
@@ -119,7 +118,7 @@ namespace GARVOLIX.Integration
             {
                 SetContextDataHelper.Set(documentStreamingIn.Session);
 
-                l_response.FileContent = Stream.Null;
+                l_response.FileContent = System.IO.Stream.Null;
 
                 // Same overloaded service call as GetVideoFile, resolved by the argument types.
                 l_response = _serviceIntegration.GetVideoFileStreaming(documentStreamingIn, l_response);
@@ -130,13 +129,13 @@ namespace GARVOLIX.Integration
             }
             catch (IntegrationBaseException ex)
             {
-                l_response.FileContent = Stream.Null;
+                l_response.FileContent = System.IO.Stream.Null;
                 l_response.ErrorCode = ex.Code;
                 l_response.ErrorInformation = MessageHolder.Instance.GetMessage(ex.Code);
             }
             catch (Exception ex)
             {
-                l_response.FileContent = Stream.Null;
+                l_response.FileContent = System.IO.Stream.Null;
                 l_response.ErrorCode = 1000;
                 l_response.ErrorInformation = ex.Message;
 
@@ -175,7 +174,7 @@ namespace GARVOLIX.Integration
             try
             {
                 SetContextDataHelper.Set(documentIn.Session);
-                l_response.FileContent = Stream.Null;
+                l_response.FileContent = System.IO.Stream.Null;
                 // Local archive variant; error handling and stream cleanup are the same as for the
                 // file methods.
                 l_response = _serviceIntegration.GetChannelVideoFragmentStreamingFromLocalArchive(documentIn, l_response);
@@ -185,13 +184,13 @@ namespace GARVOLIX.Integration
             }
             catch (IntegrationBaseException ex)
             {
-                l_response.FileContent = Stream.Null;
+                l_response.FileContent = System.IO.Stream.Null;
                 l_response.ErrorCode = ex.Code;
                 l_response.ErrorInformation = MessageHolder.Instance.GetMessage(ex.Code);
             }
             catch (Exception ex)
             {
-                l_response.FileContent = Stream.Null;
+                l_response.FileContent = System.IO.Stream.Null;
                 l_response.ErrorCode = 1000;
                 l_response.ErrorInformation = ex.Message;
                 _loggerHelper.WriteLog(MethodBase.GetCurrentMethod().Name, documentIn.Session, ex.Message, ex.StackTrace);
@@ -232,7 +231,7 @@ namespace GARVOLIX.Integration
             try
             {
                 SetContextDataHelper.Set(documentIn.Session);
-                l_response.FileContent = Stream.Null;
+                l_response.FileContent = System.IO.Stream.Null;
 
                 // Device archive variant; identical flow to the local archive method.
                 l_response = _serviceIntegration.GetChannelVideoFragmentStreamingFromDeviceArchive(documentIn, l_response);
@@ -243,13 +242,13 @@ namespace GARVOLIX.Integration
             }
             catch (IntegrationBaseException ex)
             {
-                l_response.FileContent = Stream.Null;
+                l_response.FileContent = System.IO.Stream.Null;
                 l_response.ErrorCode = ex.Code;
                 l_response.ErrorInformation = MessageHolder.Instance.GetMessage(ex.Code);
             }
             catch (Exception ex)
             {
-                l_response.FileContent = Stream.Null;
+                l_response.FileContent = System.IO.Stream.Null;
                 l_response.ErrorCode = 1000;
                 l_response.ErrorInformation = ex.Message;
                 _loggerHelper.WriteLog(MethodBase.GetCurrentMethod().Name, documentIn.Session, ex.Message, ex.StackTrace);
@@ -266,7 +265,7 @@ namespace GARVOLIX.Integration
         /// OperationCompleted fires after the reply has been sent, so the stream stays open while
         /// the client reads it.
         /// </summary>
-        private static void AddStreamSendingFinishedHandler(Stream stream)
+        private static void AddStreamSendingFinishedHandler(System.IO.Stream stream)
         {
             // add finalizer for incoming stream
             OperationContext operationContext = OperationContext.Current;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
-using GARVOLIX.IntegrationInterface.ErrorInformation;
 using GARVOLIX.IntegrationInterface.Exceptions;
 using GARVOLIX.IntegrationInterface.XmlSchemas;
 using GARVOLIX.Utils;

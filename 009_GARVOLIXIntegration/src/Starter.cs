@@ -9,6 +9,7 @@ using GARVOLIX.TaskServer.BusinessLogic.Configs.Interfaces;
 using GARVOLIX.TaskServer.Core.MultiNodes.Configuration;
 using GARVOLIX.TaskServer.Core.NodePerimeter;
 using GARVOLIX.Utils.Logger;
+using WcfStarter = GARVOLIX.Task.Core.Wcf.WcfStarter;
 
 namespace GARVOLIX.Integration
 {

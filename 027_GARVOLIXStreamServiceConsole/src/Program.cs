@@ -18,7 +18,9 @@ namespace GARVOLIX.StreamServiceConsole
             // SetErrorMode returns the previous mode, so the inner call reads the current flags
             // while briefly setting the default, and the outer call restores them with the three
             // suppression flags added.
-            DisableWindowReport.SetErrorMode(DisableWindowReport.SetErrorMode(ErrorModes.SYSTEM_DEFAULT) | ErrorModes.SEM_NOGPFAULTERRORBOX | ErrorModes.SEM_FAILCRITICALERRORS | ErrorModes.SEM_NOOPENFILEERRORBOX);
+            // Mono maps kernel32.dll but has no SetErrorMode entry, and there are no error boxes to suppress.
+            try { DisableWindowReport.SetErrorMode(DisableWindowReport.SetErrorMode(ErrorModes.SYSTEM_DEFAULT) | ErrorModes.SEM_NOGPFAULTERRORBOX | ErrorModes.SEM_FAILCRITICALERRORS | ErrorModes.SEM_NOOPENFILEERRORBOX); }
+            catch (EntryPointNotFoundException) { }
             
             // A startup failure is only printed. Monitoring still begins, so the host exits by the
             // same rules.
@@ -67,7 +69,8 @@ namespace GARVOLIX.StreamServiceConsole
                     _manualResetEvent.Set();
                     return;
                 }
-                var countExecutingTask = TaskDispatcher.Instance.GetExecutingCount();
+                // The dispatcher exists only once the main server has initialized this satellite; until then no task runs.
+                var countExecutingTask = TaskDispatcher.Instance == null ? 0 : TaskDispatcher.Instance.GetExecutingCount();
                 if (countExecutingTask == 0)
                 {
                     _countTryBeforeExit++;

@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("TaskServer.Tests")]
+[assembly: InternalsVisibleTo("GARVOLIX.Tests")]
 	
 [assembly: InternalsVisibleTo("dev.user01")]
 [assembly: InternalsVisibleTo("dev.user02")]

@@ -30,6 +30,7 @@ using GARVOLIX.Repository.Settings;
 using GARVOLIX.Repository.StreamsSettings;
 using GARVOLIX.Repository.Surveillance;
 using GARVOLIX.Repository.Utils;
+using GARVOLIX.Repository.Interfaces.Alarm;
 using GARVOLIX.Repository.Interfaces.Alarm.Alarms;
 using GARVOLIX.Repository.Interfaces.Alarm.Templates;
 using GARVOLIX.Repository.Interfaces.Archive;
@@ -201,6 +202,8 @@ namespace GARVOLIX.TaskServer
         {
             container.Bind<IRepositoryManager>( ).To<RepositoryManager>( );
             container.Bind<IChannelRepository>( ).To<ChannelRepository>( );
+            container.Bind<ISnapshotSettingsRepository>( ).To<SnapshotSettingsRepository>( );
+            container.Bind<IAlarmWindowSettingsRepository>( ).To<GARVOLIX.Repository.Alarm.Rules.AlarmWindowSettingsRepository>( );
             container.Bind<IChannelRecordSettingsRepository>( ).To<ChannelRecordSettingsRepository>( );
             container.Bind<IChannelPreRecordSettingsRepository>( ).To<ChannelPreRecordSettingsRepository>( );
             container.Bind<IDeviceRepository>( ).To<DeviceRepository>( );

@@ -1,7 +1,5 @@
 using System;
-using GARVOLIX.Client.Administration;
 using GARVOLIX.Client.Device;
-using GARVOLIX.Client.Group;
 using GARVOLIX.Client.SurvGrid;
 using GARVOLIX.Client.Wcf;
 using GARVOLIX.MarshalObjects.Marshal.ConfigWindows;

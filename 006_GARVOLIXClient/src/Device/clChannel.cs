@@ -8,10 +8,9 @@ using GARVOLIX.Client.Wcf;
 
 using GARVOLIX.MarshalObjects.Helpers;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
+using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.TaskClient.Core;
-using GARVOLIX.TaskClient.Perimeters.NodePerimeterClasses;
-using GARVOLIX.Utils.Common;
 using GARVOLIX.MarshalObjects.NodePerimeter;
 using GARVOLIX.TaskClient.Perimeters;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.Task.Core.DiscoveryServers;
-using GARVOLIX.TaskServer.Interface.Exceptions.Devices;
 using GARVOLIX.MarshalObjects.NodePerimeter;
 using GARVOLIX.TaskClient.Perimeters;
 using GARVOLIX.Client.Wcf;

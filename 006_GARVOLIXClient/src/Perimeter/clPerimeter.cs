@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GARVOLIX.TaskClient.Perimeters;
-using GARVOLIX.Client.Account;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Wcf;
-using GARVOLIX.Enums;
-using GARVOLIX.MarshalObjects.Marshal.DatabasePart;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 
 

@@ -1,10 +1,7 @@
 using GARVOLIX.TaskServer.Interface.Interfaces;
-using GARVOLIX.TaskClient.Core.Exceptions;
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.Task.Core.NodeBase.Base;
 using GARVOLIX.Exceptions;
-using GARVOLIX.Client.Utils;
-using GARVOLIX.Utils.Loggers;
 
 
 namespace GARVOLIX.Client.Wcf
@@ -165,10 +162,6 @@ namespace GARVOLIX.Client.Wcf
             return new RetranslatorFacadeClientContract(GetServerMetadata(sm));
         }
 
-        public static ICustomSettingFacade GetCustomSettingFacade(ServerMetadata sm = null)
-        {
-            return new CustomSettingsFacadeClientContract(GetServerMetadata(sm));
-        }
 
         public static IGroupTemplatesFacade GetGroupTemplatesFacade(ServerMetadata sm = null)
         {

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using GARVOLIX.MarshalObjects.Marshal.Security;
-using GARVOLIX.Task.Core.Log;
 using GARVOLIX.MarshalObjects;
 using GARVOLIX.TaskClient.Core.Wcf;
 using GARVOLIX.TaskServer.Interface.Interfaces;
-using GARVOLIX.TaskServer.Interface.Interfaces.Common;
 using GARVOLIX.Task.Core.DiscoveryServers;
 
 namespace GARVOLIX.Client.Wcf

@@ -7,19 +7,19 @@ namespace GARVOLIX.IntegrationSupport.Helpers
     {
         #region Methods
         /// <summary>
-        /// Only Online maps to Ok. Offline and every other value, including any added to the enum
-        /// later, map to Error.
+        /// Only Connected maps to Connected. NotAvailable and every other value, including any added
+        /// to the enum later, map to Error.
         /// </summary>
         public static DeviceStatus ConvertTo(this MarshalDeviceStatus status)
         {
             DeviceStatus returnStatus;
             switch (status)
             {
-                case MarshalDeviceStatus.Offline:
+                case MarshalDeviceStatus.NotAvailable:
                     returnStatus = DeviceStatus.Error;
                     break;
-                case MarshalDeviceStatus.Online:
-                    returnStatus = DeviceStatus.Ok;
+                case MarshalDeviceStatus.Connected:
+                    returnStatus = DeviceStatus.Connected;
                     break;
                 default:
                     returnStatus = DeviceStatus.Error;

@@ -11,8 +11,6 @@ using GARVOLIX.PluginCore.Info.Ptz;
 using GARVOLIX.PluginCore.Results.Ptz;
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.TaskServer;
-using GARVOLIX.TaskServer.BusinessLogic.EntityArchiveManager;
-using GARVOLIX.TaskServer.BusinessLogic.EntityTemplate.AlarmRuleFacade;
 using GARVOLIX.TaskServer.BusinessLogic.Helpers;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.MultiNodes;
@@ -108,10 +106,10 @@ namespace GARVOLIX.IntegrationSupport.Implementation
     {
       Server server = new Server
       {
-        Protocol = data.Protocol.GetProtocol(),
+        Protocol = WCFAutomationHelper.GetProtocol(data.Protocol),
         IP = data.IP,
         Port = data.Port,
-        Url = string.Format("{0}://{1}:{2}/{3}", data.Protocol.GetProtocol(), data.IP, data.Port, "Integration")
+        Url = string.Format("{0}://{1}:{2}/{3}", WCFAutomationHelper.GetProtocol(data.Protocol), data.IP, data.Port, "Integration")
       };
 
       return server;
@@ -187,7 +185,7 @@ namespace GARVOLIX.IntegrationSupport.Implementation
           Number = item.ChannelNumber,
           Guid = item.Guid,
           Status = itemDevice.Status,
-          CumulativeStatus = device.Status == MarshalDeviceStatuses.NoDetected ? CumulativeStatus.NoDetected : CumulativeStatus.Detected,
+          CumulativeStatus = device.Status == MarshalDeviceStatuses.NotAvailable ? CumulativeStatus.Problem : CumulativeStatus.Normal,
           IsPtz = ptzInformationResult.ExecuteResult.IsSuccess && ptzInformationResult.PtzResult.IsEnable,
           CountPresets = item.MaxPresetNum,
           CountTemplateBypass = item.MaxTourNum,
@@ -210,24 +208,21 @@ namespace GARVOLIX.IntegrationSupport.Implementation
       foreach (MarshalStream item in channel.Streams)
       {
         int streamNumber;
-        // Maps stream types to numbers 0 to 4 in order: Major 0, Minor 1, Stream01 2, Stream02 3,
-        // Stream03 4.
+        // Maps stream types to numbers 0 to 3 in order: MainStream 0, ExtraStream1 1,
+        // ExtraStream2 2, ExtraStream3 3.
         switch (item.Type)
         {
-          case MarshalStreamTypes.Major:
+          case MarshalStreamTypes.MainStream:
             streamNumber = 00;
             break;
-          case MarshalStreamTypes.Minor:
+          case MarshalStreamTypes.ExtraStream1:
             streamNumber = 01;
             break;
-          case MarshalStreamTypes.Stream01:
+          case MarshalStreamTypes.ExtraStream2:
             streamNumber = 02;
             break;
-          case MarshalStreamTypes.Stream02:
+          case MarshalStreamTypes.ExtraStream3:
             streamNumber = 03;
-            break;
-          case MarshalStreamTypes.Stream03:
-            streamNumber = 04;
             break;
           default:
             // Any other stream type aborts the listing of the whole perimeter.
@@ -260,9 +255,9 @@ namespace GARVOLIX.IntegrationSupport.Implementation
     {
       var recordTypes = IoCServiceHelper.ArchiveManager.GetRecordingTypes(channel.Guid);
 
-      // Recording counts as online if any configured record type is not Off. An empty list gives
+      // Recording counts as online if the channel records with any type. An empty list gives
       // false.
-      return recordTypes.Any(type => type != MarshalRecordEventType.Off);
+      return recordTypes.Any();
     }
 
     #endregion

@@ -126,7 +126,7 @@ namespace GARVOLIX.IntegrationSupport.Implementation
 		private MarshalStream GetChannelStream(int streamNumber, MarshalChannel deviceChannel)
 		{
             var streamType = 
-                streamNumber == 0 ? MarshalStreamTypes.Main : MarshalStreamTypes.Additional;
+                streamNumber == 0 ? MarshalStreamTypes.MainStream : MarshalStreamTypes.ExtraStream1;
 			// If the channel lists several streams of the same type, the first one wins.
 			var stream = deviceChannel.Streams.FirstOrDefault(st => st.Type == streamType);
 			return stream;

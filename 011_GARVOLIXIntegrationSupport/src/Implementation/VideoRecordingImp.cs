@@ -17,7 +17,6 @@ using GARVOLIX.TaskServer.BusinessLogic.Converters;
 using GARVOLIX.Utils.Timers;
 using GARVOLIX.IntegrationInterface.Exceptions;
 using GARVOLIX.IntegrationSupport.Helpers;
-using GARVOLIX.IntegrationSupport.Resources;
 
 namespace GARVOLIX.IntegrationSupport.Implementation
 {
@@ -51,7 +50,7 @@ namespace GARVOLIX.IntegrationSupport.Implementation
                 // recording.
                 CheckAllowChannel(documentIn.Header.Session, channel.Guid);
 
-                var evnt = ArchiveEventHelper.Create(channel, DateTime.Now, null, MarshalRecordEventType.Begin, documentIn.EventGuid);
+                var evnt = ArchiveEventHelper.Create(channel, DateTime.Now, null, MarshalRecordEventType.ExternalClient, documentIn.EventGuid);
 
                 //запускаем запись
                 IoCServiceHelper.ArchiveManager.StartSync(evnt);
@@ -123,7 +122,7 @@ namespace GARVOLIX.IntegrationSupport.Implementation
         {
             // Keeps FileContent set to an empty stream if GetFileStream throws before the
             // assignment.
-            videoFileStreamingOut.FileContent = Stream.Null;
+            videoFileStreamingOut.FileContent = System.IO.Stream.Null;
 
             videoFileStreamingOut.FileContent = GetFileStream(videoFileStreamingIn.Session, videoFileStreamingIn.Request, videoFileStreamingIn.EventGuid);
 
@@ -138,7 +137,7 @@ namespace GARVOLIX.IntegrationSupport.Implementation
         public VideoFileStreamingByEventOut GetVideoFileStreaming(VideoFileStreamingByEventIn videoFileStreamingIn,
             VideoFileStreamingByEventOut videoFileStreamingOut)
         {
-            videoFileStreamingOut.FileContent = Stream.Null;
+            videoFileStreamingOut.FileContent = System.IO.Stream.Null;
 
             videoFileStreamingOut.FileContent = GetFileStream(videoFileStreamingIn.Session, videoFileStreamingIn.Request, videoFileStreamingIn.EventGuid);
 

@@ -2,7 +2,6 @@ using System;
 using GARVOLIX.IntegrationSupport.Helpers;
 using GARVOLIX.IntegrationSupport.Holders;
 using GARVOLIX.MarshalObjects.Marshal.Security;
-using GARVOLIX.IntegrationSupport.Resources;
 
 namespace GARVOLIX.IntegrationSupport.Session
 {

@@ -9,6 +9,7 @@ using GARVOLIX.Utils;
 using GARVOLIX.Utils.Logger;
 
 namespace GARVOLIX.MediaSource.MediaSources {
+    using Task = System.Threading.Tasks.Task;
   /// <summary>
   /// Base for file playback limited to the Start..End span. _player is never null: NullPlayer
   /// stands in before creation and after release.
@@ -69,7 +70,7 @@ namespace GARVOLIX.MediaSource.MediaSources {
 
     public string GetCodec() {
       // CODEC_NONE means no stream info has been read yet.
-      if(_streamParameters.CodecType == CodecType.CODEC_NONE) {
+      if(_streamParameters.CodecType == CodecType.Unknown) {
         return "n\\a";
       }
       return _streamParameters.CodecType.ToString();

@@ -12,6 +12,7 @@ using GARVOLIX.TaskClient.Perimeters;
 
 namespace GARVOLIX.MediaSource.MediaSources
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Base for live-stream sources: a fixed set of state objects, one current at a time, all
     /// switched through CurrentState under _lockObject.
@@ -127,7 +128,7 @@ namespace GARVOLIX.MediaSource.MediaSources
         public string GetCodec()
         {
             // A stream with no known codec reports "n\a" instead of the enum name.
-            if (_streamParameters.CodecType == CodecType.None)
+            if (_streamParameters.CodecType == CodecType.Unknown)
             return "n\\a";
             else
                 return _streamParameters.CodecType.ToString();

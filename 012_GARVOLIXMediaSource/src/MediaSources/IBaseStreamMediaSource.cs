@@ -2,6 +2,7 @@ using GARVOLIX.PlayerServiceAPI;
 using System.Threading.Tasks;
 
 namespace GARVOLIX.MediaSource.MediaSources {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// State-machine host; each transition is given the state that requests it.
     /// </summary>

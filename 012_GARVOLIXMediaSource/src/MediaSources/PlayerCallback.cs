@@ -4,6 +4,7 @@ using GARVOLIX.PlayerServiceAPI;
 
 namespace GARVOLIX.MediaSource.MediaSources
 {
+    using Task = System.Threading.Tasks.Task;
     internal class PlayerCallback: IHwndPlayerCallback
     {
         private readonly IPlayerCallbackHandler _streamMediaSource;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GARVOLIX.Client;
 using GARVOLIX.Client.Archive;
-using GARVOLIX.Client.Exceptions;
 using GARVOLIX.Utils.Helpers;
 
 namespace GARVOLIX.MediaSource.PlayList

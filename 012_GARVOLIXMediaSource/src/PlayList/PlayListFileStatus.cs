@@ -1,7 +1,6 @@
 using GARVOLIX.MediaSource.MediaSources;
 using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.Utils.Helpers;
-using GARVOLIX.Client.Exceptions;
 using GARVOLIX.Client;
 
 namespace GARVOLIX.MediaSource.PlayList

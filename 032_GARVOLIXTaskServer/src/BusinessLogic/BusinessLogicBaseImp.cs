@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GARVOLIX.MarshalObjects.Marshal;
-using GARVOLIX.MarshalObjects.Marshal.WhiteLists;
 using GARVOLIX.MarshalObjects.Validator;
-using GARVOLIX.MarshalObjects.Validator.Exceptions;
 using GARVOLIX.Repository.Interfaces.Utils;
 using GARVOLIX.TaskServer.Core.Trx;
 using GARVOLIX.TaskServer.DataCaching;
@@ -13,7 +11,6 @@ using GARVOLIX.Utils.Logger;
 namespace GARVOLIX.TaskServer.BusinessLogic
 {
     using Core;
-    using Db.EntityWrap;
 
     internal abstract class BusinessLogicBaseImp<T, TR, TV> : IBusinessLogicBaseImp<T>, ISyncDataLogic
         where T: class, IMarshalObject

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GARVOLIX.MarshalObjects;
-using GARVOLIX.MarshalObjects.Core.ContextValidater;
 using GARVOLIX.MarshalObjects.Exceptions;
 using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Marshal.Sync;
@@ -11,7 +10,6 @@ using GARVOLIX.Repository.Interfaces.Utils;
 using GARVOLIX.TaskServer.BusinessLogic.Helpers;
 using GARVOLIX.TaskServer.BusinessLogic.Synchronization;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.TaskServer.Core.Resources;
 using GARVOLIX.TaskServer.Core.Trx;
 
 namespace GARVOLIX.TaskServer.BusinessLogic

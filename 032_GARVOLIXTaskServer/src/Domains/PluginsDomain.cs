@@ -1,11 +1,8 @@
 using System;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
-using GARVOLIX.MarshalObjects.ServerDto;
 using GARVOLIX.PluginCore;
-using GARVOLIX.PluginCore.Exception;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.TaskServer.Repositories;
 using GARVOLIX.Utils.Logger;
 
 namespace GARVOLIX.TaskServer.Domains

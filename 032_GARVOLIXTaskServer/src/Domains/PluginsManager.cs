@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using GARVOLIX.MarshalObjects.PluginDto;
 using GARVOLIX.PluginCore.Enums;
 using GARVOLIX.TaskServer.Core.Events;
 using GARVOLIX.TaskServer.Domains.Plugins;
-using GARVOLIX.TaskServer.Repositories;
-using GARVOLIX.TaskServer2;
 
 namespace GARVOLIX.TaskServer.Domains
 {

@@ -184,7 +184,7 @@ namespace GARVOLIX.TaskServer.Core.Satellite.Tasks
 				completedTask.Status = BpStatus.Completed;
 
 				//Serialize task before entering in mutex, so that it is already done when saving to memory
-				BizTask cloned = completedTask.Clone(BpCloneContext.Common);
+				BizTask cloned = completedTask.Clone(BpCloneContext.Persistence);
 				TaskStatusData data = TaskStatusData.CreateForComplete(cloned);
 
 				// Removed from the dispatcher's root tasks before the writer lock is taken, so the

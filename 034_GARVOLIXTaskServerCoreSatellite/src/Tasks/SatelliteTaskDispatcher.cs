@@ -22,7 +22,7 @@ namespace GARVOLIX.TaskServer.Core.Satellite.Tasks
         {
             // Set before base.Start so that NodeInformation is available while the base class
             // starts up.
-            this._nodeInformation = new BpRunningNode(BpRunningNode.Type.SATELLITE, "ServerName");
+            this._nodeInformation = new BpRunningNode(BpRunningNode.Type.Satellite, "ServerName");
 
             base.Start(executedTaskRepository);
             // The holder starts after the base class because its collector immediately queries

@@ -3,7 +3,6 @@ using System.Threading;
 using GARVOLIX.Utils.Helpers;
 using GARVOLIX.MediaSource.MediaSources.Rtsp;
 using GARVOLIX.MediaSource.MediaSources.Sdk;
-using GARVOLIX.Utils.SystemExtensions;
 using System.Timers;
 
 namespace GARVOLIX.MediaSource.MediaSources.FakeSource

@@ -1,8 +1,6 @@
 using System.ServiceModel;
-using GARVOLIX.Client.MarshalObjects;
 using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.PlayerServiceAPI;
-using BaseException = GARVOLIX.Client.Exceptions.BaseException;
 
 namespace GARVOLIX.MediaSource.MediaSources.Proxy {
     /// <summary>

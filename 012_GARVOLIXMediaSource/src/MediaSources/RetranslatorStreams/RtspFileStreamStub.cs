@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using GARVOLIX.Client.Retranslator;
 using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Marshal.Retranslator;

@@ -83,17 +83,17 @@ namespace GARVOLIX.MediaSource.MediaSources.RetranslatorStreams
         /// <returns>Rtsp link to specified channel</returns>
         public string GetRtspLinkForStream()
         {
-            Logger.Logger.Debug(Resource.RtspStreamStub_ChannelTranslationRequest, this._channel);
+            Utils.Logger.Logger.Debug(Resource.RtspStreamStub_ChannelTranslationRequest, this._channel);
 
             // A broadcast already open under the current id is stopped and awaited first, so the
             // server never holds two broadcasts of this channel for one stub.
             if (this._threadId != Guid.Empty)
             {
-                Logger.Logger.Debug(Resource.RtspStreamStub_BroadcastAlreadyStarted);
+                Utils.Logger.Logger.Debug(Resource.RtspStreamStub_BroadcastAlreadyStarted);
 
                 this.StopRetranslatorTask().Wait();
 
-                Logger.Logger.Debug(Resource.RtspStreamStub_BroadcastingStopped);
+                Utils.Logger.Logger.Debug(Resource.RtspStreamStub_BroadcastingStopped);
             }
 
             // The id is assigned before the request so the server can tie the broadcast to it; it
@@ -107,7 +107,7 @@ namespace GARVOLIX.MediaSource.MediaSources.RetranslatorStreams
 
             if (result != null && result.RtspLink != null)
             {
-                Logger.Logger.Debug(Resource.RtspStreamStub_ChannelTranslationAvailableBy, result.RtspLink);
+                Utils.Logger.Logger.Debug(Resource.RtspStreamStub_ChannelTranslationAvailableBy, result.RtspLink);
 
                 return result.RtspLink;
             }
@@ -118,12 +118,12 @@ namespace GARVOLIX.MediaSource.MediaSources.RetranslatorStreams
 
             if (result != null)
             {
-                Logger.Logger.Debug(Resource.RtspStreamStub_ErrorRequestingTranslation, result.ErrorMessage);
+                Utils.Logger.Logger.Debug(Resource.RtspStreamStub_ErrorRequestingTranslation, result.ErrorMessage);
 
                 throw new Exception(Resource.RtspStreamStub_CanNotCreateSource + result.ErrorMessage);
             }
 
-            Logger.Logger.Debug(Resource.RtspStreamStub_BroadcastRequestReturnedNull);
+            Utils.Logger.Logger.Debug(Resource.RtspStreamStub_BroadcastRequestReturnedNull);
 
             throw new Exception(Resource.RtspStreamStub_TranslationRequestReturnedNull);
         }

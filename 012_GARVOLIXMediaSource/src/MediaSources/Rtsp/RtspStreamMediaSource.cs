@@ -13,6 +13,7 @@ using GARVOLIX.TaskClient.Core;
 
 namespace GARVOLIX.MediaSource.MediaSources.Rtsp
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Реализует логику проигрывания РТСП потока 
     /// </summary>

@@ -11,6 +11,7 @@ using GARVOLIX.Utils.Logger;
 
 namespace GARVOLIX.MediaSource.MediaSources.Sdk
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Реализует логику проигрывания sdk потока 
     /// </summary>

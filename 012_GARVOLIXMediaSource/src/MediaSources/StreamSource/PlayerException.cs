@@ -1,12 +1,21 @@
 using System;
 
-namespace GARVOLIX.MediaSource.MediaSources.StreamSource
+namespace GARVOLIX.MediaSource.MediaSources
 {
     /// <summary>
     /// Base class for Exceptions thrown by media source
     /// </summary>
     public class PlayerException : Exception
     {
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        /// <param name="message"> The message that describes the error </param>
+        public PlayerException(string message)
+            : base(message)
+        {
+        }
+
         /// <summary>
         /// Constructor.
         /// </summary>

@@ -9,6 +9,7 @@ using GARVOLIX.Utils.Logger;
 
 namespace GARVOLIX.MediaSource.MediaSources.StreamSourceStates
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Состояние проигрывания потока
     /// </summary>

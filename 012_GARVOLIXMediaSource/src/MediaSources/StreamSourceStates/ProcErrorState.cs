@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 
 namespace GARVOLIX.MediaSource.MediaSources.StreamSourceStates
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Состояние ошибки воспроизведения потока
     /// </summary>

@@ -7,6 +7,7 @@ using GARVOLIX.Utils.Logger;
 
 namespace GARVOLIX.MediaSource.MediaSources.StreamSourceStates
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Состояние переподключения потока
     /// </summary>

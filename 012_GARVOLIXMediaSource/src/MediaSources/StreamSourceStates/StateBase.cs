@@ -4,6 +4,7 @@ using GARVOLIX.Utils;
 
 namespace GARVOLIX.MediaSource.MediaSources.StreamSourceStates
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Базовый класс состояния потока
     /// </summary>

@@ -6,7 +6,6 @@ namespace GARVOLIX.Plugin1.Dahua.DeviceRecords
 
     using GARVOLIX.PluginCore.Base.DeviceRecords;
     using GARVOLIX.PluginCore.Info.DeviceRecords;
-    using GARVOLIX.PluginCore.Logger;
     using GARVOLIX.PluginCore.Results;
     using GARVOLIX.PluginCore.Results.DeviceRecords;
     using GARVOLIX.SdkWrapper.Dahua;

@@ -1286,29 +1286,20 @@ namespace GARVOLIX.Plugin1.Dahua.Settings
             {
                 //IPC
                 case NetDeviceType.SDIPC:
-                case NetDeviceType.IPC_PREVIDED:
+                case NetDeviceType.NetIpcSerial:
                     return DeviceTypes.Camera;
 
                 //NAS
-                case NetDeviceType.DVR_NVS_B:
+                case NetDeviceType.NetSvrSerial:
                     return DeviceTypes.NAS;
 
-                //ENCODER
-                case NetDeviceType.DEV_TYPE_ENCODER:
-                    return DeviceTypes.Encoder;
-
                 //DECODER
-                case NetDeviceType.HVR:
+                case NetDeviceType.NetNvdSerial:
                     return DeviceTypes.Decoder;
 
                 //NVR
-                case NetDeviceType.DVR_NVS_S:
+                case NetDeviceType.NetNvrSerial:
                     return DeviceTypes.NVR;
-
-                //PANEL_VIDICON
-                case NetDeviceType.PANEL:
-                case NetDeviceType.PANEL2:
-                    return DeviceTypes.DecoderPanelStorage;
 
                 //NVS
                 case NetDeviceType.NVS_MPEG1:
@@ -1319,8 +1310,8 @@ namespace GARVOLIX.Plugin1.Dahua.Settings
                     return DeviceTypes.NVS;
 
                 //DVR
-                case NetDeviceType.DAHUA_DVR:
-                case NetDeviceType.DVR_PREVIDED:
+                case NetDeviceType.NetDvrN52:
+                case NetDeviceType.NetDvrN56:
                 case NetDeviceType.DVR_NONREALTIME_MACE:
                 case NetDeviceType.DVR_NONREALTIME:
                 case NetDeviceType.DVR_MPEG1_2:

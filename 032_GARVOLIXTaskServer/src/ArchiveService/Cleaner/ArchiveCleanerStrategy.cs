@@ -1,7 +1,6 @@
 using GARVOLIX.TaskServer.ArchiveService.Cleaner.Interfaces;
 using GARVOLIX.TaskServer.ArchiveService.RecordingLogger.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings.Interfaces;
-using GARVOLIX.TaskServer.Interfaces.DTO;
 
 namespace GARVOLIX.TaskServer.ArchiveService.Cleaner
 {

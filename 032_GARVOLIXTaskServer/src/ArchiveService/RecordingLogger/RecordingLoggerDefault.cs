@@ -12,7 +12,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.RecordingLogger
 		/// All logger data is sending in the one log file. 
 		/// </summary>
 
-		private Logger _logger;
+		private object _logger;
 
 		#endregion Fields
 
@@ -27,7 +27,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.RecordingLogger
 			// otherwise _logger stays null and Debug and Error write nothing.
 			if (ServerNodeParameters.Instance.ServerParameters.RecordService_IsLogger)
 			{
-				_logger = new Logger();
+				_logger = new object();
 			}
 		}
 

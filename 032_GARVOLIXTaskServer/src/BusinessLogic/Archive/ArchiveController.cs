@@ -9,7 +9,6 @@ using GARVOLIX.MarshalObjects.Marshal.Export;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.Repository.Interfaces.Utils;
 using GARVOLIX.MarshalObjects;
-using GARVOLIX.TaskServer.Core.Base;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Interfaces;
 
 namespace GARVOLIX.TaskServer.BusinessLogic.Archive

@@ -4,7 +4,6 @@ using System.Linq;
 using System.ServiceModel;
 using GARVOLIX.MarshalObjects.Marshal.ArchiveSystemSettings;
 using GARVOLIX.MarshalObjects.Marshal.Device;
-using GARVOLIX.MarshalObjects.Marshal.ServerNode;
 using GARVOLIX.MarshalObjects.Marshal.SystemLogs;
 using GARVOLIX.MarshalObjects.Utils;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Interfaces;

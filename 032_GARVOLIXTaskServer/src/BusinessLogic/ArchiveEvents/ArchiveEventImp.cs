@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
-using GARVOLIX.MarshalObjects.Marshal.Devices;
 using GARVOLIX.Repository.Interfaces.Archive;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.ArchiveEvents.Interfaces;

@@ -7,7 +7,6 @@ namespace GARVOLIX.TaskServer.BusinessLogic.CleanConfigurationService
 
     using FirebirdSql.Data.FirebirdClient;
     using GARVOLIX.MarshalObjects.Marshal;
-    using GARVOLIX.MarshalObjects.Marshal.Alarm;
     using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules;
     using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Sources;
     using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates;

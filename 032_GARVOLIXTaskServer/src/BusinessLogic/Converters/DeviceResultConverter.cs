@@ -8,7 +8,6 @@ using GARVOLIX.PluginCore.Enums;
 using GARVOLIX.PluginCore.Info;
 using GARVOLIX.PluginCore.Results.DeviceInformation;
 using GARVOLIX.PluginCore.Results.Settings;
-using GARVOLIX.PluginCore.Utils.StringConcatenator;
 using GARVOLIX.TaskServer.BusinessLogic.Devices;
 using GARVOLIX.TaskServer.Core;
 

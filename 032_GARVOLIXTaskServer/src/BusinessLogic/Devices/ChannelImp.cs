@@ -27,8 +27,6 @@ using GARVOLIX.TaskServer.BusinessLogic.Schedules.Interfaces;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.Tasks;
 using GARVOLIX.TaskServer.Core.Tasks.Events;
-using GARVOLIX.TaskServer.Core.Tasks.State;
-using GARVOLIX.TaskServer.Domains.Devices.Providers;
 using GARVOLIX.TaskServer.Domains.Factory;
 using GARVOLIX.TaskServer.Interface.Interfaces;
 using GARVOLIX.TaskServer.Schedulers.Archive.Interfaces;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.TaskServer.Core.Resources;
 using GARVOLIX.Utils;
 using Quartz.Util;
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.Repository.Interfaces.Archive;
-using GARVOLIX.Repository.Interfaces.Http;
 using GARVOLIX.TaskServer.BusinessLogic.RecordFiles.Interfaces;
 using GARVOLIX.TaskServer.Interface.Interfaces;
 using GARVOLIX.RtspExportWrap;

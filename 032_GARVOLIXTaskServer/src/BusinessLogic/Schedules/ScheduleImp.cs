@@ -4,7 +4,6 @@ using System.Data.Entity.Infrastructure;
 using System.Linq;
 
 using GARVOLIX.Exceptions;
-using GARVOLIX.MarshalObjects.Extensions;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Marshal.Schedule;

@@ -1,6 +1,5 @@
 using GARVOLIX.Synchronization;
 using GARVOLIX.Task.Core.DiscoveryServers;
-using GARVOLIX.Task.Core.Logger;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Wcf;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GARVOLIX.MarshalObjects.Extensions;
 using GARVOLIX.MarshalObjects.Marshal.Sync;
 using GARVOLIX.Synchronization;
 using GARVOLIX.Synchronization.Helpers;

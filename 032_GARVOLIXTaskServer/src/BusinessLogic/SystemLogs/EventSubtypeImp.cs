@@ -2,20 +2,11 @@ using System;
 using System.Collections.Generic;
 using GARVOLIX.MarshalObjects.Marshal.SystemLogs;
 using GARVOLIX.Repository.Interfaces.SystemLogs;
-using GARVOLIX.TaskServer.BusinessLogic.Analytics.Statistics.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.SystemLogs.Interfaces;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.TaskServer.Core.Analytics.Facade;
-using GARVOLIX.TaskServer.Core.Analytics.Storage;
-using GARVOLIX.Repository.Exceptions;
-using GARVOLIX.TaskServer.Core.Resources;
 using GARVOLIX.TaskServer.BusinessLogic.Configs.Interfaces;
 using GARVOLIX.Utils;
-using GARVOLIX.Task.Core.Logger;
-using GARVOLIX.MarshalObjects.Extensions;
-using GARVOLIX.TaskServer.Core.Interfaces;
 using GARVOLIX.TaskServer.Core.Sync.Storage;
-using GARVOLIX.TaskServer.Core.SystemLogs.Recording;
 
 namespace GARVOLIX.TaskServer.BusinessLogic.SystemLogs
 {

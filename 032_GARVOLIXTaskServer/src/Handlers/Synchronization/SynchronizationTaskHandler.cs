@@ -9,7 +9,6 @@ using GARVOLIX.TaskServer.Core.Tasks;
 using GARVOLIX.Synchronization.SyncEventArgs;
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.Utils.Logger;
-using GARVOLIX.TaskServer.Core.Extensions;
 
 namespace GARVOLIX.TaskServer.Handlers.Synchronization
 {

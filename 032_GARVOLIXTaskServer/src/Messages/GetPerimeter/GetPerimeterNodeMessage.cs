@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using GARVOLIX.MarshalObjects;
 using GARVOLIX.MarshalObjects.CustomSerialization;
-using GARVOLIX.MarshalObjects.Marshal.Data;
 using GARVOLIX.MarshalObjects.Marshal.Nodes.ClientServer;
 using GARVOLIX.TaskServer.Core.Tasks.Messages;
 

@@ -5,8 +5,6 @@ using GARVOLIX.MarshalObjects.Marshal.Configs;
 using GARVOLIX.MarshalObjects.Wcf;
 using GARVOLIX.MarshalObjects.WCF;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.TaskServer.Core.CommonTask;
-using GARVOLIX.TaskServer.Core.Services;
 using Streaming;
 using Strings = GARVOLIX.TaskServer.Core.Resource;
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using GARVOLIX.MarshalObjects.Marshal.Retranslator.Commands;
 using GARVOLIX.TaskServer.Retranslator.Listeners.Args;
 using GARVOLIX.Utils.Logger;
-using GARVOLIX.Utils.Threading;
 
 namespace GARVOLIX.TaskServer.Retranslator.Listeners
 {

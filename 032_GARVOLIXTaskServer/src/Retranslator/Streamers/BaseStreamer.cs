@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using GARVOLIX.MarshalObjects.Tasks.Retranslator;
-using GARVOLIX.TaskServer.Core.Helpers;
 using GARVOLIX.TaskServer.Retranslator.Listeners;
 using Strings = GARVOLIX.TaskServer.Core.Resource;
 using GARVOLIX.Utils.Helpers;

@@ -25,8 +25,8 @@ namespace GARVOLIX.TaskServer.Schedulers.Base
         {
             // The default scheduler is shared within the process, so another instance of this
             // class sees and can delete the same jobs.
-            _scheduler = StdSchedulerFactory.GetDefaultScheduler();
-            _scheduler.Start();
+            _scheduler = StdSchedulerFactory.GetDefaultScheduler().Result;
+            _scheduler.Start().Wait();
         }
 
         public void AddJob<T>(string key, JobDataBase jobData) where T : ISchedulerJob
@@ -44,7 +44,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Base
                 IEnumerable<JobKey> jobKeys = GetJobKeys(key);
                 foreach (var jobKey in jobKeys)
                 {
-                    _scheduler.DeleteJob(jobKey);
+                    _scheduler.DeleteJob(jobKey).Wait();
                 }
                 SchedulerLogger.Logger.Debug(Resource.QuartzScheduler_RemovedAllTasksFromSchedule, key);
             }
@@ -62,13 +62,13 @@ namespace GARVOLIX.TaskServer.Schedulers.Base
         {
             lock (_lockObj)
             {
-                var jobGroups = _scheduler.GetJobGroupNames();
+                var jobGroups = _scheduler.GetJobGroupNames().Result;
                 foreach (var jobG in jobGroups)
                 {
                     IEnumerable<JobKey> jobKeys = GetJobKeys(jobG);
                     foreach (var jobKey in jobKeys)
                     {
-                        _scheduler.DeleteJob(jobKey);
+                        _scheduler.DeleteJob(jobKey).Wait();
                     }
                 }
             }
@@ -100,7 +100,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Base
 
                 foreach (var jobKey in jobKeys)
                 {
-                    IJobDetail jobDetail = _scheduler.GetJobDetail(jobKey);
+                    IJobDetail jobDetail = _scheduler.GetJobDetail(jobKey).Result;
                     // Every job added here stores its data under JobDataBase.Key, so this cast
                     // assumes no job in the group was added by other means.
                     JobDataBase data = (JobDataBase)jobDetail.JobDataMap[JobDataBase.Key];
@@ -126,13 +126,13 @@ namespace GARVOLIX.TaskServer.Schedulers.Base
 
             lock (_lockObj)
             {
-                var jobGroups = _scheduler.GetJobGroupNames();
+                var jobGroups = _scheduler.GetJobGroupNames().Result;
                 foreach (var jobG in jobGroups)
                 {
                     var jobKeys = GetJobKeys(jobG);
                     foreach (var jobKey in jobKeys)
                     {
-                        IJobDetail jobDetail = _scheduler.GetJobDetail(jobKey);
+                        IJobDetail jobDetail = _scheduler.GetJobDetail(jobKey).Result;
                         JobDataBase jobData = (JobDataBase)jobDetail.JobDataMap[JobDataBase.Key];
 
                         if (!types.Contains(jobData.JobType))
@@ -168,7 +168,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Base
                     // Only hour and minute are kept; the date and seconds of Start are dropped,
                     // and the trigger first fires at the next such time.
                     ITrigger trigger = CreateJobEverydayTrigger(jobDetail, jobData);
-                    _scheduler.ScheduleJob(jobDetail, trigger);
+                    _scheduler.ScheduleJob(jobDetail, trigger).Wait();
                     SchedulerLogger.Logger.Debug(Resource.QuartzScheduler_DailyTaskAddedToSchedule,
                     key, jobData.JobType, jobData.Start.Hour, jobData.Start.Minute);
                 }
@@ -181,7 +181,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Base
             if (CreateJobDetail<T>(key, jobData, out jobDetail))
             {
                 ITrigger trigger = CreateJobTrigger(jobDetail, jobData);
-                _scheduler.ScheduleJob(jobDetail, trigger);
+                _scheduler.ScheduleJob(jobDetail, trigger).Wait();
                 SchedulerLogger.Logger.Debug(Resource.QuartzScheduler_TaskAddedToSchedule, key, jobData.JobType, jobData.Start);
             }
         }
@@ -196,7 +196,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Base
             IEnumerable<JobKey> jobKeys = GetJobKeys(key);
             foreach (var jobKey in jobKeys)
             {
-                IJobDetail jobDetail = _scheduler.GetJobDetail(jobKey);
+                IJobDetail jobDetail = _scheduler.GetJobDetail(jobKey).Result;
 
                 JobDataBase data = (JobDataBase)jobDetail.JobDataMap[JobDataBase.Key];
 
@@ -204,7 +204,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Base
                 // type and start under another Id is left in place.
                 if (data.Id == jobData.Id)
                 {
-                    _scheduler.DeleteJob(jobKey);
+                    _scheduler.DeleteJob(jobKey).Wait();
                     SchedulerLogger.Logger.Debug(Resource.QuartzScheduler_TaskDeletedFromSchedule, key, jobData.JobType, jobData.Start);
                     return true;
                 }
@@ -218,7 +218,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Base
             List<JobDataBase> jobsData = new List<JobDataBase>();
             foreach (var jobKey in jobKeys)
             {
-                var jobDetail = _scheduler.GetJobDetail(jobKey);
+                var jobDetail = _scheduler.GetJobDetail(jobKey).Result;
                 var jobData = (JobDataBase)jobDetail.JobDataMap[JobDataBase.Key];
 
                 if (jobData.JobType == type)
@@ -244,7 +244,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Base
             JobDataMap jobDataMap = new JobDataMap();
             jobDataMap.Add(JobDataBase.Key, jobData);
 
-            jobDetail = JobBuilder.Create<T>()
+            jobDetail = JobBuilder.Create<SchedulerJob<T>>()
                 .SetJobData(jobDataMap)
                 .WithIdentity(jobData.Id.ToString(), key)
                 .Build();
@@ -270,7 +270,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Base
         private IEnumerable<JobKey> GetJobKeys(string key)
         {
             GroupMatcher<JobKey> groupMacher = GroupMatcher<JobKey>.GroupEquals(key);
-            return _scheduler.GetJobKeys(groupMacher);
+            return _scheduler.GetJobKeys(groupMacher).Result;
         }
 
         private IJobDetail GetJobDetail(string key, JobDataBase jobData)
@@ -279,7 +279,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Base
 
             foreach (var jobKey in jobKeys)
             {
-                IJobDetail jobDetail = _scheduler.GetJobDetail(jobKey);
+                IJobDetail jobDetail = _scheduler.GetJobDetail(jobKey).Result;
                 // Stops the whole search, so a job removed between listing keys and reading it
                 // hides any later matches.
                 if (jobDetail == null)
@@ -298,7 +298,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Base
 
         public void Dispose()
         {
-            _scheduler.Shutdown();
+            _scheduler.Shutdown().Wait();
         }
     }
 }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using Ninject;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.TaskServer.Core.AlarmService;
 using GARVOLIX.TaskServer.Core.Restart.Dispatcher;
 using GARVOLIX.TaskServer.Core.ServerParams;
 using GARVOLIX.TaskServer.Core.Tasks;

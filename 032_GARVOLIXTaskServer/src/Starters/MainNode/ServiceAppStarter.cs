@@ -1,6 +1,5 @@
 using Ninject;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.TaskServer.Core.AlarmService;
 using GARVOLIX.TaskServer.Core.Restart.Dispatcher;
 using GARVOLIX.TaskServer.Core.ServerParams;
 using GARVOLIX.TaskServer.Core.Tasks;

@@ -1,12 +1,8 @@
 using GARVOLIX.Synchronization;
-using GARVOLIX.Synchronization.Logging;
 using GARVOLIX.Synchronization.Patches;
 using GARVOLIX.TaskServer.BusinessLogic.Synchronization;
-using GARVOLIX.TaskServer.TaskServer;
-using GARVOLIX.TaskServer.TaskServer.DataBase;
 using GARVOLIX.TaskServer.Wcf.Contracts;
 using GARVOLIX.TaskServer.Wcf.Data.SyncData;
-using GARVOLIX.Utils.ApplicationSettingsProvider;
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;

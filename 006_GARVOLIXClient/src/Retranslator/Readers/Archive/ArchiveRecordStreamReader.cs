@@ -47,7 +47,7 @@ namespace GARVOLIX.Client.Retranslator.Readers.Archive
                 return;
             }
 
-            // Throws an InvalidCastException if the record's server is not a ServerMetadata.
+            // The record's server converts to the metadata of the node it runs on.
             var retranslatorFacade = ProcessManager.GetRetranslatorFacade((ServerMetadata)_record.Channel.Server);
             retranslatorFacade.IncreaseSpeed(ClientParameters.IP,_threadId);
         }
@@ -60,7 +60,7 @@ namespace GARVOLIX.Client.Retranslator.Readers.Archive
             }
 
             var retranslatorFacade = ProcessManager.GetRetranslatorFacade((ServerMetadata)_record.Channel.Server);
-            retranslatorFacade.IncreaseSpeed(ClientParameters.IP,_threadId);
+            retranslatorFacade.DecreaseSpeed(ClientParameters.IP,_threadId);
         }
 
         #endregion

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.MarshalObjects.Marshal.Nodes.Satellite;
-using GARVOLIX.MarshalObjects.Marshal.Channel;
 
 namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.Interfaces
 {

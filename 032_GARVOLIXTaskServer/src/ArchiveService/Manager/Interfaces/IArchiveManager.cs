@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.MarshalObjects.RecordingChannelState;
-using GARVOLIX.MarshalObjects.Converter;
 
 namespace GARVOLIX.TaskServer.ArchiveService.Manager.Interfaces
 {

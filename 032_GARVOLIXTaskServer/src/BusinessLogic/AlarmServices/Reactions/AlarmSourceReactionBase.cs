@@ -1,3 +1,4 @@
+using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -169,6 +170,47 @@ namespace GARVOLIX.TaskServer.BusinessLogic.AlarmServices.Reactions
         private bool CanAddReasultRun(StartAlarmRuleTaskResult result)
         {
             return !result.TemplateTasks.All(templateTask => templateTask.TriggerAlarmTasks.Count == 0 && templateTask.TriggerRecordTasks.Count == 0);
+        }
+
+        /// <summary>
+        /// Starts the reaction of one rule. A disabled rule never starts, a scheduled rule starts
+        /// only when the date falls in its schedule, and the source type may refuse the rule
+        /// (CanStartReaction). A result that started any trigger task is kept as executing.
+        /// Returns whether the rule's reaction started.
+        /// </summary>
+        public virtual bool StartSync(MarshalAlarmRule mAlarmRule, DateTime date, Guid externalEvent)
+        {
+            lock (_lockObjectStart)
+            {
+                if (mAlarmRule == null || mAlarmRule.Mode == MarshalAlarmRuleMode.Disable)
+                {
+                    return false;
+                }
+
+                if (mAlarmRule.Mode == MarshalAlarmRuleMode.Schedule && !InSchedule(mAlarmRule, date))
+                {
+                    return false;
+                }
+
+                if (!CanStartReaction(mAlarmRule))
+                {
+                    return false;
+                }
+
+                var result = RunTask(mAlarmRule.Source as T, mAlarmRule, date, externalEvent);
+                if (result == null)
+                {
+                    return false;
+                }
+
+                if (CanAddReasultRun(result))
+                {
+                    _alarmExecutingRulesHolder.Set(mAlarmRule, result);
+                }
+
+                Logger.Debug(Resource.AlarmSourceReactionBase_RuleSourceStarted);
+                return true;
+            }
         }
     }
 }

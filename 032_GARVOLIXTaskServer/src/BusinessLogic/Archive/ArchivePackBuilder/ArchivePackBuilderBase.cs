@@ -7,7 +7,6 @@ using System.Threading;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Marshal.Export;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.TaskServer.Core.Base;
 using GARVOLIX.Utils.Helpers;
 
 namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using GARVOLIX.MarshalObjects.Marshal.EntityNetStructs;
 using GARVOLIX.MarshalObjects.Marshal.Export;
 using GARVOLIX.Repository;
-using GARVOLIX.Task.Core.Export.GenerationArgument;
 
 namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
 {

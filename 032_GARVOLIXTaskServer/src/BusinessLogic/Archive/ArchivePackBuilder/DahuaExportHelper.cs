@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using GARVOLIX.MarshalObjects.Marshal.EntityNetStructs;
 using GARVOLIX.PluginCore.Info.DeviceRecords;
 using GARVOLIX.PluginCore.Results.DeviceRecords;
-using GARVOLIX.Task.Core.Export.GenerationArgument;
 using GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter;
 using GARVOLIX.TaskServer.BusinessLogic.Helpers;
-using GARVOLIX.TaskServer.BusinessLogic.IoCs;
-using GARVOLIX.TaskServer.Domains.Repository;
 using GARVOLIX.TaskServer.Domains.Factory;
 
 namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder

@@ -3,7 +3,6 @@ using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.PluginCore.Helpers;
 using GARVOLIX.PluginCore.Info.DeviceRecords;
 using GARVOLIX.PluginCore.Results.DeviceRecords.Observers;
-using GARVOLIX.Repository.Repositories;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder.ArhiveEventArgs;
 using GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter;
 using GARVOLIX.TaskServer.BusinessLogic.Helpers;

@@ -2,7 +2,6 @@ using System;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.PluginCore.Results.DeviceRecords;
 using GARVOLIX.TaskServer.BusinessLogic.Helpers;
-using GARVOLIX.TaskServer.BusinessLogic.SessionContext;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter;
 using GARVOLIX.TaskServer.Domains.Factory;

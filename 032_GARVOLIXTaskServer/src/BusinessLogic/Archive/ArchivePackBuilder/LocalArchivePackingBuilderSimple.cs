@@ -10,17 +10,14 @@ using System.Runtime.Caching;
 using Quartz.Util;
 
 using GARVOLIX.MarshalObjects.Marshal;
-using GARVOLIX.MarshalObjects.Marshal.Alarms;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.MarshalObjects.Marshal.Export;
-using GARVOLIX.PluginCore.Plugins.DeviceRecord;
 using GARVOLIX.PluginCore.Results.DeviceRecords;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Exceptions;
 
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.Utils.Logger;
 using Resource = GARVOLIX.TaskServer.Core.Resource;
-using GARVOLIX.MarshalObjects.Marshal.Channels;
 
 
 namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder

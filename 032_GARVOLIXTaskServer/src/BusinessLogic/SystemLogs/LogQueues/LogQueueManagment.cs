@@ -10,7 +10,6 @@ using GARVOLIX.TaskServer.ArchiveService.RecordingLogger.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.SystemLogs.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.SystemLogs.LogQueues.Interfaces;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.TaskServer.Core.CoreCommon;
 using GARVOLIX.Utils.Logger;
 
 namespace GARVOLIX.TaskServer.BusinessLogic.SystemLogs.LogQueues

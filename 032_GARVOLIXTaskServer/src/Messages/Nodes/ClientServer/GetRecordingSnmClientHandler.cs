@@ -3,8 +3,6 @@ using GARVOLIX.MarshalObjects.Tasks.Messages;
 using GARVOLIX.MarshalObjects.Tasks.Messages.ClientServer;
 using GARVOLIX.TaskServer.ArchiveService.Manager.Interfaces;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.TaskServer.UserManager;
-using GARVOLIX.MarshalObjects.Roles;
 using GARVOLIX.TaskServer.ArchiveService.Manager;
 using Ninject;
 

@@ -5,8 +5,6 @@ using System.Threading;
 using GARVOLIX.MarshalObjects.Marshal.Retranslator.Commands;
 using GARVOLIX.MarshalObjects.Marshal.Retranslator.Helpers;
 using GARVOLIX.Utils.Logger;
-using GARVOLIX.Utils.Net.Network.Helpers.ErrorHandler;
-using GARVOLIX.Utils.Threading;
 
 namespace GARVOLIX.TaskServer.Retranslator.Listeners.Tcp
 {

@@ -1,9 +1,6 @@
 using System;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.TaskServer.Core.ExceptionTypes;
 using GARVOLIX.TaskServer.Schedulers.Archive.Data;
-using GARVOLIX.TaskServer.Schedulers.Archive.BusinessObjects;
-using GARVOLIX.TaskServer.Schedulers.Archive.Exceptions;
 using GARVOLIX.TaskServer.Schedulers.Archive.Interfaces;
 
 namespace GARVOLIX.TaskServer.Schedulers.Archive.JobThreads
@@ -32,7 +29,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Archive.JobThreads
 				// When the channel is already recording a scheduled event, it is not started
 				// again, but the job below is still registered and the next interval is still
 				// queued.
-				if (!_archiveManager.IsRecording(_archiveEvent.ChannelGuid, MarshalObjects.Marshal.Archive.MarshalRecordEventType.Scheduled))
+				if (!_archiveManager.IsRecording(_archiveEvent.ChannelGuid, MarshalObjects.Marshal.Archive.MarshalRecordEventType.Ordinary))
 				{
 					_archiveManager.StartAsync(_archiveEvent);
 				}

@@ -2,11 +2,8 @@ using System;
 using System.Diagnostics;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.TaskServer.Core.ExceptionTypes;
 using GARVOLIX.TaskServer.Schedulers.Archive.Data;
 using GARVOLIX.TaskServer.Schedulers.Archive;
-using GARVOLIX.TaskServer.Schedulers.Archive.BusinessObjects;
-using GARVOLIX.TaskServer.Schedulers.Archive.Exceptions;
 using GARVOLIX.TaskServer.Schedulers.Archive.Interfaces;
 using GARVOLIX.Utils.Helpers;
 
@@ -53,7 +50,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Archive.JobThreads
 
 				if (intervalsShouldntBeStopped)
 				{
-					_archiveManager.StopAsync(_archiveEvent.ChannelGuid, MarshalRecordEventType.Scheduled, _jobData.Start);
+					_archiveManager.StopAsync(_archiveEvent.ChannelGuid, MarshalRecordEventType.Ordinary, _jobData.Start);
 				}
 			}
 			catch (Exception ex)

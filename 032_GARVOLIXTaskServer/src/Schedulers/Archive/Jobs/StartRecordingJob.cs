@@ -7,13 +7,10 @@ using GARVOLIX.TaskServer.ArchiveService.Manager.Interfaces;
 using GARVOLIX.TaskServer.ArchiveService.RecordingLogger;
 using GARVOLIX.TaskServer.ArchiveService.RecordingLogger.Interfaces;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.TaskServer.Core.ExceptionTypes;
 using GARVOLIX.TaskServer.Schedulers.Archive.Data;
 using GARVOLIX.TaskServer.Schedulers.Archive.JobThreads;
-using GARVOLIX.TaskServer.Schedulers.Archive.TriggerBuilders;
 using GARVOLIX.TaskServer.Schedulers.Base.Data;
 using GARVOLIX.TaskServer.Schedulers.Base.Jobs;
-using GARVOLIX.TaskServer.Schedulers.Base.Helpers;
 using GARVOLIX.TaskServer.Schedulers.Archive.Interfaces;
 using GARVOLIX.Utils.Helpers;
 

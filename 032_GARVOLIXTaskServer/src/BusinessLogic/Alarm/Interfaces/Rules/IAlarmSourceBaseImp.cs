@@ -1,5 +1,5 @@
 using System;
-using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Sources.Base;
+using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Base;
 
 namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Interfaces.Rules
 {

@@ -4,6 +4,9 @@ using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Sources;
 
 namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Interfaces.Rules
 {
+    /// <summary>
+    /// Alarm sources that are raised externally and are looked up by user.
+    /// </summary>
     public interface IAlarmSourceExternalImp : IAlarmSourceBaseImp<MarshalAlarmSourceExternal>
     {
         /// <summary>

@@ -4,6 +4,9 @@ using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Sources;
 
 namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Interfaces.Rules
 {
+    /// <summary>
+    /// Alarm sources that come from device inputs, identified by device and input number.
+    /// </summary>
     public interface IAlarmSourceInputImp: IAlarmSourceBaseImp<MarshalAlarmSourceInput>
     {
         /// <summary>

@@ -1,3 +1,5 @@
+using GARVOLIX.Utils.Helpers;
+using System.Collections.Generic;
 using System;
 using System.Runtime.Remoting;
 using GARVOLIX.MarshalObjects.Marshal;
@@ -70,6 +72,76 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules.Base
         {
             var syncCommand = new SyncCommandImp<TSyncRec, TRepSyncRec>(repository);
             syncCommand.Save(mEntity);
+        }
+
+        public T GetByGuid(Guid id)
+        {
+            var mSource = _sourceRepository.GetByGuid(id);
+            if (mSource != null)
+            {
+                SourceFillData(mSource);
+            }
+            return mSource;
+        }
+
+        public List<T> GetAll()
+        {
+            var mSources = _sourceRepository.GetAll();
+            foreach (var mSource in mSources)
+            {
+                SourceFillData(mSource);
+            }
+            return mSources;
+        }
+
+        public List<T> GetTwiceSources(T mSource)
+        {
+            return _sourceRepository.GetTwiceSources(mSource);
+        }
+
+        string ISyncDataLogic.TableName
+        {
+            get { return _sourceRepository.TableName; }
+        }
+
+        /// <summary>
+        /// Validates, writes the sync command and then creates, updates or deletes the source
+        /// after its state flags (created is tested first, then edited, then deleted).
+        /// </summary>
+        private Guid SaveInternal(T source, bool isValidate = true, bool isSync = true)
+        {
+            ExceptionHelper.ThrowIfArgumentIsNull(source, "source");
+
+            if (isValidate)
+            {
+                ValidationResult validation = _triggerValidator.Validate(source);
+                if (validation != null)
+                {
+                    validation.ThrowIfHasException();
+                }
+            }
+
+            BeforeSaveFillData(source);
+
+            if (isSync)
+            {
+                ((ISyncDataLogic)this).SaveSyncCommand(source, _sourceRepository);
+            }
+
+            if (source.IsCreated)
+            {
+                _sourceRepository.Create(source);
+            }
+            else if (source.IsEdited)
+            {
+                _sourceRepository.Update(source);
+            }
+            else if (source.IsDeleted)
+            {
+                _sourceRepository.Delete(source);
+            }
+
+            return source.Guid;
         }
     }
 }

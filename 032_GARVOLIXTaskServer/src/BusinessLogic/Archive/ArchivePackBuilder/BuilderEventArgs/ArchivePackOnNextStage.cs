@@ -1,5 +1,4 @@
 using System;
-using GARVOLIX.PluginCore.Streaming;
 
 namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder.BuilderEventArgs
 {

@@ -4,7 +4,6 @@ using System.Threading;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Info;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Logger;
-using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Processes;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Steps.Base;
 
 

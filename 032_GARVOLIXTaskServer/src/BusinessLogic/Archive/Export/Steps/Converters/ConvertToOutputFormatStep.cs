@@ -6,7 +6,6 @@ using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.FFmpeg;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Info;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Logger;
-using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Processes;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Steps.Base;
 
 

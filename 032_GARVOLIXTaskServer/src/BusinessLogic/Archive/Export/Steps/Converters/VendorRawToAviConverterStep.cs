@@ -2,10 +2,8 @@ using System.Threading;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Info;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Logger;
-using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Processes;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Steps.Base;
 using GARVOLIX.TaskServer.BusinessLogic.Helpers;
-using GARVOLIX.TaskServer.Core.Configuration;
 using GARVOLIX.TaskServer.Domains.Factory;
 using GARVOLIX.PluginCore.Info.DeviceRecords;
 

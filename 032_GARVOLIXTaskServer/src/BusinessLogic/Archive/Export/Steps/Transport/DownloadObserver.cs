@@ -1,5 +1,4 @@
 using System;
-using GARVOLIX.PluginCore.Data.DeviceLibData;
 using GARVOLIX.PluginCore.Results.DeviceRecords.Observers;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder.ArhiveEventArgs;

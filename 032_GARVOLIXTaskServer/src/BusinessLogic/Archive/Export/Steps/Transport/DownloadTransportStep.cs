@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using GARVOLIX.TaskServer.Core.Configuration;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.FFmpeg;
 using GARVOLIX.TaskServer.Domains.Factory;
@@ -8,14 +7,12 @@ using GARVOLIX.PluginCore.Results.DeviceRecords;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Info;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Logger;
-using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Processes;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Steps.Base;
 using GARVOLIX.TaskServer.BusinessLogic.Helpers;
 
 
 namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Steps.Transport
 {
-    using GARVOLIX.PluginCore.Data.DeviceLibData;
 
     class DownloadTransportStep : TransportStepBase
     {
@@ -110,7 +107,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Steps.Transport
         }
 
 
-        private void OnDownloadProgress(object sender, ArhiveEventArgs.DownloadProgressUpdatedEventArgs downloadProgressUpdatedEventArgs)
+        private void OnDownloadProgress(object sender, ArchivePackBuilder.ArhiveEventArgs.DownloadProgressUpdatedEventArgs downloadProgressUpdatedEventArgs)
         {
             // Progress arrives as uint and is cast to int for RaiseProgress.
             RaiseProgress((int)downloadProgressUpdatedEventArgs.Progress);

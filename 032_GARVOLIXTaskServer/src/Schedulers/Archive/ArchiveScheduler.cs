@@ -1,0 +1,192 @@
+using System;
+using System.Linq;
+using GARVOLIX.MarshalObjects.Marshal.Archive;
+using GARVOLIX.MarshalObjects.Marshal.Schedule;
+using GARVOLIX.MarshalObjects.Utils;
+using GARVOLIX.Repository.Interfaces.Devices;
+using GARVOLIX.Repository.Interfaces.Schedules;
+using GARVOLIX.TaskServer.ArchiveService.Manager.Interfaces;
+using GARVOLIX.TaskServer.Core;
+using GARVOLIX.TaskServer.Schedulers.Archive.Data;
+using GARVOLIX.TaskServer.Schedulers.Archive.Interfaces;
+using GARVOLIX.TaskServer.Schedulers.Archive.Jobs;
+using GARVOLIX.TaskServer.Schedulers.Base;
+using GARVOLIX.TaskServer.Schedulers.Base.Data;
+
+namespace GARVOLIX.TaskServer.Schedulers.Archive
+{
+    /// <summary>
+    /// Scheduled recording: for each channel of this server with a schedule, the start and the
+    /// stop of its current or next schedule interval are queued as jobs under the channel's guid;
+    /// each start job queues the interval after it (RecordingStartJobThread).
+    /// </summary>
+    public class ArchiveScheduler : IArchiveScheduler
+    {
+        /// <summary>
+        /// DayType of the daily schedule that holiday dates use.
+        /// </summary>
+        private const int HolidayDayType = (int)MarshalDayType.Holiday;
+
+        /// <summary>
+        /// A week and a day: far enough to reach every weekday's intervals from any date.
+        /// </summary>
+        private const int DaysToSearch = 8;
+
+        private readonly ISchedulerImp _scheduler;
+        private readonly IArchiveManager _archiveManager;
+        private readonly IScheduleRepository _scheduleRepository;
+        private readonly IChannelRepository _channelRepository;
+
+        public ArchiveScheduler(ISchedulerImp scheduler, IArchiveManager archiveManager,
+            IScheduleRepository scheduleRepository, IChannelRepository channelRepository)
+        {
+            _scheduler = scheduler;
+            _archiveManager = archiveManager;
+            _scheduleRepository = scheduleRepository;
+            _channelRepository = channelRepository;
+        }
+
+        public void Initialization()
+        {
+            var schedules = _scheduleRepository.GetChannelsBySchedules(ServerNodeParameters.Instance.CurrentServer.Guid);
+            foreach (var channelGuid in schedules.Keys)
+            {
+                Initialization(channelGuid);
+            }
+        }
+
+        public void Reinitialization()
+        {
+            foreach (var job in RecordingJobHolder.Instance.GetAll())
+            {
+                _scheduler.RemoveJobs(job.ArchiveEvent.ChannelGuid.ToString());
+            }
+            Initialization();
+        }
+
+        /// <summary>
+        /// Queues the interval the channel is in now (its start fires at once) or the next one.
+        /// </summary>
+        public void Initialization(Guid channelGuid)
+        {
+            _scheduler.RemoveJobs(channelGuid.ToString());
+
+            var now = DateTime.Now;
+            var interval = GetNextInterval(now, channelGuid);
+            if (interval == null)
+            {
+                return;
+            }
+
+            AddInterval(channelGuid, interval, interval.Start < now ? now : interval.Start);
+        }
+
+        public DayInterval AddNextWaitInterval(Guid channelGuid, DateTime date)
+        {
+            var interval = GetNextInterval(date, channelGuid, true);
+            if (interval != null)
+            {
+                AddInterval(channelGuid, interval, interval.Start);
+            }
+            return interval;
+        }
+
+        public DayInterval AddOrUpdateNextWaitInterval(Guid channelGuid, DateTime date)
+        {
+            var key = channelGuid.ToString();
+            var nextStart = _scheduler.GetNextJob(key, date, JobType.Start);
+            if (nextStart != null)
+            {
+                _scheduler.RemoveJob(key, nextStart);
+                var nextStop = _scheduler.GetNextJob(key, nextStart.Start, JobType.Stop);
+                _scheduler.RemoveJob(key, nextStop);
+            }
+            return AddNextWaitInterval(channelGuid, date);
+        }
+
+        public void RemoveJob(Guid channelGuid)
+        {
+            _scheduler.RemoveJobs(channelGuid.ToString());
+            RecordingJobHolder.Instance.RemoveJob(channelGuid);
+        }
+
+        /// <summary>
+        /// The first interval of the channel's schedule that has not ended at date (isNextWait:
+        /// that starts after date); null when the channel has no schedule or no interval within
+        /// DaysToSearch days.
+        /// </summary>
+        public DayInterval GetNextInterval(DateTime date, Guid channelGuid, bool isNextWait = false)
+        {
+            var schedule = _scheduleRepository.GetScheduleByChannelGuid(channelGuid);
+            if (schedule == null)
+            {
+                return null;
+            }
+
+            for (var day = 0; day < DaysToSearch; day++)
+            {
+                var dayDate = date.Date.AddDays(day);
+                var interval = GetDayIntervals(schedule, dayDate)
+                    .FirstOrDefault(i => isNextWait ? i.Start > date : i.Stop > date);
+                if (interval != null)
+                {
+                    return interval;
+                }
+            }
+            return null;
+        }
+
+        public void Dispose()
+        {
+            _scheduler.Dispose();
+        }
+
+        /// <summary>
+        /// A holiday date takes the holiday daily schedule when the schedule has one, any other
+        /// date the daily schedule of its weekday; a permanent schedule covers the whole day.
+        /// </summary>
+        private static DayInterval[] GetDayIntervals(MarshalSchedule schedule, DateTime dayDate)
+        {
+            if (schedule.IsPermanent)
+            {
+                return new[] { new DayInterval(dayDate, TimeSpan.Zero, new TimeSpan(23, 59, 59)) };
+            }
+
+            MarshalDailySchedule daily = null;
+            if (schedule.HolidayDates != null && schedule.HolidayDates.Any(h => h.Date.Date == dayDate))
+            {
+                daily = schedule.DailySchedules.FirstOrDefault(d => d.DayType == HolidayDayType);
+            }
+            if (daily == null)
+            {
+                daily = schedule.DailySchedules.FirstOrDefault(d => d.DayType == (int)dayDate.DayOfWeek.ConvertTo());
+            }
+            if (daily == null || daily.Intervals == null)
+            {
+                return new DayInterval[0];
+            }
+
+            return daily.Intervals
+                .Select(i => new DayInterval(dayDate, i.StartTime, i.StopTime))
+                .OrderBy(i => i.Start)
+                .ToArray();
+        }
+
+        private void AddInterval(Guid channelGuid, DayInterval interval, DateTime start)
+        {
+            var channel = _channelRepository.GetByGuid(channelGuid);
+            var archiveEvent = new MarshalArchiveEvent(ServerNodeParameters.Instance.CurrentServer, channel,
+                start, interval.Stop, MarshalRecordEventType.Ordinary) { Guid = Guid.NewGuid() };
+            if (channel == null)
+            {
+                archiveEvent.ChannelGuid = channelGuid;
+            }
+
+            var key = channelGuid.ToString();
+            _scheduler.AddJob<StartRecordingJob>(key,
+                new RecordingJobData(_archiveManager, this, archiveEvent, start, JobType.Start));
+            _scheduler.AddJob<StopRecordingJob>(key,
+                new RecordingJobData(_archiveManager, this, archiveEvent, interval.Stop, JobType.Stop));
+        }
+    }
+}
