@@ -62,6 +62,8 @@ namespace GARVOLIX.Integration
             MessageHolder.Instance.AddMessage(MessageEnum.MessageError.ErrorPtzNotSupport, Resource.MessageError_PtzNotSupport);
             MessageHolder.Instance.AddMessage(MessageEnum.MessageError.ErrorPtzCommandError, Resource.MessageError_PtzCommandError);
 
+            MessageHolder.Instance.AddMessage(MessageEnum.MessageError.ArhiveRecordingStartIsError, Resource.MessageError_ArhiveRecordingStartIsError);
+            MessageHolder.Instance.AddMessage(MessageEnum.MessageError.ArhiveRecordingIsError, Resource.MessageError_ArhiveRecordingIsError);
             MessageHolder.Instance.AddMessage(MessageEnum.MessageError.ErrorArhiveNotFindFile, Resource.MessageError_ArhiveNotFindFile);
             MessageHolder.Instance.AddMessage(MessageEnum.MessageError.ErrorArhiveChannelNotAccess, Resource.MessageError_ArhiveChannelNotAccess);
             MessageHolder.Instance.AddMessage(MessageEnum.MessageError.ErrorArchivePacketNotReady, Resource.MessageError_ArchivePacketNotReady);

@@ -147,7 +147,7 @@ namespace GARVOLIX.Client.Configs
         /// </summary>
         public bool IsCheckEnabled()
         {
-            var ip = !string.IsNullOrEmpty(IPRemote) ? IPRemote : new Uri(Url).Host;
+            var ip = !string.IsNullOrEmpty(IPRemote) ? IPRemote : WCFAutomationHelper.GetServerIp(IP, ServerIps);
             IsActive = IsCheckEnabled(Protocol, ip, Port, ServerId);
             return IsActive;
         }

@@ -162,7 +162,6 @@ namespace GARVOLIX.Client.Wcf
             return new RetranslatorFacadeClientContract(GetServerMetadata(sm));
         }
 
-
         public static IGroupTemplatesFacade GetGroupTemplatesFacade(ServerMetadata sm = null)
         {
             return new GroupTemlpateFacadeClientContract(GetServerMetadata(sm));

@@ -62,7 +62,9 @@ namespace GARVOLIX.IntegrationSupport.Implementation
                 var channel = GetChannel(documentIn.DeviceGuid, documentIn.ChannelNumber);
                 CheckAllowChannel(documentIn.Header.Session, channel.Guid);
 
-                resultFile = Export(documentIn.Header.Session, FillPackInfo(packInfo, channel.Guid, documentIn.TimeStart, documentIn.TimeStop, documentIn.Header.Request));
+                var exportedFile = Export(documentIn.Header.Session, FillPackInfo(packInfo, channel.Guid, documentIn.TimeStart, documentIn.TimeStop, documentIn.Header.Request));
+                // Held under the same path the later segment requests build from the file name.
+                resultFile = Path.Combine(ExportDirectory, Path.GetFileName(exportedFile));
                 ExportedFileHolder.Instance.Register(resultFile);
             }
             else

@@ -58,8 +58,9 @@ namespace GARVOLIX.IntegrationSupport.Session
 
             string login = session.Login;
 
-            // The old timer is not stopped here; it is dropped with the session and a new session
+            // The old timer is stopped, so it cannot remove the renewed session; a new session
             // with a new timer takes its place under the same guid.
+            _sessions.GetTimer(guid).Stop();
             _sessions.RemoveSession(session);
 
             // The login is kept and the expiry period starts over. An unknown guid is ignored and

@@ -46,11 +46,12 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization
         public Guid BeginSession(SyncSessionContext syncSessionContext)
         {
             var provider = new FirebirdSyncProvider(ServerNodeParameters.Instance.ConnectionString, _syncManager.SyncSchema, _syncManager.Logger);
-            // In object mode the wrapped Firebird provider is used without calling its
-            // BeginSession here; only the row path passes the session context.
+            // In object mode the Firebird provider is wrapped; the object provider opens the
+            // session on it, as EndSession closes it.
             if (syncSessionContext.IsObjects)
             {
                 var objectSyncProvider = new ObjectSyncProvider(_storageManager, provider, _syncManager.SyncSchema, _syncManager.Logger);
+                objectSyncProvider.BeginSession(syncSessionContext);
                 _syncProviders.Add(objectSyncProvider.ProviderGuid, objectSyncProvider);
                 return objectSyncProvider.ProviderGuid;
             }

@@ -9,7 +9,6 @@ using GARVOLIX.TaskServer.BusinessLogic.Helpers;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Domains.Factory;
 using GARVOLIX.TaskServer.Retranslator.Listeners.Tcp;
-using GARVOLIX.TaskServer.Retranslator.Nodes;
 using GARVOLIX.Utils.Helpers;
 using GARVOLIX.Utils.Logger;
 

@@ -4,7 +4,6 @@ using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.SdkNativePlayerWrap;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Retranslator.Listeners.Tcp;
-using GARVOLIX.TaskServer.Retranslator.Nodes;
 using GARVOLIX.Utils.Helpers;
 using GARVOLIX.Utils.Logger;
 

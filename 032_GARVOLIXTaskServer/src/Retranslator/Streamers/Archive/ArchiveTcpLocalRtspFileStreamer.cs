@@ -11,7 +11,6 @@ using GARVOLIX.MarshalObjects.Marshal.Retranslator.Nodes;
 using GARVOLIX.RtspExportWrap;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Retranslator.Listeners.Tcp;
-using GARVOLIX.TaskServer.Retranslator.Nodes;
 using GARVOLIX.Utils.Helpers;
 using GARVOLIX.Utils.Logger;
 

@@ -12,7 +12,6 @@ using GARVOLIX.TaskServer.BusinessLogic.Helpers;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Domains.Factory;
 using GARVOLIX.TaskServer.Retranslator.Listeners;
-using GARVOLIX.TaskServer.Retranslator.Nodes;
 using GARVOLIX.Utils.Helpers;
 
 namespace GARVOLIX.TaskServer.Retranslator.Streamers.Online

@@ -2,7 +2,6 @@ using System.Threading;
 using GARVOLIX.MarshalObjects.Marshal.Retranslator.Nodes;
 using GARVOLIX.TaskServer.BusinessLogic.Helpers;
 using GARVOLIX.TaskServer.Retranslator.Listeners.Tcp;
-using GARVOLIX.TaskServer.Retranslator.Nodes;
 
 namespace GARVOLIX.TaskServer.Retranslator.Streamers.Online
 {

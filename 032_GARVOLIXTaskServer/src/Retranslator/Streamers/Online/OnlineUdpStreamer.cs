@@ -3,7 +3,6 @@ using GARVOLIX.MarshalObjects.Marshal.Retranslator.Nodes;
 using GARVOLIX.MarshalObjects.Tasks.Retranslator;
 using GARVOLIX.TaskServer.BusinessLogic.Helpers;
 using GARVOLIX.TaskServer.Retranslator.Listeners.Udp;
-using GARVOLIX.TaskServer.Retranslator.Nodes;
 
 namespace GARVOLIX.TaskServer.Retranslator.Streamers.Online
 {
