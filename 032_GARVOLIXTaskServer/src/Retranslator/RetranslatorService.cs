@@ -29,6 +29,7 @@ using GARVOLIX.TaskServer.BusinessLogic.Devices.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter;
 using GARVOLIX.TaskServer.Retranslator.Helpers;
 using GARVOLIX.MarshalObjects.Wcf;
+using ExceptionHelper = GARVOLIX.Synchronization.Helpers.ExceptionHelper;
 using GARVOLIX.Utils.Logger;
 using MarshalChannel = GARVOLIX.MarshalObjects.Marshal.Device.MarshalChannel;
 using MarshalDevice = GARVOLIX.MarshalObjects.Marshal.Device.MarshalDevice;
@@ -112,7 +113,7 @@ namespace GARVOLIX.TaskServer.Retranslator
         /// </summary>
         public void StopAsync(RetranslatorId retranslatorId)
         {
-            Task.Factory.StartNew(() => StopInternal(retranslatorId));
+            System.Threading.Tasks.Task.Factory.StartNew(() => StopInternal(retranslatorId));
         }
 
         public void IncreaseSpeed(RetranslatorId retranslatorId)

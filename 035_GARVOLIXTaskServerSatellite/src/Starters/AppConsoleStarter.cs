@@ -1,40 +1,23 @@
 using Ninject;
 using GARVOLIX.MarshalObjects.Configuration;
-using GARVOLIX.MarshalObjects.Holder;
 using GARVOLIX.MarshalObjects.Marshal.Configs;
-using GARVOLIX.MarshalObjects.MeteorObject.MeteorInternalObject;
-using GARVOLIX.MarshalObjects.Registration;
-using GARVOLIX.MarshalObjects.Servers;
 using GARVOLIX.MarshalObjects.Tasks.Devices;
-using GARVOLIX.MarshalObjects.Tasks.Message.Handlers.Metering;
 using GARVOLIX.Task.Core.Wcf;
 using GARVOLIX.Task.Core.Wcf.Holders;
 using GARVOLIX.Task.Core.Wcf.Holders.Items;
 using GARVOLIX.TaskServer.BusinessLogic;
-using GARVOLIX.TaskServer.BusinessLogic.AlarmSystem;
 using GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.Satellite.Configuration;
 using GARVOLIX.TaskServer.Core.Satellite.Starters;
 using GARVOLIX.TaskServer.Core.Tasks;
-using GARVOLIX.TaskServer.Core.Tasks.Device;
 using GARVOLIX.TaskServer.Handlers.Device;
 using GARVOLIX.TaskServer.Handlers.Export;
 using GARVOLIX.TaskServer.Handlers.Recording;
 using GARVOLIX.TaskServer.Handlers.Retranslator;
 using GARVOLIX.TaskServer.Helpers;
 using GARVOLIX.TaskServer.Messages.Nodes.Satellite.ArchiveCleaners;
-using GARVOLIX.TaskServer.Messages.Nodes.Satellite.Downloaders;
-using GARVOLIX.TaskServer.Nodes;
-using GARVOLIX.TaskServer.Repository;
-using GARVOLIX.TaskServer.Repository.Repositories;
-using GARVOLIX.TaskServer.Repository.Repositories.AlarmSystemRepository;
-using GARVOLIX.TaskServer.Repository.Repositories.EntitySystemPerimeter;
-using GARVOLIX.TaskServer.Repository.Repositories.Timesheet;
 using GARVOLIX.TaskServer.Schedulers;
-using GARVOLIX.TaskServer.ServerSnmWorker;
-using GARVOLIX.TaskServer.Storage.NodeCache;
-using GARVOLIX.MarshalObjects.Tasks.Exports;
 
 namespace GARVOLIX.TaskServer.Satellite.Starters
 {
@@ -82,9 +65,7 @@ namespace GARVOLIX.TaskServer.Satellite.Starters
             ServerTaskHandlerHolder.Instance.RegisterHandlerType("DeviceAddOneServerTask", typeof(DeviceAddOneTaskServerHandler));
             ServerTaskHandlerHolder.Instance.RegisterHandlerType("DeviceAddManualServerTask", typeof(DeviceAddManualTaskServerHandler));
 
-            // This key maps to a type named as a task, unlike the other entries, which map to
-            // handler types.
-            ServerTaskHandlerHolder.Instance.RegisterHandlerType("DeviceTryDefineServerTask", typeof(DeviceTryDefineServerTask));
+            ServerTaskHandlerHolder.Instance.RegisterHandlerType("DeviceTryDefineServerTask", typeof(DeviceTryDefineTaskServerHandler));
         }
     }
 }

@@ -1,9 +1,7 @@
 using System;
 using Ninject;
 using GARVOLIX.MarshalObjects.Configuration;
-using GARVOLIX.MarshalObjects.Holder;
 using GARVOLIX.MarshalObjects.Marshal.Configs;
-using GARVOLIX.MarshalObjects.Servers;
 using GARVOLIX.Task.Core.Wcf;
 using GARVOLIX.Task.Core.Wcf.Holders;
 using GARVOLIX.Task.Core.Wcf.Holders.Items;
@@ -21,14 +19,7 @@ using GARVOLIX.TaskServer.Handlers.Nodes.Retranslator;
 using GARVOLIX.TaskServer.Helpers;
 using GARVOLIX.TaskServer.Messages.Nodes.Satellite.ArchiveCleaners;
 using GARVOLIX.TaskServer.Messages.Nodes.Satellite.TrackDynamicThreads;
-using GARVOLIX.TaskServer.Nodes;
-using GARVOLIX.TaskServer.Repository;
-using GARVOLIX.TaskServer.Repository.Repositories;
-using GARVOLIX.TaskServer.Repository.Repositories.EntitySystemPerimeter;
-using GARVOLIX.TaskServer.Repository.Repositories.Timesheet;
 using GARVOLIX.TaskServer.Schedulers;
-using GARVOLIX.TaskServer.ServerSnmWorker;
-using GARVOLIX.TaskServer.Storage.NodeCache;
 
 namespace GARVOLIX.TaskServer.Satellite.Starters
 {

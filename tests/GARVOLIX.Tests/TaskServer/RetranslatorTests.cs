@@ -1,5 +1,5 @@
 using System;
-using GARVOLIX.TaskServer.Retranslator;
+using GARVOLIX.MarshalObjects.Tasks.Retranslator;
 using GARVOLIX.TaskServer.Retranslator.Helpers;
 using Xunit;
 

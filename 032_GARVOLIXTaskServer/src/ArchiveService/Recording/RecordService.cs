@@ -392,7 +392,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
         private void StartInternal(MarshalChannel channel, MarshalRecordEventType eventType)
         {
             // A new event stamped with the current time and this server, with a fresh Guid.
-            MarshalArchiveEvent mview = new MarshalArchiveEvent(ServerNodeParameters.Instance.CurrentServer, channel, DateTime.Now, eventType: eventType) { IsCreated = true, Guid = Guid.NewGuid() };
+            MarshalArchiveEvent mview = new MarshalArchiveEvent(ServerNodeParameters.Instance.CurrentServer, channel, DateTime.Now, null, eventType) { IsCreated = true, Guid = Guid.NewGuid() };
 
             StartInternal(mview);
         }
@@ -548,7 +548,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
                     MarshalChannel channel = _systemPerimeter.GetChannel(channelGuid);
 
                     MarshalArchiveEvent archiveEvent =
-                    new MarshalArchiveEvent(ServerNodeParameters.Instance.CurrentServer, channel, DateTime.Now, eventType: MarshalRecordEventType.PreRecord) { IsCreated = true, Guid = Guid.NewGuid() };
+                    new MarshalArchiveEvent(ServerNodeParameters.Instance.CurrentServer, channel, DateTime.Now, null, MarshalRecordEventType.PreRecord) { IsCreated = true, Guid = Guid.NewGuid() };
 
                     StartInternal(archiveEvent);
 

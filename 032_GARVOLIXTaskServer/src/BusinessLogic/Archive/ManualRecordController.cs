@@ -53,7 +53,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive
             
             // A new event is created for each start, with no stop time; InternalStop fills in the
             // stop time on this same instance.
-            _evnt = ArchiveEventHelper.Create(_channel, DateTime.Now, null, MarshalRecordEventType.Manual);
+            _evnt = ArchiveEventHelper.Create(_channel, DateTime.Now, null, MarshalRecordEventType.ManualRecord);
             // The flag is set before StartAsync is called, so a repeated StartRecord during the
             // asynchronous start does not create a second event.
             _isRecStarted = true;

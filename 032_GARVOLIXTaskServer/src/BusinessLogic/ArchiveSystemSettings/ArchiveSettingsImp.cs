@@ -47,7 +47,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
 
         public MarshalArchiveSettings GetForServer(Guid configServerGuid)
         {
-            var mEntity = EntityRepository.Get(configServerGuid);
+            var mEntity = _repository.Get(configServerGuid);
             // Unlike GetOrCreate, nothing is created here; callers must handle null.
             if (mEntity == null) return null;
             FillData(mEntity);
@@ -56,7 +56,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
 
         public MarshalArchiveSettings GetOrCreate(Guid configServerGuid)
         {
-            var mEntity = EntityRepository.Get(configServerGuid);
+            var mEntity = _repository.Get(configServerGuid);
             // A new entity is not saved here; it is only persisted through Save or
             // CreateIfNotExist.
             if (mEntity == null)
@@ -74,7 +74,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
         {
             // When settings already exist, the passed entity comes back unchanged, even if null,
             // and nothing is saved.
-            if (EntityRepository.IsExist(guidArchiveSettings))
+            if (_repository.IsExist(guidArchiveSettings))
             {
                 return mEntity;
             }
@@ -98,7 +98,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
 
         protected override void AddEntityInternal(MarshalArchiveSettings mEntity)
         {
-            EntityRepository.Create(mEntity);
+            _repository.Create(mEntity);
             // The settings row is created first so the folders saved after it can refer to it.
             foreach (var rf in mEntity.RecordFolders)
             {
@@ -124,7 +124,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
             }
 
             // The settings row is updated only after all folders have been saved.
-            EntityRepository.Update(mEntity);
+            _repository.Update(mEntity);
 
             RaiseArchiveSettingsChanged();
         }
@@ -138,7 +138,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
                 _recordFolderImp.Save(rf);
             }
                 
-            EntityRepository.Delete(mEntity);
+            _repository.Delete(mEntity);
         }
 
         protected override void FillData(MarshalArchiveSettings mEntity, bool isLoadChild = true)

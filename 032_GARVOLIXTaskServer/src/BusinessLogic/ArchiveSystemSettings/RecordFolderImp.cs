@@ -47,7 +47,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
 
         public MarshalRecordFolder GetByGuidTopData(Guid recordFolderGuid)
         {
-            return Ox.GetByGuid(recordFolderGuid);
+            return _repository.GetByGuid(recordFolderGuid);
         }
 
         public MarshalRecordFolder GetRecordFolder(Guid channelGuid)
@@ -55,7 +55,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
             MarshalChannel channel = _channelImp.Value.GetByGuid(channelGuid, true);
             if (channel.AssignedRecordFolderGuid != null)
             {
-                return Ox.GetByGuid((Guid)channel.AssignedRecordFolderGuid);
+                return _repository.GetByGuid((Guid)channel.AssignedRecordFolderGuid);
             } return null;
         }
 
@@ -113,7 +113,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
         {
             var currentServer = ServerNodeParameters.Instance.CurrentServer;
 
-            return Ox
+            return _repository
                 .GetAllByServer(currentServer.Guid)
                 .FirstOrDefault(x => x.IsDefault);
         }
@@ -130,7 +130,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
 
         public List<MarshalRecordFolder> GetByArchiveSettingGuid(Guid archiveSettingGuid)
         {
-            var res = Ox.GetByArchiveSettingGuid(archiveSettingGuid);
+            var res = _repository.GetByArchiveSettingGuid(archiveSettingGuid);
             foreach (var x in res)
             {
                 FillData(x);
@@ -208,7 +208,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
 
         public List<MarshalRecordFolder> GetAllByServer(Guid serverGuid)
         {
-            var res = Ox.GetAllByServer(serverGuid);
+            var res = _repository.GetAllByServer(serverGuid);
             foreach (var x in res)
             {
                 FillData(x, false);
@@ -243,13 +243,13 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
             // создать настройки архива, если не существует
             var archiveSettingsImp = IoCServiceServer.Instance.Get<IArchiveSettingsImp>();
             // Settings are created first so their Guid can be written into the folder row before
-            // Ox.Create.
+            // _repository.Create.
             var arhiveSettings = archiveSettingsImp.CreateIfNotExist(mEntity.ArchiveSettingGuid, mEntity.Server.Guid, mEntity.ArchiveSettings);
             mEntity.ArchiveSettingGuid = arhiveSettings.Guid;
             mEntity.ArchiveSettings = arhiveSettings;
 
             // сохранение записи папки архива в базе
-            Ox.Create(mEntity);
+            _repository.Create(mEntity);
             // обновление каналов папки
             UpdateChannelsInFolder(mEntity);
 
@@ -266,7 +266,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
             UpdateChannelsInFolder(mEntity, oldFolder);
 
             // обновление записи папки архива в базе
-            Ox.Update(mEntity);
+            _repository.Update(mEntity);
         }
 
         protected override void RemoveEntityInternal(MarshalRecordFolder mEntity)
@@ -279,7 +279,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
             DeleteRecordFilesAsync(mEntity);
 
             // удаление записи папки
-            Ox.Delete(mEntity);
+            _repository.Delete(mEntity);
 
             // если сервер папки записи совпадает с текущим
             if (mEntity.Server.Equals(ServerNodeParameters.Instance.CurrentServer))
@@ -441,7 +441,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
                 else
                 {
                     // Reads the stored row, because folder already holds the new MaxSize.
-                    var oldQuota = Ox.GetByGuid(folder.Guid);
+                    var oldQuota = _repository.GetByGuid(folder.Guid);
                     if (oldQuota != null)
                     {
                         if (GetArchiveSpace(folder) > oldQuota.MaxSize)
@@ -490,7 +490,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
         {
             // Runs detached: the caller gets no result or exception, so the folder row is deleted
             // and the log written while file entries may still be being removed.
-            Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 string folderPath = mEntity.Path;
                 // File entries are matched by a path prefix with a trailing backslash, so
@@ -523,7 +523,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
         #region Validation
         private bool CheckFolderIsSubFolder(MarshalRecordFolder mEntity)
         {
-            var list = Ox.GetAllByServer(mEntity.Server.Guid);
+            var list = _repository.GetAllByServer(mEntity.Server.Guid);
             foreach (var mRecordFolder in list)
             {
                 var dir = new DirectoryInfo(mEntity.Path);
@@ -544,7 +544,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
 
         private bool CheckFolderIsParentFolder(MarshalRecordFolder mEntity)
         {
-            var list = Ox.GetAllByServer(mEntity.Server.Guid);
+            var list = _repository.GetAllByServer(mEntity.Server.Guid);
             foreach (var mRecordFolder in list)
             {
                 var dir = new DirectoryInfo(mEntity.Path);
@@ -565,7 +565,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
 
         private bool CheckDuplicateFolder(MarshalRecordFolder mEntity)
         {
-            var list = Ox.GetAllByServer(mEntity.Server.Guid);
+            var list = _repository.GetAllByServer(mEntity.Server.Guid);
             // Exact string compare: a difference in case or a trailing slash is not seen as a
             // duplicate.
             return list.Any(mRecordFolder => mRecordFolder.Path.Equals(mEntity.Path));

@@ -121,7 +121,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigClient
         public void RemoveForServer(string serverId)
         {
             // Guid.Parse throws FormatException on a malformed id; nothing here catches it.
-            Repository.RemoveForServer(Guid.Parse(serverId));
+            _repository.RemoveForServer(Guid.Parse(serverId));
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigClient
         /// <param name="clientId">guid конфигурации клиента</param>
         public void RemoveForClient(Guid clientId)
         {
-            Repository.RemoveForClient(clientId);
+            _repository.RemoveForClient(clientId);
         }
 
         #endregion
@@ -161,7 +161,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigClient
         {
             // The existing record is found by client guid alone, so each client config holds at
             // most one auto-login record, re-pointed to the new server and user on every enable.
-            var autoLoginInfo = Repository.GetByConfig(clientGuid);
+            var autoLoginInfo = _repository.GetByConfig(clientGuid);
 
             if (isAutoEnter)
             {
@@ -206,7 +206,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigClient
                 return false;
 
             MarshalAutoLoginClient autoLogin;
-            autoLogin = Repository.GetByConfig(configServerGuid, clientConfig.Guid);
+            autoLogin = _repository.GetByConfig(configServerGuid, clientConfig.Guid);
             // Access needs both a record for this server and client and a user guid equal to the
             // requesting user.
             return autoLogin != null && autoLogin.UserGuid == userGuid;
@@ -232,13 +232,13 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigClient
                 var marshalUser = IoCServiceServer.Instance.Get<IUserImp>().GetByLogin(login);
 
                 if (clientByWorkplace != null 
-                    && Repository.HasRegisteredAutoLogin(destGuid, clientByWorkplace.Guid, marshalUser.Guid))
+                    && _repository.HasRegisteredAutoLogin(destGuid, clientByWorkplace.Guid, marshalUser.Guid))
                 {
                     return true;
                 }
 
                 if (clientByIP != null 
-                    && Repository.HasRegisteredAutoLogin(destGuid, clientByIP.Guid, marshalUser.Guid))
+                    && _repository.HasRegisteredAutoLogin(destGuid, clientByIP.Guid, marshalUser.Guid))
                 {
                     return true;
                 }

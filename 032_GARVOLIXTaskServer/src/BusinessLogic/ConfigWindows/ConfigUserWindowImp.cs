@@ -49,7 +49,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigWindows
 
 		public void DeleteForConfigClient(MarshalConfigClient mConfigClient)
 		{
-			var deletedIds = ox.DeleteForConfigClient(mConfigClient.Guid);
+			var deletedIds = _repository.DeleteForConfigClient(mConfigClient.Guid);
 			SaveSyncAsDelete(deletedIds);
 		}
 
@@ -70,13 +70,13 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigWindows
 
 		public void DeleteForUser(MarshalUser mUser)
 		{
-			var deletedIds = ox.DeleteForUser(mUser.Guid);
+			var deletedIds = _repository.DeleteForUser(mUser.Guid);
 			SaveSyncAsDelete(deletedIds);
 		}
 
 		public MarshalConfigUserWindow GetByUserGuid(Guid userGuid, string clientIp, string workplaceName)
 		{
-			MarshalConfigUserWindow mConfigUserWindow = ox.GetByUserGuid(userGuid, clientIp, workplaceName);
+			MarshalConfigUserWindow mConfigUserWindow = _repository.GetByUserGuid(userGuid, clientIp, workplaceName);
 			if (mConfigUserWindow != null)
 			{
 				FillData(mConfigUserWindow);
@@ -87,7 +87,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigWindows
 		
 		public MarshalConfigUserWindow GetByUserGuidLight(Guid userGuid, string clientIp, string workplaceName)
 		{
-			return ox.GetByUserGuid(userGuid, clientIp, workplaceName);
+			return _repository.GetByUserGuid(userGuid, clientIp, workplaceName);
 		}
 
 		/// <summary>
@@ -96,11 +96,11 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigWindows
 		/// </summary>
 		public void SetConfigWindow(Guid oldConfigWindowGuid, Guid newConfigWindowGuid)
 		{
-			List<MarshalConfigUserWindow> mConfigUserWindows = ox.GetByConfigWindow(oldConfigWindowGuid);
+			List<MarshalConfigUserWindow> mConfigUserWindows = _repository.GetByConfigWindow(oldConfigWindowGuid);
 			foreach (MarshalConfigUserWindow mConfigUserWindow in mConfigUserWindows)
 			{
 				mConfigUserWindow.ConfigWindowGuid = newConfigWindowGuid;
-				ox.Update(mConfigUserWindow);
+				_repository.Update(mConfigUserWindow);
 			}
 		}
 
@@ -173,15 +173,15 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigWindows
 			}
 			// There is at most one pair per user and client. An existing row keeps its Guid and is
 			// overwritten instead of duplicated.
-			MarshalConfigUserWindow mConfigUserWindow = ox.GetByUserGuid (mEntity.UserGuid, mEntity.ConfigClientGuid);
+			MarshalConfigUserWindow mConfigUserWindow = _repository.GetByUserGuid (mEntity.UserGuid, mEntity.ConfigClientGuid);
 			if (mConfigUserWindow != null) 
 			{
 				mEntity.Guid = mConfigUserWindow.Guid;
-				ox.Update(mEntity);
+				_repository.Update(mEntity);
 			} 
 			else
 			{
-				ox.Create(mEntity);	
+				_repository.Create(mEntity);	
 			}
 
 		}
@@ -194,12 +194,12 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigWindows
 					ServerNodeParameters.Instance.CommonParameters.DefaultConfigLastWindow)
 			{
 				mEntity.SetDeleted();
-				ox.Delete(mEntity);
+				_repository.Delete(mEntity);
 				SaveSync(mEntity);
 				return;
 			}
 			
-			ox.Update(mEntity);
+			_repository.Update(mEntity);
 		}
 		
 		protected override void FillData(MarshalConfigUserWindow mEntity, bool isLoadChild = true)

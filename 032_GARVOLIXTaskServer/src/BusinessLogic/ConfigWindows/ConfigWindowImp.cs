@@ -32,7 +32,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigWindows
 
 		public MarshalConfigWindow GetByName(string name)
 		{
-			MarshalConfigWindow mConfigWindow = ox.GetByName(name);
+			MarshalConfigWindow mConfigWindow = _repository.GetByName(name);
 			
 			if (mConfigWindow != null)
 			{
@@ -53,7 +53,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigWindows
 			{
 				return;
 			}
-			ox.Create(mEntity);
+			_repository.Create(mEntity);
 			foreach (MarshalConfigWindowMonitor mMonitor in mEntity.Monitors)
 			{
 				mMonitor.SetCreated();
@@ -88,7 +88,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigWindows
 					mEntity.Monitors.Remove(windowMonitor);
 				}
 			}
-			ox.Update(mEntity);
+			_repository.Update(mEntity);
 		}
 		
 		protected override void RemoveEntityInternal(MarshalConfigWindow mEntity)
@@ -111,7 +111,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigWindows
 				_configWindowMonitorImp.Save(monitor);
 			}
 			
-			ox.Delete(mEntity);
+			_repository.Delete(mEntity);
 		}
 
 		protected override void AfterSave(MarshalConfigWindow mEntity)

@@ -24,7 +24,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigWindows
         /// </summary>
         public List<MarshalConfigWindowMonitor> GetByConfigWindow(Guid guid)
         {
-            var ret = ox.GetByConfigWindow(guid);
+            var ret = _repository.GetByConfigWindow(guid);
             foreach (var mEntity in ret)
             {
                 FillData(mEntity);
@@ -38,11 +38,11 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigWindows
         /// </summary>
         public void SetSurvGrid(Guid oldSurvGridGuid, Guid newSurvGridGuid)
         {
-            var list = ox.GetBySurvGrid(oldSurvGridGuid);
+            var list = _repository.GetBySurvGrid(oldSurvGridGuid);
             foreach (var monitor in list)
             {
                 monitor.SurvGridGuid = newSurvGridGuid;
-                ox.Update(monitor);
+                _repository.Update(monitor);
             }
         }
         #endregion

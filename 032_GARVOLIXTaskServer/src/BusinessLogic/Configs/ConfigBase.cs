@@ -30,7 +30,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
         public T GetByServerConfig(Guid guidServerConfig)
         {
             // Children are not loaded for configs fetched this way (isLoadChild is false).
-            T marshalGeneric = Repository.GetByServerConfig(guidServerConfig);
+            T marshalGeneric = _repository.GetByServerConfig(guidServerConfig);
             if (marshalGeneric != null)
                 FillData(marshalGeneric, false);
 

@@ -36,7 +36,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
         {
             // Lookup is by IP alone across all systems, so re-registering an existing IP moves it
             // to the given system instead of duplicating it.
-            var mEntity = Repository.GetByIp(clientIp);
+            var mEntity = _repository.GetByIp(clientIp);
 
             if (mEntity != null)
             {
@@ -63,7 +63,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
         /// <returns></returns>
         public List<string> GetClientIps()
         {
-            return Repository.GetAll().Select(mClientLocation => mClientLocation.IP).ToList();
+            return _repository.GetAll().Select(mClientLocation => mClientLocation.IP).ToList();
         }
         /// <summary>
         /// Поиск конфигов по конфигу системы
@@ -72,7 +72,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
         /// <returns></returns>
         public List<MarshalConfigClient> GetByConfigSystem(Guid guid)
         {
-            return Repository.GetByConfigSystem(guid);
+            return _repository.GetByConfigSystem(guid);
         }
 
         /// <summary>
@@ -109,10 +109,10 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
         {
             // Creation is skipped when the IP already exists, so duplicates are not added and no
             // window settings are created for them.
-            if (Repository.IsExist(mEntity.IP))
+            if (_repository.IsExist(mEntity.IP))
                 return;
             
-            Repository.Create(mEntity);
+            _repository.Create(mEntity);
             // Each new client gets its user window settings right after the record is created.
             IoCServiceServer.Instance.Get<IConfigUserWindowImp>().AddForConfigClient(mEntity);
         }
@@ -121,7 +121,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
         protected override void RemoveEntityInternal(MarshalConfigClient mEntity)
         {
             //удаляем только если сущность у нас есть
-            if (!Repository.IsExist(mEntity.IP))
+            if (!_repository.IsExist(mEntity.IP))
                 return;
             // Dependent window settings, alarm template links and auto-login entries are removed
             // before the client record itself is deleted.
@@ -130,7 +130,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
 
 			IoCServiceServer.Instance.Get<IAutoLoginClientImp>().RemoveForClient(mEntity.Guid);
 
-            Repository.Delete(mEntity);
+            _repository.Delete(mEntity);
           
             // Listeners are notified only after a real deletion; the early return above raises no
             // event.

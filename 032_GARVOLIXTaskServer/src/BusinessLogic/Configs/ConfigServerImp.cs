@@ -49,7 +49,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs {
         public MainServerConfigurationSection GetCurrentConfiguration() {
             // Locking on the repository serializes registration and the network IP check, so
             // concurrent callers cannot both create an identity or both write a reset.
-            lock (Repository) {
+            lock (_repository) {
                 MarshalNodeSettings identificator = RegisterIfNotExistServerId();
 
                 MarshalConfigServer configCurrentServer = GetByServerId(identificator.ServerId);
@@ -102,7 +102,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs {
         }
 
         public MarshalConfigServer GetByServerId(string serverId) {
-            MarshalConfigServer configCurrentServer = Repository.GetByServerId(serverId);
+            MarshalConfigServer configCurrentServer = _repository.GetByServerId(serverId);
 
             if (configCurrentServer != null) {
                 FillData(configCurrentServer);
@@ -130,7 +130,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs {
         }
 
         public List<MarshalConfigServer> GetByConfigSystem(System.Guid guidConfigSystem) {
-            List<MarshalConfigServer> list = Repository.GetByConfigSystem(guidConfigSystem);
+            List<MarshalConfigServer> list = _repository.GetByConfigSystem(guidConfigSystem);
 
             foreach (MarshalConfigServer item in list) {
                 FillData(item);
@@ -150,7 +150,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs {
         }
 
         public bool IsExist(System.Guid guid) {
-            return Repository.IsExist(guid);
+            return _repository.IsExist(guid);
         }
 
         public bool HasAnyChannels(MarshalConfigServer server, List<System.Guid> list) {
@@ -159,7 +159,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs {
         }
 
         public List<MarshalConfigServer> GetAllWithDevice() {
-            List<MarshalConfigServer> servers = Repository.GetAllWithDevice();
+            List<MarshalConfigServer> servers = _repository.GetAllWithDevice();
 
             foreach (MarshalConfigServer server in servers) {
                 FillData(server);
@@ -169,7 +169,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs {
         }
 
         public void Update(string serverId, string ip, ushort port) {
-            MarshalConfigServer server = Repository.GetByServerId(serverId);
+            MarshalConfigServer server = _repository.GetByServerId(serverId);
 
             // The change is skipped when the IP is unchanged, even if the port differs. A missing
             // server is ignored.
@@ -216,7 +216,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs {
             // their foreign key before they are saved.
             ResetNetworkIp(mEntity);
 
-            Repository.Create(mEntity);
+            _repository.Create(mEntity);
 
             mEntity.ConfigIntegration.SetCreated();
             mEntity.ConfigIntegration.ConfigServerGuid = mEntity.Guid;
@@ -249,7 +249,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs {
             // never persisted for the local node.
             ResetNetworkIp(mEntity);
 
-            Repository.Update(mEntity);
+            _repository.Update(mEntity);
 
             _configIntegrationImp.Save(mEntity.ConfigIntegration);
             _configRetranslatorImp.Save(mEntity.ConfigRetranslator);
@@ -297,7 +297,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs {
                         _archiveSettingsImp.Save(archiveSettings);
                     }
 
-                    Repository.Delete(mEntity);
+                    _repository.Delete(mEntity);
 
                     // The metadata is taken before the holder entry is deleted, because it is
                     // needed afterwards to reach the removed node and clear its configuration.
@@ -322,7 +322,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs {
                 else {
                     Logger.Error(TaskServer.Core.Resource.ConfigServerImp_DecommissioningServer);
                     mEntity.ConfigSystemGuid = _serverNodeParameters.CommonParameters.DefaultConfigSystem;
-                    Repository.Update(mEntity);
+                    _repository.Update(mEntity);
 
                     System.Action post = () => RestartApplication();
                     // The restart is deferred through the global sync lock so it does not
@@ -490,7 +490,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs {
             // in-memory node parameters are reloaded, so they stay consistent with storage.
             if (ResetNetworkIp(configCurrentServer)) {
                 configCurrentServer.SetEdited();
-                Repository.Update(configCurrentServer);
+                _repository.Update(configCurrentServer);
 
                 if (configCurrentServer.ConfigIntegration != null) {
                     configCurrentServer.ConfigIntegration.HttpIp = _serverNodeParameters.DefaultIpServer;

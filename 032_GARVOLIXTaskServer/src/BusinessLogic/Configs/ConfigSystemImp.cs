@@ -241,7 +241,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
         /// </summary>
         protected override void AddEntityInternal(MarshalConfigSystem mEntity)
         {
-            Repository.Create(mEntity);
+            _repository.Create(mEntity);
             foreach (var configServer in mEntity.ConfigServers)
             {
                 configServer.ConfigSystemGuid = mEntity.Guid;
@@ -269,7 +269,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
 
         protected override void UpdateEntityInternal(MarshalConfigSystem mEntity)
         {
-            Repository.Update(mEntity);
+            _repository.Update(mEntity);
 
             foreach (var config in mEntity.ConfigServers)
             {
@@ -303,7 +303,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
                 configClient.SetDeleted();
                 _сonfigClientImp.Save(configClient);
             }
-            Repository.Delete(mEntity);
+            _repository.Delete(mEntity);
         }
 
         /// <summary>
@@ -356,7 +356,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
             MarshalConfigSystem configSystem;
             if (!String.IsNullOrEmpty(configSystemName))
             {
-                var configSystem1 = Repository.GetByName(configSystemName)
+                var configSystem1 = _repository.GetByName(configSystemName)
                                     ?? new MarshalConfigSystem(ServerNodeParameters.Instance.CurrentServer)
                                     {
                                         IsCreated = true,
@@ -367,7 +367,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
             }
             else
             {
-                configSystem = Repository.GetByGuid(ServerNodeParameters.Instance.CommonParameters.DefaultConfigSystem);
+                configSystem = _repository.GetByGuid(ServerNodeParameters.Instance.CommonParameters.DefaultConfigSystem);
             }
 
             configServer.ConfigSystemGuid = Save(configSystem);

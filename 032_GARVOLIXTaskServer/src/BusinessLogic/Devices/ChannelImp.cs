@@ -61,7 +61,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         // override methods
         public List<MarshalChannel> GetAllQuickLoad()
         {
-            List<MarshalChannel> mChannels = ox.GetAll();
+            List<MarshalChannel> mChannels = _repository.GetAll();
 
             // An empty result skips the three bulk loads.
             if (mChannels.Count == 0)
@@ -125,7 +125,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
 
         public List<MarshalChannel> GetByDeviceGuid(Guid device)
         {
-            List<MarshalChannel> channels = ox.GetByDeviceGuid(device);
+            List<MarshalChannel> channels = _repository.GetByDeviceGuid(device);
             foreach (MarshalChannel mChannel in channels)
             {
                 FillData(mChannel);
@@ -145,12 +145,12 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
 
         public void DeleteSurvGridLink(Guid guidChannel)
         {
-            ox.DeleteSurvGridLink(guidChannel);
+            _repository.DeleteSurvGridLink(guidChannel);
         }
 
         public bool HasAnyChannels(MarshalConfigServer server, List<Guid> list)
         {
-            return ox.HasAnyChannels(server, list);
+            return _repository.HasAnyChannels(server, list);
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         public List<MarshalChannel> GetAllWithoutRecordFolder(Guid configServerGuid)
         {
             var deviceCollection = new Dictionary<Guid, MarshalDevice>();
-            var channels = ox.GetAllWithoutRecordFolder(configServerGuid);
+            var channels = _repository.GetAllWithoutRecordFolder(configServerGuid);
 
             foreach (var channel in channels)
             {
@@ -215,7 +215,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
 
         public bool IsExist(Guid guid)
         {
-            return ox.IsExist(guid);
+            return _repository.IsExist(guid);
         }
 
         /// <summary>
@@ -257,9 +257,9 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         /// </summary>
         protected override void AddEntityInternal(MarshalChannel mEntity)
         {
-            ox.Create(mEntity);
-            ox.SetScheduleId(mEntity);
-            ox.SetRecordFolder(mEntity);
+            _repository.Create(mEntity);
+            _repository.SetScheduleId(mEntity);
+            _repository.SetRecordFolder(mEntity);
 
             CreateOrUpdateRecordSettings(mEntity, true);
             CreateOrUpdatePreRecordSettings(mEntity, true);
@@ -273,7 +273,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         {
             // The stored channel is cloned, and its settings are cloned below, so that the
             // snapshot used by RestartRecording is not changed by the edits that follow.
-            var oldChannel = ox.GetByGuid(mEntity.Guid).Clone();
+            var oldChannel = _repository.GetByGuid(mEntity.Guid).Clone();
 
             // Settings are loaded only when RecordSettings is null. PreRecordSettings is then
             // assumed to be loaded too, because the Clone below dereferences both.
@@ -289,11 +289,11 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
             oldChannel.PreRecordSettings = (MarshalChannelPreRecordSettings)oldChannel.PreRecordSettings.Clone();
 
             // Unassigning the record folder stops manual recording and forces the record mode to
-            // Off. This goes before ox.Update so the forced mode is saved.
+            // Off. This goes before _repository.Update so the forced mode is saved.
             if (mEntity.AssignedRecordFolderGuid == null && oldChannel.AssignedRecordFolderGuid != null)
             {
                 StopManualRecording(mEntity);
-                mEntity.RecordSettings.RecordMode = RecordMode.Off;
+                mEntity.RecordSettings.RecordMode = RecordMode.Stop;
             }
 
             // Pre-recording needs a record folder, so it is disabled whenever none is assigned,
@@ -309,10 +309,10 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                     .ToggleDetectionRules(mEntity.Guid, mEntity.CanDetectMotion);
             }
 
-            ox.Update(mEntity);
+            _repository.Update(mEntity);
 
             // setting up links
-            ox.SetScheduleId(mEntity);
+            _repository.SetScheduleId(mEntity);
 
             // The device is needed below, because its Server decides whether this node owns the
             // channel. The second GetByGuid argument is true here, unlike the false in FillData.
@@ -379,7 +379,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
 
             RemoveLinkedRecordFiles(mEntity.Guid);
             RemoveRtspInfo(mEntity.Guid);
-            ox.Delete(mEntity);
+            _repository.Delete(mEntity);
         }
 
         /// <summary>
@@ -507,7 +507,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
 
         private void StopManualRecording(MarshalChannel mEntity)
         {
-            _archiveManager.StopAsync(mEntity, MarshalRecordEventType.Manual);
+            _archiveManager.StopAsync(mEntity, MarshalRecordEventType.ManualRecord);
         }
 
         /// <summary>
@@ -528,7 +528,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
             bool recordSettingsIsEditted = mChannel.RecordSettings.RecordStreamType != oldChannel.RecordSettings.RecordStreamType
                 || mChannel.RecordSettings.RecordingPacketSize != oldChannel.RecordSettings.RecordingPacketSize
                 || mChannel.RecordSettings.RecordMode != oldChannel.RecordSettings.RecordMode // mode was changed
-                || (mChannel.RecordSettings.RecordMode == RecordMode.Scheduler // scheduler is on
+                || (mChannel.RecordSettings.RecordMode == RecordMode.Schedule // scheduler is on
                     && mChannel.RecordSettings.RecordMode == oldChannel.RecordSettings.RecordMode // mode was not changed
                     && mChannel.ScheduleGuid != oldChannel.ScheduleGuid) // schedule was changed
                 || mChannel.AssignedRecordFolderGuid != oldChannel.AssignedRecordFolderGuid; // record folder was changed
@@ -613,7 +613,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
 
         private void RemoveLinkedRecordFiles(Guid channelGuid)
         {
-            ox.RemoveLinkedRecordFiles(channelGuid);
+            _repository.RemoveLinkedRecordFiles(channelGuid);
         }
 
         private void RemoveRtspInfo(Guid channelGuid)
@@ -636,7 +636,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                 IsCreated = true,
                 Guid = Guid.NewGuid(),
                 ChannelGuid = channelGuid,
-                RecordMode = RecordMode.Off,
+                RecordMode = RecordMode.Stop,
                 RecordStreamType = 1,
                 RecordingPacketSize = ServerNodeParameters.Instance.DefaultNewPortionRecordedSize
             };
@@ -784,19 +784,19 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
             // Entering Scheduler mode or changing the schedule stops schedule recording and
             // re-creates the scheduler job. Otherwise recording restarts to pick up the new packet
             // size or link.
-            if (mChannel.RecordSettings.RecordMode == RecordMode.Scheduler)
+            if (mChannel.RecordSettings.RecordMode == RecordMode.Schedule)
             {
-                if (oldChannel.RecordSettings.RecordMode != RecordMode.Scheduler
+                if (oldChannel.RecordSettings.RecordMode != RecordMode.Schedule
                     || oldChannel.ScheduleGuid != mChannel.ScheduleGuid)
                 {
-                    _archiveManager.StopAsync(mChannel, MarshalRecordEventType.Schedule); //stop if scheduler off or channel-schedule partly overlaps scheduleDate
+                    _archiveManager.StopAsync(mChannel, MarshalRecordEventType.Ordinary); //stop if scheduler off or channel-schedule partly overlaps scheduleDate
 
                     // script задачи чтобы работал scheduler
                     _archiveScheduler.Initialization(mChannel.Guid);
                 }
                 else
                 {
-                    _archiveManager.RestartAsync(mChannel.Guid, MarshalRecordEventType.Schedule); // to change packetSize/rtsp Link(custom/Primary|Secondary)
+                    _archiveManager.RestartAsync(mChannel.Guid, MarshalRecordEventType.Ordinary); // to change packetSize/rtsp Link(custom/Primary|Secondary)
                 }
             }
             else
@@ -805,13 +805,13 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                 // recording, and other modes restart it.
                 _archiveScheduler.RemoveJob(mChannel.Guid);
 
-                if (mChannel.RecordSettings.RecordMode == RecordMode.Off)
+                if (mChannel.RecordSettings.RecordMode == RecordMode.Stop)
                 {
-                    _archiveManager.StopAsync(mChannel, MarshalRecordEventType.Schedule);
+                    _archiveManager.StopAsync(mChannel, MarshalRecordEventType.Ordinary);
                 }
                 else
                 {
-                    _archiveManager.RestartAsync(mChannel.Guid, MarshalRecordEventType.Schedule); // to change packetSize/rtsp Link(custom/Primary|Secondary)
+                    _archiveManager.RestartAsync(mChannel.Guid, MarshalRecordEventType.Ordinary); // to change packetSize/rtsp Link(custom/Primary|Secondary)
                 }
             }
         }

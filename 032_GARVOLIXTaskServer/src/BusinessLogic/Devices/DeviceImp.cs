@@ -56,7 +56,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         /// <returns>Клиенты перечня.</returns>
         public List<MarshalDevice> GetDevices(string ip, int port)
         {
-            var devices = Oxygen.GetDevices(ip, port);
+            var devices = _repository.GetDevices(ip, port);
             foreach (var device in devices)
             {
                 FillData(device, true);
@@ -73,7 +73,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         /// <returns></returns>
         public MarshalVendor GetVendor(Guid deviceId)
         {
-            var mDevice = Oxygen.GetByGuid(deviceId);
+            var mDevice = _repository.GetByGuid(deviceId);
 
             return (MarshalVendor)mDevice.VendorId;
         }
@@ -85,12 +85,12 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         /// <returns></returns>
         public bool HasForServer(Guid serverGuid)
         {
-            return Oxygen.HasForServer(serverGuid);
+            return _repository.HasForServer(serverGuid);
         }
 
         public List<Guid> GetServersGuids()
         {
-            return Oxygen.GetServersGuids();
+            return _repository.GetServersGuids();
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
             var cs = _configServerImp.GetByServerId(serverId);
             if (cs == null)
                 return new List<MarshalDevice>();
-            var devs = Oxygen.GetByServerGuid(cs.Guid);
+            var devs = _repository.GetByServerGuid(cs.Guid);
             foreach (var marshalDevice in devs)
             {
                 FillData(marshalDevice, true);
@@ -121,7 +121,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
             var cs = _configServerImp.GetByServerId(serverId);
             if (cs == null)
                 return null;
-            var mDevice = Oxygen.GetDevice(ip, port, cs.Guid);
+            var mDevice = _repository.GetDevice(ip, port, cs.Guid);
             if (mDevice != null)
             {
                 FillData(mDevice, true);
@@ -134,7 +134,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         /// </summary>
         public string GetDeviceName(string ip, int port)
         {
-            var device = Oxygen.GetDevice(ip, port);
+            var device = _repository.GetDevice(ip, port);
             return device != null ? device.Name : "-";
         }
 
@@ -143,7 +143,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         /// </summary>
         public bool UseRtspConnection(string ip, int port)
         {
-            var device = Oxygen.GetDevice(ip, port);
+            var device = _repository.GetDevice(ip, port);
             // False when no device matches the address, so callers cannot tell "absent" from "not
             // using RTSP".
             return device != null && device.RtspEnabled;
@@ -154,7 +154,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         /// </summary>
         public List<string> GetServerIds(string ip, int port)
         {
-            return Oxygen.GetServerIds(ip, port);
+            return _repository.GetServerIds(ip, port);
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         /// <returns>GUID устройства или пустой GUID, если устройство не найдено</returns>
         public Guid Exist(string ip, int port, Guid serverGuid)
         {
-            return Oxygen.Exist(ip, port, serverGuid);
+            return _repository.Exist(ip, port, serverGuid);
         }
 
         /// <summary>
@@ -291,7 +291,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         /// <returns>GUID устройства или пустой GUID, если устройство не найдено</returns>
         public Guid ExistByDomainName(string domainName, int port, Guid serverGuid)
         {
-            return Oxygen.ExistByDomainName(domainName, port, serverGuid);
+            return _repository.ExistByDomainName(domainName, port, serverGuid);
         }
 
         /// <summary>
@@ -328,7 +328,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         /// </summary>
         public bool IsExist(Guid deviceGuid)
         {
-            return Oxygen.IsExist(deviceGuid);
+            return _repository.IsExist(deviceGuid);
         }
         #endregion
 
@@ -339,7 +339,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
             // Devices, channels and ONVIF settings are each loaded once and matched in memory
             // instead of calling FillData per device, which would issue several queries per
             // device.
-            var devicesUnknown = Oxygen.GetAll();
+            var devicesUnknown = _repository.GetAll();
             var allChannelsUnknown = _сhannelImp.GetAllQuickLoad();
             var allOnvifsUnknown = _onvifImp.GetAll();
 
@@ -421,7 +421,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
 
                 // The device row must exist before its ONVIF settings and channels, which refer to
                 // it by device Guid.
-                Oxygen.Create(mEntity);
+                _repository.Create(mEntity);
 
                 if (mEntity.VendorId == MarshalVendor.Onvif.Id && mEntity.Onvif != null)
                 {
@@ -531,7 +531,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                 // Обновление ConfigServer'а, соответствующего текущему устройству
                 mEntity.DeviceConfigServerGuid = _configServerImp.Save(mEntity.Server);
 
-                Oxygen.Update(mEntity);
+                _repository.Update(mEntity);
 
                 // Обновление устройства в перечне
                 _systemPerimeter.Update(mEntity);
@@ -583,7 +583,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                 // this device.
                 RemoveAlarmRulesLinkedToDeviceAlarmInputs(mEntity.Guid);
 
-                Oxygen.Delete(mEntity);
+                _repository.Delete(mEntity);
 
                 _systemPerimeter.Remove(mEntity);
 
@@ -625,7 +625,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
             mEntity.Server = _configServerImp.GetByGuid(mEntity.DeviceConfigServerGuid);
             // AddedServers is built from every row with this Ip and Port, matching how GetAll
             // fills it.
-            mEntity.AddedServers = Oxygen.GetServerIds(mEntity.Ip, mEntity.Port);
+            mEntity.AddedServers = _repository.GetServerIds(mEntity.Ip, mEntity.Port);
             mEntity.Onvif = _onvifImp.FindByDeviceGuid(mEntity.Guid);
 
             // With isLoadChild false the Channels list is left as it was.

@@ -12,7 +12,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         /// </summary>
         public MarshalOnvif FindByDeviceGuid(Guid deviceGuid)
         {
-            return ox.FindByDeviceGuid(deviceGuid);
+            return _repository.FindByDeviceGuid(deviceGuid);
         }
 
         /// <summary>

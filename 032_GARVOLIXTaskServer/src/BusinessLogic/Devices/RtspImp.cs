@@ -68,7 +68,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
 
             // A Fail device is not contacted; the result carries a null link, which
             // GetStreamRtspLink then caches as null.
-            if (mDevice.Status == MarshalDeviceStatuses.Fail)
+            if (mDevice.Status == MarshalDeviceStatuses.NotAvailable)
             {
                 return new RtspInformationResult(deviceInfo, null, new TaskExecuteResult(TimeSpan.Zero));
             }

@@ -98,7 +98,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
             // vendor.
             if (!channelGuid.Equals(Guid.Empty)) ch = perimeter.GetChannel(channelGuid).ChannelNumber;
             var deviceInfo = mDevice.ToSettingsInformationInfo(ch, templateTypeGuid);
-            if (mDevice.Status == MarshalDeviceStatuses.Fail)
+            if (mDevice.Status == MarshalDeviceStatuses.NotAvailable)
             {
                 return new SettingsInformationResult(
                     deviceInfo, new SettingsInitializationResult(new Dictionary<string, string>()),
@@ -120,7 +120,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
             var channelsNumbersConv = channelsNumbers as IList<int> ?? channelsNumbers.ToList();
             var deviceInfo = new PluginCore.Info.Settings.SetSettingsInformationInfo
                 (mDevice.ToDeviceInfo(), templateTypeGuid, settings, channelsNumbersConv);
-            if (mDevice.Status == MarshalDeviceStatuses.Fail)
+            if (mDevice.Status == MarshalDeviceStatuses.NotAvailable)
             {
                 var chResults = new List<PluginCore.Results.Settings.SetSettingsResult>();
                 // A failure entry is made for every requested channel; the masked text stands in

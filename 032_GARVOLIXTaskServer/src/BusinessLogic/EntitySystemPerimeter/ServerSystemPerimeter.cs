@@ -43,7 +43,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter
                 {
                     // Every device starts as Fail until a connection check succeeds, so no caller
                     // talks to a device that has not been verified yet.
-                    device.Status = MarshalDeviceStatuses.Fail;
+                    device.Status = MarshalDeviceStatuses.NotAvailable;
                     if (!device.Server.Equals(server))
                     {
                         // Devices owned by another server are announced as removed from this
@@ -131,7 +131,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter
                         // sets the final status.
                         CheckAvailableDevice(device);
                     }
-                    device.Status = MarshalDeviceStatuses.Available;
+                    device.Status = MarshalDeviceStatuses.Connected;
                     UpdateStatus(device);
 
                     var discInfo = device.ToDisconnectFromDeviceInfo();
@@ -177,7 +177,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter
                 var executeResult = task.Result.ExecuteResult;
                 if (!executeResult.IsSuccess)
                 {
-                    mDevice.Status = MarshalDeviceStatuses.Fail;
+                    mDevice.Status = MarshalDeviceStatuses.NotAvailable;
                     UpdateStatus(mDevice);
                 }
 
@@ -199,7 +199,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter
 
                 // The final status is written even when the first attempt succeeded, so the
                 // Available status set by the caller is confirmed.
-                mDevice.Status = executeResult.IsSuccess ? MarshalDeviceStatuses.Available : MarshalDeviceStatuses.Fail;
+                mDevice.Status = executeResult.IsSuccess ? MarshalDeviceStatuses.Connected : MarshalDeviceStatuses.NotAvailable;
                 UpdateStatus(mDevice);
             });
         }

@@ -345,7 +345,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Helpers
 				return null;
 			}
 
-			return new PtzParams(mPtzParams.PtzDirectionParam, mPtzParams.LeftFrameBorderX, mPtzParams.RightFrameBorderX,
+			return new PtzParams((PluginCore.Info.Ptz.Enums.PtzDirection)mPtzParams.PtzDirectionParam, mPtzParams.LeftFrameBorderX, mPtzParams.RightFrameBorderX,
 				mPtzParams.TopFrameBorderY, mPtzParams.BottomFrameBorderY, mPtzParams.WpfPointX1,
 				mPtzParams.WpfPointY1, mPtzParams.WpfPointX2, mPtzParams.WpfPointY2);
 		}

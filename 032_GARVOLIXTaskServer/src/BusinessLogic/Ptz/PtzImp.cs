@@ -86,7 +86,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Ptz
 
         public void PtzMoveOperationStop(Guid channel, PtzDirection ptzDirectionCommand)
         {
-            SetMoveOperation(channel, new PtzParams { PtzDirectionParam = ptzDirectionCommand }, false);
+            SetMoveOperation(channel, new PtzParams(ptzDirectionCommand), false);
         }
 
         public byte PtzMinSpeed(Guid channel)

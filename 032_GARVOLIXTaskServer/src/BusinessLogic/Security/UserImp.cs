@@ -33,7 +33,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
 
         public bool CheckPassword(Guid guid, string password)
         {
-            var user = _r.GetByGuid(guid);
+            var user = _repository.GetByGuid(guid);
             return _passwordHasher.VerifyHashedPassword(user.Password, password);
         }
 
@@ -45,19 +45,19 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
 
         public MarshalUser GetByLogin(string login)
         {
-            var result = _r.FindByLogin(login);
+            var result = _repository.FindByLogin(login);
             FillData(result);
             return result;
         }
 
         public bool IsExistByLogin(string login)
         {
-            return _r.IsExistByLogin(login);
+            return _repository.IsExistByLogin(login);
         }
 
         public List<MarshalUser> GetExtenalUsers()
         {
-            return _r.GetExtenalUsers(ServerNodeParameters.Instance.CommonParameters.ExternalRoleGuid);
+            return _repository.GetExtenalUsers(ServerNodeParameters.Instance.CommonParameters.ExternalRoleGuid);
         }
 
         public List<string> GetClientIps()
@@ -67,13 +67,13 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
 
         public MarshalUser GetFirstAdmin()
         {
-            return _r.GetFirstAdmin();
+            return _repository.GetFirstAdmin();
         }
 
         public void AddChannelsToUser(MarshalUser user, IEnumerable<MarshalChannel> channels)
         {
             user.Channels.AddRange(channels.Select(channel => channel.Guid));
-            _r.UpdateChannelsToUser(user);
+            _repository.UpdateChannelsToUser(user);
             EventHolder.Instance.RaiseEvent(new UserChannelsChanged(user));
         }
 
@@ -87,7 +87,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
                 mEntity.Password = _passwordHasher.HashPassword(mEntity.Password);
             }
 
-            _r.Save(mEntity);
+            _repository.Save(mEntity);
 
             var logImp = IoCServiceServer.Instance.Get<ISystemLogImp>();
             logImp.AddLogRecord(DateTime.Now, SystemLogEventTypes.UserAdd, ContextDataHelper.GetClientLogin(), new[] { mEntity.Login, "" });
@@ -97,13 +97,13 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
 
         protected override void UpdateEntityInternal(MarshalUser mEntity)
         {
-            var user = _r.GetByGuid(mEntity.Guid);
+            var user = _repository.GetByGuid(mEntity.Guid);
             if (!mEntity.DontNeedHashedPassword && !string.Equals(user.Password, mEntity.Password))
             {
                 mEntity.Password = _passwordHasher.HashPassword(mEntity.Password);
             }
 
-            _r.Save(mEntity);
+            _repository.Save(mEntity);
 
             var logImp = IoCServiceServer.Instance.Get<ISystemLogImp>();
             logImp.AddLogRecord(DateTime.Now, SystemLogEventTypes.UserSave, ContextDataHelper.GetClientLogin(), new[] { mEntity.Login, "" });
@@ -121,7 +121,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
                 _windowPropertiesRepository.DeleteAll(mEntity.Guid);
                 IoCServiceServer.Instance.Get<IConfigUserWindowImp>().DeleteForUser(mEntity);
 
-                _r.Save(mEntity);
+                _repository.Save(mEntity);
 
                 var logImp = IoCServiceServer.Instance.Get<ISystemLogImp>();
                 logImp.AddLogRecord(DateTime.Now, SystemLogEventTypes.UserRemove, ContextDataHelper.GetClientLogin(), new[] { mEntity.Login, "" });
@@ -140,7 +140,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
             {
                 var login = mUser.Login;
                 var number = 1;
-                var users = _r.GetAll();
+                var users = _repository.GetAll();
 
                 while (users.Any(u => u.Login == mUser.Login))
                 {
@@ -180,7 +180,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
             mEntity.Roles = _urRepository.GetRoles(mEntity.Guid).ToList();
 
             //Channels
-            mEntity.Channels = _r.FindChannels(mEntity.Guid);
+            mEntity.Channels = _repository.FindChannels(mEntity.Guid);
         }
 
         protected override void PrepareToSaveSync<TSyncRec>(TSyncRec mEntity)

@@ -10,12 +10,12 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization
     {
         public void Error(string message, params object[] pars)
         {
-            Logger.Logger.Error(message, pars);
+            Utils.Logger.Logger.Error(message, pars);
         }
 
         public void Debug(string message, params object[] pars)
         {
-            Logger.Logger.Debug(message, pars);
+            Utils.Logger.Logger.Debug(message, pars);
         }
     }
 }

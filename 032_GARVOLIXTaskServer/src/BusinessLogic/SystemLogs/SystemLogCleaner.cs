@@ -36,7 +36,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.SystemLogs
 
             // Settings are read on the calling thread; the first clear and the timer start run on
             // a pool thread.
-            Task.Factory.StartNew(() => Start(setting.KeepingDay));
+            System.Threading.Tasks.Task.Factory.StartNew(() => Start(setting.KeepingDay));
         }
 
         public void Start(int keepingDay)

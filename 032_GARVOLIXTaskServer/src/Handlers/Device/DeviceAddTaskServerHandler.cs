@@ -62,14 +62,14 @@ namespace GARVOLIX.TaskServer.Handlers.Device
                 var deviceGroups = devices.GroupBy(
                     dev => dev.VendorId,
                     dev => dev);
-                var tasks = new List<Task>();
+                var tasks = new List<System.Threading.Tasks.Task>();
                 var token = _cancellationTokenSource.Token;
                 foreach (var grouping in deviceGroups)
                 {
                     // Copies the loop variable so each lambda keeps its own group under the C# 4
                     // foreach capture rules.
                     var curGrouping = grouping;
-                    var t = Task.Factory.StartNew(() =>
+                    var t = System.Threading.Tasks.Task.Factory.StartNew(() =>
                     {
                         foreach (var dvc in curGrouping)
                         {

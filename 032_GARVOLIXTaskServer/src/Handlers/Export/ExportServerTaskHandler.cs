@@ -55,7 +55,7 @@ namespace GARVOLIX.TaskServer.Handlers.Export
 
                 // Clearing the client's queue runs on a separate task so the one-second check is
                 // not held up by the dispatcher.
-                Task.Factory.StartNew(() => TaskDispatcher.Instance.ClearQueue(_task.BpClientWaitData));
+                System.Threading.Tasks.Task.Factory.StartNew(() => TaskDispatcher.Instance.ClearQueue(_task.BpClientWaitData));
 
                 _task.SetProgressErrorProcess(_stopwatch.Elapsed, message);
 

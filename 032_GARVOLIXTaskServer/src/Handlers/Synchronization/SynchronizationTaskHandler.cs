@@ -6,6 +6,7 @@ using GARVOLIX.TaskServer.BusinessLogic.Synchronization;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.Sync;
 using GARVOLIX.TaskServer.Core.Tasks;
+using GARVOLIX.Synchronization.Enums;
 using GARVOLIX.Synchronization.SyncEventArgs;
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.Utils.Logger;
@@ -80,7 +81,7 @@ namespace GARVOLIX.TaskServer.Handlers.Synchronization
                 _currentName = node.ServiceDisplayName;
                 Logger.Debug(Resource.SynchronizationTaskHandler_StartSynchronization, node.Address, serverId);
 
-                var syncOrchestrator = _synchronizationManager.CreateSyncOrchestrator(serverId);
+                var syncOrchestrator = _synchronizationManager.CreateSyncOrchestrator(serverId, SyncDirectionOrder.Upload);
                 // With no orchestrator, the server is also reported as a success without any sync.
                 if (syncOrchestrator != null)
                 {

@@ -125,15 +125,15 @@ namespace GARVOLIX.TaskServer.Retranslator.Listeners
 			{
 				// Socket and stream failures while sending mean the client is gone; Stop runs on
 				// another task so the sending thread is not blocked and not re-entered.
-				Task.Factory.StartNew(() => Stop());
+				System.Threading.Tasks.Task.Factory.StartNew(() => Stop());
 			}
 			catch (System.Net.Sockets.SocketException)
 			{
-				Task.Factory.StartNew(() => Stop());
+				System.Threading.Tasks.Task.Factory.StartNew(() => Stop());
 			}
 			catch (System.IO.IOException)
 			{
-				Task.Factory.StartNew(() => Stop());
+				System.Threading.Tasks.Task.Factory.StartNew(() => Stop());
 			}
 			catch (Exception ex)
 			{

@@ -2,10 +2,9 @@ using GARVOLIX.TaskServer.ArchiveService.Cleaner.Interfaces;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues.Interfaces;
 
 using MarshalArchiveSettings=GARVOLIX.MarshalObjects.Marshal.ArchiveSystemSettings;
-using MarshalRecord=GARVOLIX.MarshalObjects.Marshal.Record;
+
 using MarshalDevice=GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.Utils.Helpers;
-using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingThreads;
 
 namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingParams
 {

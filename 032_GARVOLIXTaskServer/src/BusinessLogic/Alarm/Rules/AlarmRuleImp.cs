@@ -117,7 +117,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
                 throw new BusinessLogicException(string.Format(TaskServerResources.AlarmRuleImp_ChannelSecurityNotExist, channel.Name, channel.Guid));
             }
             var trigger = source.AlarmRule;
-            trigger.Mode = isSet ? MarshalAlarmRuleMode.OnGuard : MarshalAlarmRuleMode.Off;
+            trigger.Mode = isSet ? MarshalAlarmRuleMode.Active : MarshalAlarmRuleMode.Disable;
             // The source is reattached before Save, because the rule loaded through the source may
             // not refer back to it.
             trigger.Source = source;
@@ -127,7 +127,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
             // channel is still not Off.
             if (!isSet)
             {
-                var isAnySetSecurity = _alarmSourceDetectionImp.GetByChannelGuid(channelGuid).Any(asd => asd.AlarmRule.Mode != MarshalAlarmRuleMode.Off);
+                var isAnySetSecurity = _alarmSourceDetectionImp.GetByChannelGuid(channelGuid).Any(asd => asd.AlarmRule.Mode != MarshalAlarmRuleMode.Disable);
                 if (isAnySetSecurity)
                 {
                     SetListenAlarmForDevice(trigger, false);
@@ -152,7 +152,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
             {
                 return false;
             }
-            return source.AlarmRule.Mode == MarshalAlarmRuleMode.OnGuard;
+            return source.AlarmRule.Mode == MarshalAlarmRuleMode.Active;
         }
 
         /// <summary>
@@ -174,13 +174,13 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
             var alarms = GetAllIncludingSecurity();
             foreach (var mAr in alarms)
             {
-                if (mAr.Mode == MarshalAlarmRuleMode.Off)
+                if (mAr.Mode == MarshalAlarmRuleMode.Disable)
                 {
                     continue;
                 }
                 switch (mAr.Type)
                 {
-                    case MarshalAlarmEventType.MotionDetected:
+                    case MarshalAlarmEventType.Detection:
                     case MarshalAlarmEventType.VideoLoss:
                         var src = (MarshalAlarmSourceDetection)mAr.Source;
                         AddDeviceInSource(src.Channel, src.GuidChannel, result);
@@ -200,13 +200,13 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
             var alarms = GetAll();
             foreach (var mAr in alarms)
             {
-                if (mAr.Mode == MarshalAlarmRuleMode.Off)
+                if (mAr.Mode == MarshalAlarmRuleMode.Disable)
                 {
                     continue;
                 }
                 switch (mAr.Type)
                 {
-                    case MarshalAlarmEventType.ExternalInput:
+                    case MarshalAlarmEventType.Input:
                         var src = (MarshalAlarmSourceInput)mAr.Source;
                         AddDeviceInSource(src.Device, src.DeviceGuid, src.AlarmInputNumber, result);
                         break;
@@ -268,11 +268,11 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
             {
                 if (!enable)
                 {
-                    rule.Mode = MarshalAlarmRuleMode.Off;
+                    rule.Mode = MarshalAlarmRuleMode.Disable;
                 }
                 else
                 {
-                    rule.Mode = rule.SheduleGuid != Guid.Empty ? MarshalAlarmRuleMode.OnSchedule : MarshalAlarmRuleMode.OnGuard;
+                    rule.Mode = rule.SheduleGuid != Guid.Empty ? MarshalAlarmRuleMode.Schedule : MarshalAlarmRuleMode.Active;
                 }
                 rule.SetEdited();
             }
@@ -328,7 +328,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
             mEntity.Source.AlarmRuleGuid = mEntity.Guid;
             SaveInternal(mEntity.Source);
             // A rule created in Off mode is unsubscribed at once rather than subscribed.
-            SetListenAlarmForDevice(mEntity, mEntity.Mode == MarshalAlarmRuleMode.Off);
+            SetListenAlarmForDevice(mEntity, mEntity.Mode == MarshalAlarmRuleMode.Disable);
         }
 
         /// <summary>
@@ -353,7 +353,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
             _alarmRuleRepository.Update(mEntity);
             // Device subscription follows the new mode: rules in Off mode are unsubscribed, all
             // other modes are subscribed.
-            SetListenAlarmForDevice(mEntity, mEntity.Mode == MarshalAlarmRuleMode.Off);
+            SetListenAlarmForDevice(mEntity, mEntity.Mode == MarshalAlarmRuleMode.Disable);
         }
 
         protected override void RemoveEntityInternal(MarshalAlarmRule mEntity)
@@ -381,14 +381,14 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
                 // ЗАГРУЗКА ИСТОЧНИКА
                 switch (mEntity.Type)
                 {
-                    case MarshalAlarmEventType.MotionDetected:
+                    case MarshalAlarmEventType.Detection:
                     case MarshalAlarmEventType.VideoLoss:
                         mEntity.Source = _alarmSourceDetectionImp.GetByAlarmId(mEntity.Guid);
                         break;
-                    case MarshalAlarmEventType.ExternalEvent:
+                    case MarshalAlarmEventType.External:
                         mEntity.Source = _alarmSourceExternalImp.GetByAlarmId(mEntity.Guid);
                         break;
-                    case MarshalAlarmEventType.ExternalInput:
+                    case MarshalAlarmEventType.Input:
                         mEntity.Source = _alarmSourceInputImp.GetByAlarmId(mEntity.Guid);
                         break;
                     default: throw new NotImplementedException();
@@ -495,7 +495,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
             }
             if (mTemplate == null)
             {
-                var mTrg = new MarshalTriggerRecordEvent { IsCreated = true, Guid = Guid.NewGuid(), Type = TemplateTriggerType.TriggerEventRecord };
+                var mTrg = new MarshalTriggerRecordEvent { IsCreated = true, Guid = Guid.NewGuid(), Type = TemplateTriggerType.RecordEvent };
                 mTemplate = new MarshalTemplate { IsCreated = true, Guid = securityTmplGuid, Name = Guid.NewGuid().ToString(), Triggers = new List<MarshalObjects.Marshal.Alarm.Templates.Base.MarshalTriggerBase> { mTrg } };
             }
             var ruleGuid = Guid.NewGuid();
@@ -507,7 +507,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
                 Type = MarshalAlarmEventType.VideoLoss,
                 Source = new MarshalAlarmSourceDetection { IsCreated = true, Guid = Guid.NewGuid(), AlarmRuleGuid = ruleGuid, GuidChannel = channel.Guid, Channel = channel },
                 Templates = new List<MarshalTemplate> { mTemplate },
-                Mode = MarshalAlarmRuleMode.Off // required
+                Mode = MarshalAlarmRuleMode.Disable // required
             };
             Save(trigger);
             // Matches the Off mode: the device is unsubscribed after the rule is first saved.
@@ -590,14 +590,14 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
                 var mCh = detectionSource.Channel ?? IoCServiceServer.Instance.Get<IChannelImp>().GetByGuid(detectionSource.GuidChannel, true);
                 device = mCh.CoupledDevice ?? IoCServiceServer.Instance.Get<IDeviceImp>().GetByGuid(mCh.DeviceGuid, true);
                 number = mCh.ChannelNumber;
-                type = MarshalAlarmEventType.MotionDetected;
+                type = MarshalAlarmEventType.Detection;
             }
             else if (srcType == typeof (MarshalAlarmSourceInput))
             {
                 var inputSource = source as MarshalAlarmSourceInput;
                 device = inputSource.Device ?? IoCServiceServer.Instance.Get<IDeviceImp>().GetByGuid(inputSource.DeviceGuid, true);
                 number = inputSource.AlarmInputNumber;
-                type = MarshalAlarmEventType.ExternalInput;
+                type = MarshalAlarmEventType.Input;
             }
             else if (srcType == typeof (MarshalAlarmSourceExternal))
             {
@@ -698,7 +698,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
                             result.Add(mChannel);
                         }
                     }
-                    else if (marshalTriggerBase.Type == TemplateTriggerType.TriggerEventRecord && mAlarmRule.Type == MarshalAlarmEventType.MotionDetected)
+                    else if (marshalTriggerBase.Type == TemplateTriggerType.RecordEvent && mAlarmRule.Type == MarshalAlarmEventType.Detection)
                     {
                         var source = mAlarmRule.Source as MarshalAlarmSourceDetection;
                         if (source == null)
@@ -718,5 +718,20 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
 
         #endregion
         #endregion
+
+        /// <summary>
+        /// Adds the rule to the result with the first stored rule whose source duplicates the
+        /// rule's source; the rule's own stored source does not count.
+        /// </summary>
+        private void AddTwiceAlarmRule<T>(Dictionary<MarshalAlarmRule, MarshalAlarmRule> result, MarshalAlarmRule rule,
+            MarshalAlarmSourceBase source, IAlarmSourceBaseImp<T> sourceImp) where T : MarshalAlarmSourceBase
+        {
+            var twice = sourceImp.GetTwiceSources((T)source)
+                                 .FirstOrDefault(s => s.AlarmRuleGuid != rule.Guid);
+            if (twice != null && !result.ContainsKey(rule))
+            {
+                result.Add(rule, GetByGuid(twice.AlarmRuleGuid, false));
+            }
+        }
     }
 }

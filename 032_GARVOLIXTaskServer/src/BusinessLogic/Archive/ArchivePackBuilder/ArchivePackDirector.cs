@@ -88,7 +88,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
             // one.
             _cancellationTokenSource = new CancellationTokenSource();
 
-            Task.Factory.StartNew(
+            System.Threading.Tasks.Task.Factory.StartNew(
                 () =>
                     {
                         Thread.CurrentThread.Name = "ArchivePackDirector.ExportInternal";
@@ -108,7 +108,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
             _cancellationTokenSource = new CancellationTokenSource();
 
             // Retry passes retry = true, but ExportInternal does not read that flag.
-            Task.Factory.StartNew(() => ExportInternal(_notLoadedBuilder, _cancellationTokenSource, true), _cancellationTokenSource.Token);
+            System.Threading.Tasks.Task.Factory.StartNew(() => ExportInternal(_notLoadedBuilder, _cancellationTokenSource, true), _cancellationTokenSource.Token);
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
                 throw new PackingNotFoundException(null);
             }
 
-            if (this.PackInfo.ExportArchiveMode == MarshalExportArchiveMode.SingleFile)
+            if (this.PackInfo.ExportArchiveMode == MarshalExportArchiveMode.OneFile)
             {
                 return this.GenerateArgumentsInOneFile(cancellationTokenSource, files, frags);
             }
@@ -103,7 +103,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
         public override int GetCountFragments()
         {
 
-            if (this.PackInfo.ExportArchiveMode == MarshalExportArchiveMode.SingleFile)
+            if (this.PackInfo.ExportArchiveMode == MarshalExportArchiveMode.OneFile)
             {
                 return _channels.Count;
             }

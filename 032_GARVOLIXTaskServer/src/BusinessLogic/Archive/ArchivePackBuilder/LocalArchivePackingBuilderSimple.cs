@@ -577,7 +577,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
             }
             switch (encodeMode)
             {
-                case MarshalEncodeModes.Mjpeg:
+                case MarshalEncodeModes.Mjpg:
                     return "mjpeg";
                 case MarshalEncodeModes.Mpeg4:
                     return "h264";
@@ -644,7 +644,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
             {
                 fps = packInfo.Fps;
             }
-            else if (archiveEvent.RecordFiles.First().EncodeMode == MarshalEncodeModes.Mjpeg && archiveEvent.RecordFiles.First().Fps != 0)
+            else if (archiveEvent.RecordFiles.First().EncodeMode == MarshalEncodeModes.Mjpg && archiveEvent.RecordFiles.First().Fps != 0)
             {
                 fps = archiveEvent.RecordFiles.First().Fps;
             }

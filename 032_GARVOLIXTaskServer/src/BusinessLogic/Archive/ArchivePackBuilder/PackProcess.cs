@@ -53,7 +53,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
         {
             // Start blocks the caller until the Exited handler sets the completion source; Result
             // is true only when the program exited with code 0 and was not stopped through Stop.
-            Task.Factory.StartNew(StartInternal, _cancellationTokenSource.Token, TaskCreationOptions.LongRunning, TaskScheduler.Default);
+            System.Threading.Tasks.Task.Factory.StartNew(StartInternal, _cancellationTokenSource.Token, TaskCreationOptions.LongRunning, TaskScheduler.Default);
             return _task.Result;
         }
         /// <summary>

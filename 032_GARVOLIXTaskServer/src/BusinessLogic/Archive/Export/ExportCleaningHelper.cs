@@ -15,12 +15,12 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export
         /// </summary>
         public void CleanTemporaryDirectory()
         {
-            Logger.Debug(Resource.ExportCleaningHelper_ClearingTemporaryExportDirectory);
+            Utils.Logger.Logger.Debug(Resource.ExportCleaningHelper_ClearingTemporaryExportDirectory);
             var tempDirectoryPath = ServerNodeParameters.Instance.TempPackDirectory;
             // Only the contents are removed and the temporary directory itself is kept; errors go
             // to the log instead of being thrown, so clean-up never fails the caller.
-            FileSystemHelper.DeleteDirectoryContent(tempDirectoryPath, 2, error => Logger.Error(error));
-            Logger.Debug(Resource.ExportCleaningHelper_ClearingTemporaryExportDirectoryComplete);
+            FileSystemHelper.DeleteDirectoryContent(tempDirectoryPath, 2, error => Utils.Logger.Logger.Error(error));
+            Utils.Logger.Logger.Debug(Resource.ExportCleaningHelper_ClearingTemporaryExportDirectoryComplete);
         }
     }
 }

@@ -241,7 +241,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export
             }
             // Reached when a step reports neither success nor insufficient input.
             ExportLogger.Error(Resource.ExportPipeline_ExportStepEndedFatalError);
-            throw new Exceptions.BusinessLogicException(Resource.ExportPipeline_ExportStepEndedFatalError);
+            throw new GARVOLIX.Exceptions.BusinessLogicException(Resource.ExportPipeline_ExportStepEndedFatalError);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices.GroupConfig
                 return;
             // Possible values are always reloaded by the setting's Guid, replacing whatever the
             // entity already carried; isLoadChild is ignored.
-            mEntity.PossibleValues = ox.GetPossibleValues(mEntity.Guid);
+            mEntity.PossibleValues = _repository.GetPossibleValues(mEntity.Guid);
         }
 
 

@@ -13,13 +13,13 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices.GroupConfig
         /// </summary>
         public List<MarshalSettingValue> GetAllLight()
         {
-            return ox.GetAll();
+            return _repository.GetAll();
         }
 
 
         public ICollection<MarshalSettingValue> GetTemplateValues(Guid templateGuid)
         {
-            var values = this.ox.GetTemplateValues(templateGuid);
+            var values = this._repository.GetTemplateValues(templateGuid);
             foreach (var value in values)
             {
                 this.FillData(value, true);

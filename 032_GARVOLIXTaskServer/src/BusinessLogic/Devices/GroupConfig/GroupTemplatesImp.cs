@@ -36,7 +36,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices.GroupConfig
         /// </summary>
         public IEnumerable<MarshalGroupTemplateType> GetGroupTemplateTypes()
         {
-            var allTemplates = this.ox.GetAll();
+            var allTemplates = this._repository.GetAll();
             var templateTypes = _typeRepository.GetAll();
             var settings = _settingsRepository.GetAll();
             var allPossibleValues = _settingsRepository.GetAllPossibleValues();
@@ -97,7 +97,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices.GroupConfig
 
         protected override void AddEntityInternal(MarshalGroupTemplate mEntity)
         {
-            ox.Create(mEntity);
+            _repository.Create(mEntity);
 
             // The template row is created first so each value's TemplateGuid points to an existing
             // template; Values must not be null.
@@ -123,7 +123,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices.GroupConfig
 
             // Statuses are removed before the template itself, so none are left pointing to it.
             _templateStatusRepository.DeleteTemplate(mEntity.Guid);
-            ox.Delete(mEntity);
+            _repository.Delete(mEntity);
         }
 
         protected override void UpdateEntityInternal(MarshalGroupTemplate mEntity)
@@ -184,7 +184,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices.GroupConfig
                 ApplyedTemplateGuid = templateGuid,
                 Date = DateTime.Now,
                 Description = description,
-                Status = ApplicationStatus.InProgress,
+                Status = ApplicationStatus.Started,
             };
 
             Tx tx = new Tx();
@@ -209,7 +209,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices.GroupConfig
            
             var state = _templateStatusRepository.GetByGuid(statusGuid);
 
-            if (state == null || state.Status != ApplicationStatus.InProgress)
+            if (state == null || state.Status != ApplicationStatus.Started)
                 return;
 
             if(newStatus != ApplicationStatus.Failed &&  newStatus != ApplicationStatus.Success)

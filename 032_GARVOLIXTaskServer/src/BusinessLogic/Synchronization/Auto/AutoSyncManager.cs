@@ -141,7 +141,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization.Auto
 
                 IsEnable = true;
 
-                Logger.Logger.Debug(TaskServerResources.SyncManager_BeginSync);
+                Utils.Logger.Logger.Debug(TaskServerResources.SyncManager_BeginSync);
 
                 // Peers are active satellites other than this node; those on the default IP are
                 // dropped below before being queried.
@@ -153,13 +153,13 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization.Auto
                 {
                     ServerMetadata server1 = server;
                     satellites.Remove(server1);
-                    Logger.Logger.Debug(TaskServerResources.SyncManager_ServerWithDefaultIP, server1.IP, server1.Port, server1.ServerId);
+                    Utils.Logger.Logger.Debug(TaskServerResources.SyncManager_ServerWithDefaultIP, server1.IP, server1.Port, server1.ServerId);
                 }
                 // With no reachable peer there is nothing to pull; the finally block still raises
                 // the first-synchronization event.
                 if (satellites.Count == 0)
                 {
-                    Logger.Logger.Debug(TaskServerResources.SyncManager_NotServerEndSync);
+                    Utils.Logger.Logger.Debug(TaskServerResources.SyncManager_NotServerEndSync);
                     return;
                 }
 
@@ -200,11 +200,11 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization.Auto
                                          sr.Error = string.Empty;
                                      });
                 Save(commands);
-                Logger.Logger.Debug(TaskServerResources.SyncManager_SyncObjectCount, commands.Count);
+                Utils.Logger.Logger.Debug(TaskServerResources.SyncManager_SyncObjectCount, commands.Count);
             }
             finally
             {
-                Logger.Logger.Debug(TaskServerResources.SyncManager_EndSync);
+                Utils.Logger.Logger.Debug(TaskServerResources.SyncManager_EndSync);
                 // Raised on every path, including early returns and exceptions, so listeners never
                 // wait forever for the first sync.
                 RaiseFirstSynchronization();

@@ -14,7 +14,7 @@ using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.PipelineBuilders;
 using GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter;
 using GARVOLIX.TaskServer.BusinessLogic.RecordFiles.Interfaces;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.Utils.Logger;
+using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Logger;
 
 namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Exporters
 {
@@ -45,7 +45,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Exporters
                 // An event still recording is exported up to now.
                 var eventEnd = archiveEvent.StopTime ?? DateTime.Now;
                 var recordFiles = _recordFilesImp.GetRecordFilesInInterval(archiveEvent.ChannelGuid, archiveEvent.StartTime, eventEnd);
-                Logger.Debug(Resource.SimpleLocalArchiveExporter_ListRecordFileEvents);
+                ExportLogger.Debug(Resource.SimpleLocalArchiveExporter_ListRecordFileEvents);
 
                 var inputFiles = new List<IExportElement>();
                 foreach (var recordFile in recordFiles.Where(f => f.StopRecord.HasValue).OrderBy(f => f.StartRecord))
@@ -76,7 +76,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Exporters
 
             if (exportTasks.Count == 0)
             {
-                Logger.Debug(Resource.SimpleLocalArchiveExporter_NoneEventPackagesHaveBeenDiscarded);
+                ExportLogger.Debug(Resource.SimpleLocalArchiveExporter_NoneEventPackagesHaveBeenDiscarded);
                 throw new PackingNotFoundException();
             }
 

@@ -134,7 +134,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.FFmpeg
         {
             // LongRunning gives the start its own thread. The returned task completes from the
             // Exited event, not when StartInternal returns.
-            Task.Factory.StartNew(StartInternal, _cancellationToken, TaskCreationOptions.LongRunning,
+            System.Threading.Tasks.Task.Factory.StartNew(StartInternal, _cancellationToken, TaskCreationOptions.LongRunning,
                 TaskScheduler.Default);
             return _taskCompletionSource.Task;
         }

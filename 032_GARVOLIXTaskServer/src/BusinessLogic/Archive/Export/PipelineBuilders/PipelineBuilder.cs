@@ -105,7 +105,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.PipelineBuilders
             // "Cam_1_05.03.2021_10-00-00_05.03.2021_10-05-00" before invalid characters are
             // replaced.
             var fileName = $"{channel.CoupledDevice.Name}_{channel.Name}_{start.ToString(DateTimePattern)}_{end.ToString(DateTimePattern)}";
-            return fileName.ReplaceInvalidsCharacters();
+            return ReplaceInvalidCharacterHelper.ReplaceInvalidsCharacters(fileName);
         }
 
         private ICutStep CreateCutStep(bool rtspEnabled)

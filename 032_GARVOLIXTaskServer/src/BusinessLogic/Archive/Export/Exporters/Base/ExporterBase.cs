@@ -8,7 +8,7 @@ using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Events;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Info;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Interfaces;
 using GARVOLIX.TaskServer.Core;
-using GARVOLIX.Utils.Logger;
+using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Logger;
 
 namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Exporters.Base
 {
@@ -33,7 +33,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Exporters.Base
 
         public Task<IExportResult> Export(CancellationToken cancellationToken)
         {
-            return Task.Factory.StartNew(() => RunExport(cancellationToken), cancellationToken);
+            return System.Threading.Tasks.Task.Factory.StartNew(() => RunExport(cancellationToken), cancellationToken);
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Exporters.Base
             {
                 int inputLength;
                 var tasks = CreateExportTasks(cancellationToken, out inputLength);
-                Logger.Debug(Resource.ExporterBase_FormedTasks);
+                ExportLogger.Debug(Resource.ExporterBase_FormedTasks);
 
                 var started = Started;
                 if (started != null)
@@ -70,7 +70,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Exporters.Base
                 foreach (var task in tasks)
                 {
                     cancellationToken.ThrowIfCancellationRequested();
-                    Logger.Debug(Resource.ExporterBase_LaunchNextTask);
+                    ExportLogger.Debug(Resource.ExporterBase_LaunchNextTask);
                     task.Start();
 
                     var output = task.Result;

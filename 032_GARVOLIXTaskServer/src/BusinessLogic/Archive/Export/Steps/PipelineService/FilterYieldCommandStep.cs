@@ -41,7 +41,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Steps.PipelineService
         /// <see cref="T:System.Object"/>.
         /// </summary>
         public FilterYieldCommandStep()
-            : base(nextStepIsNotReentrant: false, exportFileExtension: ".mpeg")
+            : base(false, ".mpeg")
         {
         }
     }

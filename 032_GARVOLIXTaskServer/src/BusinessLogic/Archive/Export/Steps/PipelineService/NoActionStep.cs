@@ -62,7 +62,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Steps.PipelineService
         /// <see cref="T:System.Object"/>.
         /// </summary>
         public NoActionStep()
-            : base(nextStepIsNotReentrant: false ,exportFileExtension: ".mpeg")
+            : base(false, ".mpeg")
         {
         }
 

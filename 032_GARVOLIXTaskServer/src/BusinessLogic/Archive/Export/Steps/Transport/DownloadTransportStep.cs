@@ -22,7 +22,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Steps.Transport
         /// Инициализирует новый экземпляр класса <see cref="DownloadTransportStep"/>. 
         /// </summary>
         public DownloadTransportStep()
-            : base(nextStepIsNotReentrant: false,exportFileExtension: ".raw")
+            : base(false, ".raw")
         {
         }
 
