@@ -1,3 +1,4 @@
+using GARVOLIX.Client.ConfigClient.ConfigSettings;
 using GARVOLIX.Client.DataCaching;
 using Ninject;
 
@@ -31,6 +32,8 @@ namespace GARVOLIX.Client
 
             // One cache for the whole client, so every screen sees what another put there.
             _container.Bind<IClientCache>().To<ClientCache>().InSingletonScope();
+            // One set of custom settings, so an update reaches every screen following it.
+            _container.Bind<ISettingsSet>().To<SettingsSet>().InSingletonScope();
         }
 
         public TClass Get<TClass>() where TClass : class

@@ -652,6 +652,15 @@ namespace GARVOLIX.Client {
                 return ResourceManager.GetString("ServerObject_ServerNotExist", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New folder.
+        /// </summary>
+        internal static string clFolder_NewFolderName {
+            get {
+                return ResourceManager.GetString("clFolder_NewFolderName", resourceCulture);
+            }
+        }
     }
     
 }

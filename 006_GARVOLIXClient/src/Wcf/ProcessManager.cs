@@ -162,6 +162,11 @@ namespace GARVOLIX.Client.Wcf
             return new RetranslatorFacadeClientContract(GetServerMetadata(sm));
         }
 
+        public static ICustomSettingFacade GetCustomSettingFacade(ServerMetadata sm = null)
+        {
+            return new CustomSettingFacadeClientContract(GetServerMetadata(sm));
+        }
+
         public static IGroupTemplatesFacade GetGroupTemplatesFacade(ServerMetadata sm = null)
         {
             return new GroupTemlpateFacadeClientContract(GetServerMetadata(sm));

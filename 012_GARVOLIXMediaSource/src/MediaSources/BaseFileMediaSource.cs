@@ -69,7 +69,7 @@ namespace GARVOLIX.MediaSource.MediaSources {
     #region Adding parameters and methods
 
     public string GetCodec() {
-      // CODEC_NONE means no stream info has been read yet.
+      // Unknown means no stream info has been read yet.
       if(_streamParameters.CodecType == CodecType.Unknown) {
         return "n\\a";
       }

@@ -390,44 +390,44 @@ namespace GARVOLIX.MediaSource.MediaSources
         public void GoToClosingState(StateBase whoAreCallingThisMethod)
         {
             LogStateTransition(whoAreCallingThisMethod, "ClosingState");
-            SetStreamStatus(StreamStatus.Close);
+            SetStreamStatus(StreamStatus.Inactive);
             CurrentState = _closedState;
         }
 
         public void GoToPauseState(StateBase whoAreCallingThisMethod)
         {
             LogStateTransition(whoAreCallingThisMethod, "PauseState");
-            // Pause reports the Close status, as the stream status has no paused value.
-            SetStreamStatus(StreamStatus.Close);
+            // Pause reports the Inactive status, as the stream status has no paused value.
+            SetStreamStatus(StreamStatus.Inactive);
             CurrentState = _pausedState;
         }
 
         public void GoToPlayingState(StateBase whoAreCallingThisMethod)
         {
             LogStateTransition(whoAreCallingThisMethod, "PlayingState");
-            SetStreamStatus(StreamStatus.Play);
+            SetStreamStatus(StreamStatus.Active);
             CurrentState = _playingState;
         }
 
         public void GoToOpeningState(StateBase whoAreCallingThisMethod)
         {
             LogStateTransition(whoAreCallingThisMethod, "OpeningState");
-            SetStreamStatus(StreamStatus.Opening);        
+            SetStreamStatus(StreamStatus.TryConnecting);        
             CurrentState = _openingState;
         }
 
         public void GoToReconnectionState(StateBase whoAreCallingThisMethod)
         {
             LogStateTransition(whoAreCallingThisMethod, "ReconnectionState");
-            // Reconnection reports Opening, the same status as the first connection attempt.
-            SetStreamStatus(StreamStatus.Opening);
+            // Reconnection reports TryConnecting, the same status as the first connection attempt.
+            SetStreamStatus(StreamStatus.TryConnecting);
             CurrentState = _reconnectionState;
         }
 
         public void GoToProcErrorState(StateBase whoAreCallingThisMethod)
         {
             LogStateTransition(whoAreCallingThisMethod, "ProcErrorState");
-            SetStreamStatus(StreamStatus.Error);
+            SetStreamStatus(StreamStatus.VideoTimeoutFault);
             CurrentState = _procErrorState;
         }
 

@@ -1,5 +1,5 @@
 using System;
-using GARVOLIX.MediaSource.MediaSources.FakeSource;
+using GARVOLIX.MediaSource.MediaSources;
 using GARVOLIX.Utils.Helpers;
 using Xunit;
 
@@ -18,7 +18,7 @@ namespace GARVOLIX.Tests.MediaSource
         [InlineData(60001, false)]
         public void SeekingStaysInsideTheArchive(int offsetMs, bool expected)
         {
-            var source = new FakeMediaSource(Start, End, Start);
+            var source = (IFileMediaSource)MediaSourceFactory.GetFakeMediaSource(Start, End, Start);
             var changed = false;
             source.PositionChanged += (s, e) => changed = true;
 
@@ -30,7 +30,7 @@ namespace GARVOLIX.Tests.MediaSource
         [Fact]
         public void SteppingPastTheEndEndsTheMedia()
         {
-            var source = new FakeMediaSource(Start, End, End.AddMilliseconds(-100));
+            var source = (IFileMediaSource)MediaSourceFactory.GetFakeMediaSource(Start, End, End.AddMilliseconds(-100));
             var ended = false;
             source.MediaEnded += (s, e) => ended = true;
 

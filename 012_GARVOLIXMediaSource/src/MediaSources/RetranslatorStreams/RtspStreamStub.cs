@@ -162,15 +162,15 @@ namespace GARVOLIX.MediaSource.MediaSources.RetranslatorStreams
         public bool ChangeStreamType(GARVOLIX.MarshalObjects.Marshal.Device.MarshalStreamTypes streamType, CancellationToken token, out string newRtspLink)
         {
             newRtspLink = null;
-            // Reports Switching against the old type, before the type field changes.
-            this.SetStatus(GARVOLIX.TaskClient.Perimeters.StreamStatus.Switching, this._type);
+            // Reports TryConnecting against the old type, before the type field changes.
+            this.SetStatus(GARVOLIX.TaskClient.Perimeters.StreamStatus.TryConnecting, this._type);
 
             // The old description must be built before the type is reassigned, as the server needs
             // both the old and new stream types.
             var oldInfo = new GARVOLIX.MarshalObjects.Marshal.Retranslator.MarshalStartOnlineInfo(this._channel, (uint)this._type);
 
             // The type is changed even if the switch fails, so a failed call leaves the stub
-            // reporting the new type while the status stays Switching.
+            // reporting the new type while the status stays TryConnecting.
             this._type = streamType;
 
             var info = new GARVOLIX.MarshalObjects.Marshal.Retranslator.MarshalStartOnlineInfo(this._channel, (uint)this._type);
@@ -186,7 +186,7 @@ namespace GARVOLIX.MediaSource.MediaSources.RetranslatorStreams
 
             newRtspLink = result.RtspLink;
 
-            this.SetStatus(GARVOLIX.TaskClient.Perimeters.StreamStatus.Success, this._type);
+            this.SetStatus(GARVOLIX.TaskClient.Perimeters.StreamStatus.Active, this._type);
 
             return true;
         }

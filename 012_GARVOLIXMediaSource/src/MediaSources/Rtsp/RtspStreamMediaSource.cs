@@ -186,7 +186,7 @@ namespace GARVOLIX.MediaSource.MediaSources.Rtsp
         public override void Close()
         {
             // The status is pushed to the stub first, then the base class performs the close.
-            SetStreamStatus(TaskClient.Perimeters.StreamStatus.Closed);
+            SetStreamStatus(TaskClient.Perimeters.StreamStatus.Inactive);
             base.Close();
         }
 
