@@ -28,6 +28,7 @@ using System.Windows;
 
 namespace GARVOLIX.ViewModels.ChannelsDialog
 {
+    using NodeStateChanged = GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.NodeStateChanged;
     /// <summary>
     /// Tree-based channel picker. Keeps the last applied tree state so Cancel can roll back, and
     /// follows server events while subscribed.

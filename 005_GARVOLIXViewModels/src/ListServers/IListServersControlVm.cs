@@ -1,5 +1,4 @@
 using System;
-using GARVOLIX.ViewModels.Data;
 using GARVOLIX.ViewModels.Helpers;
 using GARVOLIX.Client.Configs;
 

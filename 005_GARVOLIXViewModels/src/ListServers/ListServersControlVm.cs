@@ -14,6 +14,7 @@ using GARVOLIX.ViewModels.Helpers;
 
 namespace GARVOLIX.ViewModels.ListServers
 {
+    using NodeStateChanged = GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.NodeStateChanged;
     /// <summary>
     /// Модель представления, используемая для представления данных сервера конфигурации.
     /// </summary>

@@ -23,6 +23,7 @@ using GARVOLIX.ViewModels.Monitoring.Tabs.Sync;
 
 namespace GARVOLIX.ViewModels.Monitoring
 {
+    using NodeStateChanged = GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.NodeStateChanged;
     /// <summary>
     /// Feeds four task tabs from one shared snapshot rebuilt every second; tab 4 shows the sync
     /// server list and does not use the snapshot.

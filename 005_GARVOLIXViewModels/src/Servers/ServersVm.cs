@@ -12,6 +12,7 @@ using GARVOLIX.Utils.Logger;
 
 namespace GARVOLIX.ViewModels.Servers
 {
+    using NodeStateChanged = GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.NodeStateChanged;
     /// <summary>
     /// клас вью модели отвечающий за представление списка серверов
     /// </summary>

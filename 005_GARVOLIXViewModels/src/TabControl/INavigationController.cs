@@ -7,16 +7,11 @@ using GARVOLIX.ViewModels.FilterControl;
 using GARVOLIX.ViewModels.Utilities;
 using GARVOLIX.MarshalObjects;
 using GARVOLIX.Client.Device;
-using GARVOLIX.ViewModels.PlayerTabItemControl;
 using System.Windows;
 using GARVOLIX.Utils;
 using DevExpress.Xpf.Core;
-using GARVOLIX.ViewModels.Wizard.Windows.Wizard;
-using GARVOLIX.ViewModels.Wizard.Windows.Wizard.Data;
 using GARVOLIX.Client.Archive;
 using GARVOLIX.Client.ConfigClient;
-using GARVOLIX.Task.Core.Enums;
-using GARVOLIX.TaskClient.Core.Helpers;
 using GARVOLIX.ViewModels.TabCommandControls;
 
 namespace GARVOLIX.ViewModels.TabControl

@@ -11,10 +11,10 @@ using GARVOLIX.ViewModels.TreeViewControl.EventArgs;
 using GARVOLIX.ViewModels.TreeViewControl.State;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 using System.Windows.Controls;
-using GARVOLIX.Utils.Common;
 
 namespace GARVOLIX.ViewModels.TreeViewControl
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Values act as bits: All equals First | Second (0x1 | 0x2 = 0x3). The enum has no Flags
     /// attribute, so test the bits explicitly.

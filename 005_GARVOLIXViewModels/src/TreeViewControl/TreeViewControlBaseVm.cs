@@ -18,6 +18,7 @@ using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 
 namespace GARVOLIX.ViewModels.TreeViewControl
 {
+    using Task = System.Threading.Tasks.Task;
     public abstract class TreeViewControlBaseVm : ViewModelBase, ITreeViewControlVm, IDisposable
     {
         #region private field

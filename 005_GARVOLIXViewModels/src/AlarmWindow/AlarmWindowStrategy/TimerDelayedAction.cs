@@ -5,6 +5,7 @@ using GARVOLIX.Utils;
 
 namespace GARVOLIX.ViewModels.AlarmWindow.AlarmWindowStrategy
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Runs Action on the UI thread Delay seconds after Start, and raises TimeBeforeAction about
     /// every 50 ms with the time left. The event is raised on a worker thread.

@@ -1,6 +1,5 @@
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.Client.Configs;
-using GARVOLIX.Client.Configs.Structs;
 using GARVOLIX.ViewModels.Autorization.Interfaces;
 using System;
 using System.Windows;

@@ -26,6 +26,7 @@ using GARVOLIX.Client.Log;
 
 namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
 {
+    using NodeStateChanged = GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.NodeStateChanged;
   /// <summary>
   /// Settings tab for record folders and the snapshot folder of the server chosen in the server
   /// list. Reloads whenever the selected server changes.

@@ -1,7 +1,6 @@
 using System.Linq;
 using GARVOLIX.MarshalObjects.Validator;
 using GARVOLIX.TaskClient.Perimeters;
-using GARVOLIX.ViewModels.Properties;
 
 namespace GARVOLIX.ViewModels.Configs.ConfigDevices
 {

@@ -5,7 +5,6 @@ using GARVOLIX.Client.Device;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.Utils.Helpers;
 using GARVOLIX.ViewModels.Configs.ConfigDevices.Interfaces;
-using GARVOLIX.ViewModels.Properties;
 
 namespace GARVOLIX.ViewModels.Configs.ConfigDevices
 {

@@ -2,7 +2,6 @@ using MVVM = DevExpress.Xpf.Mvvm;
 using GARVOLIX.ViewModels.TreeViewControl;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.TaskClient.Tasks;
-using GARVOLIX.ViewModels.FileBrowserDialog.Server.TreeBuilding;
 
 namespace GARVOLIX.ViewModels.FileBrowserDialog.Server
 {

@@ -9,6 +9,7 @@ using GARVOLIX.Utils.Helpers;
 
 namespace GARVOLIX.ViewModels.Surveillance.Helpers
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Runs one timed series of snapshots at a time; starting a new series cancels a running one.
     /// </summary>

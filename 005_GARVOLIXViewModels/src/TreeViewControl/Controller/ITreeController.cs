@@ -5,6 +5,7 @@ using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 
 namespace GARVOLIX.ViewModels.TreeViewControl.Controller
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Интерфейс контроллера дерева
     /// </summary>

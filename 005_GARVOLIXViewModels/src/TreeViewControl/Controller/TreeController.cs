@@ -8,6 +8,7 @@ using GARVOLIX.Utils.Logger;
 
 namespace GARVOLIX.ViewModels.TreeViewControl.Controller
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Owns the expand/collapse subscriptions on the tree view model until Dispose; full refreshes
     /// and partial refreshes share _lockObject so they never run at the same time.

@@ -1,3 +1,4 @@
+using GARVOLIX.Controls.Player.TimePanel.CustomRoutedEventArgs;
 namespace GARVOLIX.Controls.Player.CommonControls.CustomRoutedEventArgs
 {
     /// <summary>

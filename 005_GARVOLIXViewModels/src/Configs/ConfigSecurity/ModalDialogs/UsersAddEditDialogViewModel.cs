@@ -1,7 +1,5 @@
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.Client.Configs;
-using GARVOLIX.Client.Configs.ConfigSecurity;
-using GARVOLIX.Client.Exceptions;
 using GARVOLIX.Utils.Helpers;
 
 namespace GARVOLIX.ViewModels.Configs.ConfigSecurity.ModalDialogs

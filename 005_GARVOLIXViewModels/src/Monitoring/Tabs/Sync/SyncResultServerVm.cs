@@ -13,6 +13,7 @@ using GARVOLIX.Utils.Logger;
 
 namespace GARVOLIX.ViewModels.Monitoring.Tabs.Sync
 {
+    using NodeStateChanged = GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.NodeStateChanged;
     /// <summary>
     /// View model for one archive server row: tracks whether the server is active and whether its
     /// command count and last update match a reference server.

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.Client.SurvGrid;
 using GARVOLIX.ViewModels.Helpers;
-using GARVOLIX.ViewModels.Surveillance.IntellectSetting;
 
 namespace GARVOLIX.ViewModels.Player.ArchiveViewer.ControlPanel
 {

@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using GARVOLIX.ViewModels.TreeViewControl.GarvolixTreeView.Helpers;
 using GARVOLIX.ViewModels.Helpers;
 
 namespace GARVOLIX.ViewModels.Player.ArchiveViewer.TimePanel

@@ -1,11 +1,6 @@
 #region using
 
-using GARVOLIX.Task.Core.NodeBase.Perimeter.Devices;
-using GARVOLIX.Task.Core.NodeBase.Perimeter.Streams;
 using GARVOLIX.ViewModels.Holders;
-using GARVOLIX.ViewModels.Holders.Tree;
-using GARVOLIX.ViewModels.Holders.Tree.NodeData;
-using GARVOLIX.ViewModels.Holders.Tree.NodeData.Audit.Files;
 using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters;
 using GARVOLIX.ViewModels.TreeViewControl.Starter;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;

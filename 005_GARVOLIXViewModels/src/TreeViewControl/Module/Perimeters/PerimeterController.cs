@@ -21,6 +21,7 @@ using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 
 namespace GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters
 {
+    using NodeStateChanged = GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.NodeStateChanged;
 	/// <summary>
 	/// Base controller that keeps the tree's server, device and channel nodes in step with server
 	/// events and perimeter events. Subclasses decide which node data types are built.

@@ -1,6 +1,5 @@
 using System;
 using GARVOLIX.Client.Configs;
-using GARVOLIX.Client.TabData;
 using GARVOLIX.MarshalObjects;
 using GARVOLIX.Utils;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;

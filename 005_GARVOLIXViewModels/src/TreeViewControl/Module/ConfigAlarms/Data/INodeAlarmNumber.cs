@@ -1,7 +1,4 @@
 using GARVOLIX.Client.Device;
-using GARVOLIX.Task.Core.Enums;
-using GARVOLIX.MarshalObjects.Marshal.Perimeters;
-using GARVOLIX.ViewModels.Imaging.IconsProvider;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 using GARVOLIX.ViewModels.Utilities;
 using GARVOLIX.Utils;

@@ -1,5 +1,4 @@
 using System;
-using GARVOLIX.MediaSource.Recorders;
 
 namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal.QueueList
 {

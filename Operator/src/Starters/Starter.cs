@@ -1,0 +1,69 @@
+using System;
+using Ninject;
+using GARVOLIX.Client;
+using GARVOLIX.Client.Wcf;
+using GARVOLIX.Controls;
+using GARVOLIX.Exceptions;
+using GARVOLIX.Operator.Wcf;
+using GARVOLIX.Task.Core.DiscoveryServers;
+using GARVOLIX.TaskClient.Core;
+using GARVOLIX.TaskClient.Core.Wcf.Poll.Holders;
+using GARVOLIX.TaskClient.WcfOperator;
+using GARVOLIX.ViewModels;
+using GARVOLIX.ViewModels.Autorization;
+using GARVOLIX.ViewModels.Configs.ConfigSystems;
+
+namespace GARVOLIX.Operator.Starters
+{
+    /// <summary>
+    /// Процесс оператора. Настройка общих параметров (as the player's Starter does, without the
+    /// player's arguments: the operator's user logs in through the main window).
+    /// </summary>
+    public class Starter : TaskClient.Starter
+    {
+        /// <summary>
+        /// IoC bindings come first, then the configuration server; the base class registers task
+        /// handlers, events and messages; the operator's own WCF services are registered last, so
+        /// the hosts opened after Start expose them.
+        /// </summary>
+        public override void Start(string[] args)
+        {
+            var kernel = new StandardKernel();
+
+            //Регистрация сервиса отображения
+            IoCServiceViewModels.Instance.Register(kernel);
+            //Регистрация сервиса доступа в БД
+            IoCClient.Instance.Register(kernel);
+            //Регистрация сервиса отображения для окон
+            IoCControls.Instance.Register(kernel);
+
+            //Поиск сервера
+            InitializatonServers();
+
+            base.Start(args);
+
+            //Регистрация фасадов оператора (the player and the web settings call them)
+            ServiceHolder.Instance.Add(typeof(OperatorFacade), typeof(IOperatorFacade), "OperatorFacade");
+        }
+
+        /// <summary>
+        /// Инициализация серверов
+        /// </summary>
+        private static ServerMetadata InitializatonServers()
+        {
+            var clConfigSystem = ConnectToServerHelper.FirstOrDefaultFromUrls(ClientParameters.ConfigurationServerList);
+            if (clConfigSystem != null)
+            {
+                ConfigurationServerListHelper.FillServerHolder(clConfigSystem);
+            }
+
+            ProcessManager.MainServerId = ClientParameters.ConfigurationServerId;
+            var server = ServerHolder.Instance.Get(ClientParameters.ConfigurationServerId);
+            if (server == null)
+            {
+                throw new BusinessLogicException(GARVOLIX.ViewModels.Resources.Starter_ServerNotFound);
+            }
+            return server;
+        }
+    }
+}
