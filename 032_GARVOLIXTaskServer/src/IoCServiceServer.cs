@@ -143,12 +143,14 @@ using GARVOLIX.TaskServer.TaskServerFacade.SystemLogs;
 using GARVOLIX.TaskServer.TaskServerFacade.SystemMaintenance;
 using GARVOLIX.TaskServer.Wcf.Contracts;
 using GARVOLIX.TaskServer.BusinessLogic.Devices;
-using GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.Ptz;
 using GARVOLIX.TaskServer.BusinessLogic.Ptz.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.RecordFiles;
 using GARVOLIX.TaskServer.BusinessLogic.Surveillance;
 using GARVOLIX.TaskServer.BusinessLogic.Security;
+using GARVOLIX.TaskServer.BusinessLogic.ApplicationSetting;
+using GARVOLIX.TaskServer.BusinessLogic.ApplicationSetting.Interfaces;
+using GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules.Windows;
 
 namespace GARVOLIX.TaskServer
 {
@@ -491,6 +493,9 @@ namespace GARVOLIX.TaskServer
             container.Bind< ITriggerPresetTransferImp >( ).To<TriggerPresetTransferImp>( );
             container.Bind< ITriggerPresetTransferEventImp >( ).To<TriggerPresetTransferEventImp>( );
             container.Bind<IRecordFolderImp>().To<RecordFolderImp>( );
+            container.Bind<ISnapshotSettingsImp>().To<SnapshotSettingsImp>( );
+            container.Bind<IApplicationSettingsImp>().To<ApplicationSettingsImp>( );
+            container.Bind<IAlarmWindowSettingsImp>().To<AlarmWindowSettingsImp>( );
             container.Bind<IWindowPropertiesImp>().To<WindowPropertiesImp>( );
             container.Bind< SystemLogCleaner >( ).ToSelf( );
 

@@ -20,10 +20,10 @@ namespace GARVOLIX.Player.Starters
             // Clearing means whichever RegisterVideoTypes runs last decides the whole set.
             VideoTypeHolder.Instance.Clear();
             //Регистрация типов видеоданных
-            VideoTypeHolder.Instance.SetData(MarshalRecordEventType.Schedule, new VideoTypeData(MarshalRecordEventType.Schedule, UiCoreResource.StatusSchedule, 0, "#00FF33"));
+            VideoTypeHolder.Instance.SetData(MarshalRecordEventType.Ordinary, new VideoTypeData(MarshalRecordEventType.Ordinary, UiCoreResource.StatusSchedule, 0, "#00FF33"));
             VideoTypeHolder.Instance.SetData(MarshalRecordEventType.Alarm, new VideoTypeData(MarshalRecordEventType.Alarm, UiCoreResource.StatusAlarm, 3, "#FD561E"));
-            VideoTypeHolder.Instance.SetData(MarshalRecordEventType.Move, new VideoTypeData(MarshalRecordEventType.Move, UiCoreResource.StatusMove, 2, "#F7B757"));
-            VideoTypeHolder.Instance.SetData(MarshalRecordEventType.Handle, new VideoTypeData(MarshalRecordEventType.Handle, UiCoreResource.StatusHandle, 1, "#3699FF"));
+            VideoTypeHolder.Instance.SetData(MarshalRecordEventType.MoveDetection, new VideoTypeData(MarshalRecordEventType.MoveDetection, UiCoreResource.StatusMove, 2, "#F7B757"));
+            VideoTypeHolder.Instance.SetData(MarshalRecordEventType.ManualRecord, new VideoTypeData(MarshalRecordEventType.ManualRecord, UiCoreResource.StatusHandle, 1, "#3699FF"));
         }
     }
 }

@@ -21,11 +21,11 @@ namespace GARVOLIX.Player.Starters
             // shared set.
             VideoTypeHolder.Instance.Clear();
             //Регистрация типов видеоданных
-            VideoTypeHolder.Instance.SetData(MarshalRecordEventType.Schedule, new VideoTypeData(MarshalRecordEventType.Schedule, UiCoreResource.StatusSchedule, 0));
+            VideoTypeHolder.Instance.SetData(MarshalRecordEventType.Ordinary, new VideoTypeData(MarshalRecordEventType.Ordinary, UiCoreResource.StatusSchedule, 0));
             VideoTypeHolder.Instance.SetData(MarshalRecordEventType.Alarm, new VideoTypeData(MarshalRecordEventType.Alarm, UiCoreResource.StatusAlarm, 3));
-            VideoTypeHolder.Instance.SetData(MarshalRecordEventType.Http, new VideoTypeData(MarshalRecordEventType.Http, UiCoreResource.StatusExternalClient, 4));
-            VideoTypeHolder.Instance.SetData(MarshalRecordEventType.Move, new VideoTypeData(MarshalRecordEventType.Move, UiCoreResource.StatusMove, 2));
-            VideoTypeHolder.Instance.SetData(MarshalRecordEventType.Handle, new VideoTypeData(MarshalRecordEventType.Handle, UiCoreResource.StatusHandle, 1));
+            VideoTypeHolder.Instance.SetData(MarshalRecordEventType.ExternalClient, new VideoTypeData(MarshalRecordEventType.ExternalClient, UiCoreResource.StatusExternalClient, 4));
+            VideoTypeHolder.Instance.SetData(MarshalRecordEventType.MoveDetection, new VideoTypeData(MarshalRecordEventType.MoveDetection, UiCoreResource.StatusMove, 2));
+            VideoTypeHolder.Instance.SetData(MarshalRecordEventType.ManualRecord, new VideoTypeData(MarshalRecordEventType.ManualRecord, UiCoreResource.StatusHandle, 1));
         }
     }
 }

@@ -24,6 +24,14 @@ namespace GARVOLIX.TaskServer.Domains.Plugins
         }
 
         /// <summary>
+        /// The plug-in's application domain; calls returning tasks run inside it (CrossDomainTask).
+        /// </summary>
+        public System.AppDomain Domain
+        {
+            get { return _pluginsDomain.Domain; }
+        }
+
+        /// <summary>
         /// Loads the plugin now rather than on its first call.
         /// </summary>
         public void LoadAllPlugins()

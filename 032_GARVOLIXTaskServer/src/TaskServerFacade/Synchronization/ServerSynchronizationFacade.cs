@@ -2,12 +2,10 @@ using GARVOLIX.Synchronization;
 using GARVOLIX.Synchronization.Patches;
 using GARVOLIX.TaskServer.BusinessLogic.Synchronization;
 using GARVOLIX.TaskServer.Wcf.Contracts;
-using GARVOLIX.TaskServer.Wcf.Data.SyncData;
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using GARVOLIX.MarshalObjects.Marshal.Sync;
-using GARVOLIX.TaskServer.BusinessLogic.Device;
 
 namespace GARVOLIX.TaskServer.TaskServerFacade.Synchronization
 {

@@ -81,7 +81,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingParams
             DateTime startDate,
             byte frameRate,
             MarshalEncodeModes encodeMode)
-            : this(channelGuid, vendorId, path, startDate, frameRate, encodeMode, MarshalAudioEncodeModes.All) { }
+            : this(channelGuid, vendorId, path, startDate, frameRate, encodeMode, MarshalAudioEncodeModes.Unknown) { }
 
         /// <summary>
         /// Создает новый экземпляр класса <see cref="RecordingStartedParams"/>.
@@ -109,7 +109,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingParams
             // FrameRate is a byte, 0–255; CreateFile copies it to the file's Fps.
             FrameRate = frameRate;
             EncodeMode = encodeMode;
-            // The six-argument overload passes MarshalAudioEncodeModes.All here.
+            // The six-argument overload passes MarshalAudioEncodeModes.Unknown here (no audio mode given).
             AudioEncodeMode = audioEncodeMode;
             // Start parameters are always marked valid; in the code shown, only RemoveFile reads
             // this flag.

@@ -1,0 +1,344 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using GARVOLIX.PluginCore;
+using GARVOLIX.PluginCore.Base.VendorPartImp;
+using GARVOLIX.PluginCore.Domains;
+using GARVOLIX.PluginCore.Enums;
+using GARVOLIX.PluginCore.Info.Alarm;
+using GARVOLIX.PluginCore.Info.Connect;
+using GARVOLIX.PluginCore.Info.DeviceRecords;
+using GARVOLIX.PluginCore.Info.DeviceSearch;
+using GARVOLIX.PluginCore.Info.Ptz;
+using GARVOLIX.PluginCore.Info.Settings;
+using GARVOLIX.PluginCore.Info.Streams;
+using GARVOLIX.PluginCore.Info.Streams.Observers;
+using GARVOLIX.PluginCore.Results;
+using GARVOLIX.PluginCore.Results.Alarm;
+using GARVOLIX.PluginCore.Results.Alarm.Actions;
+using GARVOLIX.PluginCore.Results.Connect;
+using GARVOLIX.PluginCore.Results.DeviceInformation;
+using GARVOLIX.PluginCore.Results.DeviceRecords;
+using GARVOLIX.PluginCore.Results.DeviceRecords.Observers;
+using GARVOLIX.PluginCore.Results.DeviceSearch;
+using GARVOLIX.PluginCore.Results.Ptz;
+using GARVOLIX.PluginCore.Results.Settings;
+using GARVOLIX.PluginCore.Results.Streams;
+using GARVOLIX.TaskServer.Domains.Helpers;
+using GARVOLIX.TaskServer.Domains.Plugins;
+
+namespace GARVOLIX.TaskServer.Domains.Factory
+{
+    /// <summary>
+    /// Routes each call to the plug-in of the vendor it names (vendor id = PluginCore's Vendor),
+    /// running task-returning calls inside the plug-in's domain through CrossDomainTask.
+    /// </summary>
+    public class VendorFactory : IVendorFactory
+    {
+        private readonly List<CrossDomainCancelToken> _tokens = new List<CrossDomainCancelToken>();
+
+        private static PluginWorkerBase GetWorker(int vendorId)
+        {
+            return PluginsManager.GetWorker((Vendor)vendorId);
+        }
+
+        /// <summary>
+        /// A cross-domain token cancelled with the caller's source (which may be null) or once the
+        /// timeout, if given, runs out.
+        /// </summary>
+        private CrossDomainCancelToken CreateToken(CancellationTokenSource tokenSource, TimeSpan? timeout = null)
+        {
+            var crossToken = new CrossDomainCancelToken();
+            var source = tokenSource != null ? tokenSource.Token.NewTokenSource() : new CancellationTokenSource();
+            if (timeout.HasValue)
+            {
+                source.CancelAfter(timeout.Value);
+            }
+            source.Token.Register(crossToken.Cancel);
+            lock (_tokens)
+            {
+                _tokens.Add(crossToken);
+            }
+            return crossToken;
+        }
+
+        private Task<T> Run<T, TInput>(int vendorId, Func<IPluginManager, Func<TInput, CrossDomainCancelToken, Task<T>>> method, TInput info, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
+        {
+            var worker = GetWorker(vendorId);
+            return Tracked(tokenSource, timeout, token => worker.Domain.RunTask<T, TInput>(method(worker.PluginManager), info, token));
+        }
+
+        /// <summary>
+        /// Runs the call with a fresh token, kept for Dispose until the call ends.
+        /// </summary>
+        private Task<T> Tracked<T>(CancellationTokenSource tokenSource, TimeSpan? timeout, Func<CrossDomainCancelToken, Task<T>> call)
+        {
+            var token = CreateToken(tokenSource, timeout);
+            var task = call(token);
+            task.ContinueWith(t => Release(token));
+            return task;
+        }
+
+        private T Tracked<T>(CancellationTokenSource tokenSource, TimeSpan? timeout, Func<CrossDomainCancelToken, T> call)
+        {
+            var token = CreateToken(tokenSource, timeout);
+            try
+            {
+                return call(token);
+            }
+            finally
+            {
+                Release(token);
+            }
+        }
+
+        private void Release(CrossDomainCancelToken token)
+        {
+            lock (_tokens)
+            {
+                _tokens.Remove(token);
+            }
+        }
+
+        private static TaskExecuteResult Combine(IEnumerable<BaseInformationResult> results)
+        {
+            TaskExecuteResult combined = null;
+            foreach (var result in results)
+            {
+                if (combined == null)
+                {
+                    combined = result.ExecuteResult;
+                }
+                else
+                {
+                    combined.AddResult(result.ExecuteResult);
+                }
+            }
+            return combined;
+        }
+
+        public async Task<StartDeviceSearchResult> StartDeviceSearch(StartDeviceSearchInfo startInfo, Action<IDeviceSearchResult> findDeviceAction, TimeSpan timeout, bool isUseSdkProtocol, bool isUseOnvifProtocol, CancellationTokenSource tokenSource)
+        {
+            var vendors = ((Vendor[])Enum.GetValues(typeof(Vendor)))
+                .Where(vendor => vendor == Vendor.Onvif ? isUseOnvifProtocol : isUseSdkProtocol);
+            var searches = new List<Task<StartDeviceSearchResult>>();
+            foreach (var vendor in vendors)
+            {
+                var worker = PluginsManager.GetWorker(vendor);
+                searches.Add(Tracked(tokenSource, null, token => worker.Domain.RunTask<StartDeviceSearchResult, StartDeviceSearchInfo>(worker.PluginManager.StartDeviceSearchs, startInfo, findDeviceAction, timeout, token)));
+            }
+            var results = await System.Threading.Tasks.Task.WhenAll(searches);
+            return new StartDeviceSearchResult(startInfo, Combine(results));
+        }
+
+        public Task<StartDeviceAlarmListenResult> StartDeviceAlarmListen(int vendorId, StartDeviceAlarmListenInfo startInfo, CancellationTokenSource tokenSource)
+        {
+            return Run<StartDeviceAlarmListenResult, StartDeviceAlarmListenInfo>(vendorId, m => m.StartDeviceAlarmListen, startInfo, tokenSource);
+        }
+
+        public Task<StopDeviceAlarmListenResult> StopDeviceAlarmListen(int vendorId, StopDeviceAlarmListenInfo stopInfo, CancellationTokenSource tokenSource)
+        {
+            return Run<StopDeviceAlarmListenResult, StopDeviceAlarmListenInfo>(vendorId, m => m.StopDeviceAlarmListen, stopInfo, tokenSource);
+        }
+
+        /// <summary>
+        /// Subscribes with every plug-in; the results are combined into one.
+        /// </summary>
+        public async Task<SubscribeAlarmListenResult> SubscribeAlarmListen(Action<EventDeviceAlarm> alarmAction, Action<EventDeviceError> alarmError, CancellationTokenSource tokenSource)
+        {
+            var subscribes = new List<Task<SubscribeAlarmListenResult>>();
+            foreach (Vendor vendor in Enum.GetValues(typeof(Vendor)))
+            {
+                var worker = PluginsManager.GetWorker(vendor);
+                subscribes.Add(Tracked(tokenSource, null, token => worker.Domain.RunTask<SubscribeAlarmListenResult>(worker.PluginManager.SubscribeAlarmListen, alarmAction, alarmError, token)));
+            }
+            var results = await System.Threading.Tasks.Task.WhenAll(subscribes);
+            return new SubscribeAlarmListenResult(Combine(results));
+        }
+
+        /// <summary>
+        /// Connects through the device's vendor plug-in; when that fails and not only SDK vendors
+        /// are allowed, tries ONVIF. The result's VendorId names the plug-in that answered.
+        /// </summary>
+        public async Task<ConnectToDeviceResult> ConnectToDeviceAsync(int vendorId, ConnectToDeviceInfo connectInfo, CancellationTokenSource tokenSource, TimeSpan? timeout = null, bool useOnlySdkVendors = false)
+        {
+            var result = await Run<ConnectToDeviceResult, ConnectToDeviceInfo>(vendorId, m => m.ConnectToDeviceAsync, connectInfo, tokenSource, timeout);
+            if (result.ExecuteResult.IsSuccess || useOnlySdkVendors || vendorId == (int)Vendor.Onvif)
+            {
+                return result;
+            }
+            return await Run<ConnectToDeviceResult, ConnectToDeviceInfo>((int)Vendor.Onvif, m => m.ConnectToDeviceAsync, connectInfo, tokenSource, timeout);
+        }
+
+        public ConnectToDeviceResult ConnectToDevice(int vendorId, ConnectToDeviceInfo connectInfo, CancellationTokenSource tokenSource)
+        {
+            return Tracked(tokenSource, null, token => GetWorker(vendorId).PluginManager.ConnectToDevice(connectInfo, token));
+        }
+
+        public Task<ConnectToStreamResult> ConnectToStreamAsync(int vendorId, ConnectToStreamInfo connectInfo, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
+        {
+            return Run<ConnectToStreamResult, ConnectToStreamInfo>(vendorId, m => m.ConnectToStreamAsync, connectInfo, tokenSource, timeout);
+        }
+
+        public Task<DisconnectFromDeviceResult> DisconnectFromDeviceAsync(int vendorId, DisconnectFromDeviceInfo disconnectInfo, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
+        {
+            return Run<DisconnectFromDeviceResult, DisconnectFromDeviceInfo>(vendorId, m => m.DisconnectFromDeviceAsync, disconnectInfo, tokenSource, timeout);
+        }
+
+        public Task<DisconnectFromStreamResult> DisconnectFromStreamAsync(int vendorId, DisconnectFromStreamInfo disconnectInfo, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
+        {
+            return Run<DisconnectFromStreamResult, DisconnectFromStreamInfo>(vendorId, m => m.DisconnectFromStreamAsync, disconnectInfo, tokenSource, timeout);
+        }
+
+        public Task<bool> ReconnectDeviceAsync(int vendorId, ConnectToDeviceInfo reconnectInfo, CancellationTokenSource tokenSource)
+        {
+            return Run<bool, ConnectToDeviceInfo>(vendorId, m => m.ReconnectDeviceAsync, reconnectInfo, tokenSource);
+        }
+
+        public Task<bool> ReconnectStreamAsync(int vendorId, ReconnectToStreamInfo reconnectInfo, CancellationTokenSource tokenSource)
+        {
+            return Run<bool, ReconnectToStreamInfo>(vendorId, m => m.ReconnectStreamAsync, reconnectInfo, tokenSource);
+        }
+
+        public Task<DeviceInformationResult> GetDeviceInformationAsync(int vendorId, DeviceInformationInfo informationInfo, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
+        {
+            return Run<DeviceInformationResult, DeviceInformationInfo>(vendorId, m => m.GetDeviceInformationAsync, informationInfo, tokenSource, timeout);
+        }
+
+        public Task<DisposeDeviceResult> DisposeDeviceAsync(int vendorId, DisposeDeviceInfo disposeInfo, CancellationTokenSource tokenSource)
+        {
+            return Run<DisposeDeviceResult, DisposeDeviceInfo>(vendorId, m => m.DisposeDeviceAsync, disposeInfo, tokenSource);
+        }
+
+        public Task<StartStreamResult> StartStreamAsync(int vendorId, StartStreamInfo streamInfo, IStreamObserver streamObserver, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
+        {
+            var worker = GetWorker(vendorId);
+            return Tracked(tokenSource, timeout, token => worker.Domain.RunTask<StartStreamResult, StartStreamInfo>(worker.PluginManager.StartStreamAsync, streamInfo, streamObserver, token));
+        }
+
+        public StartStreamResult StartStream(int vendorId, StartStreamInfo streamInfo, IStreamObserver streamObserver, CancellationTokenSource tokenSource)
+        {
+            return Tracked(tokenSource, null, token => GetWorker(vendorId).PluginManager.StartStream(streamInfo, streamObserver, token));
+        }
+
+        public Task<StopStreamResult> StopStreamAsync(int vendorId, StopStreamInfo streamInfo, IStreamObserver streamObserver, CancellationTokenSource tokenSource)
+        {
+            var worker = GetWorker(vendorId);
+            return Tracked(tokenSource, null, token => worker.Domain.RunTask<StopStreamResult, StopStreamInfo>(worker.PluginManager.StopStreamAsync, streamInfo, streamObserver, token));
+        }
+
+        public StopStreamResult StopStream(int vendorId, StopStreamInfo streamInfo, IStreamObserver streamObserver, CancellationTokenSource tokenSource)
+        {
+            return Tracked(tokenSource, null, token => GetWorker(vendorId).PluginManager.StopStream(streamInfo, streamObserver, token));
+        }
+
+        public Task<CurrentStreamResult> GetCurrentStreamInformation(int vendorId, CurrentStreamInfo streamInfo, CancellationTokenSource tokenSource)
+        {
+            return Run<CurrentStreamResult, CurrentStreamInfo>(vendorId, m => m.GetCurrentStreamInformation, streamInfo, tokenSource);
+        }
+
+        public Task<PtzInformationResult> GetPtzInformationAsync(int vendorId, PtzInformationInfo ptzInfo, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
+        {
+            return Run<PtzInformationResult, PtzInformationInfo>(vendorId, m => m.GetPtzInformationAsync, ptzInfo, tokenSource, timeout);
+        }
+
+        public Task<PtzPresetResult> SetPtzPresetAsync(int vendorId, PtzPresetInfo ptzInfo)
+        {
+            return Run<PtzPresetResult, PtzPresetInfo>(vendorId, m => m.SetPtzPresetAsync, ptzInfo, null);
+        }
+
+        public Task<PtzTourResult> SetPtzTourAsync(int vendorId, PtzTourInfo ptzInfo)
+        {
+            return Run<PtzTourResult, PtzTourInfo>(vendorId, m => m.SetPtzTourAsync, ptzInfo, null);
+        }
+
+        public Task<PtzLineScanResult> SetPtzLineScanAsync(int vendorId, PtzLineScanInfo ptzInfo)
+        {
+            return Run<PtzLineScanResult, PtzLineScanInfo>(vendorId, m => m.SetPtzLineScanAsync, ptzInfo, null);
+        }
+
+        public Task<PtzMoveOperationResult> SetMoveOperationAsync(int vendorId, PtzMoveOperationInfo ptzInfo)
+        {
+            return Run<PtzMoveOperationResult, PtzMoveOperationInfo>(vendorId, m => m.SetMoveOperationAsync, ptzInfo, null);
+        }
+
+        public PtzMoveOperationResult SetMoveOperation(int vendorId, PtzMoveOperationInfo ptzInfo)
+        {
+            return Tracked(null, null, token => GetWorker(vendorId).PluginManager.SetMoveOperation(ptzInfo, token));
+        }
+
+        public Task<PtzSpeedResult> SetPtzSpeedAsync(int vendorId, PtzSpeedInfo ptzInfo)
+        {
+            return Run<PtzSpeedResult, PtzSpeedInfo>(vendorId, m => m.SetPtzSpeedAsync, ptzInfo, null);
+        }
+
+        public Task<SettingsInformationResult> GetSettingsIformationAsync(int vendorId, SettingsInformationInfo settingsInfo, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
+        {
+            return Run<SettingsInformationResult, SettingsInformationInfo>(vendorId, m => m.GetSettingsIformationAsync, settingsInfo, tokenSource, timeout);
+        }
+
+        public Task<SetSettingsInformationResult> SetSettingsIformationAsync(int vendorId, SetSettingsInformationInfo setSettingsInfo, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
+        {
+            return Run<SetSettingsInformationResult, SetSettingsInformationInfo>(vendorId, m => m.SetSettingsIformationAsync, setSettingsInfo, tokenSource, timeout);
+        }
+
+        public Task<RtspInformationResult> GetStreamRtspLink(int vendorId, RtspInformationInfo rtspRequestInfo)
+        {
+            return Run<RtspInformationResult, RtspInformationInfo>(vendorId, m => m.GetRtspStreamLink, rtspRequestInfo, null);
+        }
+
+        public Task<FindRecordResult> FindDeviceRecordsAsync(int vendorId, FindRecordInfo findRecordInfo, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
+        {
+            return Run<FindRecordResult, FindRecordInfo>(vendorId, m => m.FindDeviceRecordsAsync, findRecordInfo, tokenSource, timeout);
+        }
+
+        public Task<StartDeviceExportRecordResult> DeviceExportRecordStartAsync(int vendorId, StartDeviceExportRecordInfo downloadedInfo, IExportRecordStreamObserver streamObserver, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
+        {
+            var worker = GetWorker(vendorId);
+            return Tracked(tokenSource, timeout, token => worker.Domain.RunTask<StartDeviceExportRecordResult, StartDeviceExportRecordInfo>(worker.PluginManager.DeviceExportRecordStartAsync, downloadedInfo, streamObserver, token));
+        }
+
+        /// <summary>
+        /// Repacking runs long, so it goes through RunLongTask (long-lived completion source).
+        /// </summary>
+        public Task<RecordRePackResult> DeviceRePackRecordAsync(int vendorId, DeviceRecordExporterInfo exporterInfo, CancellationTokenSource tokenSource)
+        {
+            var worker = GetWorker(vendorId);
+            return Tracked(tokenSource, null, token => worker.Domain.RunLongTask<RecordRePackResult, DeviceRecordExporterInfo>(worker.PluginManager.DeviceRePackRecordAsync, exporterInfo, token));
+        }
+
+        public Task<StartDeviceOnlineRecordResult> DeviceOnlineRecordAsync(int vendorId, StartDeviceOnlineRecordInfo onlineInfo, IOnlineRecordStreamObserver streamObserver, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
+        {
+            var worker = GetWorker(vendorId);
+            return Tracked(tokenSource, timeout, token => worker.Domain.RunTask<StartDeviceOnlineRecordResult, StartDeviceOnlineRecordInfo>(worker.PluginManager.DeviceOnlineRecordAsync, onlineInfo, streamObserver, token));
+        }
+
+        public Task<StopDeviceOnlineRecordResult> DeviceOnlineRecordStopAsync(int vendorId, StopDeviceOnlineRecordInfo stopInfo, CancellationTokenSource tokenSource)
+        {
+            return Run<StopDeviceOnlineRecordResult, StopDeviceOnlineRecordInfo>(vendorId, m => m.DeviceOnlineRecordStopAsync, stopInfo, tokenSource);
+        }
+
+        public Task<SpeedDeviceOnlineRecordResult> DeviceOnlineRecordSpeedAsync(int vendorId, SpeedDeviceOnlineRecordInfo speedInfo, CancellationTokenSource tokenSource)
+        {
+            return Run<SpeedDeviceOnlineRecordResult, SpeedDeviceOnlineRecordInfo>(vendorId, m => m.DeviceOnlineRecordSpeedAsync, speedInfo, tokenSource);
+        }
+
+        /// <summary>
+        /// Cancels the calls this factory started; the plug-in domains belong to PluginsManager
+        /// and stay loaded.
+        /// </summary>
+        public void Dispose()
+        {
+            lock (_tokens)
+            {
+                foreach (var token in _tokens)
+                {
+                    token.Cancel();
+                }
+                _tokens.Clear();
+            }
+        }
+    }
+}
