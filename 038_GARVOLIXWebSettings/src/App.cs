@@ -267,7 +267,7 @@ namespace GARVOLIX.WebSettings
                 if (configSystemFor != null)
                     ConfigurationServerListHelper.FillServerHolder(configSystemFor);
 
-                ProcessManager.MainServerId = ClientParameters.ConfigurationServerId;
+                GARVOLIX.Client.Wcf.ProcessManager.MainServerId = ClientParameters.ConfigurationServerId;
 
                 var server = ServerHolder.Instance.Get(ClientParameters.ConfigurationServerId);
                 if (server == null)

@@ -1,7 +1,6 @@
 using System;
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.ViewModels.TreeSettingsControl.EventArgs;
-using GARVOLIX.ViewModels.TreeSettingsControl.Module.SettingsList;
 using GARVOLIX.ViewModels.TreeSettingsDialog;
 using GARVOLIX.ViewModels.TreeViewControl;
 using GARVOLIX.ViewModels.VmBase;

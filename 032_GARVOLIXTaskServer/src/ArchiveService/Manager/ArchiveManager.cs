@@ -120,7 +120,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Manager
                         Logger.Debug(Resource.ArchiveManager_RunningChannelDuringInitialization,
                             mChannel.CoupledDevice.Name, mChannel.Name);
 
-                        StartAsync(mChannel, MarshalRecordEventType.Schedule);
+                        StartAsync(mChannel, MarshalRecordEventType.Ordinary);
                     }
                     else if (mChannel.PreRecordSettings.IsEnabled)
                     {

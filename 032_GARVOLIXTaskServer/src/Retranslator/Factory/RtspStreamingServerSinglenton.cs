@@ -62,7 +62,7 @@ namespace GARVOLIX.TaskServer.Retranslator.Factory
 		{
 			string ip = ServerNodeParameters.Instance.CurrentServer.ConfigRetranslator.IP;
 			var nets = IPAddressExtensions.GetAllExternalNetworkAddress().ToList();
-			var marshalServerIps = nets.Select(allIp => new MarshalServerIp(allIp, allIp.GetSubnetMask())).ToList();
+			var marshalServerIps = nets.Select(allIp => new MarshalServerIp(allIp, IPAddressExtensions.GetSubnetMask(allIp))).ToList();
 			// The configured retranslator IP is resolved against the machine's external addresses
 			// and subnet masks before parsing.
 			ip = WCFAutomationHelper.GetServerIp(ip, marshalServerIps);

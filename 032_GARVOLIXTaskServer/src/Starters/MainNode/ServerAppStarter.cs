@@ -38,7 +38,6 @@ using GARVOLIX.TaskServer.Core.Tasks;
 using GARVOLIX.TaskServer.Core.Tasks.Events;
 using GARVOLIX.TaskServer.Core.Tasks.Messages;
 using GARVOLIX.TaskServer.Core.Starters.MainServer;
-using GARVOLIX.TaskServer.Core.WCF;
 using GARVOLIX.TaskServer.DataStreaming.Handlers;
 using GARVOLIX.TaskServer.Handlers.Config;
 using GARVOLIX.TaskServer.Handlers.Device;

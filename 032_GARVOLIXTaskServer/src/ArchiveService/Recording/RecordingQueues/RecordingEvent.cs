@@ -179,20 +179,10 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues
             if (Key != e.Key)
                 return -1;
 
-            // The order is NewEvent, Update, Complete, Remove. For example, Update against
-            // Complete gives -1, and Complete against Update gives 1.
+            // The order is AddOrUpdate, Remove.
             if (State != e.State)
             {
-                if (State == RecordingEventState.NewEvent
-                    && (e.State == RecordingEventState.Update || e.State == RecordingEventState.Complete
-                        || e.State == RecordingEventState.Remove))
-                    return -1;
-
-                if (State == RecordingEventState.Update
-                    && (e.State == RecordingEventState.Complete || e.State == RecordingEventState.Remove))
-                    return -1;
-
-                if (State == RecordingEventState.Complete && e.State == RecordingEventState.Remove)
+                if (State == RecordingEventState.AddOrUpdate && e.State == RecordingEventState.Remove)
                     return -1;
 
                 return 1;

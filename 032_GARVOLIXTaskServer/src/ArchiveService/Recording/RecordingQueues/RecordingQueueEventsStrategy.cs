@@ -325,7 +325,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues
 
 				// Reached only when the repository command did not throw; an object that is
 				// neither event nor file also ends up here.
-				_gueue.SetFirstSave(recordingEvent);
+				_gueue.SetFirstSave(recordingEvent, false);
 
 				return true;
 			}

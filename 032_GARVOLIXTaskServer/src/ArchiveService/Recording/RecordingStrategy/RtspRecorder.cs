@@ -5,8 +5,6 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
     using System.Linq;
     using System.ServiceModel;
     using GARVOLIX.RtspRecorderWrap;
-    using GARVOLIX.TaskServer.ArchiveService.Core;
-    using GARVOLIX.TaskServer.ArchiveService.Interface;
     using GARVOLIX.TaskServer.Core;
 
     public class RtspRecorder
