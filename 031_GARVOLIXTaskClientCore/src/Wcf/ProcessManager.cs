@@ -1,6 +1,7 @@
 namespace GARVOLIX.TaskClient.Core.Wcf
 {
     using GARVOLIX.Task.Core.DiscoveryServers;
+    using GARVOLIX.TaskServer.Core.MultiNodes;
     using GARVOLIX.TaskServer.Interface;
     using GARVOLIX.TaskServer.Interface.Interfaces;
     using GARVOLIX.TaskServer.Interface.Interfaces.Network;
