@@ -7,7 +7,6 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Threading;
 using DevExpress.Xpf.Core;
-using GARVOLIX.Controls.Controls;
 using GARVOLIX.Controls.Exceptions;
 using GARVOLIX.Controls.Surveillance.Helpers;
 using GARVOLIX.Player.Starters;
@@ -18,17 +17,11 @@ using GARVOLIX.TaskClient.Core.CustomConfigFile;
 using GARVOLIX.TaskClient.Core.Tasks.Events;
 using GARVOLIX.TaskClient.Core.Wcf;
 using GARVOLIX.TaskClient.Tasks.Events;
-using GARVOLIX.TaskClient.Tasks.Users;
 using GARVOLIX.Utils.Helpers;
 using GARVOLIX.Utils.Logger;
 using GARVOLIX.ViewModels;
 using GARVOLIX.ViewModels.AppMenuItems;
 using GARVOLIX.ViewModels.Helpers;
-using GARVOLIX.WindowMessenger.IO;
-using GARVOLIX.WindowMessenger.Operate;
-using GARVOLIX.WindowMessenger.Operate.Args;
-using GARVOLIX.WindowMessenger.Operate.EnumParameters;
-using GARVOLIX.WindowMessenger.Operate.Helpers;
 using System.Windows.Interop;
 
 

@@ -1,7 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Interop;
+using GARVOLIX.Controls.WindowStructureControls;
 
 namespace GARVOLIX.Controls.WindowBase
 {
@@ -43,6 +45,101 @@ namespace GARVOLIX.Controls.WindowBase
         public event EventHandler OnClose;
 
         /// <summary>
+        /// Raised on this window when another GARVOLIX window of the process is activated after
+        /// it (the args name the newly focused one).
+        /// </summary>
+        public event EventHandler<OnWindowLostFocusEventArgs> OnWindowLostFocus;
+
+        private static GarvolixWindowBase _lastActivatedWindow;
+
+        private Grid _chrome;
+        private ContentPresenter _contentHost;
+
+        /// <summary>
+        /// The title bar Create put on top of the window (null for windows with the system frame).
+        /// </summary>
+        protected UIElement TitleBar { get; private set; }
+
+        /// <summary>
+        /// The footer of the window's structure control (null when the content has none).
+        /// </summary>
+        protected UIElement FooterBar
+        {
+            get
+            {
+                var baseControl = (_contentHost != null ? _contentHost.Content : Content) as BaseControl;
+                return baseControl != null ? baseControl.Footer : null;
+            }
+        }
+
+        /// <summary>
+        /// Replaces the system frame by the GARVOLIX title bar (its buttons minimize, maximize,
+        /// restore and close this window) and, when given, the resize grips. The content the
+        /// window gets afterwards (from its XAML) goes below the title bar.
+        /// </summary>
+        protected void Create(IGarvolixTitleBar titleBar, IGarvolixWindowResize windowResize)
+        {
+            WindowStyle = WindowStyle.None;
+            if (windowResize == null)
+            {
+                ResizeMode = ResizeMode.NoResize;
+            }
+
+            TitleBar = titleBar.Create();
+            titleBar.OnMinimize += (s, e) => WindowState = WindowState.Minimized;
+            titleBar.OnMaximize += (s, e) => WindowState = WindowState.Maximized;
+            titleBar.OnRestore += (s, e) => WindowState = WindowState.Normal;
+            titleBar.OnClose += (s, e) => Close();
+
+            _chrome = new Grid();
+            _chrome.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            _chrome.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+            Grid.SetRow(TitleBar, 0);
+            _chrome.Children.Add(TitleBar);
+            _contentHost = new ContentPresenter { Content = Content };
+            Grid.SetRow(_contentHost, 1);
+            _chrome.Children.Add(_contentHost);
+            if (windowResize != null)
+            {
+                foreach (var grip in windowResize.Create())
+                {
+                    Grid.SetRowSpan(grip, 2);
+                    _chrome.Children.Add(grip);
+                }
+            }
+            Content = _chrome;
+        }
+
+        /// <summary>
+        /// Once Create has built the frame, content set later goes inside it.
+        /// </summary>
+        protected override void OnContentChanged(object oldContent, object newContent)
+        {
+            if (_chrome != null && newContent != _chrome)
+            {
+                _contentHost.Content = newContent;
+                Content = _chrome;
+                return;
+            }
+            base.OnContentChanged(oldContent, newContent);
+        }
+
+        protected override void OnActivated(EventArgs e)
+        {
+            base.OnActivated(e);
+            var previous = _lastActivatedWindow;
+            _lastActivatedWindow = this;
+            if (previous != null && previous != this)
+            {
+                var handler = previous.OnWindowLostFocus;
+                if (handler != null)
+                {
+                    handler(previous, new OnWindowLostFocusEventArgs(this));
+                }
+            }
+        }
+
+        /// <summary>
         /// True while the window is shown through ShowDialog (the thread runs a modal loop).
         /// </summary>
         protected bool IsDialog()
@@ -69,6 +166,23 @@ namespace GARVOLIX.Controls.WindowBase
         public GarvolixWindow()
         {
             ResizeMode = ResizeMode.CanResize;
+        }
+    }
+
+    /// <summary>
+    /// Main window of a process that shows its work in other windows (the player): never seen,
+    /// not in the task bar, takes no activation when shown.
+    /// </summary>
+    public class GarvolixWindowHidden : GarvolixWindowBase
+    {
+        public GarvolixWindowHidden()
+        {
+            WindowStyle = WindowStyle.None;
+            ShowInTaskbar = false;
+            ShowActivated = false;
+            ResizeMode = ResizeMode.NoResize;
+            Width = 0;
+            Height = 0;
         }
     }
 

@@ -2,7 +2,6 @@ using System;
 using System.Timers;
 using System.Windows;
 using System.Windows.Input;
-using GARVOLIX.Controls.HelpersControls;
 using GARVOLIX.TaskClient.Core;
 using GARVOLIX.Utils;
 

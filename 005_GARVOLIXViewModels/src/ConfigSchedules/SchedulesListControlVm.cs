@@ -190,7 +190,7 @@ namespace GARVOLIX.ViewModels.ConfigSchedules
                     DialogResultForm resultConfirm = MessageBoxTask.RunTask(string.Format(Resources.SchedulesListControlVm_DeleteQuestion, selectedSchedule.Name),
                         true);
 
-                    if (resultConfirm == DialogResultForm.Yes)
+                    if (resultConfirm == DialogResultForm.Ok)
                         notPermanentSchedules.Add(selectedSchedule);
                 }
             }

@@ -243,7 +243,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
             TextConfirmCommand = string.Format(Resources.RolesViewModel_TextConfirmCommand, SelectedItem.Role.Name,
                                          Environment.NewLine);
 
-            if (MessageBoxTask.RunTask(TextConfirmCommand, true) == DialogResultForm.No)
+            if (MessageBoxTask.RunTask(TextConfirmCommand, true) == DialogResultForm.Cancel)
             {
                 return;
             }

@@ -243,7 +243,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
             var mes = string.Format(Resources.UserViewModel_DeleteConfirm, SelectedItem.Login);
             var res = MessageBoxTask.RunTask(mes, true);
             // A No answer leaves the user untouched.
-            if (res == DialogResultForm.No) return;            
+            if (res == DialogResultForm.Cancel) return;            
             SelectedItem.User.LoadProperties();
             SelectedItem.User.SetDeleted();
             // If the save fails, the deleted mark is reset and the row stays, so the grid and the

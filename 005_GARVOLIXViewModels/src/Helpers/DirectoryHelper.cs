@@ -27,7 +27,7 @@ namespace GARVOLIX.ViewModels.Helpers
         {
             // Fire-and-forget: the caller returns at once and never sees whether the delete
             // succeeded.
-            Task.Factory.StartNew(() => RemoveRealFile(path));
+            System.Threading.Tasks.Task.Factory.StartNew(() => RemoveRealFile(path));
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.Threading;
 using GARVOLIX.Client.Archive;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.ConfigClient.ConfigSettings;
+using GARVOLIX.Client.ConfigClient.ConfigSettings.Settings.ArchiveTreeSettings;
 using GARVOLIX.ViewModels.Holders;
 
 namespace GARVOLIX.ViewModels.Helpers
@@ -93,7 +94,7 @@ namespace GARVOLIX.ViewModels.Helpers
             {
                 // The configured minimum gap is passed to the server query so that it merges
                 // events separated by no more than that gap.
-                var minimumGap = SettingsHelper.GetSettingValue<ArchiveTreeSettings.RecordsMinimumGapValue, int>();
+                var minimumGap = SettingsHelper.GetSettingValue<RecordsMinimumGapValue, int>();
 
                 var evenAr = clArchiveEvent.GetArchiveEventsIntersection(server, channelId, startTime,
                                                                         stopTime,
@@ -180,7 +181,7 @@ namespace GARVOLIX.ViewModels.Helpers
         /// </summary>
         public static IEnumerable<clArchiveEvent> GetFilesGroupByEvents(clArchiveEvent av, System.DateTime filterStartTime, System.DateTime filterStopTime)
         {
-            var timeGap = SettingsHelper.GetSettingValue<ArchiveTreeSettings.RecordsMinimumGapValue, int>();
+            var timeGap = SettingsHelper.GetSettingValue<RecordsMinimumGapValue, int>();
 
             var listDict = new List<clArchiveEvent>();
             // --- Remove unsuitable files ---

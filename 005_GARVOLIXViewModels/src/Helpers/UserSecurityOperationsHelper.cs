@@ -65,9 +65,9 @@ namespace GARVOLIX.ViewModels.Helpers
             IsSettingsAvailable = operations.Contains(MarshalSecurityOperation.Settings);
             IsWindowControlAvailable = operations.Contains(MarshalSecurityOperation.WindowControl);
             IsSurveillanceEditAvailable = operations.Contains(MarshalSecurityOperation.SurveillanceEdit);
-            IsOnlineAvailable = operations.Contains(MarshalSecurityOperation.Online);
-            IsArchiveAvailable = operations.Contains(MarshalSecurityOperation.Archive);
-            IsPtzAvailable = operations.Contains(MarshalSecurityOperation.Ptz);
+            IsOnlineAvailable = operations.Contains(MarshalSecurityOperation.ChannelOnline);
+            IsArchiveAvailable = operations.Contains(MarshalSecurityOperation.ChannelExport);
+            IsPtzAvailable = operations.Contains(MarshalSecurityOperation.ChannelPtz);
             Availability.RaiseAllPropertyChanged();
         }
 
@@ -78,15 +78,15 @@ namespace GARVOLIX.ViewModels.Helpers
         {
             switch (operation)
             {
-                case MarshalSecurityOperation.Online:
+                case MarshalSecurityOperation.ChannelOnline:
                     return IsOnlineAvailable;
-                case MarshalSecurityOperation.Archive:
+                case MarshalSecurityOperation.ChannelExport:
                     return IsArchiveAvailable;
                 case MarshalSecurityOperation.WindowControl:
                     return IsWindowControlAvailable;
                 case MarshalSecurityOperation.Settings:
                     return IsSettingsAvailable;
-                case MarshalSecurityOperation.Ptz:
+                case MarshalSecurityOperation.ChannelPtz:
                     return IsPtzAvailable;
                 case MarshalSecurityOperation.SurveillanceEdit:
                     return IsSurveillanceEditAvailable;

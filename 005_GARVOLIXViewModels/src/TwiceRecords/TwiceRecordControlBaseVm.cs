@@ -25,7 +25,7 @@ namespace GARVOLIX.ViewModels.TwiceRecords
 
         protected TwiceRecordControlBaseVm()
         {
-            DialogResult = DialogResultForm.No;
+            DialogResult = DialogResultForm.Cancel;
             // Field names must match the row properties exactly, including the "Descripton"
             // spelling, or the grid binds nothing.
             Columns.Add(new Column { FieldName = "IsChecked", Header = "", Settings = ColumnType.CheckBox , Width = 15});
@@ -106,7 +106,7 @@ namespace GARVOLIX.ViewModels.TwiceRecords
                 event_(this, new DialogResultCloseEventArgs(isOk));
             // Set after the event fires, so handlers running inside CloseWindow still see the
             // previous DialogResult.
-            DialogResult = isOk ? DialogResultForm.Yes : DialogResultForm.No;
+            DialogResult = isOk ? DialogResultForm.Ok : DialogResultForm.Cancel;
         }
     }
 }

@@ -31,7 +31,7 @@ namespace GARVOLIX.ViewModels.VmBase
             }
 
             // Set after the handlers run, so handlers still see the previous result.
-            DialogResult = isOk ? DialogResultForm.OK : DialogResultForm.Cancel;
+            DialogResult = isOk ? DialogResultForm.Ok : DialogResultForm.Cancel;
         }
 
         public void RaiseOpenWindow()

@@ -25,7 +25,6 @@ using GARVOLIX.Controls.Surveillance.MenuCommands;
 using GARVOLIX.Controls.TreeControl;
 using GARVOLIX.Controls.TreeSettingsControl;
 using GARVOLIX.Exceptions;
-using GARVOLIX.Helpers;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.Task.Core.DiscoveryServers;
@@ -37,14 +36,11 @@ using GARVOLIX.Task.Core.Wcf.Holders.Items;
 using GARVOLIX.TaskClient.Core;
 using GARVOLIX.TaskClient.Core.Security;
 using GARVOLIX.TaskClient.Perimeters;
-using GARVOLIX.TaskClient.Tasks.Background;
 using GARVOLIX.TaskClient.WcfOperator;
 using GARVOLIX.TaskClient.WcfPlayer;
 using GARVOLIX.Utils.Helpers;
 using GARVOLIX.ViewModels;
 using GARVOLIX.ViewModels.DownloadArchive;
-using GARVOLIX.ViewModels.Utils;
-using GARVOLIX.MarshalObjects.Tasks.SplashMessage;
 using GARVOLIX.ViewModels.Autorization;
 using GARVOLIX.ViewModels.Configs.ConfigSystems;
 using GARVOLIX.ViewModels.FileBrowserDialog.Module;
@@ -115,7 +111,7 @@ namespace GARVOLIX.Player.Starters
             //Регистрация фасадов
             FillWcfServiceHolder();
             //Запуск хостов
-            WcfStarter.StartHosts(ServiceHolder.Instance, PlayerEndpoint.EndPoint);
+            GARVOLIX.Task.Core.Wcf.WcfStarter.StartHosts(ServiceHolder.Instance, PlayerEndpoint.EndPoint);
         }
 
         /// <summary>

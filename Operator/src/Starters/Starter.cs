@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using Ninject;
 using GARVOLIX.Client;
+using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Wcf;
 using GARVOLIX.Controls;
 using GARVOLIX.Exceptions;
@@ -8,6 +10,7 @@ using GARVOLIX.Operator.Wcf;
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.TaskClient.Core;
 using GARVOLIX.TaskClient.Core.Wcf.Poll.Holders;
+using GARVOLIX.TaskClient.Perimeters;
 using GARVOLIX.TaskClient.WcfOperator;
 using GARVOLIX.ViewModels;
 using GARVOLIX.ViewModels.Autorization;
@@ -36,14 +39,31 @@ namespace GARVOLIX.Operator.Starters
             IoCClient.Instance.Register(kernel);
             //Регистрация сервиса отображения для окон
             IoCControls.Instance.Register(kernel);
+            //Регистрация фасада: the operator's own view models reach its windows in process
+            kernel.Bind<IOperatorFacade>().To<OperatorFacade>().InSingletonScope();
 
             //Поиск сервера
             InitializatonServers();
 
             base.Start(args);
 
+            //Регистрация данных
+            LoadPerimeter();
+
             //Регистрация фасадов оператора (the player and the web settings call them)
-            ServiceHolder.Instance.Add(typeof(OperatorFacade), typeof(IOperatorFacade), "OperatorFacade");
+            ServiceHolder.Instance.Add(typeof(OperatorFacade), typeof(IOperatorFacade), OperatorNetworkConstants.OperatorFacade);
+        }
+
+        /// <summary>
+        /// Запуск асинхронной загрузки периметров (as the player does)
+        /// </summary>
+        private void LoadPerimeter()
+        {
+            SystemPerimeters.Instance.LoadAsync(() =>
+                                                    {
+                                                        var systems = clDevice.GetAllFromBd();
+                                                        return systems.Select(dev => dev.CreateMarshalWithChannel()).ToList();
+                                                    });
         }
 
         /// <summary>

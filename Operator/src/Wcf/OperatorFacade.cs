@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using GARVOLIX.Controls.WindowBase;
+using GARVOLIX.Controls.Helpers;
+using GARVOLIX.Controls.Surveillance.Helpers;
 using GARVOLIX.Controls.Windows;
 using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.Task.Core.Tasks.Events;
@@ -11,7 +12,7 @@ using GARVOLIX.TaskClient.Tasks.Events;
 using GARVOLIX.TaskClient.WcfOperator;
 using GARVOLIX.TaskClient.WcfPlayer;
 using GARVOLIX.ViewModels;
-using GARVOLIX.ViewModels.AlarmWindow;
+using GARVOLIX.ViewModels.AppMenuItems;
 using GARVOLIX.ViewModels.Surveillance;
 
 namespace GARVOLIX.Operator.Wcf
@@ -35,11 +36,8 @@ namespace GARVOLIX.Operator.Wcf
 
         public void OpenSettingsWindow(int indexTab, int childIndexTab)
         {
-            OnUi(() =>
-            {
-                var window = ShowWindow<SettingsWindow>();
-                window.Activate();
-            });
+            // The tab number is the AppSettingTabs value the menus send.
+            OnUi(() => WindowsOpenHelper.Instance.Activate((AppSettingTabs)indexTab, childIndexTab));
         }
 
         public void OpenLocalArchiveWindow(int childIndexTab = 0)
@@ -71,26 +69,31 @@ namespace GARVOLIX.Operator.Wcf
         {
             OnUi(() =>
             {
-                var window = ShowWindow<MonitoringWindow>();
+                var window = OpenedWindowsList.Instance.GetList<MonitoringWindow>().FirstOrDefault();
+                if (window == null)
+                {
+                    window = new MonitoringWindow();
+                    WindowsOpenHelper.Instance.OpenNewWindow(window);
+                }
                 if (isOpenExportTab)
                 {
                     window.SetVisibleExportTab();
                 }
-                window.Activate();
+                WindowInfo.ActivateWindow(window);
             });
         }
 
+        /// <summary>
+        /// The operator's opened windows list (its own windows, the player's and the web
+        /// settings'), by the numbers ActivateWindow takes back.
+        /// </summary>
         public List<MenuWindowInfo> GetOpenedWindows()
         {
             List<MenuWindowInfo> result = null;
             OnUi(() =>
             {
-                // The number is the window's place in the application's window list; ActivateWindow
-                // takes it back.
-                var windows = Application.Current.Windows.Cast<Window>().ToList();
-                result = windows
-                    .Select((w, i) => new MenuWindowInfo(i, w.Title, !(w is GarvolixWindowBase) || ((GarvolixWindowBase)w).CanOperateWindow, w.GetType().Name))
-                    .Where(w => w.Number != windows.IndexOf(Application.Current.MainWindow))
+                result = OpenedWindowsList.Instance.OpenedWindows
+                    .Select(w => new MenuWindowInfo(w.Number, w.Title, w.CanOperateWindow, w.WindowType))
                     .ToList();
             });
             return result;
@@ -100,29 +103,19 @@ namespace GARVOLIX.Operator.Wcf
         {
             OnUi(() =>
             {
-                var windows = Application.Current.Windows;
-                if (number < 0 || number >= windows.Count) return;
-                var window = windows[number];
-                if (window.WindowState == WindowState.Minimized)
+                var windowInfo = OpenedWindowsList.Instance.Get(number);
+                if (windowInfo != null)
                 {
-                    window.WindowState = WindowState.Normal;
+                    windowInfo.Activate();
                 }
-                window.Activate();
             });
         }
 
         private static void OpenPlayerTab(int childIndexTab)
         {
-            // The archive windows live in the player process: it comes forward and switches to
-            // the asked child tab (PlayerService.ActivateWindow).
-            PlayerManager.GetPlayerFacade().ActivateWindow(childIndexTab);
-        }
-
-        private static T ShowWindow<T>() where T : Window, new()
-        {
-            var window = Application.Current.Windows.OfType<T>().FirstOrDefault() ?? new T();
-            window.Show();
-            return window;
+            // The archive windows live in the player process: started when it isn't running,
+            // else brought forward on the asked child tab.
+            WindowsOpenHelper.Instance.OpenPlayer(true, null, false, childIndexTab);
         }
 
         private static void OnUi(Action action)

@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using GARVOLIX.Client.EventArgs;
-using GARVOLIX.Controls.ModalDialog;
 using GARVOLIX.Controls.Resources;
-using GARVOLIX.ViewModels.Configs.GeneralAppConfig;
 
 namespace GARVOLIX.Controls.Configs.ConfigClient
 {

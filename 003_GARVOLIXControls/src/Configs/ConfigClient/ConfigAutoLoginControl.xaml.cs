@@ -1,10 +1,6 @@
 using System.Windows.Controls;
-using GARVOLIX.ViewModels.Configs.GeneralAppConfig;
 using System.Windows;
-using GARVOLIX.ViewModels.Resources;
 using GARVOLIX.Controls.Resources;
-using GARVOLIX.Client.EventArgs;
-using GARVOLIX.Controls.ModalDialog;
 
 namespace GARVOLIX.Controls.Configs.ConfigClient
 {

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using GARVOLIX.Controls.StylElements;
 
 namespace GARVOLIX.Controls.Configs.ConfigSync
 {

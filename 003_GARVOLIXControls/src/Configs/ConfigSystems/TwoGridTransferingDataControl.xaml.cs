@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using GARVOLIX.Controls.Configs.ConfigSystems.ConfigElems;
-using GARVOLIX.ViewModels.Configs.ConfigSystems.ConfigElems;
 
 namespace GARVOLIX.Controls.Configs.ConfigSystems
 {

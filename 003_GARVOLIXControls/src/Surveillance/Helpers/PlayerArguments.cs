@@ -1,18 +1,14 @@
 namespace GARVOLIX.Controls.Surveillance.Helpers
 {
 	/// <summary>
-	/// Keys for the arguments handed to a separate player process.
+	/// Keys for the arguments handed to a separate player process (the names the player reads).
 	/// </summary>
 	public enum PlayerArguments
 	{
-		MainProcessId,
-		User,
-		Channel,
-		Minimized,
-		/// <summary>
-		/// The first letter of this name is not Latin, so code matching it by typed text must use
-		/// the same character.
-		/// </summary>
-		СhildIndexTab,
+		PrimaryProcessId,
+		UserName,
+		Channels,
+		StartUp,
+		CollaborationTabIndex,
 	}
 }

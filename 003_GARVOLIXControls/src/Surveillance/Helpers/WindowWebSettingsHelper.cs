@@ -4,7 +4,6 @@ using System.IO;
 using System.Threading;
 using GARVOLIX.Client.Device;
 using GARVOLIX.TaskClient.Core.Wcf;
-using GARVOLIX.TaskClient.SeparateProccess;
 using GARVOLIX.TaskClient.WcfWebSettings;
 
 namespace GARVOLIX.Controls.Surveillance.Helpers

@@ -535,7 +535,7 @@ namespace GARVOLIX.ViewModels.ArchiveSystemSettings.VideoArchiveDialogs
 
             _recordFolderVm.InitializeSpaceOnDisk();
 
-            Result = DialogResultForm.OK;
+            Result = DialogResultForm.Ok;
             RaiseCloseWindow(true);
         }
 

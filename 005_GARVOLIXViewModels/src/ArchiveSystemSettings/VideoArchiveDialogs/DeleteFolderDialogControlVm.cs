@@ -94,7 +94,7 @@ namespace GARVOLIX.ViewModels.ArchiveSystemSettings.VideoArchiveDialogs
         /// </summary>
         void OkInternal()
         {
-            Result = DialogResultForm.OK;
+            Result = DialogResultForm.Ok;
             RaiseCloseWindow(true);
         }
 

@@ -184,7 +184,7 @@ namespace GARVOLIX.ViewModels.ConfigArchiveSystem.SnapshotArchiveDialogs
                 FolderBrowserResultForm dialog = FolderBrowserTask.RunTask();
                 selectedPath = dialog.SelectedPath;
                 string path = selectedPath;
-                if (dialog.DialogResultForm == DialogResultForm.OK)
+                if (dialog.DialogResultForm == DialogResultForm.Ok)
                 {
                     // Only an exact match with a drive root such as the drive name is rejected; a
                     // subfolder on a CD drive passes this check.
@@ -199,7 +199,7 @@ namespace GARVOLIX.ViewModels.ConfigArchiveSystem.SnapshotArchiveDialogs
 
                 // Here cdSnapshot is false after OK only when a CD drive was chosen, so the
                 // warning appears and the loop shows the dialog again.
-                if(dialog.DialogResultForm==DialogResultForm.OK&& !cdSnapshot)
+                if(dialog.DialogResultForm==DialogResultForm.Ok&& !cdSnapshot)
                     MessageBox.Show(System.Windows.Application.Current.MainWindow, "Нельзя выбирать CD-привод для записи!", "Внимание!", MessageBoxButton.OK);
                
             }

@@ -39,7 +39,7 @@ namespace GARVOLIX.ViewModels.ConfigSchedules.CopyDialogs
 
 		private void OkInternal()
 		{
-			Result = DialogResultForm.OK;
+			Result = DialogResultForm.Ok;
 			RaiseCloseWindow(true);
 		}
 

@@ -10,19 +10,15 @@ using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 using GARVOLIX.Task.Core.Tasks;
 using GARVOLIX.Task.Core.Tasks.Events;
 using GARVOLIX.TaskClient.Core;
-using GARVOLIX.TaskClient.Platform;
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Relocations;
 using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.SnapshotArchiveDialogs.Interfaces;
-using GARVOLIX.ViewModels.Configs.VmBase;
 using GARVOLIX.ViewModels.ListServers;
 using GARVOLIX.ViewModels.ProgressCommands;
-using GARVOLIX.ViewModels.Services;
 using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.VideoArchiveDialogs;
 using System.Windows;
 using GARVOLIX.Client;
-using GARVOLIX.Client.Log;
 
 namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
 {

@@ -1,5 +1,6 @@
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.Client.ConfigClient;
+using GARVOLIX.Client.ArchiveSystemSettings;
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.TaskClient.Core;
 using GARVOLIX.ViewModels.Configs.ConfigClient.Interfaces;

@@ -3,7 +3,6 @@ using System.Linq;
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.TaskClient.Core;
-using GARVOLIX.ViewModels.ServerControlViewModels;
 
 namespace GARVOLIX.ViewModels.Configs.ConfigSync
 {

@@ -9,7 +9,6 @@ using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.TaskClient.Core;
-using GARVOLIX.TaskClient.Composition;
 using GARVOLIX.Utils.Logger;
 using GARVOLIX.ViewModels.Configs.ConfigSystems.Data;
 using GARVOLIX.ViewModels.Configs.ConfigSystems.Interfaces;

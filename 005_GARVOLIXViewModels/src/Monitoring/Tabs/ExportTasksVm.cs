@@ -275,7 +275,7 @@ namespace GARVOLIX.ViewModels.Monitoring.Tabs
 
         private void StopInternal(TaskInfo taskInfo)
         {
-            if (MessageBoxTask.RunTask(Resources.Monitoring_ExportTask_CanStop, Resources.MessageBox_CaptionWarning) != DialogResultForm.Yes)
+            if (MessageBoxTask.RunTask(Resources.Monitoring_ExportTask_CanStop, Resources.MessageBox_CaptionWarning) != DialogResultForm.Ok)
                 return;
 
             var serverTask = taskInfo.BizTask as ExportServerTask;
@@ -316,7 +316,7 @@ namespace GARVOLIX.ViewModels.Monitoring.Tabs
         /// </param>
         private void DeleteInternal(TaskInfo taskInfo)
         {
-            if (MessageBoxTask.RunTask(Resources.Monitoring_ExportTask_CanDelete, Resources.MessageBox_CaptionWarning) != DialogResultForm.Yes)
+            if (MessageBoxTask.RunTask(Resources.Monitoring_ExportTask_CanDelete, Resources.MessageBox_CaptionWarning) != DialogResultForm.Ok)
                 return;
 
             var serverTask = taskInfo.BizTask as ExportServerTask;
@@ -344,7 +344,7 @@ namespace GARVOLIX.ViewModels.Monitoring.Tabs
 
         private void RestartInternal(TaskInfo taskInfo)
         {
-            if (MessageBoxTask.RunTask(Resources.Monitoring_ExportTask_CanRestart, Resources.MessageBox_CaptionWarning) != DialogResultForm.Yes)
+            if (MessageBoxTask.RunTask(Resources.Monitoring_ExportTask_CanRestart, Resources.MessageBox_CaptionWarning) != DialogResultForm.Ok)
                 return;
 
             var serverTask = taskInfo.BizTask as ExportServerTask;
@@ -374,7 +374,7 @@ namespace GARVOLIX.ViewModels.Monitoring.Tabs
         {
             // The confirmation comes before the null check, so the user can be asked even when
             // nothing is removed.
-            if (MessageBoxTask.RunTask(Resources.Monitoring_ExportTask_DeleteAllSelectedTasks, Resources.MessageBox_CaptionWarning) != DialogResultForm.Yes)
+            if (MessageBoxTask.RunTask(Resources.Monitoring_ExportTask_DeleteAllSelectedTasks, Resources.MessageBox_CaptionWarning) != DialogResultForm.Ok)
                 return;
 
             if (SelectedItems == null)

@@ -10,11 +10,9 @@ using GARVOLIX.Client.Retranslator.Readers;
 using GARVOLIX.Client.Retranslator.Readers.Online;
 using GARVOLIX.Client.Retranslator.Readers.Online.Observers;
 using GARVOLIX.Client.SurvGrid;
-using GARVOLIX.ViewModels.Configs.Config.Ptz.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigClient.Interfaces;
 using GARVOLIX.ViewModels.Helpers;
 using GARVOLIX.ViewModels.Ptz;
-using GARVOLIX.ViewModels.Surveillance.ArchiveCurrentTime;
 using GARVOLIX.ViewModels.Surveillance.Channels;
 using GARVOLIX.ViewModels.Surveillance.MenuCommands;
 using GARVOLIX.ViewModels.Surveillance.ViewInterfaces;
@@ -32,7 +30,6 @@ using GARVOLIX.TaskClient.RecordingChannels;
 using System.Text;
 using System.Linq;
 using GARVOLIX.ViewModels.Surveillance.Helpers;
-using GARVOLIX.ViewModels.Surveillance.Hotkeys;
 using GARVOLIX.Client.ConfigClient;
 using GARVOLIX.MarshalObjects.Helpers;
 using GARVOLIX.MarshalObjects.NodePerimeter;
@@ -115,7 +112,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
         /// </summary>
         /// <param name="sender">Источник события</param>
         /// <param name="args">Аргументы события</param>
-        private void _systemPerimeters_OnPerimeterChanged(object sender, PerimeterEventArgs.PerimeterChangedEventArgs args)
+        private void _systemPerimeters_OnPerimeterChanged(object sender, GARVOLIX.MarshalObjects.NodePerimeter.PerimeterEventArgs.PerimeterChangedEventArgs args)
         {
             // Only events for the device coupled to this channel matter. On Added, a new clDevice
             // replaces the cell's device so its name shows in the view.
@@ -326,6 +323,16 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
         public void SetControllerView(IView view)
         {
             _view = (TCellView)view;
+        }
+
+        /// <summary>
+        /// Инициализация: применяет к вью текущие настройки отображения поверх видео и подсказку
+        /// ручной записи.
+        /// </summary>
+        public void Initialization()
+        {
+            ApplyViewSettings(_configCellVideoVm);
+            HintForManualRecording();
         }
 
         /// <summary>

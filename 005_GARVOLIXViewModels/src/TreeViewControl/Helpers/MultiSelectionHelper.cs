@@ -481,14 +481,14 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Helpers
         }
 
         /// <summary>
-        /// Only INodeShift children are added; other children of the skipped servers stay
+        /// Only INodeSelectShift children are added; other children of the skipped servers stay
         /// unselected.
         /// </summary>
         private void SelectedAllDevices(int serverIndex)
         {
             foreach (var node in _nodes[serverIndex].Nodes)
             {
-                if (node.NodeData is INodeShift)
+                if (node.NodeData is INodeSelectShift)
                 {
                     node.IsMultiSelect = true;
                     if (!_selectedItems.Contains(node))

@@ -227,7 +227,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.TreeBuilding {
             }
             // Children, parent, status, expansion, checked state and commands are left untouched.
             NodeCaption = node.NodeCaption;
-            NodeHint = node.NodeCaption;
+            NodeHint = node.NodeHint;
             ProviderData = node.ProviderData;
             NodeData = node.NodeData;
             HasItems = node.HasItems;

@@ -38,6 +38,15 @@ namespace GARVOLIX.MediaSource.MediaSources.Sdk
             _userData = userData;
         }
 
+        /// <summary>
+        /// The server stopped relaying the stream (the stream's own event).
+        /// </summary>
+        public event EventHandler OnStopTranslator
+        {
+            add { _stream.OnStopTranslator += value; }
+            remove { _stream.OnStopTranslator -= value; }
+        }
+
         #region ISdkFileMediaSource implementation
 
         public bool IncreasePlaybackSpeed()

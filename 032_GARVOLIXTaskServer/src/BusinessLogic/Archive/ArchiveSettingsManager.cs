@@ -91,7 +91,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive
             {
                 Logger.Error(Resource.ArchiveSettingsManager_ThereNoArchiveFoldersAvailable);
 
-                _systemLogFacade.AddLogRecord(DateTime.Now, SystemLogEventTypes.ArchiveNotAvailable, ContextDataHelper.GetClientLogin(), null,
+                _systemLogFacade.AddLogRecord(DateTime.Now, SystemLogEventTypes.ArchiveErrorNoAccessibleRecordFolders, ContextDataHelper.GetClientLogin(), null,
                     null, null);
             }
         }

@@ -253,7 +253,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
             // обновление каналов папки
             UpdateChannelsInFolder(mEntity);
 
-            _systemLog.Value.AddLogRecord(DateTime.Now, SystemLogEventTypes.RecordFolderAdded, ContextDataHelper.GetClientLogin(), new[] { mEntity.Path, GetArchiveSpaceInGb(mEntity).ToString() });
+            _systemLog.Value.AddLogRecord(DateTime.Now, SystemLogEventTypes.ArchiveAddRecordFolder, ContextDataHelper.GetClientLogin(), new[] { mEntity.Path, GetArchiveSpaceInGb(mEntity).ToString() });
         }
 
         protected override void UpdateEntityInternal(MarshalRecordFolder mEntity)
@@ -290,7 +290,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
                 }
             }
 
-            _systemLog.Value.AddLogRecord(DateTime.Now, SystemLogEventTypes.RecordFolderDeleted, ContextDataHelper.GetClientLogin(), new[] { mEntity.Path, GetArchiveSpaceInGb(mEntity).ToString() });
+            _systemLog.Value.AddLogRecord(DateTime.Now, SystemLogEventTypes.ArchiveDeleteRecordFolder, ContextDataHelper.GetClientLogin(), new[] { mEntity.Path, GetArchiveSpaceInGb(mEntity).ToString() });
         }
 
         protected override void FillData(MarshalRecordFolder mEntity, bool isLoadChild = true)
@@ -473,7 +473,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
 
         private void AddEditQuotaSystemLogMessage(MarshalRecordFolder folder)
         {
-            _systemLog.Value.AddLogRecord(DateTime.Now, SystemLogEventTypes.RecordFolderChanged, ContextDataHelper.GetClientLogin(), new[] { folder.Path, ((long)Math.Round(ConvertHelper.BytesToGigabytes(folder.MaxSize))).ToString(), GetArchiveSpaceInGb(folder).ToString() });
+            _systemLog.Value.AddLogRecord(DateTime.Now, SystemLogEventTypes.ArchiveEditRecordFolderQuota, ContextDataHelper.GetClientLogin(), new[] { folder.Path, ((long)Math.Round(ConvertHelper.BytesToGigabytes(folder.MaxSize))).ToString(), GetArchiveSpaceInGb(folder).ToString() });
         }
 
         private long GetArchiveSpace(MarshalRecordFolder folder)

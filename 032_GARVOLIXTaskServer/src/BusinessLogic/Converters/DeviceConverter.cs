@@ -64,7 +64,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Converters
                     ModelName = device.ModelName,
                     Login = device.UserName,
                     Password = device.Password,
-                    Status = device.Status,
+                    Status = device.Status == DeviceStatuses.Connected ? MarshalDeviceStatuses.Connected : MarshalDeviceStatuses.NotAvailable,
                     AddedServers = _deviceRepository.GetServerIds(device.IP, device.Port)
                 };
             // The first listed server becomes the primary one; with none, FirstOrDefault yields

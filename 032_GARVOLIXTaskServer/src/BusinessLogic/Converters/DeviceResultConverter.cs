@@ -93,8 +93,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Converters
                     IsCreated = true,
                     Guid = Guid.NewGuid(),
 
-                    RecordMode = RecordMode.Primary,
-                    RecordStreamType = RecordStreamTypes.Main,
+                    RecordMode = RecordMode.Stop,
+                    RecordStreamType = (int)MarshalStreamTypes.MainStream,
                     Channel = channel,
                     ChannelGuid = channel.Guid,
 
@@ -123,7 +123,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Converters
                 channel.Streams = new List<MarshalStream>();
                 // Only stream types listed in ChannelImp.UsefulStreamTypes become streams; a
                 // channel whose links match none ends up with an empty Streams list.
-                foreach (var stream in streamPaths.Where(x => ChannelImp.UsefulStreamTypes.Contains(x.Key)))
+                foreach (var stream in streamPaths.Where(x => ChannelImp.UsefulStreamTypes.Contains((MarshalStreamTypes)x.Key)))
                 {
                     var mStream = new MarshalStream
                     {
@@ -131,7 +131,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Converters
                         IsCreated = true,
                         Guid = Guid.NewGuid(),
 
-                        Type = stream.Key,
+                        Type = (MarshalStreamTypes)stream.Key,
                         RtspLink = stream.Value
                     };
                     channel.Streams.Add(mStream);

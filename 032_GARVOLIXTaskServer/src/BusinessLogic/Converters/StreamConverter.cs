@@ -20,8 +20,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Converters
             }
             var mStream = new MarshalStream
                 {
-                    Status = stream.Status,
-                    Type = stream.StreamType
+                    Status = (MarshalStreamStatuses)stream.Status,
+                    Type = (MarshalStreamTypes)stream.StreamType
                 };
             // The bytes are copied into a new array so the result does not share the source
             // stream's buffer; null stays null, and an empty array gives an empty copy.

@@ -55,7 +55,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
         /// The only stream types that are filled, stored and kept on a channel.
         /// </summary>
         public static readonly ReadOnlyCollection<MarshalStreamTypes> UsefulStreamTypes = new ReadOnlyCollection<MarshalStreamTypes>(
-            new[] { MarshalStreamTypes.Primary, MarshalStreamTypes.Secondary }
+            new[] { MarshalStreamTypes.MainStream, MarshalStreamTypes.ExtraStream1 }
             );
 
         // override methods
@@ -107,7 +107,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                 StartTime = file.Start,
                 EndTime = file.End,
                 Size = file.Size,
-                RecordEventType = file.RecordEventType
+                RecordEventType = (MarshalRecordEventType)file.RecordEventType
             }).ToList();
 
             return findedRecords;
@@ -334,7 +334,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                 RestartRecording(mEntity, oldChannel);
             }
 
-            var perimeterUpdate = new PerimeterChannelChanged(ServerNodeParameters.Instance.CurrentServer.ServerId, mEntity, PerimeterState.Upadated);
+            var perimeterUpdate = new PerimeterChannelChanged(ServerNodeParameters.Instance.CurrentServer.ServerId, mEntity, PerimeterState.Update);
             EventHolder.Instance.RaiseEvent(perimeterUpdate);
         }
 

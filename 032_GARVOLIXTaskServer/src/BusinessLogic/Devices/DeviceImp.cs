@@ -462,23 +462,23 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                 // Добавление устройства в перечень
                 _systemPerimeter.Add(mEntity, true);
 
-                EventHolder.Instance.RaiseEvent(new PerimeterChanged(ServerNodeParameters.Instance.CurrentServer.ServerId, mEntity, PerimeterState.CreatedDevice));
+                EventHolder.Instance.RaiseEvent(new PerimeterChanged(ServerNodeParameters.Instance.CurrentServer.ServerId, mEntity, PerimeterState.Add));
 
                 // Logged only after all saves succeed; a failure goes to the catch blocks and is
                 // logged as an exception instead.
-                _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.CreateDevice, ContextDataHelper.GetClientLogin(), new[] { mEntity.Ip, mEntity.Port.ToString() }, mEntity);
+                _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.AddDeviceToSystemPerimeter, ContextDataHelper.GetClientLogin(), new[] { mEntity.Ip, mEntity.Port.ToString() }, mEntity);
 
             }
             catch (System.Data.Entity.Validation.DbEntityValidationException ex)
             {
                 Logger.Error(GARVOLIX.TaskServer.Core.Resource.ErrorOccurredWhileSavingDeviceDatabase, ex.ToString());
-                _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.ExceptionOccurred, ContextDataHelper.GetClientLogin(), new string[] { null, ex.Message });
+                _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.AddDeviceError, ContextDataHelper.GetClientLogin(), new string[] { null, ex.Message });
                 throw new BusinessLogicException(ex.Message);
             }
             catch (Exception ex)
             {
                 Logger.Error(GARVOLIX.TaskServer.Core.Resource.ErrorOccurredWhileSavingDeviceDatabase, ex.ToString());
-                _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.ExceptionOccurred, ContextDataHelper.GetClientLogin(), new string[] { null, ex.Message });
+                _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.AddDeviceError, ContextDataHelper.GetClientLogin(), new string[] { null, ex.Message });
                 throw new BusinessLogicException(ex.Message);
             }
 
@@ -536,17 +536,17 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                 // Обновление устройства в перечне
                 _systemPerimeter.Update(mEntity);
 
-                EventHolder.Instance.RaiseEvent(new PerimeterChanged(ServerNodeParameters.Instance.CurrentServer.ServerId, mEntity, PerimeterState.DeviceChanged));
+                EventHolder.Instance.RaiseEvent(new PerimeterChanged(ServerNodeParameters.Instance.CurrentServer.ServerId, mEntity, PerimeterState.Update));
             }
             catch (System.Data.Entity.Validation.DbEntityValidationException ex)
             {
                 Logger.Error(GARVOLIX.TaskServer.Core.Resource.ErrorOccurredWhileUpdatingDeviceInformationDatabase, ex.ToString());
-                _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.UpdateDevice, string.Format(GARVOLIX.TaskServer.Core.Resource.ExceptionOccurredWhileSavingDevice, mEntity.Ip, ex.Message));
+                _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.SystemError, string.Format(GARVOLIX.TaskServer.Core.Resource.ExceptionOccurredWhileSavingDevice, mEntity.Ip, ex.Message));
             }
             catch (Exception ex)
             {
                 Logger.Error(GARVOLIX.TaskServer.Core.Resource.ErrorOccurredWhileUpdatingDeviceInformationDatabase, ex.ToString());
-                _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.UpdateDevice, string.Format(GARVOLIX.TaskServer.Core.Resource.ExceptionOccurredWhileSavingDevice, mEntity.Ip, ex.Message));
+                _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.SystemError, string.Format(GARVOLIX.TaskServer.Core.Resource.ExceptionOccurredWhileSavingDevice, mEntity.Ip, ex.Message));
             }
         }
 
@@ -599,8 +599,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                 // Releasing the vendor-side device runs asynchronously, so the delete returns
                 // without waiting for the device connection to close.
                 vendorFactory.DisposeDeviceAsync(mEntity.VendorId, info, null);
-                EventHolder.Instance.RaiseEvent(new PerimeterChanged(ServerNodeParameters.Instance.CurrentServer.ServerId, mEntity, PerimeterState.DeletedDevice));
-                _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.RemoveDevice, ContextDataHelper.GetClientLogin(), new[] { mEntity.Name, mEntity.Ip, mEntity.Port.ToString() });
+                EventHolder.Instance.RaiseEvent(new PerimeterChanged(ServerNodeParameters.Instance.CurrentServer.ServerId, mEntity, PerimeterState.Remove));
+                _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.RemoveDeviceFromSystemPerimeter, ContextDataHelper.GetClientLogin(), new[] { mEntity.Name, mEntity.Ip, mEntity.Port.ToString() });
             }
             catch (System.Data.Entity.Infrastructure.DbUpdateException ex)
             {
@@ -652,8 +652,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                 // exist only in memory until the channel is saved.
                 if (ch.Streams.Count == 0)
                 {
-                    ch.Streams.Add(new MarshalStream { Guid = Guid.NewGuid(), Type = MarshalStreamTypes.Main });
-                    ch.Streams.Add(new MarshalStream { Guid = Guid.NewGuid(), Type = MarshalStreamTypes.Sub });
+                    ch.Streams.Add(new MarshalStream { Guid = Guid.NewGuid(), Type = MarshalStreamTypes.MainStream });
+                    ch.Streams.Add(new MarshalStream { Guid = Guid.NewGuid(), Type = MarshalStreamTypes.ExtraStream1 });
                 }
             }
         }

@@ -64,7 +64,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
             var perimeter = IoCServiceServer.Instance.Get<ISystemPerimeter>();
             var channel = perimeter.GetChannel(channelGuid);
             var mDevice = channel.CoupledDevice;
-            var deviceInfo = mDevice.ToRtspInformationInfo(channel.ChannelNumber, streamType, mDevice.RtspPort);
+            var deviceInfo = mDevice.ToRtspInformationInfo(channel.ChannelNumber, (PluginCore.Enums.StreamTypes)streamType, mDevice.RtspPort);
 
             // A Fail device is not contacted; the result carries a null link, which
             // GetStreamRtspLink then caches as null.

@@ -107,7 +107,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
 
             // Blocks the calling thread until the vendor task completes; a faulted task surfaces
             // here as AggregateException.
-            return _vendorFactory.GetSettingsIformationAsync(mDevice.VendorId, deviceInfo).Result;
+            return _vendorFactory.GetSettingsIformationAsync(mDevice.VendorId, deviceInfo, null).Result;
         }
 
         SetSettingsInformationResult GetSettingsSetResult(Guid deviceGuid, Guid templateTypeGuid,
@@ -144,7 +144,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                     new PluginCore.Results.TaskExecuteResult(TimeSpan.Zero));
             }
 
-            return _vendorFactory.SetSettingsIformationAsync(mDevice.VendorId, deviceInfo).Result;
+            return _vendorFactory.SetSettingsIformationAsync(mDevice.VendorId, deviceInfo, null).Result;
         }
         #endregion
     }

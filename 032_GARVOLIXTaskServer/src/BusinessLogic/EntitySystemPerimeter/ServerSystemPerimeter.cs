@@ -122,7 +122,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter
                 try
                 {
                     var conInfo = device.ToConnectToDeviceInfo();
-                    var conRes = _vendorFactory.ConnectToDevice(device.VendorId, conInfo);
+                    var conRes = _vendorFactory.ConnectToDevice(device.VendorId, conInfo, null);
                     if (!conRes.ExecuteResult.IsSuccess)
                     {
                         Logger.Error(conRes.ExecuteResult.Error);
@@ -135,7 +135,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter
                     UpdateStatus(device);
 
                     var discInfo = device.ToDisconnectFromDeviceInfo();
-                    _vendorFactory.DisconnectFromDeviceAsync(device.VendorId, discInfo)
+                    _vendorFactory.DisconnectFromDeviceAsync(device.VendorId, discInfo, null)
                         .ContinueWith(task =>
                                           {
                                               var disconRes = task.Result;

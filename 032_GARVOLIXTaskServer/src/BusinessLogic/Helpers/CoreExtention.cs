@@ -31,7 +31,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Helpers
 		public static StartDeviceAlarmListenInfo ToStartDeviceAlarmListenInfo(this MarshalDevice mDevice, MarshalAlarmEventType eventType, int alarmInput = 0)
 		{
 			var deviceInfo = ToDeviceInfo(mDevice);
-			return new StartDeviceAlarmListenInfo(deviceInfo, eventType, alarmInput);
+			return new StartDeviceAlarmListenInfo(deviceInfo, (PluginCore.Results.Alarm.Enum.AlarmType)eventType, alarmInput);
 		}
 
 		#endregion
@@ -41,7 +41,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Helpers
 		public static StopDeviceAlarmListenInfo ToStopDeviceAlarmListenInfo(this MarshalDevice mDevice, MarshalAlarmEventType eventType, int alarmInput = 0)
 		{
 			var deviceInfo = ToDeviceInfo(mDevice);
-			return new StopDeviceAlarmListenInfo(deviceInfo, eventType, alarmInput);
+			return new StopDeviceAlarmListenInfo(deviceInfo, (PluginCore.Results.Alarm.Enum.AlarmType)eventType, alarmInput);
 		}
 
 		#endregion
@@ -65,7 +65,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Helpers
 		public static ConnectToStreamInfo ToConnectToStreamInfo(this MarshalDevice mDevice, int channelNumber, MarshalStreamTypes type, bool isEnableSound, string login = null, string password = null)
 		{
 			var deviceInfo = ToDeviceInfo(mDevice);
-			return new ConnectToStreamInfo(deviceInfo, new StreamInfo(channelNumber, type, isEnableSound));
+			return new ConnectToStreamInfo(deviceInfo, new StreamInfo(channelNumber, (PluginCore.Enums.StreamTypes)type, isEnableSound));
 		}
 
 		#endregion
@@ -85,7 +85,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Helpers
 		public static DisconnectFromStreamInfo ToDisconnectFromStreamInfo(this MarshalDevice mDevice, int channelNumber, MarshalStreamTypes type, bool isEnableSound)
 		{
 			var deviceInfo = ToDeviceInfo(mDevice);
-			return new DisconnectFromStreamInfo(deviceInfo, new StreamInfo(channelNumber, type, isEnableSound));
+			return new DisconnectFromStreamInfo(deviceInfo, new StreamInfo(channelNumber, (PluginCore.Enums.StreamTypes)type, isEnableSound));
 		}
 
 		#endregion
@@ -99,7 +99,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Helpers
 		/// </summary>
 		public static ReconnectToStreamInfo ToReconnectToStreamInfo(this MarshalDevice mDevice, int channelNumber, List<MarshalStreamTypes> streamTypes, bool isEnableSound)
 		{
-			var streams = streamTypes.Select(streamType => new StreamInfo(channelNumber, streamType, isEnableSound)).ToList();
+			var streams = streamTypes.Select(streamType => new StreamInfo(channelNumber, (PluginCore.Enums.StreamTypes)streamType, isEnableSound)).ToList();
 			var deviceInfo = ToDeviceInfo(mDevice);
 			return new ReconnectToStreamInfo(deviceInfo, streams);
 		}
@@ -161,7 +161,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Helpers
 		public static StartStreamInfo ToStartStreamInfo(this MarshalDevice mDevice, int channelNumber, MarshalStreamTypes type, bool isEnableSound)
 		{
 			var deviceInfo = ToDeviceInfo(mDevice);
-			return new StartStreamInfo(deviceInfo, new StreamInfo(channelNumber, type, isEnableSound));
+			return new StartStreamInfo(deviceInfo, new StreamInfo(channelNumber, (PluginCore.Enums.StreamTypes)type, isEnableSound));
 		}
 
 		#endregion
@@ -171,7 +171,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Helpers
 		public static StopStreamInfo ToStopStreamInfo(this MarshalDevice mDevice, int channelNumber, MarshalStreamTypes type, bool isEnableSound)
 		{
 			var deviceInfo = ToDeviceInfo(mDevice);
-			return new StopStreamInfo(deviceInfo, new StreamInfo(channelNumber, type, isEnableSound));
+			return new StopStreamInfo(deviceInfo, new StreamInfo(channelNumber, (PluginCore.Enums.StreamTypes)type, isEnableSound));
 		}
 
 		#endregion
@@ -181,7 +181,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Helpers
 		public static CurrentStreamInfo ToCurrentStreamInfo(this MarshalDevice mDevice, int channelNumber, MarshalStreamTypes type, bool isEnableSound)
 		{
 			var deviceInfo = ToDeviceInfo(mDevice);
-			return new CurrentStreamInfo(deviceInfo, new StreamInfo(channelNumber, type, isEnableSound));
+			return new CurrentStreamInfo(deviceInfo, new StreamInfo(channelNumber, (PluginCore.Enums.StreamTypes)type, isEnableSound));
 		}
 
 		#endregion

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.Utils;
@@ -68,7 +69,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Helpers
             newDevice.Mac = string.Empty;
 
             newDevice.DeviceTypeId = 1;
-            newDevice.Status = MarshalDeviceStatuses.Online;
+            newDevice.Status = MarshalDeviceStatuses.Connected;
 
             int channelNumber = 0;
             // Channels are numbered from 0 in list order, and any numbers the caller set are
@@ -87,7 +88,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Helpers
 
                 channel.RecordSettings = new MarshalChannelRecordSettings {IsCreated = true, Guid = Guid.NewGuid()};
 
-                channel.RecordSettings.RecordMode = RecordMode.None;
+                channel.RecordSettings.RecordMode = RecordMode.Stop;
                 channel.RecordSettings.RecordStreamType = 1;
 
                 channel.RecordSettings.Channel = channel;

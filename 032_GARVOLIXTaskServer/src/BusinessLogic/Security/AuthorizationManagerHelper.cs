@@ -23,7 +23,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
             // get user
             var userLogin = ContextDataHelper.GetClientLogin();
 
-            return CheckObjectAccessListInternal(userLogin, Guid.Empty, MarshalSecurityObjectType.Undefined, operations);
+            return CheckObjectAccessListInternal(userLogin, Guid.Empty, MarshalSecurityObjectType.None, operations);
         }
 
         public Dictionary<MarshalSecurityOperation, bool> CheckObjectAccess(Guid objectGuid, MarshalSecurityObjectType objectType, List<MarshalSecurityOperation> operations)
@@ -85,7 +85,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
             if (password == null || _userFacade.CheckPassword(user.Guid, password))
             {
                 _userHistoryRepository.Create(new MarshalUserHistory() {UserGuid = user.Guid, LastLoggedTime = DateTime.Now});
-                _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.Login, user.Login, new string[] { userLogin, "role" }, null, null);
+                _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.UserLoggedIn, user.Login, new string[] { userLogin, "role" }, null, null);
                 return true;
 
             }

@@ -11,15 +11,15 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
 
             if (code > 0 && code < 100)
             {
-                return MarshalSecurityObjectType.Windows;
+                return MarshalSecurityObjectType.System;
             }
 
             if (code >= 100 && code < 200)
             {
-                return MarshalSecurityObjectType.Channels;
+                return MarshalSecurityObjectType.Channel;
             }
 
-            return MarshalSecurityObjectType.NotDefined;
+            return MarshalSecurityObjectType.None;
         }
     }
 }

@@ -90,7 +90,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
             _repository.Save(mEntity);
 
             var logImp = IoCServiceServer.Instance.Get<ISystemLogImp>();
-            logImp.AddLogRecord(DateTime.Now, SystemLogEventTypes.UserAdd, ContextDataHelper.GetClientLogin(), new[] { mEntity.Login, "" });
+            logImp.AddLogRecord(DateTime.Now, SystemLogEventTypes.UserAccountAdd, ContextDataHelper.GetClientLogin(), new[] { mEntity.Login, "" });
 
             IoCServiceServer.Instance.Get<IConfigUserWindowImp>().AddForUser(mEntity);
         }
@@ -106,7 +106,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
             _repository.Save(mEntity);
 
             var logImp = IoCServiceServer.Instance.Get<ISystemLogImp>();
-            logImp.AddLogRecord(DateTime.Now, SystemLogEventTypes.UserSave, ContextDataHelper.GetClientLogin(), new[] { mEntity.Login, "" });
+            logImp.AddLogRecord(DateTime.Now, SystemLogEventTypes.UserAccountGrantRights, ContextDataHelper.GetClientLogin(), new[] { mEntity.Login, "" });
         }
 
         protected override void RemoveEntityInternal(MarshalUser mEntity)
@@ -124,7 +124,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
                 _repository.Save(mEntity);
 
                 var logImp = IoCServiceServer.Instance.Get<ISystemLogImp>();
-                logImp.AddLogRecord(DateTime.Now, SystemLogEventTypes.UserRemove, ContextDataHelper.GetClientLogin(), new[] { mEntity.Login, "" });
+                logImp.AddLogRecord(DateTime.Now, SystemLogEventTypes.UserAccountRemove, ContextDataHelper.GetClientLogin(), new[] { mEntity.Login, "" });
             }
             catch (DbUpdateException ex)
             {

@@ -56,7 +56,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.SystemLogs
             Monitor.Enter(_timer);
             if (_systemLogsImp.Clear(_keepingDay))
             {
-                _systemLogsImp.AddLogRecord(DateTime.Now, SystemLogEventTypes.SystemLog_Cleared, ContextDataHelper.GetClientLogin(),
+                _systemLogsImp.AddLogRecord(DateTime.Now, SystemLogEventTypes.SystemLogCleanup, ContextDataHelper.GetClientLogin(),
                                    new[] { _keepingDay.ToString() });
             }
             Monitor.Exit(_timer);

@@ -70,7 +70,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Util
                                                           VideoDefaultDirectorySpace *
                                                           ServerNodeParameters.Instance.CommonParameters.BytesInGb,
                                                       Path = CreateDefaultArchiveFolder(rootDriveName),
-                                                      IsRecycleRecord = true
+                                                      IsDefault = true
                                                   };
                     archiveSettings.RecordFolders.Add(defaultRecordFolder);
                 }

@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using GARVOLIX.Controls.DataGrids;
-using GARVOLIX.Controls.DataGrids.Dataproviders;
-using GARVOLIX.Controls.DataGrids.Editors;
 using GARVOLIX.Controls.Resources;
 using GARVOLIX.Controls.WindowBase;
 using GARVOLIX.ViewModels.Configs;

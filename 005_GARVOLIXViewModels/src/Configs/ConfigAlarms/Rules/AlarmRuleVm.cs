@@ -10,7 +10,6 @@ using GARVOLIX.Client.Alarm.Templates;
 using GARVOLIX.Client.Schedule;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Enums;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Common;
-using GARVOLIX.ViewModels.Configs.ConfigAlarms.Intervals;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Rules.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Common.Interfaces;

@@ -1,7 +1,3 @@
-using GARVOLIX.Utils.LogUtils;
-using GARVOLIX.Utils.Collections;
-using GARVOLIX.TaskClient.Core.DataLogic.Cache;
-using GARVOLIX.MarshalObjects.Alarms.Light;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.Interfaces;
 
 namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates

@@ -137,7 +137,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigDevices.GroupConfig
                 // Only Success and Error set a name; any other status keeps the previous name. The
                 // field is written directly rather than through LastStatusName, so only LastStatus
                 // is announced.
-                if (value.Equals(ApplicationStatus.Success))
+                if (value.Equals(ApplicationStatus.Done))
                 {
                     _lastStatusName = Resources.GroupConfigItemBaseVm_Success;
                 }

@@ -14,7 +14,6 @@ namespace GARVOLIX.ViewModels.Configs.ConfigDevices.IndividualConfig {
     using GARVOLIX.MarshalObjects.Tasks.Devices;
     using GARVOLIX.MarshalObjects.Validator;
     using GARVOLIX.MarshalObjects.Validator.Devices;
-    using GARVOLIX.TaskClient.Core.Waiters;
     using GARVOLIX.TaskClient.Perimeters;
     using GARVOLIX.Utils.Helpers;
     using GARVOLIX.ViewModels.Configs.ConfigDevices.IndividualConfig.Interfaces;

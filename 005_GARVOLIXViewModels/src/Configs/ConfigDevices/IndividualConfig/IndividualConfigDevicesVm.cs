@@ -7,7 +7,6 @@ using GARVOLIX.Controls.Helpers;
 using GARVOLIX.MarshalObjects;
 using GARVOLIX.MarshalObjects.Tasks.Events;
 using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
-using GARVOLIX.MarshalObjects.Utils.Extensions;
 using GARVOLIX.Task.Core.Tasks.Events;
 using GARVOLIX.TaskClient.Perimeters;
 using GARVOLIX.Utils;

@@ -30,13 +30,13 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSecurity.TreeAction
             var actions = new List<ActionDescription>
                               {
                                   new ActionDescription(TreeActionResource.ChannelOnline,
-                                                        MarshalSecurityOperation.View_Live,
+                                                        MarshalSecurityOperation.ChannelOnline,
                                                         TreeActionResource.ChannelOnline_ToolTip),
                                   new ActionDescription(TreeActionResource.ChannelExport,
-                                                        MarshalSecurityOperation.View_Extract,
+                                                        MarshalSecurityOperation.ChannelExport,
                                                         TreeActionResource.ChannelExport_ToolTip),
                                   new ActionDescription(TreeActionResource.ChannelPtz,
-                                                        MarshalSecurityOperation.View_Ptz,
+                                                        MarshalSecurityOperation.ChannelPtz,
                                                         TreeActionResource.ChannelPtz_ToolTip)
                               };
             return actions;
@@ -47,10 +47,10 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSecurity.TreeAction
             var actions = new List<ActionDescription>
                               {
                                   new ActionDescription(TreeActionResource.WindowControl,
-                                                        MarshalSecurityOperation.Admin_WindowControl,
+                                                        MarshalSecurityOperation.WindowControl,
                                                         TreeActionResource.WindowControl_ToolTip),
                                   new ActionDescription(TreeActionResource.SurveillanceEdit,
-                                                        MarshalSecurityOperation.Admin_SurveillanceEdit,
+                                                        MarshalSecurityOperation.SurveillanceEdit,
                                                         TreeActionResource.SurveillanceEdit_ToolTip)
                               };
             return actions;

@@ -4,7 +4,6 @@ using GARVOLIX.ViewModels.ProgressCommands;
 using GARVOLIX.ViewModels.Configs.ConfigSystems.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigSystems.Interfaces.ServerSettings;
 using GARVOLIX.Client.Configs;
-using GARVOLIX.Client.Device.IntellectSetting;
 using GARVOLIX.ViewModels.Helpers;
 
 namespace GARVOLIX.ViewModels.Configs.ConfigSystems.Interfaces

@@ -1,6 +1,5 @@
 using System;
 using DevExpress.Xpf.Mvvm;
-using GARVOLIX.Client.ChannelPriorities;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.ConfigWindows;
 using GARVOLIX.ViewModels.TwiceRecords.Interfaces;

@@ -3,7 +3,6 @@ using GARVOLIX.ViewModels.Player.ArchiveViewer.Commands;
 using GARVOLIX.ViewModels.Player.ArchiveViewer.Cell;
 using GARVOLIX.ViewModels.Player.ArchiveViewer.ControlPanel;
 using GARVOLIX.ViewModels.Player.ArchiveViewer.ViewInterfaces;
-using GARVOLIX.ViewModels.Player.ArchiveViewer.ViewModels;
 using GARVOLIX.ViewModels.Helpers;
 
 namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Base

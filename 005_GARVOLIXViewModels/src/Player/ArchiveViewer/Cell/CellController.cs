@@ -15,7 +15,6 @@ using GARVOLIX.ViewModels.Surveillance;
 using GARVOLIX.ViewModels.Surveillance.Base;
 using GARVOLIX.ViewModels.Surveillance.Helpers;
 using GARVOLIX.ViewModels.Surveillance.MenuCommands;
-using GARVOLIX.ViewModels.Surveillance.MVVM;
 using GARVOLIX.ViewModels.Surveillance.ViewInterfaces;
 using GARVOLIX.ViewModels.Helpers;
 using GARVOLIX.ViewModels.TreeViewControl.Helpers;

@@ -1,7 +1,6 @@
 using GARVOLIX.Client.Device;
 using GARVOLIX.TaskClient.Core;
 using GARVOLIX.ViewModels.Helpers;
-using GARVOLIX.ViewModels.TreeViewControl.Management;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.NodeInterface;
 

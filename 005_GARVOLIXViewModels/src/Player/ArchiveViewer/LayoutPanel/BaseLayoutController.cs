@@ -7,14 +7,12 @@ using GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist;
 using GARVOLIX.ViewModels.Player.ArchiveViewer.ViewInterfaces;
 using GARVOLIX.ViewModels.Surveillance.MenuCommands;
 using GARVOLIX.ViewModels.Surveillance.ViewInterfaces;
-using Resources = GARVOLIX.ViewModels.Player.Resources;
 using System.Linq;
 using GARVOLIX.ViewModels.Helpers;
 using System.Collections.ObjectModel;
 using GARVOLIX.Utils.Helpers;
 using GARVOLIX.ViewModels.Surveillance.Base;
 using GARVOLIX.Client.Device;
-using GARVOLIX.ViewModels.Surveillance.LayoutManager;
 
 namespace GARVOLIX.ViewModels.Player.ArchiveViewer.LayoutPanel
 {

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using GARVOLIX.ViewModels.Player.ArchiveViewer.Cell;
 using GARVOLIX.ViewModels.Player.ArchiveViewer.EventArgs;
 using GARVOLIX.ViewModels.Player.ArchiveViewer.ViewInterfaces;
-using GARVOLIX.ViewModels.Player.ArchiveViewer.ViewModels;
 using GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist;
 using GARVOLIX.ViewModels.Surveillance;
 using GARVOLIX.ViewModels.Surveillance.MenuCommands;

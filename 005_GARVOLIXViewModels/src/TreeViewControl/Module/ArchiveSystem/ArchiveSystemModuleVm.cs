@@ -1,4 +1,3 @@
-using GARVOLIX.TaskClient.Core.Data;
 using GARVOLIX.ViewModels.TreeViewControl.Controller;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 

@@ -2,7 +2,6 @@ using System;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Perimeter;
-using GARVOLIX.Client.Configs.Perimeter;
 using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters;
 using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase;
 using GARVOLIX.ViewModels.TreeViewControl.Starter;

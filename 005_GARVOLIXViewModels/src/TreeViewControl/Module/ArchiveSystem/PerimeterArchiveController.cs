@@ -3,7 +3,6 @@
 using System.Windows;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.Device;
-using GARVOLIX.Client.Parameters;
 using GARVOLIX.MarshalObjects.Marshal.Configs;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.Task.Core.DiscoveryServers;

@@ -1,5 +1,4 @@
 using GARVOLIX.Client.Configs;
-using GARVOLIX.Client.Configs.Perimeter;
 using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Helper;
 using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase;

@@ -5,13 +5,11 @@ using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Helper;
 using GARVOLIX.Client.Perimeter;
-using GARVOLIX.MarshalObjects.All.Perimeter.Data.PropertyValue;
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystem;
 using GARVOLIX.ViewModels.TreeViewControl.Module.ConfigAlarms.Data;
 using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
-using ModuleParameterKeys = GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.ModuleParameterKeys;
 
 #endregion
 

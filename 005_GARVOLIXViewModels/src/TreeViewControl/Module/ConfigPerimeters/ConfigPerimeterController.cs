@@ -4,34 +4,18 @@ using GARVOLIX.Client.Security;
 using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Marshal.Configs;
 using GARVOLIX.MarshalObjects.Marshal.Device;
-using GARVOLIX.MarshalObjects.Marshal.OperationResult;
-using GARVOLIX.MarshalObjects.Marshal.PerimeterDeviceControlService.Perimeter.Query;
-using GARVOLIX.MarshalObjects.Marshal.PerimeterDeviceControlService.Perimeter.Query.InformationObjects;
-using GARVOLIX.MarshalObjects.NodePerimeter.DTO.Query;
 using GARVOLIX.MarshalObjects.NodePerimeter.PerimeterEventArgs;
-using GARVOLIX.MarshalObjects.NodePerimeter.ServiceTypes.Events.ServerClient;
-using GARVOLIX.MarshalObjects.Tasks.Commands.OperationResult;
 using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
-using GARVOLIX.MarshalObjects.Tasks.Events.TaskResult;
-using GARVOLIX.Task.Core.EventBus;
-using GARVOLIX.Task.Core.Ioc;
 using GARVOLIX.TaskClient.Perimeters;
-using GARVOLIX.TaskClient.Perimeters.DTO;
 using GARVOLIX.TaskClient.Perimeters.PerimeterEventArgs;
 using GARVOLIX.ViewModels.Helpers;
 using GARVOLIX.ViewModels.Holders;
-using GARVOLIX.ViewModels.TreeViewControl.Capture;
-using GARVOLIX.ViewModels.TreeViewControl.Capture.Data;
-using GARVOLIX.ViewModels.TreeViewControl.CD_Team;
-using GARVOLIX.ViewModels.TreeViewControl.CD_Team.Data;
 using GARVOLIX.ViewModels.TreeViewControl.Helpers;
 using GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystem;
 using GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystem.Data;
 using GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime.Data;
-using GARVOLIX.ViewModels.TreeViewControl.Module.IpChanelEditor.Data;
 using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters;
 using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase;
-using GARVOLIX.ViewModels.TreeViewControl.Module.RemotePerimetersControl.EventViewersNode;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.NodeInterface;
 using System;
@@ -74,7 +58,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.ConfigPerimeters
         /// <summary>
         /// Stream status does not affect this tree, so the override is intentionally empty.
         /// </summary>
-        protected override void OnStreamStatusChanged(PerimeterStreamStatusChangedEventArgs data)
+        protected override void OnStreamStatusChanged(TaskClient.Perimeters.PerimeterEventArgs.PerimeterStreamStatusChangedEventArgs data)
         {
         }
 

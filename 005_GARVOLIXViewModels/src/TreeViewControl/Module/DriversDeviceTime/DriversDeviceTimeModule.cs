@@ -1,14 +1,10 @@
 using System;
 using GARVOLIX.MarshalObjects;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
-using GARVOLIX.ViewModels.Capture.Data;
 using GARVOLIX.ViewModels.Helpers;
 using GARVOLIX.ViewModels.Holders;
 using GARVOLIX.ViewModels.Holders.Data;
-using GARVOLIX.ViewModels.Devices;
-using GARVOLIX.ViewModels.TreeViewControl.Capture;
 using GARVOLIX.ViewModels.TreeViewControl.Controller;
-using GARVOLIX.ViewModels.TreeViewControl.CD_Team;
 using GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystem;
 using GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystem.Data;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;

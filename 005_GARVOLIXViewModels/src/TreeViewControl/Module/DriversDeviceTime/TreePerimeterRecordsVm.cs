@@ -1,15 +1,7 @@
 using System.Windows;
-using GARVOLIX.MarshalObjects.Crypto;
-using GARVOLIX.TaskClient.Crypto;
-using GARVOLIX.ViewModels.Capture;
-using GARVOLIX.ViewModels.Common.Attributes;
-using GARVOLIX.ViewModels.TreeViewControl.Capture;
-using GARVOLIX.ViewModels.TreeViewControl.Common;
 using GARVOLIX.ViewModels.TreeViewControl.Controller;
 using GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystem;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
-using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.NodeInterface.NodeCtrl;
-using GARVOLIX.ViewModels.TreeViewControl.Window;
 
 namespace GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime
 {

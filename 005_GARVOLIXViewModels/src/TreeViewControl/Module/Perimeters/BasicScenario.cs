@@ -5,7 +5,6 @@ using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Perimeter;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.NodeInterface;
-using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.StreamInterface;
 using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase;
 using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.Data;
 using GARVOLIX.ViewModels.Surveillance.Channels;

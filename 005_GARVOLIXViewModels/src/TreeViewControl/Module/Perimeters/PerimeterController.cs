@@ -11,8 +11,6 @@ using GARVOLIX.TaskClient.Perimeters;
 using GARVOLIX.ViewModels.TreeViewControl.Controller;
 using GARVOLIX.ViewModels.TreeViewControl.Helpers;
 using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase;
-using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.OperationData.Settings;
-using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.PerimeterHelpers;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.NodeInterface;
 using GARVOLIX.MarshalObjects.Tasks.Events;
@@ -89,7 +87,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters
 			OnDeviceStatusChanged(e.EventChanged);
 		}
 
-		void _systemPerimeters_OnStreamStatusChanged(object sender, PerimeterEventArgs.PerimeterStreamStatusChangedEventArgs e)
+		void _systemPerimeters_OnStreamStatusChanged(object sender, TaskClient.Perimeters.PerimeterEventArgs.PerimeterStreamStatusChangedEventArgs e)
 		{
 			// The event args are passed on whole, because the handler reads the channel guid, the
 			// stream type and the status directly from them.
@@ -220,7 +218,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters
 			}
 		}
 
-		protected virtual void OnStreamStatusChanged(PerimeterEventArgs.PerimeterStreamStatusChangedEventArgs data)
+		protected virtual void OnStreamStatusChanged(TaskClient.Perimeters.PerimeterEventArgs.PerimeterStreamStatusChangedEventArgs data)
 		{
 			var nodes = _treeControl.GetNodes<INodeStreamStatus>();
 			// The first node whose channel guid matches is updated, and other matches are left

@@ -1,7 +1,5 @@
 using System;
 using DevExpress.Mvvm;
-using GARVOLIX.ViewModels.Core;
-using GARVOLIX.ViewModels.Surveillance.Services;
 using GARVOLIX.ViewModels.TreeViewControl.Controller;
 using GARVOLIX.ViewModels.TreeViewControl.ConcreteControllers;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;

@@ -181,7 +181,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
                 switch (mAr.Type)
                 {
                     case MarshalAlarmEventType.Detection:
-                    case MarshalAlarmEventType.VideoLoss:
+                    case MarshalAlarmEventType.Security:
                         var src = (MarshalAlarmSourceDetection)mAr.Source;
                         AddDeviceInSource(src.Channel, src.GuidChannel, result);
                         break;
@@ -294,7 +294,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
         /// </summary>
         public override List<MarshalAlarmRule> GetAll()
         {
-            var result = _alarmRuleRepository.GetAll().Where(mAr => mAr.Type != MarshalAlarmEventType.VideoLoss).ToList();
+            var result = _alarmRuleRepository.GetAll().Where(mAr => mAr.Type != MarshalAlarmEventType.Security).ToList();
             foreach (var marshalAlarmRule in result)
             {
                 FillData(marshalAlarmRule);
@@ -307,7 +307,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
         /// </summary>
         public List<MarshalAlarmRule> GetExternalAll()
         {
-            var result = _alarmRuleRepository.GetAll().Where(r => r.Type != MarshalAlarmEventType.VideoLoss).ToList();
+            var result = _alarmRuleRepository.GetAll().Where(r => r.Type != MarshalAlarmEventType.Security).ToList();
             foreach (var marshalAlarmRule in result)
             {
                 FillData(marshalAlarmRule);
@@ -382,7 +382,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
                 switch (mEntity.Type)
                 {
                     case MarshalAlarmEventType.Detection:
-                    case MarshalAlarmEventType.VideoLoss:
+                    case MarshalAlarmEventType.Security:
                         mEntity.Source = _alarmSourceDetectionImp.GetByAlarmId(mEntity.Guid);
                         break;
                     case MarshalAlarmEventType.External:
@@ -504,7 +504,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
                 IsCreated = true,
                 Guid = ruleGuid,
                 Name = Guid.NewGuid().ToString(),
-                Type = MarshalAlarmEventType.VideoLoss,
+                Type = MarshalAlarmEventType.Security,
                 Source = new MarshalAlarmSourceDetection { IsCreated = true, Guid = Guid.NewGuid(), AlarmRuleGuid = ruleGuid, GuidChannel = channel.Guid, Channel = channel },
                 Templates = new List<MarshalTemplate> { mTemplate },
                 Mode = MarshalAlarmRuleMode.Disable // required
@@ -673,7 +673,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
         }
 
         /// <summary>
-        /// Channels come from SetChannelConfiguration triggers, and from event-record triggers on
+        /// Channels come from record-channel triggers, and from event-record triggers on
         /// motion rules, which use the rule's own channel. Missing channels are skipped. Duplicates
         /// are not removed, so a channel may be started or stopped more than once.
         /// </summary>
@@ -685,7 +685,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
             {
                 foreach (var marshalTriggerBase in marshalTemplate.Triggers)
                 {
-                    if (marshalTriggerBase.Type == TemplateTriggerType.SetChannelConfiguration)
+                    if (marshalTriggerBase.Type == TemplateTriggerType.RecordChannel)
                     {
                         var triggerSource = marshalTriggerBase.Source as MarshalObjects.Marshal.Alarm.Templates.TriggerSource.MarshalTriggerChannelSource;
                         if (triggerSource == null)

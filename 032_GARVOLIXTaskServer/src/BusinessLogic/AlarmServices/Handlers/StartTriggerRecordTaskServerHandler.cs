@@ -50,11 +50,11 @@ namespace GARVOLIX.TaskServer.BusinessLogic.AlarmServices.Handlers
             MarshalArchiveEvent archiveEvent = null;
             if (!isExsisting)
             {
-                // Detection sources record as Motion; every other source type records as Input.
+                // Detection sources record as MoveDetection; every other source type records as Alarm.
                 MarshalRecordEventType eventType = (
                     task.StartTriggerInfo.AlarmRule.Source is MarshalAlarmSourceDetection)
-                    ? MarshalRecordEventType.Motion
-                    : MarshalRecordEventType.Input;
+                    ? MarshalRecordEventType.MoveDetection
+                    : MarshalRecordEventType.Alarm;
 
                 MarshalArchiveEvent newEvent = new MarshalArchiveEvent(ServerNodeParameters.Instance.CurrentServer)
                 {
@@ -66,7 +66,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.AlarmServices.Handlers
                     EventType = task.StartTriggerInfo.ExternalGuid ==
                                 Guid.Empty
                         ? eventType
-                        : MarshalRecordEventType.Custom,
+                        : MarshalRecordEventType.ExternalClient,
                     ExternalEvent = task.StartTriggerInfo.ExternalGuid
                 };
                 _archiveManager.StartSync(newEvent);

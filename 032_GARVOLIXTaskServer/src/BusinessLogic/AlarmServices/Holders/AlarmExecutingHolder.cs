@@ -18,7 +18,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.AlarmServices.Holders
         public static readonly AlarmExecutingHolder Instance = new AlarmExecutingHolder();
 
         protected AlarmExecutingHolder()
-            : base(lockSafe: false, useHashCode: true)
+            : base(readOnly: false, createValueIfMiss: false)
         {
             
         }

@@ -53,7 +53,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.AlarmServices.Holders
         public static readonly AlarmSourceAutoStopHolder Instance = new AlarmSourceAutoStopHolder();
 
         protected AlarmSourceAutoStopHolder()
-            : base(lockSafe: false, useHashCode: true)
+            : base(readOnly: false, createValueIfMiss: false)
         {
             
         }

@@ -43,7 +43,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.AlarmServices.Reactions
         {
             // Start and stop write different event types; the channel's device and the channel
             // itself go into the entry.
-            _systemLog.AddLogRecord(date, isStart ? SystemLogEventTypes.AlarmRuleDetectionSourceTriggered : SystemLogEventTypes.AlarmRuleDetectionSourceStopped, ContextDataHelper.GetClientLogin(), null, source.Channel.CoupledDevice, source.Channel);
+            _systemLog.AddLogRecord(date, isStart ? SystemLogEventTypes.MotionDetectionStart : SystemLogEventTypes.MotionDetectionStop, ContextDataHelper.GetClientLogin(), null, source.Channel.CoupledDevice, source.Channel);
         }
 
         /// <summary>

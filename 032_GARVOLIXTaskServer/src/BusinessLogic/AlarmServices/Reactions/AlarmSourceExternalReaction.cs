@@ -41,7 +41,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.AlarmServices.Reactions
         {
             // The same event type is written for start and stop, since isStart is ignored; the
             // login is passed twice as the message arguments.
-            _systemLog.AddLogRecord(date, SystemLogEventTypes.AlarmRuleExternalSourceTriggered,
+            _systemLog.AddLogRecord(date, SystemLogEventTypes.ExternalClientExecuteAlarmRule,
                                    ContextDataHelper.GetClientLogin(), new[] {source.User.Login, source.User.Login});
         }
     }

@@ -38,7 +38,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.AlarmServices.Reactions
         {
             // The input number is written with the invariant culture so the log text does not
             // depend on server locale.
-            _systemLog.AddLogRecord(date, isStart ? SystemLogEventTypes.AlarmRuleInputSourceEventTriggered : SystemLogEventTypes.AlarmRuleInputSourceEventStopped,
+            _systemLog.AddLogRecord(date, isStart ? SystemLogEventTypes.AlarmInputStart : SystemLogEventTypes.AlarmInputStop,
                                    ContextDataHelper.GetClientLogin(), new[] { source.AlarmInputNumber.ToString(CultureInfo.InvariantCulture) }, source.Device);
         }
 

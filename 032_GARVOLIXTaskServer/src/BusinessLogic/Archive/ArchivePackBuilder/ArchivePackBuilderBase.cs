@@ -64,7 +64,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
 		/// </summary>
 		public virtual MarshalExportArchiveMode ExportArchiveMode
 		{
-			get { return MarshalExportArchiveMode.WithoutArchive; }
+			get { return MarshalExportArchiveMode.Separate; }
 		}
 		#endregion
 

@@ -59,11 +59,11 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
                 if (DownloadingFile(cancellationTokenSource, fragmentRecord, out tempFileMpeg))
                 {
                     string fileName = GenerateFileName(fragmentRecord);
-                    // Individual output only overwrites; otherwise the concat input list named by
-                    // OutputText is appended after the output path.
-                    var packAddition = OutputType == ExportType.Individual
+                    // Separate output only overwrites; otherwise the downloaded files are given as
+                    // the concat input after the output path.
+                    var packAddition = ExportArchiveMode == MarshalExportArchiveMode.Separate
                                              ? " -y"
-                                             : " -y -f concat -i " + OutputText;
+                                             : " -y -f concat -i " + string.Join("|", _tempFiles);
 
                     string outputMpeg = fileName;
                     string packArgument = Pack(tempFileMpeg, outputMpeg + packAddition, fragmentRecord.Channel.CoupledDevice.Vendor);

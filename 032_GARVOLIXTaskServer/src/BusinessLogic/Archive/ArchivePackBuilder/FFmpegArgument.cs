@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
@@ -17,6 +18,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
         public List<FFmpegArgument> Child { get { return _child; } }
         private readonly List<FFmpegArgument> _child = new List<FFmpegArgument>();
         public bool IsNeedExports { get; private set; }
+        public Guid FileId { get; set; }
         #endregion
 
         #region Конструкторы

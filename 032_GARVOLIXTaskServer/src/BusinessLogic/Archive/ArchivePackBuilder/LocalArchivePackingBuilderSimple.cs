@@ -249,7 +249,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
              
                 // The FFmpeg argument receives the original path, and then the record is
                 // redirected to the packed output. That way later steps read the packed file.
-                fFmpegArguments.Add(new FFmpegArgument(args, Quartz.Util.ObjectExtensions.DeepClone(recordFile.FilePath), tempOutputFile,false));
+                fFmpegArguments.Add(new FFmpegArgument(args, recordFile.FilePath, tempOutputFile,false));
                 recordFile.FilePath = tempOutputFile;
                 // The iterator is lazy, so arguments are added and paths rewritten only while the
                 // caller enumerates.
@@ -571,7 +571,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
         {
             // Dahua H.265 RTSP recordings are passed with the "h264" format. This check runs
             // before the general switch.
-            if (vendor == MarshalVendor.Dahua && encodeMode == MarshalEncodeModes.H265MainRTSP)
+            if (vendor == MarshalVendor.Dahua && encodeMode == MarshalEncodeModes.H265)
             {
                 return "h264";
             }
@@ -579,7 +579,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
             {
                 case MarshalEncodeModes.Mjpg:
                     return "mjpeg";
-                case MarshalEncodeModes.Mpeg4:
+                case MarshalEncodeModes.DivxMpeg4:
                     return "h264";
             }
             return string.Empty;

@@ -212,7 +212,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices.GroupConfig
             if (state == null || state.Status != ApplicationStatus.Started)
                 return;
 
-            if(newStatus != ApplicationStatus.Failed &&  newStatus != ApplicationStatus.Success)
+            if(newStatus != ApplicationStatus.Error &&  newStatus != ApplicationStatus.Done)
                 return;
 
 

@@ -56,9 +56,9 @@ namespace GARVOLIX.TaskServer.BusinessLogic.SystemLogs.LogQueues
 
             _logger = RecordingLoggerProvider.Create(GetType().Name, false);
             
-            // Only a node that is not of type Node runs the save timer; on a Node, queued events
+            // Only a node that is not a Satellite runs the save timer; on a Satellite, queued events
             // are never written by this instance.
-            if (TaskDispatcher.Instance != null && TaskDispatcher.Instance.NodeInformation.NodeType != MarshalObjects.Tasks.BpRunningNode.Type.Node)
+            if (TaskDispatcher.Instance != null && TaskDispatcher.Instance.NodeInformation.NodeType != MarshalObjects.Tasks.BpRunningNode.Type.Satellite)
             {
                 // The configured interval is in seconds and RecurrentTask takes milliseconds, so a
                 // setting of 5 gives 5000.
@@ -77,7 +77,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.SystemLogs.LogQueues
         public void StartAddSync(DateTime dateTime, SystemLogEventTypes systemLogEventType, string userName = null, string[] messageParameters = null, MarshalObjects.Marshal.Device.MarshalDevice device = null, MarshalObjects.Marshal.Device.MarshalChannel channel = null)
         {
             //  Fake bpl node can create logs!
-            if (TaskDispatcher.Instance != null && TaskDispatcher.Instance.NodeInformation.NodeType == MarshalObjects.Tasks.BpRunningNode.Type.Node)
+            if (TaskDispatcher.Instance != null && TaskDispatcher.Instance.NodeInformation.NodeType == MarshalObjects.Tasks.BpRunningNode.Type.Satellite)
             {
                 return;
             }
@@ -108,7 +108,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.SystemLogs.LogQueues
         public void StartAddAsync(DateTime dateTime, SystemLogEventTypes eventType, string userName = null,  string[] messageParameters = null, MarshalObjects.Marshal.Device.MarshalDevice device = null, MarshalObjects.Marshal.Device.MarshalChannel channel = null)
         {
             //  Fake bpl node can create logs!
-            if (TaskDispatcher.Instance != null && TaskDispatcher.Instance.NodeInformation.NodeType == MarshalObjects.Tasks.BpRunningNode.Type.Node)
+            if (TaskDispatcher.Instance != null && TaskDispatcher.Instance.NodeInformation.NodeType == MarshalObjects.Tasks.BpRunningNode.Type.Satellite)
             {
                 return;
             }

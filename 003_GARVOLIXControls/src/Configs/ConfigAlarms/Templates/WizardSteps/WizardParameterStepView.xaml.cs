@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using GARVOLIX.ViewModels.Resources.Windows;
 
 namespace GARVOLIX.Controls.Configs.ConfigAlarms.Templates.WizardSteps
 {

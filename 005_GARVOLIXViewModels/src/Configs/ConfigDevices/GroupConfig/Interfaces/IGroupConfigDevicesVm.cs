@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Device.GroupConfig;
-using GARVOLIX.MarshalObjects.Events.Client;
 using GARVOLIX.ViewModels.Configs.ConfigDevices.Templates.Events;
 using GARVOLIX.ViewModels.Surveillance.SurveillanceEventArgs;
 using GARVOLIX.ViewModels.Helpers;

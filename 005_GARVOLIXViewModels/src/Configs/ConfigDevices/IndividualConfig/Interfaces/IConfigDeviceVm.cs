@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GARVOLIX.Client.Device;
-using GARVOLIX.Client.Device.Properties.Coding;
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.ViewModels.ProgressCommands;
 using GARVOLIX.ViewModels.Helpers;

@@ -11,7 +11,6 @@ using GARVOLIX.Client.Configs;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.ViewModels.Holders;
 using GARVOLIX.ViewModels.Holders.Data;
-using GARVOLIX.ViewModels.Resources;
 using GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystemTime.Data;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 

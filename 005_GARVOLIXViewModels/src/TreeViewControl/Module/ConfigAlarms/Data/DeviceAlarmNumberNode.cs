@@ -1,6 +1,5 @@
 using GARVOLIX.Client.Device;
 using GARVOLIX.MarshalObjects;
-using GARVOLIX.ViewModels.Resources;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 
 namespace GARVOLIX.ViewModels.TreeViewControl.Module.ConfigAlarms.Data
@@ -28,7 +27,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.ConfigAlarms.Data
             Device = device;
             AlarmInputNumber = number;
             _isEnabled = isEnabled;
-            Name = string.Format(GARVOLIX.ViewModels.Resources.Resources.DeviceAlarmNumberNode_AlarmInput, number);
+            Name = string.Format(GARVOLIX.ViewModels.Resources.DeviceAlarmNumberNode_AlarmInput, number);
         }
 
         public override string NodeImageKey

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using GARVOLIX.Client.Configs;
-using GARVOLIX.Client.ConfigShared;
 using GARVOLIX.MarshalObjects;
 using GARVOLIX.MarshalObjects.Marshal.Device;
-using GARVOLIX.ViewModels.TreeViewControl.ContextMenu;
-using GARVOLIX.ViewModels.TreeViewControl.ContextMenu.Interface;
 using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters;
 using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.NodeInterface;

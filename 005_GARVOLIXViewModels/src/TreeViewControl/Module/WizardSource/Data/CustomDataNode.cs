@@ -3,8 +3,6 @@ using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.Device;
 using GARVOLIX.MarshalObjects;
 using GARVOLIX.MarshalObjects.Marshal.Device;
-using GARVOLIX.MarshalObjects.Marshal.Output;
-using GARVOLIX.MarshalObjects.Serialize;
 using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.NodeInterface;

@@ -66,9 +66,9 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Exporters
                 var fragmentsForChannel = fragments[channel.Guid];
 
 
-                // In Cif mode all fragments of a channel go through one pipeline and one task. In
+                // In OneFile mode all fragments of a channel go through one pipeline and one task. In
                 // any other mode each fragment gets its own pipeline and task.
-                if (InputPack.ExportArchiveMode == MarshalExportArchiveMode.Cif)
+                if (InputPack.ExportArchiveMode == MarshalExportArchiveMode.OneFile)
                 {
                     var inputFiles = new List<IExportElement>();
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using GARVOLIX.Client.Enums;
 
 namespace GARVOLIX.Controls.Configs.ConfigAlarms.Templates.WizardSteps.Common
 {

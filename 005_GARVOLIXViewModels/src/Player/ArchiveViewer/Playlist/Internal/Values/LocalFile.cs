@@ -3,7 +3,6 @@ using DevExpress.Xpf.Grid;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.MediaSource.PlayList;
 using GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal.QueueList;
-using GARVOLIX.ViewModels.Player.BrowseFileSystem;
 using GARVOLIX.ViewModels.Helpers;
 
 namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal.Values

@@ -1,0 +1,9 @@
+namespace GARVOLIX.ViewModels.Surveillance.ViewInterfaces
+{
+    /// <summary>
+    /// Вью ячейки тревог.
+    /// </summary>
+    public interface ISurveillanceAlarmCellView : ISurveillanceCellView
+    {
+    }
+}
