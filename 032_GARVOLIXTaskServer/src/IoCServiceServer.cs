@@ -51,6 +51,7 @@ using GARVOLIX.Repository.Interfaces.SystemLogs;
 using GARVOLIX.Repository.Interfaces.SystemMaintenance;
 using GARVOLIX.Repository.Interfaces.Utils;
 using GARVOLIX.Synchronization.Logger;
+using GARVOLIX.Synchronization.Patches;
 using GARVOLIX.Task.Core.NodeBase.DiscoveryBase;
 using GARVOLIX.TaskServer.ArchiveService.Cleaner;
 using GARVOLIX.TaskServer.ArchiveService.Cleaner.Holders;
@@ -335,6 +336,7 @@ namespace GARVOLIX.TaskServer
         {
             container.Bind< IServerFileSystemHelper >( ).To<ServerFileSystemHelper>( );
             container.Bind<IExportCleaningHelper>().To<ExportCleaningHelper>();
+            container.Bind<IDefaultFolderManager>().To<DefaultFolderManager>();
         }
 
         private void RegisterAlarmService(IKernel container)

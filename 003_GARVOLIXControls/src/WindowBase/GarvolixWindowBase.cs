@@ -72,6 +72,29 @@ namespace GARVOLIX.Controls.WindowBase
             }
         }
 
+        private IGarvolixTitleBar _titleBarControl;
+
+        /// <summary>
+        /// Activates the window; windows that must do more on activation (bring a modal window
+        /// back on top) override it.
+        /// </summary>
+        public new virtual bool Activate()
+        {
+            return base.Activate();
+        }
+
+        /// <summary>
+        /// Enables or disables the title bar's buttons by the user's rights; canAlwaysEnabled
+        /// keeps the close button on.
+        /// </summary>
+        protected void EnableWindowElements(bool enabled, bool canAlwaysEnabled = false)
+        {
+            if (_titleBarControl != null)
+            {
+                _titleBarControl.EnableButtons(enabled, canAlwaysEnabled);
+            }
+        }
+
         /// <summary>
         /// Replaces the system frame by the GARVOLIX title bar (its buttons minimize, maximize,
         /// restore and close this window) and, when given, the resize grips. The content the
@@ -85,6 +108,7 @@ namespace GARVOLIX.Controls.WindowBase
                 ResizeMode = ResizeMode.NoResize;
             }
 
+            _titleBarControl = titleBar;
             TitleBar = titleBar.Create();
             titleBar.OnMinimize += (s, e) => WindowState = WindowState.Minimized;
             titleBar.OnMaximize += (s, e) => WindowState = WindowState.Maximized;

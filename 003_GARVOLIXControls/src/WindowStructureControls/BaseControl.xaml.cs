@@ -105,6 +105,8 @@ namespace GARVOLIX.Controls.WindowStructureControls
         if (control == null) return;
 
         Grid.SetRow(control.ContentArea, 1);
+        // A replaced content area leaves the grid (CommonControl starts with an empty Grid).
+        control.MainGrid.Children.Remove((UIElement)e.OldValue);
         control.MainGrid.Children.Add((UIElement)e.NewValue);
       }
 

@@ -2,6 +2,7 @@ namespace GARVOLIX.ViewModels.AppMenuItems
 {
     using ViewModels.Helpers;
     using TaskClient.WcfOperator;
+    using ViewModels.AlarmWindow;
 
     public class DeviceArchiveAppMenuItemVm: BaseAppMenuItemVm
     {

@@ -5,10 +5,7 @@ using GARVOLIX.ViewModels.Autorization.Strategies;
 using GARVOLIX.ViewModels.VmBase;
 using GARVOLIX.ViewModels.Helpers;
 using System.Windows;
-using GARVOLIX.ViewModels.Utils;
-using GARVOLIX.ViewModels.Properties;
 using GARVOLIX.Client.Helper;
-using GARVOLIX.Client.RightsAndRoles;
 using GARVOLIX.Utils;
 
 namespace GARVOLIX.ViewModels.Autorization

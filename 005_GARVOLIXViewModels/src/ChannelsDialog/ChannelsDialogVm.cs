@@ -6,24 +6,19 @@ using GARVOLIX.Client;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.Device;
 using GARVOLIX.MarshalObjects;
-using GARVOLIX.MarshalObjects.Configs;
 using GARVOLIX.MarshalObjects.Tasks.Events;
 using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 using GARVOLIX.MarshalObjects.Utils;
 using GARVOLIX.Task.Core.Tasks.Events;
-using GARVOLIX.TaskClient.Configs;
-using GARVOLIX.TaskClient.Configs.Events;
 using GARVOLIX.TaskClient.Perimeters;
 using GARVOLIX.TaskClient.Tasks.Events;
 using GARVOLIX.Utils;
 using GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystem.Data;
 using GARVOLIX.ViewModels.TreeViewControl.State;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
-using GARVOLIX.Task.Core.Tasks.Executors;
 using GARVOLIX.MarshalObjects.NodePerimeter.PerimeterEventArgs;
 using GARVOLIX.ViewModels.TreeViewControl;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.NodeInterface;
-using GARVOLIX.TaskClient.Client;
 using System.Windows;
 
 namespace GARVOLIX.ViewModels.ChannelsDialog

@@ -3,10 +3,8 @@ using DevExpress.Xpf.Mvvm;
 using GARVOLIX.Client.Archive;
 using GARVOLIX.Client.Device;
 using GARVOLIX.MarshalObjects.NodePerimeter.PerimeterEventArgs;
-using GARVOLIX.Task.Core.NodeBase.Base.Connection.Events.ConnectionStateEventArgs;
 using GARVOLIX.TaskClient.Perimeters;
 using GARVOLIX.TaskClient.Tasks;
-using GARVOLIX.ViewModels.Archive;
 using GARVOLIX.ViewModels.ConfigArchiveSystem.Interfaces;
 using GARVOLIX.ViewModels.ListServers;
 

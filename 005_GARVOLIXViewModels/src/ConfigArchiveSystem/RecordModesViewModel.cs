@@ -8,7 +8,7 @@ using GARVOLIX.Client.ArchiveSystemSettings;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Helper;
-using GARVOLIX.MarshalObjects.Marshal.Schedule.Helper;
+using GARVOLIX.MarshalObjects.Tasks.Events;
 using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 using GARVOLIX.Task.Core.Tasks.Events;
 using GARVOLIX.TaskClient.Core;

@@ -6,7 +6,6 @@ using GARVOLIX.Utils;
 using GARVOLIX.ViewModels.ConfigPerimeters.Interfaces;
 using GARVOLIX.ViewModels.Configs;
 using GARVOLIX.ViewModels.ListServers;
-using GARVOLIX.ViewModels.ListServers.EventArgs;
 using GARVOLIX.ViewModels.Surveillance.SurveillanceEventArgs;
 using GARVOLIX.ViewModels.TreeViewControl;
 using GARVOLIX.ViewModels.TreeViewControl.Module.ConfigPerimeters;

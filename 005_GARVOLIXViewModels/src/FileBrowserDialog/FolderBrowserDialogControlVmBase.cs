@@ -1,7 +1,5 @@
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.ViewModels.TreeViewControl;
-using GARVOLIX.ViewModels.TreeViewControl.Module.DevicesAndRecords;
-using GARVOLIX.ViewModels.TreeViewControl.Module.Scheme;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 using GARVOLIX.ViewModels.VmBase;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using GARVOLIX.Client.Device;
-using GARVOLIX.Handbooks;
 using GARVOLIX.MarshalObjects.Marshal.Export;
 using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.TaskClient.WcfOperator;

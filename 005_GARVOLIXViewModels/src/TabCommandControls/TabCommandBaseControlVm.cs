@@ -13,7 +13,6 @@ using GARVOLIX.ViewModels.TabControl;
 using GARVOLIX.ViewModels.TreeSettingsDialog;
 using GARVOLIX.ViewModels.TreeViewControl;
 using GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime.Data;
-using GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime.Node;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.NodeInterface;
 using GARVOLIX.ViewModels.DownloadArchive;

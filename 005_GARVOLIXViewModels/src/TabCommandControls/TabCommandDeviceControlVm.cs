@@ -8,7 +8,6 @@ using GARVOLIX.ViewModels.Helpers;
 using GARVOLIX.ViewModels.TabCommandControls.EventArgs;
 using GARVOLIX.ViewModels.TreeViewControl;
 using GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime;
-using GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime.Node;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.NodeInterface;
 

@@ -165,7 +165,7 @@ namespace GARVOLIX.TaskServer.Retranslator
                         {
                             var result = SendTaskMsg(nodeOnlineTask.Id, new StopTranslatorMsg(retranslatorId));
 
-                            if (result == SendTaskMsgResult.Ok)
+                            if (result == SendTaskMsgResult.Handled)
                             {
                                 return Start(retranslatorId, newOnlineInfo, true, true);
                             }
@@ -174,7 +174,7 @@ namespace GARVOLIX.TaskServer.Retranslator
                         {
                             var result = SendTaskMsg(nodeOnlineTask.Id, new StopTranslatorMsg(retranslatorId));
 
-                            if (result == SendTaskMsgResult.Ok)
+                            if (result == SendTaskMsgResult.Handled)
                             {
                                 return Start(retranslatorId, newOnlineInfo, false, true);
                             }
@@ -187,7 +187,7 @@ namespace GARVOLIX.TaskServer.Retranslator
                             var result = SendTaskMsg(nodeOnlineTask.Id, 
                                 new ChangeStreamTypeMsg(retranslatorId, (MarshalStreamTypes)newOnlineInfo.StreamType));
 
-                            if (result == SendTaskMsgResult.Ok)
+                            if (result == SendTaskMsgResult.Handled)
                             {
                                 var answer = nodeOnlineTask.ProgressData.StartResult;
 
@@ -497,7 +497,7 @@ namespace GARVOLIX.TaskServer.Retranslator
                     }
                     catch
                     {
-                        return SendTaskMsgResult.Exception;
+                        return SendTaskMsgResult.NotReceived;
                     }
                 }, null, "send retranslator meassage to satellite");
 
@@ -596,7 +596,7 @@ namespace GARVOLIX.TaskServer.Retranslator
             string ipAddress = ServerNodeParameters.Instance.CurrentServer.ConfigRetranslator.IP;
             List<string> networkAddresses = IPAddressExtensions.GetAllExternalNetworkAddress();
             List<MarshalServerIp> networkParams = networkAddresses.Select(ip => new MarshalServerIp(ip, IPAddressExtensions.GetSubnetMask(ip))).ToList();
-            return ipAddress.GetServerIp(networkParams);
+            return MarshalObjects.WCF.WCFAutomationHelper.GetServerIp(ipAddress, networkParams);
         }
 
         private int GetPort(bool isTcp, bool forRtspProxy = false)
@@ -616,7 +616,7 @@ namespace GARVOLIX.TaskServer.Retranslator
         {
             // The multicast group is released only when the stop message was delivered with result
             // Ok. A group whose task may still be sending is not returned to the pool.
-            if (result != SendTaskMsgResult.Ok)
+            if (result != SendTaskMsgResult.Handled)
             {
                 return;
             }

@@ -20,7 +20,6 @@ using GARVOLIX.ViewModels.ConfigArchiveSystem;
 using GARVOLIX.ViewModels.ConfigArchiveSystem.Interfaces;
 using GARVOLIX.ViewModels.ConfigArchiveSystem.VideoArchiveDialogs.Interfaces;
 using GARVOLIX.ViewModels.FileBrowserDialog.Server;
-using GARVOLIX.ViewModels.Interfaces;
 using GARVOLIX.ViewModels.VmBase;
 
 namespace GARVOLIX.ViewModels.ArchiveSystemSettings.VideoArchiveDialogs

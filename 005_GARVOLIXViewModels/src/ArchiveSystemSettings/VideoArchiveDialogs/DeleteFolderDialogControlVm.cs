@@ -1,7 +1,6 @@
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.TaskClient.Tasks;
 using GARVOLIX.ViewModels.ConfigArchiveSystem.VideoArchiveDialogs.Interfaces;
-using GARVOLIX.ViewModels.Interfaces.CommonControls;
 using GARVOLIX.ViewModels.VmBase;
 
 namespace GARVOLIX.ViewModels.ArchiveSystemSettings.VideoArchiveDialogs

@@ -1,4 +1,3 @@
-using GARVOLIX.Client.Settings;
 using GARVOLIX.ViewModels.Autorization.Strategies;
 using System;
 

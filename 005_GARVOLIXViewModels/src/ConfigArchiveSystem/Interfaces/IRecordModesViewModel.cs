@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.Device;
-using GARVOLIX.Client.Retranslator.Readers.Offline.Observers;
 using GARVOLIX.Client.Schedule;
 using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 using GARVOLIX.ViewModels.ConfigArchiveSystem.RecordModesArchiveDialogs;

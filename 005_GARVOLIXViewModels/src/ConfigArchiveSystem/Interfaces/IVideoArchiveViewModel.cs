@@ -1,7 +1,6 @@
 using System;
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.Client.Device;
-using GARVOLIX.Client.Retranslator.Readers.Offline.Observers;
 using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 using GARVOLIX.ViewModels.ArchiveSystemSettings.VideoArchiveDialogs;
 using GARVOLIX.ViewModels.ListServers;

@@ -5,7 +5,6 @@ using DevExpress.Xpf.Mvvm;
 using GARVOLIX.Client.Schedule;
 using GARVOLIX.ViewModels.Configs;
 using GARVOLIX.ViewModels.ConfigSchedules.ScheduleEventArgs;
-using GARVOLIX.ViewModels.ScheduleDialogs;
 using GARVOLIX.ViewModels.Configs.ConfigSchedules;
 
 namespace GARVOLIX.ViewModels.ConfigSchedules.Interfaces

@@ -1,6 +1,5 @@
 using System;
 using GARVOLIX.Client.Security;
-using GARVOLIX.TaskClient.Security;
 using GARVOLIX.ViewModels.PopupWindow;
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.ViewModels.Configs;

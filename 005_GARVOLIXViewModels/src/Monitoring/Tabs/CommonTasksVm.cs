@@ -9,7 +9,6 @@ using GARVOLIX.MarshalObjects.Tasks.Nodes.NodeTranslator;
 using GARVOLIX.TaskClient.Tasks.Export;
 using GARVOLIX.TaskClient.WcfPlayer;
 using GARVOLIX.ViewModels.Utilities;
-using Task = GARVOLIX.TaskClient.WcfPlayer.Task;
 
 namespace GARVOLIX.ViewModels.Monitoring.Tabs
 {

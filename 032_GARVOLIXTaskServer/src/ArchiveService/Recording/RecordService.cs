@@ -247,7 +247,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
                 if (taskId != null)
                 {
                     SendTaskMsgResult result = SendTaskMsg(taskId.Value, new StopWithBufferMsg());
-                    if (result == SendTaskMsgResult.NotFound || result == SendTaskMsgResult.TaskEnd)
+                    if (result == SendTaskMsgResult.NotFound || result == SendTaskMsgResult.NotHandled)
                     {
                         _recordingChannels.Remove(taskId.Value);
                     }
@@ -289,7 +289,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
         {
             var channelThread = new ThreadedTaskPool(thread => RestartInternal(channel, eventType),
                                     null,
-                                    String.Format("record service async restart channel Id: {0}", channel.Guid), isBackground: true);
+                                    String.Format("record service async restart channel Id: {0}", channel.Guid), true);
             channelThread.Start();
         }
 
@@ -353,8 +353,8 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
                 // PreRecordingChannels.
                 return runStartRecordProgressDatas
                     .Where(
-                        progressData => progressData.Types.Count(t => t != MarshalRecordEventType.PreRecord) > 0)
-                    .Select(progressData => new RecordingChannel(progressData.Channel, progressData.Types.Where(t => t != MarshalRecordEventType.PreRecord).ToList())).ToList();
+                        progressData => progressData.Types.Count(t => t != MarshalRecordEventType.Another) > 0)
+                    .Select(progressData => new RecordingChannel(progressData.Channel, progressData.Types.Where(t => t != MarshalRecordEventType.Another).ToList())).ToList();
             }
         }
 
@@ -367,8 +367,8 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
                 return runStartRecordProgressDatas
                     .Where(
                         progressData =>
-                        !progressData.Types.Any() || (progressData.Types.Count() == 1 && progressData.Types[0] == MarshalRecordEventType.PreRecord))
-                    .Select(progressData => new RecordingChannel(progressData.Channel, new List<MarshalRecordEventType> { MarshalRecordEventType.PreRecord })).ToList();
+                        !progressData.Types.Any() || (progressData.Types.Count() == 1 && progressData.Types[0] == MarshalRecordEventType.Another))
+                    .Select(progressData => new RecordingChannel(progressData.Channel, new List<MarshalRecordEventType> { MarshalRecordEventType.Another })).ToList();
             }
         }
 
@@ -487,7 +487,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
                 {
                     SendTaskMsgResult result = SendTaskMsg(taskId.Value, msg);
 
-                    if (result == SendTaskMsgResult.NotFound || result == SendTaskMsgResult.TaskEnd)
+                    if (result == SendTaskMsgResult.NotFound || result == SendTaskMsgResult.NotHandled)
                     {
                         _recordingChannels.Remove(taskId.Value);
                     }
@@ -548,7 +548,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
                     MarshalChannel channel = _systemPerimeter.GetChannel(channelGuid);
 
                     MarshalArchiveEvent archiveEvent =
-                    new MarshalArchiveEvent(ServerNodeParameters.Instance.CurrentServer, channel, DateTime.Now, null, MarshalRecordEventType.PreRecord) { IsCreated = true, Guid = Guid.NewGuid() };
+                    new MarshalArchiveEvent(ServerNodeParameters.Instance.CurrentServer, channel, DateTime.Now, null, MarshalRecordEventType.Another) { IsCreated = true, Guid = Guid.NewGuid() };
 
                     StartInternal(archiveEvent);
 
@@ -630,7 +630,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
 
                                 if (channel.RecordSettings.RecordMode == RecordMode.Schedule)
                                 {
-                                    StartInternal(channel, MarshalRecordEventType.Schedule);
+                                    StartInternal(channel, MarshalRecordEventType.Ordinary);
                                 }
 
                                 // Closes the files and events the dead node left open for this
@@ -669,7 +669,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
         /// <summary>
         /// Sends a message to a task on the worker node that owns it, or to the local dispatcher
         /// when the task is unknown or its node is not registered. The caller waits at most five
-        /// seconds. Any exception inside the send becomes SendTaskMsgResult.Error, so callers never
+        /// seconds. Any exception inside the send becomes SendTaskMsgResult.NotReceived, so callers never
         /// see it.
         /// </summary>
         private SendTaskMsgResult SendTaskMsg(Guid taskId, BpMsg msg)
@@ -696,7 +696,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
                         }
                         catch
                         {
-                            return SendTaskMsgResult.Error;
+                            return SendTaskMsgResult.NotReceived;
                         }
                     }, null, "send record meassage to satellite", true);
 

@@ -103,7 +103,7 @@ namespace GARVOLIX.TaskServer.Domains.Factory
         /// </summary>
         Task<DisconnectFromDeviceResult> DisconnectFromDeviceAsync(int vendorId,
                                                                           DisconnectFromDeviceInfo disconnectInfo,
-                                                                          CancellationTokenSource tokenSource,
+                                                                          CancellationTokenSource tokenSource = null,
                                                                           TimeSpan? timeout = null);
 
 
@@ -122,7 +122,7 @@ namespace GARVOLIX.TaskServer.Domains.Factory
         /// </summary>
         Task<bool> ReconnectDeviceAsync(int vendorId,
                                                ConnectToDeviceInfo reconnectInfo,
-                                               CancellationTokenSource tokenSource);
+                                               CancellationTokenSource tokenSource = null);
 
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace GARVOLIX.TaskServer.Domains.Factory
         /// </summary>
         Task<bool> ReconnectStreamAsync(int vendorId,
                                                ReconnectToStreamInfo reconnectInfo,
-                                               CancellationTokenSource tokenSource);
+                                               CancellationTokenSource tokenSource = null);
 
 
         /// <summary>
@@ -218,7 +218,7 @@ namespace GARVOLIX.TaskServer.Domains.Factory
         /// <returns>Информация о текущем потоке</returns>
         Task<CurrentStreamResult> GetCurrentStreamInformation(int vendorId,
                                                                      CurrentStreamInfo streamInfo,
-                                                                     CancellationTokenSource tokenSource);
+                                                                     CancellationTokenSource tokenSource = null);
 
 
         /// <summary>

@@ -97,7 +97,7 @@ namespace GARVOLIX.TaskServer.Handlers.Device
                 // Worst case if every camera ran in sequence, for example 10 devices at 60000 ms
                 // give 600000 ms.
                 var total = deviceAddTimeout * _totalDevices; //max timeout
-                Task.WaitAll(tasks.ToArray(), total, token);
+                System.Threading.Tasks.Task.WaitAll(tasks.ToArray(), total, token);
             }
             catch (ThreadAbortException)
             {

@@ -49,7 +49,7 @@ namespace GARVOLIX.TaskServer.Handlers.Device
         }
         private void SetStatus(MarshalDevice mDevice, bool result, BusinessLogic.EntitySystemPerimeter.ISystemPerimeter perimeter)
         {
-            mDevice.Status = result ? MarshalDeviceStatuses.Connected : MarshalDeviceStatuses.Disconnected;
+            mDevice.Status = result ? MarshalDeviceStatuses.Connected : MarshalDeviceStatuses.NotAvailable;
             perimeter.UpdateStatus(mDevice);
         }
     }

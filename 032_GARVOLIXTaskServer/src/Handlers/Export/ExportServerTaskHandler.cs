@@ -104,7 +104,7 @@ namespace GARVOLIX.TaskServer.Handlers.Export
 
                 // A cancel from the client or the timeout while exporting ends here as
                 // OperationCanceledException, before files are offered.
-                ExceptionHelper.ThrowIfCancellationRequested(_tokenSource);
+                PluginCore.Helpers.ExceptionHelper.ThrowIfCancellationRequested(_tokenSource);
       
                 if (_listFiles.Count == 0)
                 {

@@ -18,7 +18,7 @@ namespace GARVOLIX.TaskServer.Handlers.Recording
         public override void Execute(RecordingStartServerTask task)
         {
             // Recording started here is always marked as manual, whatever triggered the task.
-            _archiveManagerImp.StartSync(task.Channel, MarshalRecordEventType.Manual);
+            _archiveManagerImp.StartSync(task.Channel, MarshalRecordEventType.ManualRecord);
         }
     }
 }

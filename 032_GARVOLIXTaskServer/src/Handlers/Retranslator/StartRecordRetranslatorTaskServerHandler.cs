@@ -1,3 +1,4 @@
+using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.MarshalObjects.Tasks.Retranslator;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.Tasks;

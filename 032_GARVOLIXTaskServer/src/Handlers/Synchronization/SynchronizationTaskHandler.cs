@@ -1,3 +1,4 @@
+using GARVOLIX.MarshalObjects.Tasks;
 using System.Diagnostics;
 using System.Linq;
 using System.Collections.Generic;

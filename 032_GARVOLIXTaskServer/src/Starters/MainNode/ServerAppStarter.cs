@@ -147,13 +147,16 @@ namespace GARVOLIX.TaskServer.Starters.MainNode
 			SystemLogCleaner systemLogCleaner = IoCServiceServer.Instance.Get<SystemLogCleaner>();
 			IAlarmService alarmService = IoCServiceServer.Instance.Get<IAlarmService>();
 
-			systemLogService.AddLogRecord(DateTime.Now, MarshalObjects.Marshal.SystemLogs.SystemLogEventTypes.ServerStarted,
+			systemLogService.AddLogRecord(DateTime.Now, MarshalObjects.Marshal.SystemLogs.SystemLogEventTypes.SystemStart,
 			                              ContextDataHelper.GetClientLogin());
 
 			// The archive is restored up to the current time before Initialization, so
 			// initialization works from the restored state.
 			archiveManager.Restore(DateTime.Now);
 			archiveManager.Initialization();
+
+			// Без архивной папки по умолчанию она создаётся на диске с наибольшим свободным местом.
+			IoCServiceServer.Instance.Get<BusinessLogic.Util.IDefaultFolderManager>().Initialization();
 
 			// Record folder errors are handled before the manager handlers and the archive
 			// scheduler start, so scheduling begins after the availability check.
@@ -168,6 +171,26 @@ namespace GARVOLIX.TaskServer.Starters.MainNode
 
 			// Alarm events are subscribed last, after archive and logging services are running.
 			alarmService.SubscribeToAlarmServiceEvents();
+
+			StartIntegration();
+		}
+
+		/// <summary>
+		///   Запуск сервисов интеграции (TCP/HTTP из настроек сервера). Сборка GARVOLIX.Integration
+		///   ссылается на эту сборку, поэтому её Starter загружается по имени из папки программы.
+		/// </summary>
+		private static void StartIntegration()
+		{
+			var path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location),
+				"GARVOLIX.Integration.dll");
+			if (!System.IO.File.Exists(path))
+			{
+				Logger.Write(string.Format("{0} not found: the integration services are not started", path));
+				return;
+			}
+
+			var starterType = System.Reflection.Assembly.LoadFrom(path).GetType("GARVOLIX.Integration.Starter", true);
+			starterType.GetMethod("Start").Invoke(Activator.CreateInstance(starterType), null);
 		}
 
 		/// <summary>
@@ -199,7 +222,7 @@ namespace GARVOLIX.TaskServer.Starters.MainNode
 				IoCServiceServer.Instance.Get<ISystemLogImp>().AddLogRecord(DateTime.Now,
 				                                                            MarshalObjects.Marshal.SystemLogs.
 				                                                            SystemLogEventTypes.
-				                                                            ServerStopped, ContextDataHelper.GetClientLogin());
+				                                                            SystemExit, ContextDataHelper.GetClientLogin());
 
 				// Остановка сервиса очистки очереди
 				IoCServiceServer.Instance.Get<ILogQueueManagment>().Dispose();
@@ -580,9 +603,9 @@ namespace GARVOLIX.TaskServer.Starters.MainNode
 		protected override void RegisterStreamingHandlers()
 		{
 			// Регистрация потоковых обработчиков архива
-			StreamingHandlerHolder.Instance.RegisterHandlerType(DataStreamType.Archive, typeof (ArchiveStreamingHandler));
+			StreamingHandlerHolder.Instance.RegisterHandlerType(DataStreamType.ArchiveExport, typeof (ArchiveStreamingHandler));
 			// Only the archive and local file archive stream types get handlers on this node.
-			StreamingHandlerHolder.Instance.RegisterHandlerType(DataStreamType.FileLocalArchive, typeof (FileLocalArchiveStreamingHandler));
+			StreamingHandlerHolder.Instance.RegisterHandlerType(DataStreamType.FileStreaming, typeof (FileLocalArchiveStreamingHandler));
 		}
 
 		/// <summary>

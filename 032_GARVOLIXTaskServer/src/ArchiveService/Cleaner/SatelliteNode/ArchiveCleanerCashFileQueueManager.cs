@@ -63,5 +63,11 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.SatelliteNode
 
             return result;
         }
+
+        protected override void DisposeObject()
+        {
+            // The queued paths live in the static bag shared by every instance and are drained by
+            // DequeueAll, so an instance holds nothing of its own to release.
+        }
     }
 }

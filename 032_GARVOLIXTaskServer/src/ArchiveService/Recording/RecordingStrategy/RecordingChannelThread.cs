@@ -363,7 +363,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
 
                 // Starts the requested event type only if it is not already queued and the channel
                 // mode is not readById.
-                if (eventType != null && mChannel.RecordSettings.RecordMode != RecordMode.readById && archiveEvents.All(e => e.EventType != eventType.Value))
+                if (eventType != null && mChannel.RecordSettings.RecordMode != RecordMode.Stop && archiveEvents.All(e => e.EventType != eventType.Value))
                 {
                     StartInternal(eventType.Value);
                 }
@@ -400,11 +400,11 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
                     // При подтверждении тревоги через интерфейс
                     // БД не сохраняет событие, а прокладывает новое.
                     // Нужно остановить запись и события и старого и нового.
-                    if (archiveEvent.EventType == MarshalRecordEventType.videoLoss)
+                    if (archiveEvent.EventType == MarshalRecordEventType.Ordinary)
                     {
-                        if (_recordingEventManager.HasAny(archiveEvent.ChannelGuid, MarshalRecordEventType.videoLoss))
+                        if (_recordingEventManager.HasAny(archiveEvent.ChannelGuid, MarshalRecordEventType.Ordinary))
                         {
-                            var newArchangeEvent = _recordingEventManager.GetByType(MarshalRecordEventType.videoLoss).FirstOrDefault();
+                            var newArchangeEvent = _recordingEventManager.GetByType(MarshalRecordEventType.Ordinary).FirstOrDefault();
                             if (newArchangeEvent != null)
                             {
                                 archiveEvent = newArchangeEvent;
@@ -589,15 +589,15 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
 
         private bool IsWriteConstantly()
         {
-            return _recordingEventManager.HasAny(_channel.Guid, MarshalRecordEventType.videoLoss) ||
-                   _recordingEventManager.HasAny(_channel.Guid, MarshalRecordEventType.manual) ||
-                   _recordingEventManager.HasAny(_channel.Guid, MarshalRecordEventType.commandFromServer);
+            return _recordingEventManager.HasAny(_channel.Guid, MarshalRecordEventType.Ordinary) ||
+                   _recordingEventManager.HasAny(_channel.Guid, MarshalRecordEventType.ManualRecord) ||
+                   _recordingEventManager.HasAny(_channel.Guid, MarshalRecordEventType.ExternalClient);
         }
 
         private bool IsWriteEvent()
         {
-            return _recordingEventManager.HasAny(_channel.Guid, MarshalRecordEventType.alarm) ||
-                _recordingEventManager.HasAny(_channel.Guid, MarshalRecordEventType.motionDetection);
+            return _recordingEventManager.HasAny(_channel.Guid, MarshalRecordEventType.Alarm) ||
+                _recordingEventManager.HasAny(_channel.Guid, MarshalRecordEventType.MoveDetection);
         }
 
         private bool CanStopStrategy()
@@ -605,7 +605,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
             var count = _recordingEventManager.Count();
             // A single remaining recordingOnly event does not keep the strategy alive. For
             // example, count 1 with recordingOnly allows a stop, but count 1 with alarm does not.
-            return count == 0 || (count == 1 && _recordingEventManager.HasAny(_channel.Guid, MarshalRecordEventType.recordingOnly));
+            return count == 0 || (count == 1 && _recordingEventManager.HasAny(_channel.Guid, MarshalRecordEventType.Another));
         }
 
         protected override void DisposeObject()

@@ -34,6 +34,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
 
         public RecordingPackageSdk(RecordingPackageStrategyParams strategyParams) : base(strategyParams)
         {
+            _timeout = _timeoutInit;
             _streamObserverProxy = new StreamObserverProxy();
             _streamObserverProxy.OnReceiveNewFrame += StreamObserverProxy_OnReceiveNewFrame;
         }
@@ -164,7 +165,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
 
                     var event4 = new RecordingStartedParams(_channel.Guid,
                         _channel.CoupledDevice.Vendor.Id, pathToFile,
-                        startTime, param.FrameRate, param.EncodeMode, param.AudioEncodeMode);
+                        startTime, param.FrameRate, (MarshalObjects.Marshal.Archive.MarshalEncodeModes) param.EncodeMode, (MarshalObjects.Marshal.Archive.MarshalAudioEncodeModes) param.AudioEncodeMode);
                     RaiseOnRecordThreadParamsChanged(event4);
                 }, _tokenSource.Token);
         }

@@ -4,6 +4,7 @@ using System.Threading;
 using GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording;
 using GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording.Messages;
 using GARVOLIX.TaskServer.ArchiveService.Recording.Interfaces;
+using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingChannels;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy;
 using GARVOLIX.TaskServer.Core.Tasks;
 
@@ -42,6 +43,7 @@ namespace GARVOLIX.TaskServer.Handlers.Nodes.Recording
                 {
                     task.SetForRecordProgress(_stopwatch.Elapsed, _thread.IsRecording, _thread.IsError,
                         _thread.Channel.Guid, _thread.Path, _thread.Types);
+                    SatelliteThreadStatusCache.Instance.Update(task.RecordProgressData);
 
                     Thread.Sleep(1000);
                 }
@@ -55,6 +57,7 @@ namespace GARVOLIX.TaskServer.Handlers.Nodes.Recording
                 _isStarted = false;
 
                 task.SetForRecordProgress(_stopwatch.Elapsed, false, true, task.Channel.Guid, _thread.Path, _thread.Types);
+                SatelliteThreadStatusCache.Instance.Update(task.RecordProgressData);
             }
             finally
             {
@@ -147,7 +150,7 @@ namespace GARVOLIX.TaskServer.Handlers.Nodes.Recording
                 // Recording is over once no types remain, or only Periodic; Periodic alone does
                 // not keep this handler running.
                 bool result = _thread.Types.Count == 0 ||
-                              _thread.Types.Count == 1 && _thread.Types.Contains(MarshalObjects.Marshal.Archive.MarshalRecordEventType.Periodic);
+                              _thread.Types.Count == 1 && _thread.Types.Contains(MarshalObjects.Marshal.Archive.MarshalRecordEventType.Ordinary);
 
                 _isStarted = !result;
 

@@ -49,7 +49,7 @@ namespace GARVOLIX.TaskServer.Handlers.Nodes.Retranslator
                     {
                         _streamer.Dispose();
                     }
-                    task.SetForTranslatorProgress(s.Elapsed, channel.Guid, _streamType, ids, startTranslatorRes);
+                    task.SetForTranslatorProgress(s.Elapsed, channel.Guid, _streamType, ids, startTranslatorRes, false);
                     Thread.Sleep(1000);
                 }
             }

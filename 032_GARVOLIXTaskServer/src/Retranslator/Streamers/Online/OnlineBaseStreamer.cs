@@ -92,7 +92,7 @@ namespace GARVOLIX.TaskServer.Retranslator.Streamers.Online
         public override void ChangeStream(MarshalStreamTypes streamType)
         {
             var info = _streamStartInfo.StreamInfo;
-            StreamInfo newStreamInfo = new StreamInfo(info.ChannelNumber, streamType, info.IsEnableSound);
+            StreamInfo newStreamInfo = new StreamInfo(info.ChannelNumber, (PluginCore.Enums.StreamTypes)streamType, info.IsEnableSound);
 
             var startStreamInfo = new StartStreamInfo(_streamStartInfo.DeviceInfo, newStreamInfo);
 

@@ -7,8 +7,6 @@ using GARVOLIX.Exceptions;
 using GARVOLIX.MarshalObjects;
 using GARVOLIX.Utils;
 using GARVOLIX.ViewModels.Exceptions;
-using GARVOLIX.ViewModels.TabData;
-using GARVOLIX.ViewModels.TreeViewControl.Control;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
 using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.NodeInterface;
 

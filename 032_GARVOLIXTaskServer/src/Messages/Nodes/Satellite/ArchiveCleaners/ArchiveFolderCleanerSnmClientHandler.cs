@@ -27,7 +27,7 @@ namespace GARVOLIX.TaskServer.Messages.Nodes.Satellite.ArchiveCleaners
         {
             // Only a secondary server sends its folders, so the primary never drains its own
             // holder into an outgoing message.
-            if (TaskDispatcher.Instance.NodeInformation.NodeType == BpRunningNode.Type.SecondaryServer)
+            if (TaskDispatcher.Instance.NodeInformation.NodeType == BpRunningNode.Type.Satellite)
             {
                 var sendMessage = (ArchiveCleanerFoldersServerNodeMessage)message;
                 // DequeueAll empties the holder, so each processed folder is reported once; if
@@ -43,7 +43,7 @@ namespace GARVOLIX.TaskServer.Messages.Nodes.Satellite.ArchiveCleaners
         {
             // Only the primary server merges the reported folders; on any other node the message
             // is ignored.
-            if (TaskDispatcher.Instance.NodeInformation.NodeType == BpRunningNode.Type.PrimaryServer)
+            if (TaskDispatcher.Instance.NodeInformation.NodeType == BpRunningNode.Type.MainServer)
             {
                 var sendMessage = (ArchiveCleanerFoldersServerNodeMessage)message;
                 // AddOrUpdate lets a folder reported again by a later message overwrite the

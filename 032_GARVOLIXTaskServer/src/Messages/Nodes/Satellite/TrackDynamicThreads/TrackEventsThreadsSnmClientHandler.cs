@@ -31,7 +31,7 @@ namespace GARVOLIX.TaskServer.Messages.Nodes.Satellite.TrackDynamicThreads
         /// <param name="message">TrackEventsThreadsSnmClientMessage</param>
         public void SetParameters(MessageBase message)
         {
-            if (TaskDispatcher.Instance.NodeInformation.NodeType == BpRunningNode.Type.SecondaryServer)
+            if (TaskDispatcher.Instance.NodeInformation.NodeType == BpRunningNode.Type.Satellite)
             {
                 // This resolves the container again rather than using the field, so both sides
                 // read the same registered manager.
@@ -61,7 +61,7 @@ namespace GARVOLIX.TaskServer.Messages.Nodes.Satellite.TrackDynamicThreads
         /// <param name="message">TrackEventsThreadsServerNodeMessage</param>
         public void ProcessMessage(MessageBase message)
         {
-            if (TaskDispatcher.Instance.NodeInformation.NodeType == BpRunningNode.Type.PrimaryServer)
+            if (TaskDispatcher.Instance.NodeInformation.NodeType == BpRunningNode.Type.MainServer)
             {
                 IArchiveManager archiveManager = IoCServiceServer.Instance.Get<IArchiveManager>();
                 IArchiveCleanerFileQueueManager archiveCleanerFileQueueManager = IoCServiceServer.Instance.Get<IArchiveCleanerFileQueueManager>();

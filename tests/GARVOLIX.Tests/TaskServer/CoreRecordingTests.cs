@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading;
+using GARVOLIX.MarshalObjects.Marshal;
+using GARVOLIX.MarshalObjects.Marshal.Archive;
+using GARVOLIX.MarshalObjects.Marshal.ArchiveSystemSettings;
+using GARVOLIX.MarshalObjects.Marshal.Device;
+using GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording;
+using GARVOLIX.TaskServer.ArchiveService.Cleaner.Interfaces;
+using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingChannels;
+using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingParams;
+using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues.Interfaces;
+using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy;
+using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy.EventArgs;
+using Xunit;
+
+namespace GARVOLIX.Tests.TaskServer
+{
+    public class CoreRecordingTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "garvolix-core-rec-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            if (Directory.Exists(_folder))
+            {
+                Directory.Delete(_folder, true);
+            }
+        }
+
+        [Theory]
+        [InlineData("RecordingPackageRtsp", false)]
+        [InlineData("Auto", true)]
+        [InlineData("NoSuchStrategy", false)]
+        public void StrategyContext_PicksRtspByNameByRtspDeviceAndForUnknownNames(string strategyType, bool rtspEnabled)
+        {
+            using (var strategy = new RecordingPackageStrategyContext().GetStrategy(MakeParams(rtspEnabled), strategyType))
+            {
+                Assert.IsType<RecordingPackageRtsp>(strategy);
+            }
+        }
+
+        [Fact]
+        public void RtspPackage_OpensFileUnderDeviceAndChannel_DropsItOnCloseWhenTooSmall()
+        {
+            var recordParams = MakeParams(true);
+            var events = new List<RecordStartedEventArgs>();
+            using (var strategy = new OpenRtspStrategy(recordParams) { IsWriteConstantly = true })
+            {
+                strategy.OnRecordStartedChanged += (sender, e) => events.Add(e);
+
+                Assert.True(strategy.OpenPackage());
+                var path = strategy.Path;
+                Assert.Equal(Path.Combine(_folder, recordParams.Channel.CoupledDevice.Guid.ToString(), "3"), Path.GetDirectoryName(path));
+                Assert.True(strategy.IsRecording);
+
+                strategy.Write(new byte[100]);
+                strategy.ClosePackage();
+
+                Assert.False(File.Exists(path));
+                Assert.Equal(2, events.Count);
+                Assert.True(events[0].IsStarted);
+                Assert.Equal(path, events[0].RecordingParams.Path);
+                Assert.False(events[1].IsStarted);
+                Assert.False(events[1].RecordingParams.AfterSaveValidationPassed);
+                Assert.False(strategy.IsRecording);
+            }
+        }
+
+        [Fact]
+        public void ChannelHolder_ReportsTheLastStateTheChannelsRecordTaskGave()
+        {
+            var channel = Guid.NewGuid();
+            Assert.False(RecordingChannelHolder.Instance.IsRecording(channel));
+
+            SatelliteThreadStatusCache.Instance.Update(new StartRecordProgressData(true, false, channel, string.Empty, new List<MarshalRecordEventType>()));
+            Assert.True(RecordingChannelHolder.Instance.IsRecording(channel));
+
+            SatelliteThreadStatusCache.Instance.Update(new StartRecordProgressData(channel));
+            Assert.False(RecordingChannelHolder.Instance.IsRecording(channel));
+        }
+
+        private RecordingPackageStrategyParams MakeParams(bool rtspEnabled)
+        {
+            var device = new MarshalDevice(null) { Guid = Guid.NewGuid(), Name = "cam", RtspEnabled = rtspEnabled, Vendor = MarshalVendor.Dahua };
+            var channel = new MarshalChannel
+            {
+                Guid = Guid.NewGuid(),
+                Name = "ch3",
+                ChannelNumber = 3,
+                CoupledDevice = device,
+                RecordSettings = new MarshalChannelRecordSettings { RecordingPacketSize = 1 << 20 },
+                PreRecordSettings = new MarshalChannelPreRecordSettings()
+            };
+            return new RecordingPackageStrategyParams(new MarshalRecordFolder { Path = _folder }, channel, null,
+                NullProxy<IArchiveCleanerManager>.Create(), NullProxy<IRecordingEventManager>.Create(),
+                false, true, new CancellationTokenSource(), 0, true, true);
+        }
+
+        private class OpenRtspStrategy : RecordingPackageRtsp
+        {
+            public OpenRtspStrategy(RecordingPackageStrategyParams strategyParams) : base(strategyParams)
+            {
+            }
+
+            public bool OpenPackage()
+            {
+                return StartNewPackage(_channel);
+            }
+
+            public void Write(byte[] bytes)
+            {
+                WriteToOutputStream(bytes);
+            }
+
+            public void ClosePackage()
+            {
+                StopNewPackage();
+            }
+        }
+
+        /// <summary>
+        /// Stands in for a manager the strategy only hands calls to: every call does nothing and
+        /// returns the type's default.
+        /// </summary>
+        private class NullProxy<T> : RealProxy where T : class
+        {
+            private NullProxy() : base(typeof(T))
+            {
+            }
+
+            public static T Create()
+            {
+                return (T) new NullProxy<T>().GetTransparentProxy();
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage) msg;
+                var returnType = ((MethodInfo) call.MethodBase).ReturnType;
+                var value = returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
+                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+            }
+        }
+    }
+}
