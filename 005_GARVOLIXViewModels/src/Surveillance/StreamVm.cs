@@ -74,6 +74,6 @@ namespace GARVOLIX.ViewModels.Surveillance
 
         private bool _isChecked;
         private bool _canSelect;
-        private const MarshalStreamTypes DefaultStreamType = MarshalStreamTypes.mstMainStream;
+        private const MarshalStreamTypes DefaultStreamType = MarshalStreamTypes.MainStream;
     }
 }

@@ -17,5 +17,18 @@ namespace GARVOLIX.MediaSource.PlayList
         Error,
         MediaEnded,
         ServerDisable,
+
+        /// <summary>
+        /// States of the archive viewer's playlist files (005 Player/ArchiveViewer/Playlist):
+        /// a stand-in for a gap without recordings, the download state of a local copy, a server
+        /// file ready or not yet ready to open, and a file the playlist is still waiting for.
+        /// </summary>
+        Fake,
+        Loaded,
+        NotLoaded,
+        NotActual,
+        Ready,
+        NotReady,
+        PlayListWaiting,
     }
 }

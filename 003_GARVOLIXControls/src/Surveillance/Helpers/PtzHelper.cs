@@ -29,7 +29,7 @@ namespace GARVOLIX.Controls.Surveillance.Helpers
             if (_disposing || _state != PtzState.Released) return;
             _state = PtzState.StartMove;
             _movingDirection = direction;
-            Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 PerformPtzMoveOperation(direction, true);
                 // Skipped if Stop has already set StopMove, so that state is not overwritten.
@@ -43,7 +43,7 @@ namespace GARVOLIX.Controls.Surveillance.Helpers
             // A release for a direction other than the one started is ignored.
             if (_disposing || _state == PtzState.StopMove || _state == PtzState.Released || _movingDirection != direction) return;
             _state = PtzState.StopMove;
-            Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
                                       {
                                           PerformPtzMoveOperation(direction, false);
                                           _state = PtzState.Released;
@@ -71,7 +71,7 @@ namespace GARVOLIX.Controls.Surveillance.Helpers
             if (_disposing) return;
             _disposing = true;
             if (_state == PtzState.Moving || _state==PtzState.StartMove)
-                Task.Factory.StartNew(() =>PerformPtzMoveOperation(_movingDirection, false));
+                System.Threading.Tasks.Task.Factory.StartNew(() =>PerformPtzMoveOperation(_movingDirection, false));
         }
     }
 }

@@ -3,7 +3,7 @@ namespace GARVOLIX.Controls.Surveillance.Helpers
   using System;
   using System.Windows.Forms;
 
-  using GARVOLIX.ViewModels.Surveillance.Helpers;
+  using GARVOLIX.Utils;
 
   internal static class SafeThreadWinFormHeper
   {
@@ -14,8 +14,8 @@ namespace GARVOLIX.Controls.Surveillance.Helpers
     /// <param name="action">Function to call on control's thread</param>
     public static void UiInvoke(this Control control, Action action)
     {
-      // The control argument is not used; the shared UI dispatcher chooses the thread.
-      UIExecute.OnUIThread(action);
+      // The control argument is not used; the application's UI dispatcher chooses the thread.
+      DispatcherHelper.CheckInvokeOnUI(action);
     }
 
     /// <summary>
@@ -43,8 +43,8 @@ namespace GARVOLIX.Controls.Surveillance.Helpers
     /// <param name="action">Function to call on control's thread</param>
     public static void UiIBeginInvoke(this Control control, Action action)
     {
-      // Same call as UiInvoke, so whether this waits depends on UIExecute, not on the name.
-      UIExecute.OnUIThread(action);
+      // Same call as UiInvoke: it waits when called off the UI thread, whatever the name says.
+      DispatcherHelper.CheckInvokeOnUI(action);
     }
   }
 }

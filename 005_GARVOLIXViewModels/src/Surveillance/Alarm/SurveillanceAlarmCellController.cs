@@ -53,18 +53,18 @@ namespace GARVOLIX.ViewModels.Surveillance.Alarm
 
             switch (eventData.Status)
             {
-                case StreamStatus.Stream:
+                case StreamStatus.Active:
                     // An empty status clears any message shown on the cell.
                     _view.SetStatus("");
                     break;
-                case StreamStatus.Offline:
+                case StreamStatus.VideoTimeoutFault:
                     _view.SetStatus(Resources.SurvCell_PlayerMessage_VideoUnavailable);
                     break;
-                // Lock leaves the current status text unchanged.
-                case StreamStatus.Lock:
+                // Inactive (the old "Lock") leaves the current status text unchanged.
+                case StreamStatus.Inactive:
                     //блокировкой наблюдения из-за периметра никто не пользуется, текущая реализация работает с этим ограничением 
                     break;
-                case StreamStatus.TryConnect:
+                case StreamStatus.TryConnecting:
                     _view.SetStatus(Resources.SurvCell_PlayerMessage_TryConnecting);
                     break;
                 default:

@@ -172,7 +172,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
 
             // Only manual-record events change _isManualRecord. Alarm, schedule and the other
             // types only affect the status icon and hint computed below.
-            if (channelRecordEvent.RecordEventType == MarshalRecordEventType.Manual)
+            if (channelRecordEvent.RecordEventType == MarshalRecordEventType.ManualRecord)
             {
                 _isManualRecord = channelRecordEvent.IsRecord;
                 // Изменение состояния команды включения ручной записи
@@ -379,7 +379,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
                     // The stream in use before expanding is remembered. It is restored on collapse
                     // only when it was Extra, because a Main stream was never changed.
                     _beforeExpand = StreamType;
-                    if (StreamType != MarshalStreamTypes.Main)
+                    if (StreamType != MarshalStreamTypes.MainStream)
                     {
                         ServerMetadata server = ServerHolder.Instance.GetServer(ClientParameters.ConfigurationServerId);
                         var streamsSettings = clStreamsSettings.Load(server.Address);
@@ -389,16 +389,16 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
                         if (streamsSettings.SelectMainStream)
                         {
                             var command = _commandList.Get(SurveillanceCellCommands.MainStreamType);
-                            SetNewStreamType(command, MarshalStreamTypes.Main);
+                            SetNewStreamType(command, MarshalStreamTypes.MainStream);
                         }
                     }
                 }
                 else
                 {
-                    if (_beforeExpand == MarshalStreamTypes.Extra)
+                    if (_beforeExpand == MarshalStreamTypes.ExtraStream1)
                     {
                         var command = _commandList.Get(SurveillanceCellCommands.ExtraStreamType);
-                        SetNewStreamType(command, MarshalStreamTypes.Extra);
+                        SetNewStreamType(command, MarshalStreamTypes.ExtraStream1);
                     }
                 }
             }
@@ -432,7 +432,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
                 return;
             }
 
-            RecordingStartServerTask.RunAsync(Channel.Server.ServerId, Channel.CreateMarshal(true), MarshalRecordEventType.Manual);
+            RecordingStartServerTask.RunAsync(Channel.Server.ServerId, Channel.CreateMarshal(true), MarshalRecordEventType.ManualRecord);
             _isManualRecord = true;
             ChangeTextForRecord();
         }
@@ -449,7 +449,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
 
             // The flag is cleared right after the async request is sent. A failed stop would leave
             // the menu out of step until a Manual record event arrives.
-            RecordingStopServerTask.RunAsync(Channel.Server.ServerId, Channel.CreateMarshal(false), MarshalRecordEventType.Manual);
+            RecordingStopServerTask.RunAsync(Channel.Server.ServerId, Channel.CreateMarshal(false), MarshalRecordEventType.ManualRecord);
             _isManualRecord = false;
             ChangeTextForRecord();
         }
@@ -575,11 +575,11 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
 
             streamTypeMenu.ChildCommands.AddCheckbox(
                 SurveillanceCellCommands.MainStreamType,
-                new CheckboxCommandState(_streamType == MarshalStreamTypes.Main),
+                new CheckboxCommandState(_streamType == MarshalStreamTypes.MainStream),
                 isPopular: false);
             streamTypeMenu.ChildCommands.AddCheckbox(
                 SurveillanceCellCommands.ExtraStreamType,
-                new CheckboxCommandState(_streamType == MarshalStreamTypes.Extra),
+                new CheckboxCommandState(_streamType == MarshalStreamTypes.ExtraStream1),
                 isPopular: false);
 
             var aspectRatioMenu = _commandList.Add(
@@ -669,11 +669,11 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
             }
             else if (command.Id == SurveillanceCellCommands.MainStreamType)
             {
-                SetNewStreamType(command, MarshalStreamTypes.Main);
+                SetNewStreamType(command, MarshalStreamTypes.MainStream);
             }
             else if (command.Id == SurveillanceCellCommands.ExtraStreamType)
             {
-                SetNewStreamType(command, MarshalStreamTypes.Extra);
+                SetNewStreamType(command, MarshalStreamTypes.ExtraStream1);
             }
             else if (command.Id == SurveillanceCellCommands.AspectRatioOriginal)
             {
@@ -744,7 +744,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
             SurvCell.SelectedStreamTypeId = (int)newStreamType;
             _view.SetNewStreamType(oldStreamType, newStreamType);
 
-            var depencyCommandId = newStreamType == MarshalStreamTypes.Main
+            var depencyCommandId = newStreamType == MarshalStreamTypes.MainStream
                 ? SurveillanceCellCommands.ExtraStreamType
                 : SurveillanceCellCommands.MainStreamType;
             ResetStateDepencyMenuCommand(command, depencyCommandId);
@@ -1018,16 +1018,16 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
                     case MarshalRecordEventType.Alarm:
                         sb.Append(Resources.StatusAlarm);
                         break;
-                    case MarshalRecordEventType.External:
+                    case MarshalRecordEventType.ExternalClient:
                         sb.Append(Resources.StatusExternalClient);
                         break;
-                    case MarshalRecordEventType.Manual:
+                    case MarshalRecordEventType.ManualRecord:
                         sb.Append(Resources.StatusHandle);
                         break;
-                    case MarshalRecordEventType.Move:
+                    case MarshalRecordEventType.MoveDetection:
                         sb.Append(Resources.StatusMove);
                         break;
-                    case MarshalRecordEventType.Schedule:
+                    case MarshalRecordEventType.Ordinary:
                         sb.Append(Resources.StatusSchedule);
                         break;
                 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GARVOLIX.Client.Device;
 
-namespace GARVOLIX.ViewModels.Surveillance.ChannelReconnects
+namespace GARVOLIX.ViewModels.Surveillance.Channels
 {
     public class ReconnectEventProducer
     {

@@ -107,7 +107,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Helpers
                 }
                 catch (Exception)
                 {
-                    MessageBoxTask.RunTask(Resources.SnapshotDirCreateError, isBlocking: false);
+                    MessageBoxTask.RunTask(Resources.SnapshotDirCreateError, isDialog: false);
                     return false;
                 }
             }
@@ -115,7 +115,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Helpers
             // Checked again after creation, and writability is tested with a real file.
             if (!Directory.Exists(path) || !IsDirectoryWritable(path))
             {
-                MessageBoxTask.RunTask(Resources.SnapshotDirNotAvailable, isBlocking:false);
+                MessageBoxTask.RunTask(Resources.SnapshotDirNotAvailable, isDialog: false);
                 return false;    
             }
 

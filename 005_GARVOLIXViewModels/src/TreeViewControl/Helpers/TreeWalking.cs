@@ -95,3 +95,21 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Helpers
         }
     }
 }
+
+namespace GARVOLIX.ViewModels.TreeViewControl.Helpers
+{
+    /// <summary>
+    /// Search of a tree by node data, callable on the node collections themselves.
+    /// </summary>
+    public static class TreeNodesExtensions
+    {
+        /// <summary>
+        /// The first node, in preorder over the given nodes and their descendants, whose data
+        /// equals nodeData; null when there is none (see TreeHelper.GetNodeByData).
+        /// </summary>
+        public static NodeViewData GetNodeByData(this IEnumerable<NodeViewData> nodes, ItemData nodeData)
+        {
+            return TreeHelper.GetNodeByData(nodes, nodeData);
+        }
+    }
+}

@@ -12,6 +12,16 @@ namespace GARVOLIX.ViewModels.TreeViewControl.TreeBuilding
         Empty = 0,
         CollapsedWithChildren = 1,
         ExpandedWithChildren = 2,
-        CollapsedWithFakeNode = 3
+        CollapsedWithFakeNode = 3,
+
+        /// <summary>
+        /// The states below need no loading step in TreeNodeCreator: the node keeps its expander
+        /// and gets its children when it is expanded. Expanded/Collapsed are used by the record
+        /// trees, Checked/UnAvailable by the perimeter trees for server nodes.
+        /// </summary>
+        Expanded = 4,
+        Collapsed = 5,
+        Checked = 6,
+        UnAvailable = 7
     }
 }

@@ -21,9 +21,10 @@ namespace GARVOLIX.TaskServer.BusinessLogic.AlarmServices
     /// Receives the alarms the vendor plug-ins report and hands them to the alarm reactions; keeps
     /// the devices subscribed to the detections and inputs the active rules listen for. An input
     /// (or external) source that never reports its end is stopped by AlarmSourceAutoStopHolder's
-    /// timeout.
+    /// timeout. The plug-ins run in their own application domains and call back through delegates
+    /// on this object, so it is passed to them by reference and lives as long as the server.
     /// </summary>
-    internal class AlarmService : IAlarmService
+    internal class AlarmService : MarshalByRefObject, IAlarmService
     {
         private readonly IVendorFactory _vendorFactory = IoCServiceServer.Instance.Get<IVendorFactory>();
         private readonly ISystemPerimeter _systemPerimeter = IoCServiceServer.Instance.Get<ISystemPerimeter>();
@@ -141,6 +142,11 @@ namespace GARVOLIX.TaskServer.BusinessLogic.AlarmServices
             {
                 _alarmServiceExecute.StopAsync(external, DateTime.Now);
             }
+        }
+
+        public override object InitializeLifetimeService()
+        {
+            return null;
         }
 
         public void Dispose()

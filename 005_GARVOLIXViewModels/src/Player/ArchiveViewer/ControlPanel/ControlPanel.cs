@@ -148,7 +148,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.ControlPanel
                 _selectedGridScheme = value;
 
                 if (OnSelectedGridSchemeChanged != null)
-                    OnSelectedGridSchemeChanged(this, EventArgs.Empty);
+                    OnSelectedGridSchemeChanged(this, System.EventArgs.Empty);
 
                 OnPropertyChanged("SelectedGridScheme");
             }
@@ -166,7 +166,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.ControlPanel
             {
                 _synchEnabled = value;
                 if (OnSynchEnabledChanged != null)
-                    OnSynchEnabledChanged(this, EventArgs.Empty);
+                    OnSynchEnabledChanged(this, System.EventArgs.Empty);
 
                 OnPropertyChanged("SynchEnabled");
             }

@@ -147,7 +147,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.LayoutPanel
                 else
                 {
                     MessageBoxTask.RunTask(Resources.BaseLayoutController_ClearCellForAdd);
-                    throw new Exceptions.BusinessLogicException(Resources.BaseLayoutController_ClearCellForAdd);
+                    throw new GARVOLIX.Exceptions.BusinessLogicException(Resources.BaseLayoutController_ClearCellForAdd);
 
                 }
             }

@@ -6,6 +6,7 @@ using GARVOLIX.MediaSource.PlayList;
 
 namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Position handling, the next source and disposal of the playlist.
     /// </summary>

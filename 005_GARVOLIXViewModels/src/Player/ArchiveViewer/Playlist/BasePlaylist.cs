@@ -14,6 +14,7 @@ using GARVOLIX.Utils;
 
 namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Базовый класс для плейлиста
     /// </summary>

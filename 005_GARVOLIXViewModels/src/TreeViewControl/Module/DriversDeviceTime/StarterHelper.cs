@@ -25,8 +25,8 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime
         {
             // Only the channel and record-type icons are registered here; the time icons rely on
             // registration elsewhere.
-            TreeImageHolder.Instance.SetIcon(DriversDeviceTimeModule.Icons.IconChannel, DriversDeviceTimeResource.IconChannel);
-            TreeImageHolder.Instance.SetIcon(DriversDeviceTimeModule.Icons.IconRecordType, DriversDeviceTimeResource.IconRecordType);
+            TreeImageHolder.Instance.SetIcon(DriversDeviceTimeModule.Icons.IconChannel, ArchiveSystemTime.ArchiveSystemTimeResource.IconChannel);
+            TreeImageHolder.Instance.SetIcon(DriversDeviceTimeModule.Icons.IconRecordType, ArchiveSystemTime.ArchiveSystemTimeResource.IconRecordType);
         }
     }
 }

@@ -44,7 +44,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.WizardSource
                 // same channel is chosen again.
                 if (IsChannelEventChanged != null)
                 {
-                    IsChannelEventChanged(this, EventArgs.Empty);
+                    IsChannelEventChanged(this, System.EventArgs.Empty);
                 }
             }
             SetIsChecked(nvd, value, true, true);

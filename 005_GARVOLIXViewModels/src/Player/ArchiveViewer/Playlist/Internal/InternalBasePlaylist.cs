@@ -231,7 +231,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
             get { return _nextFile; }
         }
 
-        DateTime IBasePlayList.CurrentPlayPosition
+        public DateTime CurrentPlayPosition
         {
             get { return _сurrentPlayPosition; }
         }

@@ -23,13 +23,13 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystemTime.Data
 			string name = string.Empty;
 			switch (videoEventType)
 			{
-				case MarshalRecordEventType.TaskCommand: name = ArchiveSystemTimeResource.StatusSchedule;
+				case MarshalRecordEventType.Ordinary: name = ArchiveSystemTimeResource.StatusSchedule;
 					break;
-				case MarshalRecordEventType.SensorActive: name = ArchiveSystemTimeResource.StatusAlarm;
+				case MarshalRecordEventType.Alarm: name = ArchiveSystemTimeResource.StatusAlarm;
 					break;
-				case MarshalRecordEventType.Move: name = ArchiveSystemTimeResource.StatusMove;
+				case MarshalRecordEventType.MoveDetection: name = ArchiveSystemTimeResource.StatusMove;
 					break;
-				case MarshalRecordEventType.Normal: name = ArchiveSystemTimeResource.StatusHandle;
+				case MarshalRecordEventType.ManualRecord: name = ArchiveSystemTimeResource.StatusHandle;
 					break;
 				case MarshalRecordEventType.ExternalClient: name = ArchiveSystemTimeResource.StatusExternalClient;
 					break;

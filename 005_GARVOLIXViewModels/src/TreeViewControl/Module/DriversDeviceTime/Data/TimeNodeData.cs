@@ -57,16 +57,16 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime.Data
                     case MarshalRecordEventType.Alarm:
                         return DriversDeviceTimeModule.Icons.AlarmIconTime;
 
-                    case MarshalRecordEventType.Motion:
+                    case MarshalRecordEventType.MoveDetection:
                         return DriversDeviceTimeModule.Icons.MoveIconTime;
 
                     case MarshalRecordEventType.Ordinary:
                         return DriversDeviceTimeModule.Icons.OrdinaryIconTime;
 
-                    case MarshalRecordEventType.Manual:
+                    case MarshalRecordEventType.ManualRecord:
                         return DriversDeviceTimeModule.Icons.ManualIconTime;
 
-                    case MarshalRecordEventType.External:
+                    case MarshalRecordEventType.ExternalClient:
                         return DriversDeviceTimeModule.Icons.ExternalIconTime;
                 }
 

@@ -106,12 +106,12 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase
         #region  implements Interface INodeSelectShift
 
         /// <summary>
-        /// True only when the flag is set and the device is not marked Disabled. SetIsEnable
+        /// True only when the flag is set and the device is not marked NotAvailable. SetIsEnable
         /// changes the flag alone.
         /// </summary>
         public bool GetIsEnable()
         {
-            return _isEnabled && Device.Status != GARVOLIX.MarshalObjects.Marshal.Device.MarshalDeviceStatuses.Disabled;
+            return _isEnabled && Device.Status != GARVOLIX.MarshalObjects.Marshal.Device.MarshalDeviceStatuses.NotAvailable;
         }
 
         public void SetIsEnable(bool isEnable)
@@ -169,13 +169,13 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase
             //Обновляем значки, их цвет соответствует состоянию канала.
             switch (status)
             {
-                case StreamStatus.NoStream:
+                case StreamStatus.Inactive:
                     return "RemotePerimeterModule.Inactive";
-                case StreamStatus.NoVideo:
+                case StreamStatus.VideoTimeoutFault:
                     return "RemotePerimeterModule.VideoTimeoutFault";
-                case StreamStatus.Ok:
+                case StreamStatus.Active:
                     return "RemotePerimeterModule.Active";
-                case StreamStatus.RebuildingQueue:
+                case StreamStatus.TryConnecting:
                     return "RemotePerimeterModule.AttemptingToGetVideo";
                 default:
                     return "RemotePerimeterModule.Inactive";

@@ -81,12 +81,12 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase
         }
 
         /// <summary>
-        /// Unlike IsEnabled, this also returns false when the device status is Missing, even if the
+        /// Unlike IsEnabled, this also returns false when the device status is NotAvailable, even if the
         /// node is enabled.
         /// </summary>
         public bool GetIsEnable()
         {
-            return _isEnabled && Device.Status != MarshalDeviceStatuses.Missing;
+            return _isEnabled && Device.Status != MarshalDeviceStatuses.NotAvailable;
         }
 
         public void SetIsEnable(bool isEnable)
@@ -115,7 +115,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase
         }
 
         /// <summary>
-        /// The disabled flag wins over device status. Statuses other than Missing and ok give an
+        /// The disabled flag wins over device status. Statuses other than NotAvailable and Connected give an
         /// empty key.
         /// </summary>
         private string GetStatusIcon()
@@ -131,9 +131,9 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase
 
                 switch (Device.Status)
                 {
-                    case MarshalDeviceStatuses.Missing:
+                    case MarshalDeviceStatuses.NotAvailable:
                         return "RemotePerimeterModule.DeviceIpcVideoTimeoutFault";
-                    case MarshalDeviceStatuses.ok:
+                    case MarshalDeviceStatuses.Connected:
                         return "RemotePerimeterModule.DeviceIpcActive";
                 }
             }
@@ -146,10 +146,10 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase
 
                 switch (Device.Status)
                 {
-                    case MarshalDeviceStatuses.Missing:
+                    case MarshalDeviceStatuses.NotAvailable:
                         return (
                             "RemotePerimeterModule.DeviceVideoTimeoutFault");
-                    case MarshalDeviceStatuses.ok:
+                    case MarshalDeviceStatuses.Connected:
                         return "RemotePerimeterModule.DeviceActive";
                 }
             }

@@ -30,8 +30,8 @@ namespace GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.Commands.ReconnectCha
             {
                 List<MarshalStreamTypes> types = new List<MarshalStreamTypes>()
                                                  {
-                                                     MarshalStreamTypes.GARVOLIXStreamSubVideoFrame,
-                                                     MarshalStreamTypes.GARVOLIXStreamVideoFrame
+                                                     MarshalStreamTypes.ExtraStream1,
+                                                     MarshalStreamTypes.MainStream
                                                  };
                 // Runs asynchronously, so the event below fires without waiting for the server
                 // result.

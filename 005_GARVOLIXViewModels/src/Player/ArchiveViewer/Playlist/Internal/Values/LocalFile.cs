@@ -130,7 +130,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal.Values
                     return PlayListFileStatus.Error;
 
                 return System.IO.File.Exists(PathToFile)
-                    ? PlayListFileStatus.Existed
+                    ? PlayListFileStatus.Exist
                     : PlayListFileStatus.NotFound;
             }
         }

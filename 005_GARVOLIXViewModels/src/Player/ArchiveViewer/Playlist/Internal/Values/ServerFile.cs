@@ -19,7 +19,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal.Values
             {
                 if (!_status.HasValue)
                 {
-                    _status = clFile.IsExist(Server, PathOnServer) ? PlayListFileStatus.Existed : PlayListFileStatus.NotFound;
+                    _status = clFile.IsExist(Server, PathOnServer) ? PlayListFileStatus.Exist : PlayListFileStatus.NotFound;
                 }
 
                 return _status.Value;

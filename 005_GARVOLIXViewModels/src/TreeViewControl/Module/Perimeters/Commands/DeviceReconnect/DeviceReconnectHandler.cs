@@ -9,6 +9,7 @@ using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.NodeInterface;
 
 namespace GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.Commands.DeviceReconnect
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// Reconnects a device and then each of its channels.
 	/// </summary>
