@@ -184,12 +184,12 @@ namespace GARVOLIX.ViewModels.AlarmWindow
         }
 
         /// <summary>
-        /// Resets only the new-event reaction: all events, 10 seconds, zero Time; other settings
+        /// Resets only the new-event reaction: show on every event, 10 seconds, zero Time; other settings
         /// and the stored values are left as they are.
         /// </summary>
         public void InitializationStatusOnNewEvents()
         {
-            StatusOnNewEvents = AlarmWindowStatusOnNewEvents.AllEvents;
+            StatusOnNewEvents = AlarmWindowStatusOnNewEvents.Show;
             SecondOnNewEvents = 10;
             Time = TimeSpan.Zero;
         }

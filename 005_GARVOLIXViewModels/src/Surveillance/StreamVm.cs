@@ -27,15 +27,15 @@ namespace GARVOLIX.ViewModels.Surveillance
 
             switch (streamType)
             {
-                case MarshalStreamTypes.mstMainStream:
+                case MarshalStreamTypes.MainStream:
                     return Resources.StreamTypeViewModel_MainStreamTitle;
-                case MarshalStreamTypes.mstExtraStream1:
+                case MarshalStreamTypes.ExtraStream1:
                     return Resources.StreamTypeViewModel_ExtraStream1Title;
-                case MarshalStreamTypes.mstExtraStream2:
+                case MarshalStreamTypes.ExtraStream2:
                     return Resources.StreamTypeViewModel_ExtraStream2Title;
-                case MarshalStreamTypes.mstExtraStream3:
+                case MarshalStreamTypes.ExtraStream3:
                     return Resources.StreamTypeViewModel_ExtraStream3Title;
-                case MarshalStreamTypes.mstSnapShot:
+                case MarshalStreamTypes.JpgSnapshot:
                     return Resources.StreamTypeViewModel_JpgSnapshotTitle;
             }
 

@@ -68,15 +68,13 @@ namespace GARVOLIX.Tests.Satellite
             return (int)count.GetValue(null);
         }
 
-        private const string WaitsFor032 = "027's Program compiles once 035's AppDynamicConsoleStarter builds, which waits for 032's handlers and IoCServiceServer";
-
-        [Fact(Skip = WaitsFor032)]
+        [Fact]
         public void ExitsAtOnceWhenTheParentProcessIsGone()
         {
             Assert.Equal(2, CheckAfter(2, -1));
         }
 
-        [Fact(Skip = WaitsFor032)]
+        [Fact]
         public void ExitsOnTheFifthIdleCheckWhileTheParentLives()
         {
             var parent = System.Diagnostics.Process.GetCurrentProcess().Id;

@@ -13,7 +13,7 @@ namespace GARVOLIX.ViewModels.AlarmWindow.AlarmWindowStrategy
         /// <summary>
         /// Without a strategy name, IsSetNextStrategy stays false.
         /// </summary>
-        public AlarmWindowActionEventArgs(AlarmWindowState? windowState, clWindowProperties windowProperties)
+        public AlarmWindowActionEventArgs(AlarmWindowState? windowState = null, clWindowProperties windowProperties = null)
         {
             WindowState = windowState;
             WindowProperties = windowProperties;

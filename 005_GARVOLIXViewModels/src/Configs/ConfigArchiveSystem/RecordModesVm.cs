@@ -274,7 +274,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
             var cancellationToken = _tokenSource.Token;
             // The server is read here, on the calling thread, and passed in, so the load uses the
             // server that was selected when it started.
-            Task.Factory.StartNew(() => LoadData(Server, cancellationToken), cancellationToken);
+            System.Threading.Tasks.Task.Factory.StartNew(() => LoadData(Server, cancellationToken), cancellationToken);
         }
         
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.TaskClient.Core.CustomConfigFile;
+using Constants = GARVOLIX.TaskClient.Core.CustomConfigFile.Constants;
 using GARVOLIX.ViewModels.Configs.ConfigClient.Interfaces;
 using GARVOLIX.ViewModels.Helpers;
 

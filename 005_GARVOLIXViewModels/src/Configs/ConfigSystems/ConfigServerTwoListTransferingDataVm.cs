@@ -305,7 +305,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSystems
         private void ShowMessage(IConfigServerTransferingData newServer, Version currentVersion)
         {
             var message = string.Format(Resources.MistakeServerError, newServer.DisplayName, currentVersion, newServer.Version);
-            MessageBoxTask.RunTask(message, isShowCancelButton: false);
+            MessageBoxTask.RunTask(message, isDialog: false);
         }
 
         /// <summary>
@@ -344,7 +344,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSystems
             {
                 var msg = new System.Text.StringBuilder();
                 msg.AppendFormat(Resources.NotAvailableServerItem);
-                MessageBoxTask.RunTask(msg.ToString(), isShowCancelButton: false);
+                MessageBoxTask.RunTask(msg.ToString(), isDialog: false);
                 return false;
             }
             return true;

@@ -82,14 +82,14 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSystems
                 // one it is thrown.
                 if (this.MessageBoxShow != null)
                 {
-                this.MessageBoxShow(res.ErrorMessage);
+                this.MessageBoxShow(res.Message);
                     return;
             }
 
-                throw new BusinessLogicException(res.ErrorMessage);
+                throw new BusinessLogicException(res.Message);
             }
 
-                this._currentServer = new clConfigServer(res.ConfigServer);
+                this._currentServer = new clConfigServer(res.Server);
 
             if (this.CloseAction != null)
             {

@@ -1052,15 +1052,15 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
             }
             switch (status)
             {
-                case StreamStatus.None:
+                case StreamStatus.Inactive:
                     break;
-                case StreamStatus.Content:
+                case StreamStatus.Active:
                     _view.SetStatus("");
                     break;
-                case StreamStatus.LoseOfConnection:
+                case StreamStatus.VideoTimeoutFault:
                     _view.SetStatus(Resources.SurvCell_PlayerMessage_VideoUnavailable);
                     break;
-                case StreamStatus.Connecting:
+                case StreamStatus.TryConnecting:
                     _view.SetStatus(Resources.SurvCell_PlayerMessage_TryConnecting);
                     break;
                 default:
@@ -1095,7 +1095,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
             // holds this channel and type. Another cell on the same channel would still be showing
             // content, and its status must not be overwritten. Content and LoseOfConnection are
             // always published.
-            if (status == StreamStatus.Connecting || status == StreamStatus.None)
+            if (status == StreamStatus.TryConnecting || status == StreamStatus.Inactive)
             {
                 // GetIdentificator is passed so that this cell's own reader is left out of the
                 // count. A zero result means no other reader holds the stream.

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using DevExpress.Xpf.Editors.Helpers;
 using GARVOLIX.Client;
+using GARVOLIX.Client.ArchiveSystemSettings;
 using GARVOLIX.Client.DataCaching;
 using GARVOLIX.Client.Device;
 using GARVOLIX.Client.SurvGrid;
@@ -238,14 +239,14 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
                 settings = clStreamsSettings.Load(GetMainServer());
             
             if (settings == null || !settings.SelectAdditionalStream)
-                return MarshalStreamTypes.DefaultStreamType;
+                return MarshalStreamTypes.MainStream;
 
             if (settings.NumberOpenCells == 0)
-                return MarshalStreamTypes.SubStream;
+                return MarshalStreamTypes.ExtraStream1;
                 
             MarshalStreamTypes surfaceType = _panelController.CellVms.Count >= settings.NumberOpenCells
-                ? MarshalStreamTypes.SubStream
-                : MarshalStreamTypes.DefaultStreamType;
+                ? MarshalStreamTypes.ExtraStream1
+                : MarshalStreamTypes.MainStream;
 
             // This put is reached only when a limit is set, so the early returns above leave the
             // cache untouched.

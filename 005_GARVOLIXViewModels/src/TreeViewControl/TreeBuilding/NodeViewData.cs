@@ -15,7 +15,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.TreeBuilding {
         /// <summary>
         /// Caption, hint, image keys and enabled state are copied from the node once, here.
         /// </summary>
-        public NodeViewData(NodeDataBase node, NodeProviderData providerData, NodeStatus status) : this(node.NodeCaption, node.NodeHint, node.NodeImageKey, node.NodeImageKey2, providerData, status, node, node.IsEnabled) { }
+        public NodeViewData(NodeDataBase nodeDataBase, NodeProviderData providerData, NodeStatus nodeStatus) : this(nodeDataBase.NodeCaption, nodeDataBase.NodeHint, nodeDataBase.NodeImageKey, nodeDataBase.NodeImageKey2, providerData, nodeStatus, nodeDataBase, nodeDataBase.IsEnabled) { }
 
         /// <summary>
         /// Starts true so an expander shows before any children are loaded. Only Empty status or an
@@ -176,7 +176,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.TreeBuilding {
             get { return _сommandList; }
         }
 
-        public NodeViewData(string name, string hint, string imageKey, string imageKey2, NodeProviderData providerData, NodeStatus status, ItemData nodeData, bool isEnabled = true) {
+        public NodeViewData(string name, string hint, string imageKey, string imageKey2, NodeProviderData providerData, NodeStatus status, ItemData nodeData, bool isEnabled = true, bool insertCommandToContextMenu = true) {
             NodeCaption = name;
             NodeHint = hint;
             NodeImageKey = imageKey;
@@ -192,8 +192,10 @@ namespace GARVOLIX.ViewModels.TreeViewControl.TreeBuilding {
                 HasItems = false;
             }
             // Built once from the node data's type. Update and later NodeData changes do not
-            // rebuild the commands.
-            _сommandList = TreeNodeCommandHolder.Instance.GetCommands(nodeData);
+            // rebuild the commands. A node built without context-menu commands gets none.
+            _сommandList = insertCommandToContextMenu
+                ? TreeNodeCommandHolder.Instance.GetCommands(nodeData)
+                : new List<ICommandBase>();
             _validationDictionary = new Dictionary<string, ValidationMethod>() { { "NodeCaption", ValidateName } };
         }
 

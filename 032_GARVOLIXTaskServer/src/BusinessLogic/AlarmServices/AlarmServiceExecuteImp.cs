@@ -25,7 +25,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.AlarmServices
         private readonly IAlarmSourceExternalReaction _externalReaction = IoCServiceServer.Instance.Get<IAlarmSourceExternalReaction>();
         /// <summary>
         /// Detection and input alarms carry no external event, so Guid.Empty is passed; downstream
-        /// that keeps the recording type Motion or Input instead of Custom.
+        /// that keeps the recording type MoveDetection or Alarm instead of ExternalClient.
         /// </summary>
         public void StartSync(MarshalAlarmSourceDetection source, DateTime date)
         {

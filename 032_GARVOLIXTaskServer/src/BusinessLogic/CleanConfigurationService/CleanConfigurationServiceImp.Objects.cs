@@ -48,7 +48,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.CleanConfigurationService
 
         /// <summary>
         /// Dependent rows go before the rows they refer to: sources and triggers before rules and
-        /// templates, cells before grids, channel settings before channels, channels before devices.
+        /// templates, window monitors before the grids they show, cells before grids, channel
+        /// settings before channels, channels before devices.
         /// </summary>
         private void RemoveObjects(ClearDatabaseTask task)
         {
@@ -66,14 +67,14 @@ namespace GARVOLIX.TaskServer.BusinessLogic.CleanConfigurationService
             DeleteAll(task, IoCServiceGet<IAlarmRuleRepository>());
             DeleteAll(task, IoCServiceGet<IAlarmTemplateRepository>());
 
-            DeleteAll(task, IoCServiceGet<ISurveillanceCellRepository>());
-            DeleteAll(task, IoCServiceGet<ISurvGridRepository>());
-            DeleteAll(task, IoCServiceGet<IGridSchemeRepository>());
-
             DeleteAll(task, IoCServiceGet<IConfigWindowMonitorRepository>());
             DeleteAll(task, IoCServiceGet<IConfigUserWindowRepository>());
             DeleteAll(task, IoCServiceGet<IConfigWindowRepository>());
             DeleteAll(task, IoCServiceGet<IWindowPropertiesRepository>());
+
+            DeleteAll(task, IoCServiceGet<ISurveillanceCellRepository>());
+            DeleteAll(task, IoCServiceGet<ISurvGridRepository>());
+            DeleteAll(task, IoCServiceGet<IGridSchemeRepository>());
 
             DeleteAll(task, IoCServiceGet<IRecordFileRepository>());
             DeleteAll(task, IoCServiceGet<IArchiveEventRepository>());

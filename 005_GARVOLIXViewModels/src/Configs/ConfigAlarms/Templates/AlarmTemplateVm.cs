@@ -541,7 +541,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates
             if (OnTwiceWindowShow != null)
                 OnTwiceWindowShow(this, new TwiceTriggerWindowShowEventArgs(twiceTriggerWindowVm));
 
-            if (twiceTriggerWindowVm.TwiceRecordControlVm.DialogResult != DialogResultForm.OK) return null;
+            if (twiceTriggerWindowVm.TwiceRecordControlVm.DialogResult != DialogResultForm.Ok) return null;
 
 
             List<ITriggerVm> triggerVms = new List<ITriggerVm>();

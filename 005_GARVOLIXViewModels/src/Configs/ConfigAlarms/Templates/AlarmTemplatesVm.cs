@@ -181,7 +181,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates
 
             if (MessageBoxTask.RunTask(Resources.AlarmTemplatesVm_DeleteTemplateConfirm,
                     Resources.AlarmTemplatesVm_DeleteTemplateConfirmCaption, true) ==
-                DialogResultForm.No)
+                DialogResultForm.Cancel)
             {
                 return;
             }
@@ -307,7 +307,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates
             if (OnAlarmTemplateShow != null)
                 OnAlarmTemplateShow(this, new AlarmTemplateEventArgs(result));
 
-            if (result.AlarmTemplateVm.DialogResult != DialogResultForm.Yes)
+            if (result.AlarmTemplateVm.DialogResult != DialogResultForm.Ok)
                 return;
 
 
@@ -380,7 +380,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates
         {
             // When a perimeter closes, reloads if any template trigger uses one of that device's
             // channels.
-            if (eventData.State == PerimeterState.Closed)
+            if (eventData.State == PerimeterState.Remove)
             {
                 clDevice dev = new clDevice(eventData.Device);
 

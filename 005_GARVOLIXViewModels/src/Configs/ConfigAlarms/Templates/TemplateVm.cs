@@ -152,7 +152,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates
                 message.AppendFormat(Resources.TemplateVm_MessageBoxTwiceSource_Parameter, triggerVm.ParameterDescription);
             }
             // True only when the operator answers Yes; any other answer keeps the existing source.
-            return MessageBoxTask.RunTask(message.ToString(), true, null) == DialogResultForm.Yes;
+            return MessageBoxTask.RunTask(message.ToString(), true, null) == DialogResultForm.Ok;
         }
 
         /// <summary>

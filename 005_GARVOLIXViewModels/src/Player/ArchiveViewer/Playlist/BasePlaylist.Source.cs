@@ -79,7 +79,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist
                     }
                     if (file.IsFake)
                     {
-                        return MediaSourceFactory.GetFakeMediaSource(file.StartTime, file.EndTime, file.StartTime);
+                        return (IFileMediaSource)MediaSourceFactory.GetFakeMediaSource(file.StartTime, file.EndTime, file.StartTime);
                     }
                     return MediaSourceFactory.CreateFromServerFileStream(file.PathToFile,
                                                                        Channel, Channel.Server.ServerId,

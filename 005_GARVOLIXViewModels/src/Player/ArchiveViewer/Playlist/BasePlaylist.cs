@@ -173,7 +173,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist
                     IFileMediaSource source;
                     if (file.IsFake)
                     {
-                        source = MediaSourceFactory.GetFakeMediaSource(file.StartTime, file.EndTime, PlaybackPosition);
+                        source = (IFileMediaSource)MediaSourceFactory.GetFakeMediaSource(file.StartTime, file.EndTime, PlaybackPosition);
                     }
                     else
                     {

@@ -38,7 +38,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystemTime
 		public BasicScenario()
 		{
 			// False builds from record files, true from channels and their record types.
-			bool useRawArchive = SettingsHelper.GetSettingValue<ArchiveTreeSettings.TreeBuildingScenario, bool>();
+			bool useRawArchive = SettingsHelper.GetSettingValue<TreeBuildingScenario, bool>();
 			if (!useRawArchive)
 			{
 				_rootNodeProcessor = new RootNodeByRecordFilesProcessor();

@@ -164,8 +164,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
         }
 
         /// <summary>
-        /// Maps each device to the channel numbers used by active motion and video-loss rules,
-        /// security rules included. Off rules are skipped. A channel number may appear more than
+        /// Maps each device to the channel numbers used by active motion and channel security
+        /// rules. Off rules are skipped. A channel number may appear more than
         /// once if several rules use the same channel.
         /// </summary>
         public Dictionary<MarshalDevice, List<int>> ActiveDeviceByDetectionInRules()
@@ -289,7 +289,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
         #region Methods
 
         /// <summary>
-        /// VideoLoss rules, which include channel security rules, are left out; use
+        /// Security rules (the channel security rules) are left out; use
         /// GetAllIncludingSecurity when they are needed.
         /// </summary>
         public override List<MarshalAlarmRule> GetAll()
@@ -572,8 +572,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
         }
 
         /// <summary>
-        /// Detection sources always subscribe as MotionDetected on the channel number, even for a
-        /// VideoLoss rule. Input sources subscribe as ExternalInput on the input number. External
+        /// Detection sources always subscribe as Detection on the channel number, even for a
+        /// Security rule. Input sources subscribe as Input on the input number. External
         /// sources have no device and return without any call. A missing channel or device is
         /// loaded by Guid.
         /// </summary>

@@ -47,7 +47,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystemTime.Data
         {
             get
             {
-                return Device.DeviceTypeId == ((int)MarshalDeviceTypes.IpCam) ? "RemotePerimeterModule.DeviceIpcDefaultColor" : "RemotePerimeterModule.DeviceDefaultColor";
+                return Device.DeviceTypeId == ((int)GARVOLIX.MarshalObjects.Marshal.Device.MarshalDeviceType.IPC) ? "RemotePerimeterModule.DeviceIpcDefaultColor" : "RemotePerimeterModule.DeviceDefaultColor";
             }
         }
 

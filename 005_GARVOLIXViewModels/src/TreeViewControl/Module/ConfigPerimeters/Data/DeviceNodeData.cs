@@ -45,7 +45,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.ConfigPerimeters.Data
             {
                 // A device with exactly one channel gets the IP-camera icon even when its type is
                 // something else.
-                if(Device.DeviceTypeId == (int)GARVOLIX.MarshalObjects.MarshalEnums.Device.DeviceType.IpCamera ||
+                if(Device.DeviceTypeId == (int)GARVOLIX.MarshalObjects.Marshal.Device.MarshalDeviceType.IPC ||
                    Device.Channels.Count == 1)
                     return "RemotePerimeterModule.DeviceIpcDefaultColor";
 

@@ -41,7 +41,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime.Data
         {
             // Unlike the config tree, only the device type picks the icon here; channel count is
             // not considered.
-            get { return Device.DeviceTypeId == (int)GARVOLIX.MarshalObjects.MarshalEnums.Device.DeviceType.IpCamera ? "RemotePerimeterModule.DeviceIpcDefaultColor" : "RemotePerimeterModule.DeviceDefaultColor"; } 
+            get { return Device.DeviceTypeId == (int)GARVOLIX.MarshalObjects.Marshal.Device.MarshalDeviceType.IPC ? "RemotePerimeterModule.DeviceIpcDefaultColor" : "RemotePerimeterModule.DeviceDefaultColor"; } 
         }
 
         public override string NodeImageKey2

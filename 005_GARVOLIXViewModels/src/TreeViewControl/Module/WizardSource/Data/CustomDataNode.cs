@@ -75,7 +75,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.WizardSource.Data
             {
                 // IPC outputs get their own icon key; all other device types share the default
                 // one.
-                if (Device.DeviceTypeId == (int)OutputTypes.Ipc)
+                if (Device.DeviceTypeId == (int)GARVOLIX.MarshalObjects.Marshal.Device.MarshalDeviceType.IPC)
                 {
                     return "RemotePerimeterModule.DeviceIpcDefaultColor";
                 }

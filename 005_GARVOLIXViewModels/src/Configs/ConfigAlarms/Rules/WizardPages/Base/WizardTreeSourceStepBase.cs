@@ -48,7 +48,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Rules.WizardPages.Base
             // The tree loads on a worker thread, so the constructor returns before the nodes
             // exist. Refresh must finish before FillDataSource marks nodes, and select-all is
             // cleared first so only the rule's own sources end up checked.
-            Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 _treeVm.RefreshSync();
                 _treeVm.IsSelectAllChecked = false;

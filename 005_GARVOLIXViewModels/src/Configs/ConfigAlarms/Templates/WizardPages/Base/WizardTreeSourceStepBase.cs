@@ -60,7 +60,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages.Base
             // Loads the tree off the calling thread. RefreshSync must finish before FillDataSource
             // marks the channels of existing triggers. A derived constructor may try to mark them
             // while the tree is still empty, so the marking is repeated here once the nodes exist.
-            Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
                 {
                     _treeVm.RefreshSync();
                     // Reset the select-all box before FillDataSource checks the channels of

@@ -340,7 +340,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal.QueueList
 
                 int notEmptyBufferLength;
                 // Признак пришел ли последний буфер потока.
-                bool isLast = e.Buffer.ToRetranslatorCommand(out notEmptyBufferLength) == RetranslatorCommand.EndOfFile;
+                bool isLast = e.Buffer.ToRetranslatorCommand(out notEmptyBufferLength) == RetranslatorCommand.ArchiveLastPackage;
                 // Вычисляем длинну данных , имеющих смысл.
                 int length = notEmptyBufferLength < 0 ? e.Buffer.Length : notEmptyBufferLength;
 

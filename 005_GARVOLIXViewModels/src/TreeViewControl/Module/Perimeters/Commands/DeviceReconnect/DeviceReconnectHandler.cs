@@ -51,8 +51,8 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.Commands.DeviceR
 			                            new System.Collections.Generic.List
 			                                <MarshalStreamTypes>
 			                            {
-			                                MarshalStreamTypes.Main,
-			                                MarshalStreamTypes.Additional
+			                                MarshalStreamTypes.MainStream,
+			                                MarshalStreamTypes.ExtraStream1
 			                            });
 			                    }
 			                    ReconnectEventProducer.Instance.ProduceEvent(channel);
