@@ -181,7 +181,7 @@ namespace GARVOLIX.Controls.Windows
 
         private void windowViewModel_OnOpenSettingsWindow(object sender, EventArgs e)
         {
-            WindowsOpenHelper.Instance.Activate(AppSettingTabs.SystemMaintenanceRegistrationGeneral);
+            WindowsOpenHelper.Instance.Activate(AppSettingTabs.ConfigSystemVm);
         }
 
         private void MainWindow_Loaded(object sender, RoutedEventArgs e)
@@ -454,7 +454,7 @@ namespace GARVOLIX.Controls.Windows
         private void InitializeMainWindow()
         {
             // The first saved entry of type Main is used; with none, properties are null.
-            var windowProperties = _windowState.GetValues().FirstOrDefault(ws => ws.WindowType == WindowType.Main);
+            var windowProperties = _windowState.GetValues().FirstOrDefault(ws => ws.WindowType == WindowType.MainWindow);
             InitializeWindowProperties(this, windowProperties);
         }
 
@@ -572,7 +572,7 @@ namespace GARVOLIX.Controls.Windows
             }
             else
             {
-                var mainWindowProps = clWindowProperties.GetWindowProperties().FirstOrDefault(wp => wp.WindowType == WindowType.Main);
+                var mainWindowProps = clWindowProperties.GetWindowProperties().FirstOrDefault(wp => wp.WindowType == WindowType.MainWindow);
                 if (mainWindowProps != null)
                 {
                     screenNumber = mainWindowProps.MonitorNumber;

@@ -12,7 +12,6 @@ using GARVOLIX.TaskClient.Core;
 using GARVOLIX.ViewModels.ArchiveSystemSettings.VideoArchiveDialogs;
 using GARVOLIX.ViewModels.ConfigArchiveSystem.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem;
-using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Interfaces;
 using GARVOLIX.ViewModels.Helpers;
 using GARVOLIX.ViewModels.ListServers;
 using GARVOLIX.ViewModels.ProgressCommands;
@@ -196,7 +195,7 @@ namespace GARVOLIX.ViewModels.ConfigArchiveSystem
             _tokenSource = new CancellationTokenSource();
             var cancellationToken = _tokenSource.Token;
 
-            Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
                 {
                     // Waits for the previous load to finish so two loads never fill the same child
                     // models at once.

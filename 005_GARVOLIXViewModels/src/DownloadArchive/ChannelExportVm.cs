@@ -36,7 +36,7 @@ namespace GARVOLIX.ViewModels.DownloadArchive
                 var handler = OnSelectedChanged;
                 if (handler != null)
                 {
-                    handler(this, EventArgs.Empty);
+                    handler(this, System.EventArgs.Empty);
                 }
             }
         }

@@ -52,5 +52,13 @@ namespace GARVOLIX.ViewModels.DownloadArchive
                 RaisePropertyChanged(() => End);
             }
         }
+
+        /// <summary>
+        /// A fragment can be exported only when it ends after it starts.
+        /// </summary>
+        public bool Validate()
+        {
+            return Start < End;
+        }
     }
 }

@@ -151,7 +151,7 @@ namespace GARVOLIX.ViewModels.Monitoring
                             var clientTask = clientExportTasks.FirstOrDefault(t => t.ServerTaskId == task.Id);
                             if (clientTask == null)
                             {
-                                waitTask = task.Clone(BpCloneContext.UsageAsStatus);
+                                waitTask = task.Clone(BpCloneContext.Status);
                                 waitTask.Result = new BpResultData()
                                 {
                                     ResultType = BpResultDataType.Failed,

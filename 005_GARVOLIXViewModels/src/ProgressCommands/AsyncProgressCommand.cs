@@ -145,7 +145,7 @@ namespace GARVOLIX.ViewModels.ProgressCommands
         /// </summary>
         public void AsyncExecuteAction(object param)
         {
-            Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
                 {
                     try
                     {

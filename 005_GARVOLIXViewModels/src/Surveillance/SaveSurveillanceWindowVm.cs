@@ -1,6 +1,7 @@
 using System;
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.TaskClient.Tasks;
+using GARVOLIX.ViewModels.Surveillance.Dialogs;
 
 namespace GARVOLIX.ViewModels.Surveillance
 {

@@ -47,7 +47,7 @@ namespace GARVOLIX.ViewModels.TabCommandControls
         /// </summary>
         private void StartInternal(DownloadArhiveInfo info)
         {
-            Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 var events = info.Nodes.Select(node => node.NodeData)
                                        .OfType<INodeExportRecord>()

@@ -48,7 +48,7 @@ namespace GARVOLIX.ViewModels.TabCommandControls
         /// </summary>
         private void StartInternal(DownloadArhiveInfo info)
         {
-            Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 var events = GetEvents(info.Nodes, info.Start, info.End);
 

@@ -153,7 +153,7 @@ namespace GARVOLIX.ViewModels.TabCommandControls
 
             // The search runs off the UI thread; its end is reported through the tree's
             // OnRefreshEnd, not by this task.
-            Task.Factory.StartNew(() => FindInternal(filterVm, treeRecords, dateBegin, timeBegin, dateEnd, timeEnd,
+            System.Threading.Tasks.Task.Factory.StartNew(() => FindInternal(filterVm, treeRecords, dateBegin, timeBegin, dateEnd, timeEnd,
                 videoTypes, shouldPlayFirstNode));
         }
 

@@ -5,7 +5,7 @@ namespace GARVOLIX.Controls.Surveillance.ContextMenus
   using System.Linq;
   using System.Windows.Forms;
 
-  using Utils.Helpers;
+  using GARVOLIX.Utils.Helpers;
 
   using ViewModels.Surveillance.MenuCommands;
 

@@ -37,7 +37,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
 		{
 		    // Counts as a schedule change only in OnSchedule mode; switching schedules in any
 		    // other mode never forces a restart.
-		    get { return SelectedRecordMode == RecordMode.OnSchedule && SelectedSchedule != null && (SelectedSchedule.Guid != _initScheduleGuid); }
+		    get { return SelectedRecordMode == RecordMode.Schedule && SelectedSchedule != null && (SelectedSchedule.Guid != _initScheduleGuid); }
 		}
 
 		private bool IsRecordModeChanged

@@ -436,7 +436,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
             // For a deletion, existence in the database is not checked because the device is
             // already gone; for any other state the device must still exist on the current server.
             var contain = isCorrectServer &&
-                          (state == PerimeterState.PerimeterDelete || clDevice.IsExist(device.Guid, Server.ServerId));
+                          (state == PerimeterState.Remove || clDevice.IsExist(device.Guid, Server.ServerId));
 
             if (!(isCorrectServer && contain))
             {
@@ -445,7 +445,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
 
             // A ready device is added without checking whether it is already listed, so a repeated
             // ready event for the same device adds its rows again.
-            if (state == PerimeterState.PerimeterReady)
+            if (state == PerimeterState.Add)
             {
                 var configServerId = ClientParameters.ConfigurationServerId;
                 var isAdmin = CurrentUserHelper.IsCurrentUserAdmin();
@@ -456,7 +456,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
                 AddDeviceToCollection(device, isAdmin, allowedChannels, recordFolders, channelShedules);
             }
 
-            if (state == PerimeterState.PerimeterDelete)
+            if (state == PerimeterState.Remove)
             {
                 var removeDevice = DeviceCollection.FirstOrDefault(dev => dev.Equals(device));
                 if (removeDevice != null)

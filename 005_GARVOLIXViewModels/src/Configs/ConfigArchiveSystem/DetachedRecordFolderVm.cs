@@ -44,7 +44,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
             {
                 // Edited whenever the channel list differs from the snapshot taken at the last
                 // save.
-                return !this.RecordFolder.Channels.ListsEquals(this._initChannels);
+                return !ListHelper.ListsEquals(this.RecordFolder.Channels, this._initChannels);
             }
         }
 
@@ -97,7 +97,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
             foreach (var detachedChannel in this._initChannels)
             {
                 // Every saved unassigned channel is forced to no recording and no pre-recording.
-                detachedChannel.RecordSettings.RecordMode = MarshalObjects.Marshal.Device.RecordMode.NoRecord;
+                detachedChannel.RecordSettings.RecordMode = MarshalObjects.Marshal.Device.RecordMode.Stop;
                 detachedChannel.PreRecordSettings.IsEnabled = false;
             }
         }

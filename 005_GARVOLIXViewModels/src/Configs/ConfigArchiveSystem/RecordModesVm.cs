@@ -521,10 +521,10 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
             // is already gone.
             if (server == null
                 || (device.Server != null && !string.Equals(server.ServerId, device.Server.ServerId))
-                || (state != GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.PerimeterState.Removed && !clDevice.IsExist(device.Guid, server.ServerId)))
+                || (state != GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.PerimeterState.Remove && !clDevice.IsExist(device.Guid, server.ServerId)))
                 return;
 
-            if (state == GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.PerimeterState.Added)
+            if (state == GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.PerimeterState.Add)
             {
                 var databaseId = ClientParameters.ConfigurationServerId;
 
@@ -535,7 +535,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
                 var allRecordFolders = clRecordFolder.GetAll(databaseId, Server.Guid);
                 AddDeviceToCollection(device, isAdmin, allowedChannels, allRecordFolders);
             }
-            else if (state == GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.PerimeterState.Removed)
+            else if (state == GARVOLIX.MarshalObjects.Tasks.Events.ClientServer.PerimeterState.Remove)
             {
                 var device2 = DeviceCollection.FirstOrDefault(dev => dev.Equals(device));
                 if (device2 != null)

@@ -51,7 +51,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
 
             switch (StreamType)
             {
-                case MarshalObjects.Marshal.Device.MarshalStreamTypes.Main:
+                case MarshalObjects.Marshal.Device.MarshalStreamTypes.MainStream:
                     return Resources.StreamTypeVm_MainStreamTitle;
                 case MarshalObjects.Marshal.Device.MarshalStreamTypes.ExtraStream1:
                     return Resources.StreamTypeVm_ExtraStream1Title;
@@ -384,7 +384,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
 
         public void PerimeterChanged(clDevice device, PerimeterState state)
         {
-            if (state == PerimeterState.Detach)
+            if (state == PerimeterState.Remove)
             {
                 // Detached channels move first, then their status is reset from the channel itself
                 // rather than from server events.
@@ -395,7 +395,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
                     SetRecordStatus(channel.IsRecording(), channel);
                 }
             }
-            else if (state == PerimeterState.Attach)
+            else if (state == PerimeterState.Add)
             {
                 // On attach, the device's channels are removed from every folder that holds any of
                 // them, detached or real.

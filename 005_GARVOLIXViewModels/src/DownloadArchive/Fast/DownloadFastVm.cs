@@ -288,7 +288,7 @@ namespace GARVOLIX.ViewModels.DownloadArchive.Fast
 			    var archiveInfo = new DownloadArhiveInfoByFragment(
 					    fragments, ExportPath, true,
                         new List<clChannel> { _selectedChannel },
-					    MarshalExportArchiveMode.AVI_File, FileName.Trim());
+					    MarshalExportArchiveMode.OneFile, FileName.Trim());
 
 			    _downloadArhive.Start(archiveInfo);
             }

@@ -85,7 +85,7 @@ namespace GARVOLIX.ViewModels.Monitoring.Tabs
                 var task = allByTypeTasks.FirstOrDefault(progressInfo => progressInfo.Guid == taskInfo.Guid);
                 // A row goes when its task is no longer reported for this tab or its business task
                 // has completed.
-                if (task == null || task.BizTask.Status == BpStatus.Complete)
+                if (task == null || task.BizTask.Status == BpStatus.Completed)
                 {
                     Source.Remove(taskInfo);
                 }

@@ -127,9 +127,9 @@ namespace GARVOLIX.ViewModels.Monitoring.Tabs
 
         public override List<TaskInfo> GetByTypeTasks(ObservableCollection<TaskInfo> list)
         {
-            // A user without the ExportLock operation sees no export tasks at all, whatever their
+            // A user without the ChannelExport operation sees no export tasks at all, whatever their
             // channels.
-            if (!CurrentUserHelper.HasOperation(MarshalSecurityOperation.ExportLock))
+            if (!CurrentUserHelper.HasOperation(MarshalSecurityOperation.ChannelExport))
                 return new List<TaskInfo>();
 
             return list.Where(AllowTask).ToList();
@@ -270,7 +270,7 @@ namespace GARVOLIX.ViewModels.Monitoring.Tabs
 
         private bool CanStopInternal(TaskInfo taskInfo)
         {
-            return taskInfo != null && taskInfo.BizTask != null && taskInfo.BizTask.Status == BpStatus.Started;
+            return taskInfo != null && taskInfo.BizTask != null && taskInfo.BizTask.Status == BpStatus.Running;
         }
 
         private void StopInternal(TaskInfo taskInfo)
@@ -333,9 +333,9 @@ namespace GARVOLIX.ViewModels.Monitoring.Tabs
         }
         private bool CanRestartInternal(TaskInfo taskInfo)
         {
-            // Restart is refused only for a Failed task whose result is missing or not marked
+            // Restart is refused only for a completed task whose result is missing or not marked
             // failed or interrupted. Every other state, including a null task, returns true.
-            if (taskInfo != null && taskInfo.BizTask != null && taskInfo.BizTask.Status == BpStatus.Failed &&
+            if (taskInfo != null && taskInfo.BizTask != null && taskInfo.BizTask.Status == BpStatus.Completed &&
                 (taskInfo.BizTask.Result == null || !taskInfo.BizTask.Result.IsFailedOrInterrupted))
                 return false;
 
@@ -360,7 +360,7 @@ namespace GARVOLIX.ViewModels.Monitoring.Tabs
 
             // With no linked client task to message, a new client export is started with the same
             // pack and target directory.
-            var serverId = serverTask.ServerId;
+            var serverId = ((IClientServerBizTask)serverTask).ServerId;
             ClientExportServerTask.RunAsync(serverId, serverTask.PackInfo, serverTask.DirectoryOnClient,
                                                               serverTask);
         }
@@ -380,7 +380,7 @@ namespace GARVOLIX.ViewModels.Monitoring.Tabs
             if (SelectedItems == null)
                 return;
 
-            Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
                 {
                     // A copy of the selection is taken so the loop does not enumerate
                     // SelectedItems while it changes. The copy is made on the worker thread, after
@@ -413,7 +413,7 @@ namespace GARVOLIX.ViewModels.Monitoring.Tabs
                 return false;
 
             var result = clientTaskDispatcher.SendTaskMsg(clientTask.Id, bpMsg);
-            return result == SendTaskMsgResult.Sent;
+            return result == SendTaskMsgResult.Handled;
         }
 
         private void UpdateOperationIfError(TaskInfo progressInfo)

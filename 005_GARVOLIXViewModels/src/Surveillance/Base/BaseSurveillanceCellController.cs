@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using GARVOLIX.Client;
 using GARVOLIX.Client.Device;
+using GARVOLIX.Client.ArchiveSystemSettings;
 using GARVOLIX.Client.Helper;
 using GARVOLIX.Client.Retranslator;
 using GARVOLIX.Client.Retranslator.Readers;
@@ -30,6 +31,7 @@ using GARVOLIX.TaskClient.RecordingChannels;
 using System.Text;
 using System.Linq;
 using GARVOLIX.ViewModels.Surveillance.Helpers;
+using GARVOLIX.ViewModels.Surveillance.Hotkeys;
 using GARVOLIX.Client.ConfigClient;
 using GARVOLIX.MarshalObjects.Helpers;
 using GARVOLIX.MarshalObjects.NodePerimeter;
@@ -121,7 +123,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
                 return;
             }
 
-            if (args.EventChanged.State == PerimeterState.Added)
+            if (args.EventChanged.State == PerimeterState.Add)
             {
                 clDevice coupledDevice = new clDevice(args.EventChanged.Device);
                 SurvCell.Channel.CoupledDevice = coupledDevice;
@@ -502,6 +504,27 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
         {
             var command = _commandList.Get(SurveillanceCellCommands.SoundSwitchOn);
             return SoundSwitchOn(command);
+        }
+
+        /// <summary>
+        /// Switches the cell's sound to the other state. When the view has switched it, the cell
+        /// keeps the new state and the menu item (if the menu is built) gets the matching name.
+        /// </summary>
+        private bool SoundSwitchOn(ICommand command)
+        {
+            var isOn = !SurvCell.IsSoundSwitchOn;
+            if (_view == null || !_view.SoundSwitchOn(isOn))
+            {
+                return false;
+            }
+            SurvCell.IsSoundSwitchOn = isOn;
+
+            var state = command == null ? null : command.State as NameCommandState;
+            if (state != null)
+            {
+                state.Name = GetSwitchSoundName(isOn);
+            }
+            return true;
         }
 
         /// <summary>

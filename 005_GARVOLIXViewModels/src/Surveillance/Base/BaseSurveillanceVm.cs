@@ -50,7 +50,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
         {
             // Only removal of a device matters here. Every cell whose channel belongs to that
             // device is dropped, with no check on edit rights.
-            if (e.EventChanged.State != PerimeterState.Removed)
+            if (e.EventChanged.State != PerimeterState.Remove)
                 return;
 
             var device = new clDevice(e.EventChanged.Device);

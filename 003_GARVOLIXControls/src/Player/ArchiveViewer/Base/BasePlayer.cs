@@ -89,7 +89,7 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.Base
 
         public virtual Task<bool> PauseAsync(CancellationToken token)
         {
-            return Task.Factory.StartNew(() =>
+            return System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 if (CurrentSource == null || CurrentSource.IsDisposed)
                 {
@@ -103,7 +103,7 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.Base
 
         public virtual Task<bool> MoveToPreviousFrameAsync(int milliseconds, CancellationToken token)
         {
-            return Task.Factory.StartNew(() =>
+            return System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 if (CurrentSource == null || CurrentSource.IsDisposed)
                 {
@@ -116,7 +116,7 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.Base
 
         public virtual Task<bool> MoveToNextFrameAsync(int milliseconds, CancellationToken token)
         {
-            return Task.Factory.StartNew(() =>
+            return System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 if (CurrentSource == null || CurrentSource.IsDisposed)
                 {
@@ -131,7 +131,7 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.Base
 
         public virtual Task<bool> SetPlaybackPositionAsync(DateTime position, CancellationToken token)
         {
-            return Task.Factory.StartNew(() =>
+            return System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 if (CurrentSource == null || CurrentSource.IsDisposed)
                 {
@@ -155,7 +155,7 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.Base
 
         public virtual Task<bool> SwitchSoundAsync(bool isSoundEnabled, CancellationToken token)
         {
-            return Task.Factory.StartNew(() =>
+            return System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 if (CurrentSource == null || CurrentSource.IsDisposed)
                 {
@@ -171,7 +171,7 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.Base
 
         public virtual Task<bool> SaveSnapshotAsync(string directoryPath, string fileName, CancellationToken token)
         {
-            return Task.Factory.StartNew(() =>
+            return System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 if (CurrentSource == null || CurrentSource.IsDisposed)
                 {
@@ -204,7 +204,7 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.Base
                 return TaskHelper.InTask(false);
             }
 
-            return Task.Factory.StartNew(() =>
+            return System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 lock (_lockObject)
                 {

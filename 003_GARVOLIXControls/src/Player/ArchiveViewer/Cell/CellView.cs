@@ -142,7 +142,7 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.Cell
 			// Clear also removes the status panel, so it is re-added here. CreateStatusPanel must
 			// therefore run before the first call to this method.
 			playerPanel.Controls.Add(_cellStatusPanel);
-			SetCellStatus(CellStatus.Empty);
+			SetCellStatus(CellStatus.None);
 
 			SubscribePlayerControl(_cellStatusPanel);
 			// Drag-and-drop is rewired over the whole cell, while mouse handling covers only the
@@ -475,23 +475,23 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.Cell
 					case CellStatus.Buffering:
 						_cellStatusLabel.Text = GARVOLIX.Controls.Resources.UiCoreResource.VideoState_VideoBufferingState_Message;
 						break;
-					case CellStatus.NoVideo:
+					case CellStatus.FileNotFound:
 						_cellStatusLabel.Text = GARVOLIX.Controls.Resources.UiCoreResource.VideoState_VideoNotFoundState_Message;
 						break;
-					case CellStatus.NoConnection:
+					case CellStatus.Error:
 						_cellStatusLabel.Text = GARVOLIX.Controls.Resources.UiCoreResource.VideoState_VideoErrorState_Message;
 						break;
 				}
-				// An empty cell gets no mouse handlers on the top and bottom panels, so hovering
+				// An empty (None) cell gets no mouse handlers on the top and bottom panels, so hovering
 				// them does not show the top panel.
-				if (_cellStatus != CellStatus.Empty)
+				if (_cellStatus != CellStatus.None)
 				{
 					SubscribePlayerControl(bottomPanel);
 					SubscribePlayerControl(topPanel);
 				}
-				// Playing and Empty hide the message panel. Every other status shows it in front
-				// of the player with the info bar visible. Empty and Playing set no label text.
-				if (_cellStatus == CellStatus.Playing || _cellStatus == CellStatus.Empty)
+				// Playing and None hide the message panel. Every other status shows it in front
+				// of the player with the info bar visible. None and Playing set no label text.
+				if (_cellStatus == CellStatus.Playing || _cellStatus == CellStatus.None)
 				{
 					_cellStatusPanel.Visible = false;
 					_cellStatusPanel.SendToBack();

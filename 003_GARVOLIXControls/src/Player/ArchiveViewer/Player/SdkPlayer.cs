@@ -12,7 +12,7 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.Player
     {
         public override Task<bool> PlayAsync(CancellationToken token)
         {
-            return Task.Factory.StartNew(() =>
+            return System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 if (CurrentSource == null || CurrentSource.IsDisposed)
                 {
@@ -33,7 +33,7 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.Player
 
         public override Task<bool> SetPlaybackSpeedAsync(double speed, CancellationToken token)
         {
-            return Task.Factory.StartNew(() =>
+            return System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 if (CurrentSource == null || CurrentSource.IsDisposed)
                 {

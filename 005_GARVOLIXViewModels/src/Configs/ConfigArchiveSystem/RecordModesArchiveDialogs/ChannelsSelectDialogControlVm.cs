@@ -71,7 +71,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.RecordModesArchiveDial
 			SelectedChannels = result;
 			// Result is set before the close is raised, so a listener reacting to the close
 			// already sees Apply.
-			Result = DialogResultForm.Apply;
+			Result = DialogResultForm.Ok;
 			RaiseCloseWindow(true);
 		}
 

@@ -74,8 +74,8 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Records
 
             foreach (MarshalStreamTypes st in System.Enum.GetValues(typeof(MarshalStreamTypes)))
             {
-                // ignore internal stream type
-                if (st == MarshalStreamTypes.Internal)
+                // ignore the snapshot stream type
+                if (st == MarshalStreamTypes.JpgSnapshot)
                     continue;
                 // The flag tells whether the channel has a stream of this type. Types without a
                 // stream still appear in the list.
@@ -251,7 +251,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Records
                 _selectedRecordMode = value;
 
                 // set selected schedule to first if need
-                if (value != RecordMode.Scheduled)
+                if (value != RecordMode.Schedule)
                     SelectedSchedule = null;
                 else if (SelectedSchedule == null)
                     SelectedSchedule = clSchedule.GetAll().FirstOrDefault();

@@ -90,7 +90,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.SnapshotArchiveDialogs
     {
       if (!clFolder.IsDirectoryWritable(selectedPath))
       {
-        MessageBoxTask.RunTask(GARVOLIX.Client.Resources.NotEnoughPrivileges);
+        MessageBoxTask.RunTask(Resources.NotEnoughPrivileges);
         return false;
       }
 
@@ -99,7 +99,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.SnapshotArchiveDialogs
       // not caught.
       if (_archiveSettings.RecordFolders.Any(x => x.Path.Equals(selectedPath)))
       {
-        MessageBoxTask.RunTask(GARVOLIX.Client.Resources.ArchiveFolderSameAsSnapshotDirectory);
+        MessageBoxTask.RunTask(Resources.ArchiveFolderSameAsSnapshotDirectory);
         return false;
       }
       return true;
@@ -125,7 +125,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.SnapshotArchiveDialogs
         // Copied into a local so the lambda below captures this pass's value and not the out
         // parameter.
         var path = selectedPath;
-        if (folderBrowserFormResult.DialogResultForm == DialogResultForm.OK)
+        if (folderBrowserFormResult.DialogResultForm == DialogResultForm.Ok)
         {
           // Only a selection equal to a CD drive root name, such as "D:\", is rejected; a
           // subfolder on a CD passes.
@@ -138,11 +138,11 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.SnapshotArchiveDialogs
           stop = true;
         }
 
-        if (folderBrowserFormResult.DialogResultForm == DialogResultForm.OK && !result)
+        if (folderBrowserFormResult.DialogResultForm == DialogResultForm.Ok && !result)
         {
           System.Windows.MessageBox.Show(System.Windows.Application.Current.MainWindow,
-                                                GARVOLIX.Client.Resources.BaseLayoutController_NotSelectCD_driveForRecording,
-                                               GARVOLIX.Client.Resources.BaseLayoutController_Attention,
+                                                Resources.BaseLayoutController_NotSelectCD_driveForRecording,
+                                               Resources.BaseLayoutController_Attention,
                                                MessageBoxButton.OK);
         }
       }

@@ -399,11 +399,11 @@ namespace GARVOLIX.ViewModels.Configs.ConfigDevices.IndividualConfig
             {
                 switch (perimeterChanged.State)
                 {
-                    case PerimeterState.Updated:
+                    case PerimeterState.Update:
                         this.ConfigDeviceVm.GetDevice.UpdateDeviceWithoutChannels(perimeterChanged.Device);
                         this.ConfigDeviceVm.UpdatePropertiesFromModel();
                         break;
-                    case PerimeterState.Removed:
+                    case PerimeterState.Remove:
                         // The device editor is closed when the device is removed on the server.
                         // The channel editor and the saved credentials are not cleared here.
                         this.ConfigDeviceVm = null;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using GARVOLIX.Client.Alarm.Templates.TriggerParameters;
-using GARVOLIX.MarshalObjects.Marshal.Alarm.Template;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages.Base;
 
 namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages.PresetTransfer

@@ -1,6 +1,5 @@
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages.AlarmWindows;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages.RecordChannels;
-using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages.Wizards;
 
 namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages.WizardStepStrategy
 {
