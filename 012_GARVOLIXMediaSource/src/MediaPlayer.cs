@@ -152,24 +152,26 @@ namespace GARVOLIX.MediaSource
                 Subscribe(_source);
             }
 
-            _source.Open(_hwndControl.DrawingArea.Handle);
-            _source.SetAspectRatio(_originalAspectRatio);
-            _zoomController.SetMediaSource(_source);
+            mediaSource.Open(_hwndControl.DrawingArea.Handle);
+            mediaSource.SetAspectRatio(_originalAspectRatio);
+            _zoomController.SetMediaSource(mediaSource);
         }
 
         public void Play()
         {
-            if (_source != null)
+            var source = _source;
+            if (source != null)
             {
-                _source.Play();
+                source.Play();
             }
         }
 
         public void Pause()
         {
-            if (_source != null)
+            var source = _source;
+            if (source != null)
             {
-                _source.Pause();
+                source.Pause();
             }
         }
 

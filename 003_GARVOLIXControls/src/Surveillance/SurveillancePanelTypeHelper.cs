@@ -1,14 +1,10 @@
 using GARVOLIX.ViewModels.Surveillance.Base;
-using GARVOLIX.ViewModels.Surveillance.OfflineArchive;
 using GARVOLIX.ViewModels.Surveillance.Online;
-using GARVOLIX.Controls.Surveillance.OfflineArchive;
 using GARVOLIX.Controls.Surveillance.Online;
 using System.Windows.Forms;
 using System;
 using System.Windows.Controls;
 using RVG = GARVOLIX.Client.SurvGrid;
-using GARVOLIX.ViewModels.Surveillance.PI;
-using GARVOLIX.Controls.Surveillance.PI;
 
 namespace GARVOLIX.Controls.Surveillance
 {

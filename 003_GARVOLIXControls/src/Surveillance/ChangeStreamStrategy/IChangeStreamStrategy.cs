@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using GARVOLIX.ViewModels.Surveillance.Strategies;
 using GARVOLIX.MediaSource.MediaSources;
 
 namespace GARVOLIX.Controls.Surveillance.ChangeStreamStrategy

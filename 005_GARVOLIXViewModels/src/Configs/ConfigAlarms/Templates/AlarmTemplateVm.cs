@@ -11,7 +11,6 @@ using GARVOLIX.Client.Alarm.Templates.TriggerSource;
 using GARVOLIX.MarshalObjects.Validator;
 using GARVOLIX.MarshalObjects.Validator.Alarm;
 using GARVOLIX.TaskClient.Tasks;
-using GARVOLIX.ViewModels.Common;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Common;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.TwiceTriggers;
