@@ -107,12 +107,12 @@ namespace GARVOLIX.ViewModels.ConfigPerimeters
                     {
                       new GARVOLIX.Client.Device.clStream(new MarshalStream
                       {
-                           Type = MarshalStreamTypes.Main,
+                           Type = MarshalStreamTypes.MainStream,
                            RtspLink = newChannel.RtspMain
                       }),
                       new GARVOLIX.Client.Device.clStream(new MarshalStream
                       {
-                           Type = MarshalStreamTypes.Extra,
+                           Type = MarshalStreamTypes.ExtraStream1,
                            RtspLink = newChannel.RtspExtra
                       })
                     }

@@ -137,7 +137,7 @@ namespace GARVOLIX.ViewModels.ListServers
         {
             var eventChanged = e.EventChanged;
             if (eventChanged == null ||
-                eventChanged.State != PerimeterState.Join) return;
+                eventChanged.State != PerimeterState.Add) return;
             // Joins are matched by Equals rather than by ServerId, and the add is sent to the UI
             // thread without taking the shared lock.
             var newServer = new clConfigServer(eventChanged.Device.Server);

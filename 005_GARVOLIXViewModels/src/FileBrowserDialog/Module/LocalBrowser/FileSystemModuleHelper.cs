@@ -183,7 +183,7 @@ namespace GARVOLIX.ViewModels.FileBrowserDialog.Module.LocalBrowser
                 var nodeData = new FolderNodeData(folder);
                 // A folder gets a placeholder child only when it has subfolders; files inside it
                 // do not count, so a folder holding only files shows no expand arrow.
-                var nodeStatus = folder.Folders.Any() ? NodeStatus.CollapsedWithFakeNode : NodeStatus.CollapsedWithoutFakeNode;
+                var nodeStatus = folder.Folders.Any() ? NodeStatus.CollapsedWithFakeNode : NodeStatus.Collapsed;
                 // Folder nodes are read-only, unlike drive, share and file nodes built here.
                 var nodeView = new NodeViewData(nodeData, providerData, nodeStatus)
                 {

@@ -103,7 +103,7 @@ namespace GARVOLIX.ViewModels.FileBrowserDialog.Module.ServerBrowser.Data
 
          try
          {
-             ((ClientState)Folder).SetEdited();
+             ((GARVOLIX.Client.clObject)Folder).SetEdited();
              Folder.Save();
          }
          catch (Exception e)
