@@ -23,6 +23,7 @@ using GARVOLIX.ViewModels;
 using GARVOLIX.ViewModels.AppMenuItems;
 using GARVOLIX.ViewModels.Helpers;
 using System.Windows.Interop;
+using Constants = GARVOLIX.TaskClient.Core.CustomConfigFile.Constants;
 
 
 
@@ -94,7 +95,7 @@ namespace GARVOLIX.Player
         {
             SetTheme();
             CustomRequestInstance.Instance = new GARVOLIX.TaskClient.Core.Wcf.CustomRequest();
-            new Starter().Start(e.Args);
+            new Starters.Starter().Start(e.Args);
             // Handlers are attached only after Starter has run, so failures inside Start are not
             // seen by them.
             Current.Dispatcher.UnhandledException += App_DispatcherUnhandledException;

@@ -295,7 +295,7 @@ namespace GARVOLIX.Controls.Windows
         }
         #endregion
 
-        private void WindowViewModel_OnWindowRefresh(object sender, SurveillanceEventArgs.SurveillanceWindowEventArgs e)
+        private void WindowViewModel_OnWindowRefresh(object sender, SurveillanceWindowEventArgs e)
         {
             InitializeWindowProperties(this, e.WindowProperties);
         }

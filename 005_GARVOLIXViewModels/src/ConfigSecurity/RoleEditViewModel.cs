@@ -20,7 +20,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
 {
     /// <summary>
     /// Edit model for one role: the right tree holds the operations granted to the role, and the
-    /// role cannot be applied unless OnlineMonitor is among them.
+    /// role cannot be applied unless ChannelOnline is among them.
     /// </summary>
     public class RoleEditViewModel : EditEntityModelBase<clRole>, IRoleEditViewModel, IWindowModalModel<clRole, Guid>, IDisposable
     {
@@ -98,7 +98,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
         #region ITwoTreeTransferingDataVm
         /// <summary>
         /// Moving left removes operations from the role. A group with exactly one child is judged
-        /// by that child, so it cannot carry OnlineMonitor out. Larger groups pass here and are
+        /// by that child, so it cannot carry ChannelOnline out. Larger groups pass here and are
         /// split in the custom move.
         /// </summary>
         private void TwoTreeTransferingDataVm_CanMoveLeftCallback(object sender, CanMoveCallbackEventArgs args)
@@ -119,7 +119,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
                 }
             }
 
-            // Действия можно двигать только когда нет выбраного передвигаемого OnlineMonitor
+            // Действия можно двигать только когда нет выбраного передвигаемого ChannelOnline
             args.CanMove = !HasOnlineAction(selectedNodes);
         }
 
@@ -146,8 +146,8 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
             {
                 var actionData = nodeViewData.NodeData as IActionData;
 
-                // A single OnlineMonitor action node is never moved back.
-                if (actionData != null && actionData.Operation != MarshalSecurityOperation.OnlineMonitor)
+                // A single ChannelOnline action node is never moved back.
+                if (actionData != null && actionData.Operation != MarshalSecurityOperation.ChannelOnline)
                 {
                     MoveNode(args.Source, args.Destination, nodeViewData);
                     continue;
@@ -160,7 +160,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
                 // if nodeViewData.Nodes has onlineactions
                 if (HasOnlineAction(nodeViewData.Nodes))
                 {
-                    // Moves every child except OnlineMonitor, so the group stays in the right tree
+                    // Moves every child except ChannelOnline, so the group stays in the right tree
                     // holding it. ToList is needed because the children are removed during the
                     // loop.
                     foreach (var node in nodeViewData.Nodes.Where(n => !HasOnlineAction(n)).ToList())
@@ -200,7 +200,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
         /// </summary>
         private bool HasOnlineAction(NodeViewData node)
         {
-            return ((IActionData)node.NodeData).Operation == MarshalSecurityOperation.OnlineMonitor;
+            return ((IActionData)node.NodeData).Operation == MarshalSecurityOperation.ChannelOnline;
         }
 
         private bool HasOnlineAction(IEnumerable<NodeViewData> nodes)
@@ -212,7 +212,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
         #region Save
 
         /// <summary>
-        /// Apply needs a valid name, a non-empty right tree, and at least one OnlineMonitor action
+        /// Apply needs a valid name, a non-empty right tree, and at least one ChannelOnline action
         /// in it.
         /// </summary>
         private bool CanApplyInternal()
@@ -308,9 +308,9 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
                     IsCreated = true,
                     IsEdited = false
                 };
-            // The trees are built for Guid.Empty rather than the new guid, with OnlineMonitor
+            // The trees are built for Guid.Empty rather than the new guid, with ChannelOnline
             // preselected, so a new role starts in an appliable state apart from its name.
-            SetValue(System.Guid.Empty, "", "", new List<MarshalSecurityOperation>{MarshalSecurityOperation.OnlineMonitor});
+            SetValue(System.Guid.Empty, "", "", new List<MarshalSecurityOperation>{MarshalSecurityOperation.ChannelOnline});
 
             // Reset after SetValue, because the Name and Comment setters it runs call
             // SetEnableApply.

@@ -16,7 +16,7 @@ namespace GARVOLIX.ViewModels.Helpers
         /// Compares the two inputs as sets, so order and duplicates are ignored: [1,1,2] equals
         /// [2,1]. A null input counts as empty.
         /// </summary>
-        public static bool ListsEquals<T>(IEnumerable<T> list1, IEnumerable<T> list2)
+        public static bool ListsEquals<T>(this IEnumerable<T> list1, IEnumerable<T> list2)
         {
             var res = new HashSet<T>(list1 ?? new List<T>()).SetEquals(list2 ?? new List<T>());
             return res;

@@ -20,8 +20,6 @@ using GARVOLIX.Controls.Player;
 using GARVOLIX.Controls.Player.ArchiveViewer;
 using GARVOLIX.Controls.Player.MainWindowControl;
 using GARVOLIX.Controls.DownloadArchive;
-using GARVOLIX.Controls.Surveillance.Cell;
-using GARVOLIX.Controls.Surveillance.MenuCommands;
 using GARVOLIX.Controls.TreeControl;
 using GARVOLIX.Controls.TreeSettingsControl;
 using GARVOLIX.Exceptions;
@@ -246,7 +244,7 @@ namespace GARVOLIX.Player.Starters
                 UiCoreResource.ArchiveSystemHeader,
                 new TabTreeViewControlVm(
                     typeof(TreeViewControl),
-                    new TreePerimeterRecordsVm()),
+                    new GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystemTime.TreePerimeterRecordsVm()),
                 new TabFilterControl(
                     typeof(FilterControl), new FilterVm(new ArchiveSystemModuleVm(), channels, settingsSet)),
                 new TabCommandControl(typeof(GARVOLIX.Controls.TabControl.TabCommandControls.TabCommandControl),
@@ -320,7 +318,7 @@ namespace GARVOLIX.Player.Starters
         {
             // Registers PlayerService as the IPlayerFacade implementation under the name
             // "PlayerFacade", so the hosts started at the end of Start expose it.
-            ServiceHolder.Instance.Add(typeof(PlayerService), typeof(IPlayerFacade), "PlayerFacade");
+            ServiceHolder.Instance.Add(typeof(Wcf.PlayerService), typeof(IPlayerFacade), "PlayerFacade");
         }
     }
 }

@@ -1,5 +1,4 @@
 using DevExpress.Xpf.Core;
-using GARVOLIX.Model;
 using GARVOLIX.Controls.Surveillance.Base;
 using GARVOLIX.ViewModels.Surveillance;
 using GARVOLIX.ViewModels.Surveillance.Alarm;

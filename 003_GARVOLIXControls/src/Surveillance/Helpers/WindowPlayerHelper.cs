@@ -6,6 +6,7 @@ using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Helper;
 using GARVOLIX.TaskClient.Core;
 using GARVOLIX.TaskClient.WcfPlayer;
+using GARVOLIX.Utils.Logger;
 
 namespace GARVOLIX.Controls.Surveillance.Helpers
 {
@@ -94,7 +95,18 @@ namespace GARVOLIX.Controls.Surveillance.Helpers
             // Start and WaitForInputIdle run on a pool thread so the UI thread is not blocked.
             ThreadPool.QueueUserWorkItem(arg =>
             {
-                Process process = Process.Start(processStartInfo);
+                Process process;
+                try
+                {
+                    process = Process.Start(processStartInfo);
+                }
+                catch (Exception e)
+                {
+                    // A missing or failing player must not end the operator (this runs on a pool
+                    // thread).
+                    Logger.Error(e.Message);
+                    return;
+                }
                 process.EnableRaisingEvents = true;
                 process.Exited += Window_ProcessOnExited;
                 _process = process;

@@ -10,11 +10,12 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSecurity.Helpers
     /// A row of the roles grid: the role with its operations and users written out as text. Rows are
     /// equal when their roles are equal, so a row can be found and removed by a new row of the same role.
     /// </summary>
-    public class RolesGridHelper
+    public class RolesGridHelper : DevExpress.Xpf.Mvvm.ViewModelBase
     {
         public RolesGridHelper(clRole role)
         {
             Role = role;
+            RefreshGrid();
         }
 
         public clRole Role { get; private set; }
@@ -32,14 +33,21 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSecurity.Helpers
         /// <summary>
         /// Display names of the role's operations, as the permissions catalogue names them.
         /// </summary>
-        public string Operations
-        {
-            get { return OperationNames(Role.Operations); }
-        }
+        public string Operations { get; private set; }
 
-        public string UsersNames
+        public string UsersNames { get; private set; }
+
+        /// <summary>
+        /// Writes the row's texts again from the role (after the role was changed) and tells the grid.
+        /// </summary>
+        public void RefreshGrid()
         {
-            get { return Role.Users == null ? string.Empty : string.Join(", ", Role.Users.Select(u => u.Login)); }
+            Operations = OperationNames(Role.Operations);
+            UsersNames = Role.Users == null ? string.Empty : string.Join(", ", Role.Users.Select(u => u.Login));
+            RaisePropertyChanged("Name");
+            RaisePropertyChanged("Comment");
+            RaisePropertyChanged("Operations");
+            RaisePropertyChanged("UsersNames");
         }
 
         /// <summary>

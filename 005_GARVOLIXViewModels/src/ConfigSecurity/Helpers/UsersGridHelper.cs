@@ -7,25 +7,39 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSecurity.Helpers
 {
     /// <summary>
     /// A row of the users grid: the user with the names of its roles, their operations and its allowed
-    /// channels, read once when the row is made.
+    /// channels, read when the row is made and again on RefreshGrid.
     /// </summary>
-    public class UsersGridHelper
+    public class UsersGridHelper : DevExpress.Xpf.Mvvm.ViewModelBase
     {
         public UsersGridHelper(clUser user)
         {
             User = user;
+            RefreshGrid();
+        }
 
-            List<clRole> roles = clRole.GetAllForUser(user.Guid);
+        /// <summary>
+        /// Reads the names of the user's roles, their operations and its allowed channels again (after
+        /// the user was changed) and tells the grid.
+        /// </summary>
+        public void RefreshGrid()
+        {
+            List<clRole> roles = clRole.GetAllForUser(User.Guid);
             Roles = string.Join(", ", roles.Select(r => r.Name));
             Operations = RolesGridHelper.OperationNames(roles.Where(r => r.Operations != null).SelectMany(r => r.Operations));
 
-            var channels = user.Channels ?? new List<System.Guid>();
+            var channels = User.Channels ?? new List<System.Guid>();
             AllowedChannels = string.Join(", ", clPerimeter.GetServers()
                                                            .SelectMany(clPerimeter.GetDevices)
                                                            .SelectMany(d => d.Channels)
                                                            .Where(c => channels.Contains(c.Guid))
                                                            .Select(c => c.Name)
                                                            .Distinct());
+
+            RaisePropertyChanged("Login");
+            RaisePropertyChanged("Comment");
+            RaisePropertyChanged("Roles");
+            RaisePropertyChanged("Operations");
+            RaisePropertyChanged("AllowedChannels");
         }
 
         public clUser User { get; private set; }

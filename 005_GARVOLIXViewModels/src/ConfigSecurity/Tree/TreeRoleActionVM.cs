@@ -19,7 +19,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity.Tree
         {
             // The controller is created once and reused. Only the first ActionModule instance
             // reaches it.
-            return _teController ?? (_teController = new TreeController(this, Module));
+            return _controller ?? (_controller = new TreeController(this, Module));
         }
 
         public TreeRoleActionVm()

@@ -17,7 +17,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity.Tree
         protected override ITreeController GetController()
         {
             // The controller is cached on the first call. Later reads of Module do not affect it.
-            return _teController ?? (_teController = new TreeController(this, Module));
+            return _controller ?? (_controller = new TreeController(this, Module));
         }
 
         public TreeRoleSelectedAction()

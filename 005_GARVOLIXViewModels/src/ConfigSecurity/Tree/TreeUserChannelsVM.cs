@@ -20,7 +20,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity.Tree
         {
             // The controller is created on the first call and then reused. The Module it got first
             // stays in use, although Module returns a new instance on each read.
-            return _teController ?? (_teController = new SecurityPerimeterController(this, Module));
+            return _controller ?? (_controller = new SecurityPerimeterController(this, Module));
         }
 
         public TreeUserChannelsVm()

@@ -25,7 +25,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity.Tree
         {
             // The first call creates and caches the controller. Each read of Module builds a new
             // SecurityRolesModule.
-            return _teController ?? (_teController = new TreeController(this, Module));
+            return _controller ?? (_controller = new TreeController(this, Module));
         }
     }
 }

@@ -20,7 +20,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity.Tree
         {
             // The first call creates and caches the controller. Later calls return it and read
             // Module no more.
-            return _teController ?? (_teController = new TreeController(this, Module));
+            return _controller ?? (_controller = new TreeController(this, Module));
         }
 
         public TreeUserSelectedChannelsVm()

@@ -24,7 +24,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity.Tree
         {
             // The controller is cached on the first call, so the module instance passed then is
             // the one kept.
-            return _teController ?? (_teController = new TreeController(this, Module));
+            return _controller ?? (_controller = new TreeController(this, Module));
         }
 
     }

@@ -28,6 +28,7 @@ namespace GARVOLIX.Task.Core.NodeBase.Base {
 			if (_isStarted) return;
 			RegisterSatellites();
 			StartSatellitesPollerAsync();
+			_isStarted = _pollSatellites != null;
 		}
 
 		public void Stop() {

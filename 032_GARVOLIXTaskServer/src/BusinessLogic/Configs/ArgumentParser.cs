@@ -7,7 +7,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
     /// Reads the server's first-start arguments (the installer passes them when no server
     /// configuration is stored yet). Each argument is one name=value pair, the name being one of
     /// the properties below, case-insensitive, with an optional leading '-' or '/'
-    /// (e.g. -ServerIp=10.0.0.5 -ServerPort=8090 -TcpIntegrationIsEnabled=false).
+    /// (e.g. -ServerIp=10.0.0.5 -ServerPort=8090 -TcpIntegrationIsEnabled=false), or a
+    /// '-'/'/'-led name followed by its value as the next argument (-serverIP 10.0.0.5).
     /// A value that is missing or cannot be read leaves the property unset, so the caller's
     /// default is used.
     /// </summary>
@@ -41,8 +42,9 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
         public void Parse()
         {
             var values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            foreach (var arg in _args)
+            for (var i = 0; i < _args.Length; i++)
             {
+                var arg = _args[i];
                 if (string.IsNullOrEmpty(arg))
                 {
                     continue;
@@ -51,6 +53,11 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
                 var separator = pair.IndexOf('=');
                 if (separator <= 0)
                 {
+                    // "-name value" as two arguments (the form CleanConfigurationServiceImp passes).
+                    if (pair.Length < arg.Length && i + 1 < _args.Length)
+                    {
+                        values[pair.Trim()] = _args[++i].Trim().Trim('"');
+                    }
                     continue;
                 }
                 values[pair.Substring(0, separator).Trim()] = pair.Substring(separator + 1).Trim().Trim('"');

@@ -154,6 +154,8 @@ namespace GARVOLIX.TaskServer.Starters.MainNode
 			// initialization works from the restored state.
 			archiveManager.Restore(DateTime.Now);
 			archiveManager.Initialization();
+			// Периодическая зачистка событий, файлы которых удалены кольцевой перезаписью.
+			archiveManager.StartCleanEventRemovedByRing();
 
 			// Без архивной папки по умолчанию она создаётся на диске с наибольшим свободным местом.
 			IoCServiceServer.Instance.Get<BusinessLogic.Util.IDefaultFolderManager>().Initialization();
@@ -201,10 +203,13 @@ namespace GARVOLIX.TaskServer.Starters.MainNode
 		{
 			try
 			{
-				// Base shutdown runs first, followed by the retranslator, alarms, scheduler and
+				// Base shutdown runs first, followed by the sync manager, retranslator, alarms, scheduler and
 				// archive manager. The "ServerStopped" record is written after these and before
 				// the log queue manager is disposed, so it can still be queued.
 				base.OnServerStopped();
+
+				// Останавливаем менеджер синхронизации
+				IoCServiceServer.Instance.Get<IAutoSyncManager>().Stop();
 
 				// Останавливаем ретранслятор
 				IoCServiceServer.Instance.Get<IRetranslatorService>().Dispose();

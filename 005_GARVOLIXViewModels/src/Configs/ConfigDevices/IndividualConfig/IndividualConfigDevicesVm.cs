@@ -6,6 +6,7 @@ using GARVOLIX.Client.Device;
 using GARVOLIX.Controls.Helpers;
 using GARVOLIX.MarshalObjects;
 using GARVOLIX.MarshalObjects.Tasks.Events;
+using GARVOLIX.MarshalObjects.Utils.Extensions;
 using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 using GARVOLIX.Task.Core.Tasks.Events;
 using GARVOLIX.TaskClient.Perimeters;
