@@ -91,8 +91,8 @@ namespace GARVOLIX.Controls.Surveillance
         {
             clWindowProperties surveillanceWindowState = _windowState.Get(ViewModel);
 
-            surveillanceWindowState.Left = Left;
-            surveillanceWindowState.Top = Top;
+            surveillanceWindowState.Left = (float)Left;
+            surveillanceWindowState.Top = (float)Top;
         }
 
         private void SurveillanceWindow_OnSizeChanged(object sender, SizeChangedEventArgs e)
@@ -107,8 +107,8 @@ namespace GARVOLIX.Controls.Surveillance
                 
             clWindowProperties surveillanceWindowState = _windowState.Get(ViewModel);
 
-            surveillanceWindowState.Height = Height;
-            surveillanceWindowState.Width = Width;
+            surveillanceWindowState.Height = (float)Height;
+            surveillanceWindowState.Width = (float)Width;
         }
 
         private void SurveillanceVm_GetWindowStateEvent(object sender, WindowStateEventArgs args)
@@ -120,7 +120,7 @@ namespace GARVOLIX.Controls.Surveillance
         {
             // True only when the user confirms with OK.
             args.DialogResult = (MessageBoxTask.RunTask(args.Message, true, this) ==
-                                 DialogResultForm.OK);
+                                 DialogResultForm.Ok);
         }
 
         public bool CanForcedClose { get; set; }

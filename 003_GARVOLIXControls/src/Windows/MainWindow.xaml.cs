@@ -303,7 +303,7 @@ namespace GARVOLIX.Controls.Windows
         private void SavedGridsListBoxVm_RemoveRequest(object sender, MessageBoxEventArgs args)
         {
             // Removal goes ahead only when the user answers Yes.
-            args.DialogResult = MessageBoxTask.RunTask(args.Message, true, this) == DialogResultForm.Yes;
+            args.DialogResult = MessageBoxTask.RunTask(args.Message, true, this) == DialogResultForm.Ok;
         }
 
         /// <summary>
@@ -425,10 +425,10 @@ namespace GARVOLIX.Controls.Windows
                 if (isRestart)
                 {
                     var arguments = new AppArguments();
-                    arguments.Add(RestartArguments.IsDelete, "");
-                    // The new process receives this process's id and an IsDelete flag with an
+                    arguments.Add(RestartArguments.Restart, "");
+                    // The new process receives this process's id and a Restart flag with an
                     // empty value.
-                    arguments.Add(RestartArguments.ParentProccessId, Process.GetCurrentProcess().Id);
+                    arguments.Add(RestartArguments.ProcessId, Process.GetCurrentProcess().Id);
 
                     var ps = new ProcessStartInfo(
                         Path.Combine(Directory.GetCurrentDirectory(), "GARVOLIX.Operator.exe"))

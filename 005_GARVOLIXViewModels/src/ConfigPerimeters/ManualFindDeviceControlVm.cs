@@ -5,6 +5,7 @@ using System.Windows.Documents;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.Client.Configs;
+using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.MarshalObjects.Tasks.Events;
 using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 using GARVOLIX.MarshalObjects.Validator;

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using GARVOLIX.Client.Device;
 using GARVOLIX.MarshalObjects.Marshal.Export;
 using GARVOLIX.MarshalObjects.Tasks;
+using GARVOLIX.TaskClient.Tasks.Export;
 using GARVOLIX.TaskClient.WcfOperator;
 using GARVOLIX.ViewModels.DownloadArchive;
 
@@ -70,10 +71,18 @@ namespace GARVOLIX.ViewModels.TabCommandControls
                         foreach (var channel in channelsByServer)
                         {
                             //отправим задачу на выполнение
-                            RunAsyncOnOperatorSide(
-                                BizTaskFactory.CreateFragmentStarter<TMarshal>(
-                                    channel.Key, channel.Value.First().Point.GetReferal(),
-                                    info, channel.Value));
+                            // One export task per server, as the event exports start theirs: the
+                            // fragments of all the server's channels go in one pack.
+                            var packInfo = new TMarshal
+                            {
+                                PackFragments = info.Fragments,
+                                ChannelGuids = channel.Value.Select(ch => ch.Guid).ToList(),
+                                ExportArchiveMode = info.Mode,
+                                FileName = info.FileName,
+                                OutputFormat = info.IsAvi ? "avi" : "rva",
+                                CreateNewFileIfExist = true
+                            };
+                            RunAsyncOnOperatorSide(new ClientExportServerTask(channel.Key, packInfo, info.Path, null));
                         }
                     });
         }

@@ -99,6 +99,49 @@ namespace GARVOLIX.Client.ArchiveSystemSettings
             return ProcessManager.GetRecordFolderFacade(Server).CanCreate(CreateMarshal());
         }
 
+        /// <summary>
+        /// Asks the server whether the folder's path can be reached now and keeps the answer in
+        /// IsAccessible.
+        /// </summary>
+        public void CheckAccessible()
+        {
+            IsAccessible = ProcessManager.GetRecordFolderFacade(Server).CheckAccessible(Path);
+        }
+
+        /// <summary>
+        /// Stores the folder on the server as a new one.
+        /// </summary>
+        public void Add()
+        {
+            SetCreated();
+            Save();
+        }
+
+        /// <summary>
+        /// Stores the folder on the server as a new folder of the archive settings.
+        /// </summary>
+        public void Add(clArchiveSettings archiveSettings)
+        {
+            ArchiveSettings = archiveSettings;
+            Add();
+        }
+
+        /// <summary>
+        /// Deletes the folder on the server; with deleteOnDisk its directory goes too.
+        /// </summary>
+        public void Remove(bool deleteOnDisk)
+        {
+            IsDeleteOnDisk = deleteOnDisk;
+            SetDeleted();
+            Save();
+        }
+
+        public void Save()
+        {
+            Guid = ProcessManager.GetRecordFolderFacade(Server).Save(CreateMarshal());
+            SetSavedOK();
+        }
+
         public static List<clRecordFolder> GetAll(clConfigServer server)
         {
             return ProcessManager.GetRecordFolderFacade(server).GetAll().Select(mRecordFolder => new clRecordFolder(mRecordFolder)).ToList();

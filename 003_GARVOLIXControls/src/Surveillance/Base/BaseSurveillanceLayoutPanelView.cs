@@ -84,7 +84,7 @@ namespace GARVOLIX.Controls.Surveillance.Base
                 _muteTimer.Stop();
             }
 
-            Task.Factory.StartNew(() => MuteSound(false));
+            System.Threading.Tasks.Task.Factory.StartNew(() => MuteSound(false));
         }
 
         /// <summary>
@@ -358,8 +358,8 @@ namespace GARVOLIX.Controls.Surveillance.Base
                     // The placeholder shows "connecting" if the user may view the channel, and
                     // otherwise a message naming the device and channel.
                     var status = CurrentUserHelper.IsAllowChannel(cellVm.Channel.Guid)
-                        ? Resources.SurvCell_PlayerMessage_TryConnecting
-                        : string.Format(Resources.SurvCell_PlayerMessage_ChannelUnavailable, string.Format("{0}:{1}", cellVm.Channel.CoupledDevice.Name, cellVm.Channel.Name));
+                        ? ViewModels.Resources.SurvCell_PlayerMessage_TryConnecting
+                        : string.Format(ViewModels.Resources.SurvCell_PlayerMessage_ChannelUnavailable, string.Format("{0}:{1}", cellVm.Channel.CoupledDevice.Name, cellVm.Channel.Name));
             
                     panel.PrepareAddCell(status);
                 }

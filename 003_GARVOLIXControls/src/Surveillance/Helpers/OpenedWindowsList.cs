@@ -152,6 +152,27 @@ namespace GARVOLIX.Controls.Surveillance.Helpers
             return control == null ? null : Window.GetWindow(control);
         }
 
+        /// <summary>
+        /// The WPF window whose WindowsFormsHost holds the WinForms control: the top-level native
+        /// window above the control's handle (null while the control has no handle or is in no
+        /// WPF window).
+        /// </summary>
+        public static Window FindWindowByControl(System.Windows.Forms.Control control)
+        {
+            if (control == null || !control.IsHandleCreated)
+            {
+                return null;
+            }
+            var root = GetAncestor(control.Handle, GA_ROOT);
+            var source = root == IntPtr.Zero ? null : System.Windows.Interop.HwndSource.FromHwnd(root);
+            return source == null ? null : source.RootVisual as Window;
+        }
+
+        private const uint GA_ROOT = 2;
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern IntPtr GetAncestor(IntPtr hwnd, uint gaFlags);
+
         private void AddInfo(WindowInfo info)
         {
             _openedWindows.Add(info);

@@ -288,7 +288,7 @@ namespace GARVOLIX.Controls.Surveillance.Online
             d.ShowDialog();
             // Null means the user went back rather than choosing Yes or No.
             if (d.IsBackButtonPressed) return null;
-            return d.DialogResult.Value ? DialogResultForm.Yes : DialogResultForm.No;
+            return d.DialogResult.Value ? DialogResultForm.Ok : DialogResultForm.Cancel;
         }
 
         #endregion

@@ -51,7 +51,7 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.LayoutPanel
 			}
 
 			_contextMenuStrip = new ContextMenuStrip();
-			MenuHelper.Create(_contextMenuStrip, Controller.GetCommands(), isContextMenu: false);
+			MenuHelper.Create(_contextMenuStrip, Controller.GetCommands(), false);
         }
       
 		private void InitializeControl()
