@@ -2687,6 +2687,36 @@ namespace GARVOLIX.ViewModels {
             }
         }
         
+        public static string StreamTypeViewModel_MainStreamTitle {
+            get {
+                return ResourceManager.GetString("StreamTypeViewModel_MainStreamTitle", resourceCulture);
+            }
+        }
+        
+        public static string StreamTypeViewModel_ExtraStream1Title {
+            get {
+                return ResourceManager.GetString("StreamTypeViewModel_ExtraStream1Title", resourceCulture);
+            }
+        }
+        
+        public static string StreamTypeViewModel_ExtraStream2Title {
+            get {
+                return ResourceManager.GetString("StreamTypeViewModel_ExtraStream2Title", resourceCulture);
+            }
+        }
+        
+        public static string StreamTypeViewModel_ExtraStream3Title {
+            get {
+                return ResourceManager.GetString("StreamTypeViewModel_ExtraStream3Title", resourceCulture);
+            }
+        }
+        
+        public static string StreamTypeViewModel_JpgSnapshotTitle {
+            get {
+                return ResourceManager.GetString("StreamTypeViewModel_JpgSnapshotTitle", resourceCulture);
+            }
+        }
+        
         public static string TemplateApplicator_RequestFailed {
             get {
                 return ResourceManager.GetString("TemplateApplicator_RequestFailed", resourceCulture);

@@ -67,7 +67,9 @@ namespace GARVOLIX.Tests.Client
 
         /// <summary>
         /// Runs on a thread of its own: Mono's WCF client leaves a completed ambient transaction on the calling
-        /// thread, which must not reach the test runner's thread.
+        /// thread, which must not reach the test runner's thread. One connection per host: Mono's net.tcp listener
+        /// can leave a later connection to the same listener accepted but never answered, and the client then
+        /// waits for the preamble ack without a timeout (the run hung).
         /// </summary>
         private static void WithServer(Action<ushort> test)
         {
@@ -119,12 +121,11 @@ namespace GARVOLIX.Tests.Client
         [Fact]
         public void ServerCheckAcceptsOnlyTheAnsweringServerWithTheExpectedId()
         {
+            WithServer(port => Assert.True(clConfigServer.IsCheckEnabled("net.tcp", "127.0.0.1", port, null)));
+            WithServer(port => Assert.True(clConfigServer.IsCheckEnabled("net.tcp", "127.0.0.1", port, "node-1")));
+            WithServer(port => Assert.False(clConfigServer.IsCheckEnabled("net.tcp", "127.0.0.1", port, "node-2")));
             WithServer(port =>
             {
-                Assert.True(clConfigServer.IsCheckEnabled("net.tcp", "127.0.0.1", port, null));
-                Assert.True(clConfigServer.IsCheckEnabled("net.tcp", "127.0.0.1", port, "node-1"));
-                Assert.False(clConfigServer.IsCheckEnabled("net.tcp", "127.0.0.1", port, "node-2"));
-
                 var configured = new clConfigServer(SelfDescribingConfigServerFacade.Self()) { IPRemote = "127.0.0.1", Port = port };
                 Assert.True(configured.IsCheckEnabled());
                 Assert.True(configured.IsActive);

@@ -135,7 +135,8 @@ namespace GARVOLIX.Tests.ViewModelsRest
         {
             WithServer(port =>
             {
-                var servers = new ListServersControlVm();
+                using (var servers = new ListServersControlVm())
+                {
                 var vm = new SystemLogVm(new SystemLogSettingVm(), servers);
                 servers.SelectedServer = new clConfigServer(new MarshalConfigServer { ServerId = "node-1", Protocol = "net.tcp", IP = "127.0.0.1", Port = port }) { IPRemote = "127.0.0.1", Port = port };
 
@@ -160,6 +161,7 @@ namespace GARVOLIX.Tests.ViewModelsRest
                 Assert.Equal(new DateTime(2026, 1, 2), RecordingSystemLogFacade.End);
                 Assert.Equal(1000, RecordingSystemLogFacade.Count);
                 Assert.Single(vm.SearchResults);
+                }
             });
         }
     }

@@ -4,6 +4,8 @@ using System.Linq;
 using GARVOLIX.Client.Alarm.Templates.Base;
 using GARVOLIX.Client.Wcf;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates;
+using GARVOLIX.MarshalObjects.Validator;
+using GARVOLIX.MarshalObjects.Validator.Alarm;
 
 namespace GARVOLIX.Client.Alarm.Templates
 {
@@ -81,6 +83,22 @@ namespace GARVOLIX.Client.Alarm.Templates
             {
                 trigger.SetSavedOK();
             }
+        }
+
+        /// <summary>
+        /// The template as the server's validator judges it: a name, at least one trigger, valid triggers.
+        /// </summary>
+        public ValidationResult Validate()
+        {
+            return new TemplateValidator().Validate(CreateMarshal());
+        }
+
+        /// <summary>
+        /// True when no template on the server has this template's name yet.
+        /// </summary>
+        public bool CheckUniqueName()
+        {
+            return ProcessManager.GetAlarmTemplateFacade().CheckUniqueName(Name);
         }
 
         public static List<clTemplate> GetAll()

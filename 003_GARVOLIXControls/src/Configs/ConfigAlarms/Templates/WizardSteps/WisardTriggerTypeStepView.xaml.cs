@@ -1,9 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardSteps;
-using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardSteps.AlarmWindowsSteps;
-using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardSteps.OpenWindowsSteps;
-using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardSteps.PlaySoundSteps;
 
 namespace GARVOLIX.Controls.Configs.ConfigAlarms.Templates.WizardSteps
 {
