@@ -1,0 +1,9 @@
+namespace GARVOLIX.ViewModels.Surveillance.ViewInterfaces
+{
+    /// <summary>
+    /// Вью панели тревожного просмотра.
+    /// </summary>
+    public interface ISurveillanceAlarmPanelView : ISurveillanceLayoutPanelView
+    {
+    }
+}
