@@ -52,6 +52,32 @@ namespace GARVOLIX.Controls.Surveillance.Base
             }
         }
 
+        #region Constructor
+
+        protected BaseSurveillanceLayoutPanelView(TSurveillanceVm surveillanceVm)
+        {
+            _surveillanceVm = surveillanceVm;
+            // The view model drives the grid through this panel's controller.
+            _surveillanceVm.SetPanel(Controller);
+
+            _layoutPanelDragDrop = new SurveillanceLayoutPanelDragDrop<TSurveillanceVm, TPanelController>(this);
+            AllowDrop = true;
+
+            _contextMenuStrip = new ContextMenuStrip();
+            MenuHelper.Create(_contextMenuStrip, Controller.GetCommands(), false);
+
+            // Sound is muted a moment after the window loses activation (see Window_Deactivated).
+            _muteTimer = new TimerAction(1, () => MuteSound(true));
+
+            Dock = DockStyle.Fill;
+            Margin = Padding = Padding.Empty;
+            CellBorderStyle = TableLayoutPanelCellBorderStyle.None;
+            ParentChanged += OnParentChanged;
+            CellPaint += BaseSurveillanceLayoutPanelView_CellPaint;
+        }
+
+        #endregion
+
         #region Methods of the BaseSurveillanceLayoutPanelView
 
         #region Events Methods

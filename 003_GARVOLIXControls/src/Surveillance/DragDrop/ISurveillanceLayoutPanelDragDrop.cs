@@ -18,8 +18,9 @@ namespace GARVOLIX.Controls.Surveillance.DragDrop
 
 		/// <summary>
 		/// Pass false for allowDrop to let a control start drags without accepting drops.
+		/// Returns the control itself, so a cell can be subscribed and added in one step.
 		/// </summary>
-		void Subscribe(Control control, bool allowDrop = true);
+		Control Subscribe(Control control, bool allowDrop = true);
 
 		/// <summary>
 		/// Maps a subscribed control back to the cell view it hosts.

@@ -364,6 +364,24 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
         }
 
         /// <summary>
+        /// Развернуть/свернуть без перестройки панели
+        /// </summary>
+        public void SetExpandOnUi(bool isExpand)
+        {
+            // Same icon rule as Expand: the icon takes the state before the change.
+            _view.ChangeIconInCell(!isExpand);
+            _isExpand = isExpand;
+        }
+
+        /// <summary>
+        /// Представление ячейки
+        /// </summary>
+        public System.Windows.Forms.Control Control
+        {
+            get { return _view as System.Windows.Forms.Control; }
+        }
+
+        /// <summary>
         /// Развернуть
         /// </summary>
         public void Expand()

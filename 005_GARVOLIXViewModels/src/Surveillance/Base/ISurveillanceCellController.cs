@@ -59,6 +59,17 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
         bool IsExpand { get; }
 
         /// <summary>
+        /// Sets the expanded state and the cell's icon without resizing the panel (the caller is
+        /// already on the UI thread laying the cell out).
+        /// </summary>
+        void SetExpandOnUi(bool isExpand);
+
+        /// <summary>
+        /// The cell's WinForms control (its view).
+        /// </summary>
+        System.Windows.Forms.Control Control { get; }
+
+        /// <summary>
         /// Это уничтожено?
         /// </summary>
         bool IsDisposing { get; }
