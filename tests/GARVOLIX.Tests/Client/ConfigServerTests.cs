@@ -40,67 +40,9 @@ namespace GARVOLIX.Tests.Client
 
     public class ConfigServerTests
     {
-        private class Holder : NodeBaseHolder
-        {
-        }
-
-        /// <summary>Sends a caller context header, as the operator client's CustomRequest does.</summary>
-        private class ContextRequest : CustomRequestBase
-        {
-            protected override object BeforeSendRequestInternal(ref Message request, IClientChannel channel)
-            {
-                var header = new MessageHeader<byte[]> { Actor = "ClientContextData" };
-                header.Content = new ContextData("test-machine", "Operator", "operator").SerializeInternal();
-                request.Headers.Add(header.GetUntypedHeader(hName, hNameSpace));
-                return null;
-            }
-        }
-
-        private static ushort FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return (ushort)port;
-        }
-
-        /// <summary>
-        /// Runs on a thread of its own: Mono's WCF client leaves a completed ambient transaction on the calling
-        /// thread, which must not reach the test runner's thread. One connection per host: Mono's net.tcp listener
-        /// can leave a later connection to the same listener accepted but never answered, and the client then
-        /// waits for the preamble ack without a timeout (the run hung).
-        /// </summary>
         private static void WithServer(Action<ushort> test)
         {
-            // As the operator client's starter does: every client call carries the caller's context.
-            CustomRequestInstance.Instance = new ContextRequest();
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                var port = FreePort();
-                var holder = new Holder();
-                holder.Add(typeof(SelfDescribingConfigServerFacade), typeof(IConfigServerFacade), "ConfigServerFacade");
-                WcfStarter.StartHosts(holder, new ClientEndpointElement { Protocol = "net.tcp", Ip = "127.0.0.1", Port = port });
-                try
-                {
-                    test(port);
-                }
-                catch (Exception ex)
-                {
-                    failure = ex;
-                }
-                finally
-                {
-                    WcfStarter.Close();
-                }
-            });
-            thread.Start();
-            thread.Join();
-            if (failure != null)
-            {
-                ExceptionDispatchInfo.Capture(failure).Throw();
-            }
+            TestWcfHost.WithServer(typeof(SelfDescribingConfigServerFacade), typeof(IConfigServerFacade), "ConfigServerFacade", test);
         }
 
         [Fact]
@@ -130,7 +72,7 @@ namespace GARVOLIX.Tests.Client
                 Assert.True(configured.IsCheckEnabled());
                 Assert.True(configured.IsActive);
             });
-            var down = new clConfigServer(SelfDescribingConfigServerFacade.Self()) { IPRemote = "127.0.0.1", Port = FreePort() };
+            var down = new clConfigServer(SelfDescribingConfigServerFacade.Self()) { IPRemote = "127.0.0.1", Port = TestWcfHost.FreePort() };
             var downAnswered = true;
             var thread = new Thread(() => downAnswered = down.IsCheckEnabled());
             thread.Start();

@@ -74,60 +74,9 @@ namespace GARVOLIX.Tests.ViewModelsRest
     /// </summary>
     public class SystemLogSearchTests
     {
-        private class Holder : NodeBaseHolder
-        {
-        }
-
-        private class ContextRequest : CustomRequestBase
-        {
-            protected override object BeforeSendRequestInternal(ref Message request, IClientChannel channel)
-            {
-                var header = new MessageHeader<byte[]> { Actor = "ClientContextData" };
-                header.Content = new ContextData("test-machine", "Operator", "operator").SerializeInternal();
-                request.Headers.Add(header.GetUntypedHeader(hName, hNameSpace));
-                return null;
-            }
-        }
-
-        private static ushort FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return (ushort)port;
-        }
-
-        /// <summary>On a thread of its own, as the client tests do (Mono's WCF client leaves an ambient transaction behind).</summary>
         private static void WithServer(Action<ushort> test)
         {
-            CustomRequestInstance.Instance = new ContextRequest();
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                var port = FreePort();
-                var holder = new Holder();
-                holder.Add(typeof(RecordingSystemLogFacade), typeof(ISystemLogFacade), "SystemLogsFacade");
-                WcfStarter.StartHosts(holder, new ClientEndpointElement { Protocol = "net.tcp", Ip = "127.0.0.1", Port = port });
-                try
-                {
-                    test(port);
-                }
-                catch (Exception ex)
-                {
-                    failure = ex;
-                }
-                finally
-                {
-                    WcfStarter.Close();
-                }
-            });
-            thread.Start();
-            thread.Join();
-            if (failure != null)
-            {
-                ExceptionDispatchInfo.Capture(failure).Throw();
-            }
+            TestWcfHost.WithServer(typeof(RecordingSystemLogFacade), typeof(ISystemLogFacade), "SystemLogsFacade", test);
         }
 
         [Fact]
