@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using GARVOLIX.Controls.FilterControl;
+using GARVOLIX.Controls.TabControl.Controller;
 using GARVOLIX.Controls.TabControl.Holders;
 using GARVOLIX.Controls.TabControl.TabCommandControls;
 using GARVOLIX.Controls.TabControl.Tabs;
@@ -25,6 +27,7 @@ namespace GARVOLIX.Controls.Player.MainWindowControl
     public class MainWindowControl : UserControl, IDisposable
     {
         private readonly System.Windows.Controls.TabControl _tabs = new System.Windows.Controls.TabControl();
+        private readonly List<TreeTabNavigationController> _navigationControllers = new List<TreeTabNavigationController>();
 
         public MainWindowControl()
         {
@@ -63,6 +66,11 @@ namespace GARVOLIX.Controls.Player.MainWindowControl
 
         public void Dispose()
         {
+            foreach (var controller in _navigationControllers)
+            {
+                controller.Dispose();
+            }
+            _navigationControllers.Clear();
             foreach (var page in _tabs.Items.OfType<TabPage>().ToList())
             {
                 page.Dispose();
@@ -70,7 +78,7 @@ namespace GARVOLIX.Controls.Player.MainWindowControl
             _tabs.Items.Clear();
         }
 
-        private static TabPage CreatePage(ITabMetadata metadata)
+        private TabPage CreatePage(ITabMetadata metadata)
         {
             var treeMetadata = metadata as ITreeTabMetadata;
             var treeViewMetadata = metadata as IBaseTabMetadata<ITreeViewControlVm>;
@@ -88,6 +96,12 @@ namespace GARVOLIX.Controls.Player.MainWindowControl
                 {
                     treePage.ArchiveViewerControl = treeMetadata.ArchiveViewerControl.ControlVm;
                 }
+                _navigationControllers.Add(new TreeTabNavigationController(
+                    treeViewMetadata.TabControl.ControlVm,
+                    PartVm(treeMetadata.FilterControl),
+                    PartVm(treeMetadata.TabCommandControl),
+                    PartVm(treeMetadata.TreeSettingsControl),
+                    PartVm(treeMetadata.ArchiveViewerControl)));
                 return treePage;
             }
 
@@ -100,6 +114,11 @@ namespace GARVOLIX.Controls.Player.MainWindowControl
                 ((Grid)page.Content).Children.Add(control);
             }
             return page;
+        }
+
+        private static TControlVm PartVm<TControlVm>(TabControlBase<TControlVm> part) where TControlVm : class
+        {
+            return part != null ? part.ControlVm : null;
         }
 
         /// <summary>
