@@ -26,24 +26,6 @@ namespace GARVOLIX.Utils.Helpers
         }
 
         /// <summary>
-        /// Throws an ArgumentException if the value is zero (an id that was never set).
-        /// </summary>
-        public static void ThrowIfArgumentIsNull(this int obj, string message = "")
-        {
-            if (obj == default(int))
-                throw new ArgumentException(message);
-        }
-
-        /// <summary>
-        /// Throws an ArgumentNullException if the value is zero (an id that was never set).
-        /// </summary>
-        public static void ThrowIfArgumentIsNull(this long arg, string message = "")
-        {
-            if (arg == default(long))
-                throw new ArgumentNullException("arg", message);
-        }
-
-        /// <summary>
         /// Throws an ArgumentNullException if the guid is Guid.Empty.
         /// </summary>
         public static void ThrowIfArgumentIsNull(this Guid arg, string message = "")
