@@ -17,15 +17,6 @@ namespace GARVOLIX.Utils.Helpers
         }
 
         /// <summary>
-        /// Throws an ArgumentException if the date is DateTime.MinValue (a date that was never set).
-        /// </summary>
-        public static void ThrowIfArgumentIsNull(this DateTime obj, string message = "")
-        {
-            if (obj == DateTime.MinValue)
-                throw new ArgumentException(message);
-        }
-
-        /// <summary>
         /// Throws an ArgumentNullException if the guid is Guid.Empty.
         /// </summary>
         public static void ThrowIfArgumentIsNull(this Guid arg, string message = "")
