@@ -22,7 +22,8 @@ namespace GARVOLIX.Controls.Player.MainWindowControl
     /// The player's content: one page per tab the starter registered in the tab holder, in
     /// registration order. A tree tab gets its tree, filter, commands, tree settings and archive
     /// viewer; any other tab its one control. Each part's control is created from its type and gets
-    /// the registered view model as its data context.
+    /// the registered view model as its data context; a tree tab's TreeTabNavigationController joins
+    /// its parts.
     /// </summary>
     public class MainWindowControl : UserControl, IDisposable
     {
