@@ -44,8 +44,9 @@ namespace GARVOLIX.Tests.ViewModelsViews
         public void ApplyStoresOnlyValidChangesAndClosingDropsTheRest()
         {
             // The client's parameters (the gap's maximum) read the program's config file, here one
-            // that has no settings.
-            ConfigFileDispatcher.Instance.ConfigFile = new OperatorConfigFile(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
+            // that has no settings. The first file set stays for the process, so the folder stays too.
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "garvolix-treesettings-" + Guid.NewGuid().ToString("N")));
+            ConfigFileDispatcher.Instance.ConfigFile = new OperatorConfigFile(folder.FullName);
             var settings = new SettingsSet();
             var gap = new RecordsMinimumGapValue(new MarshalCustomSetting { Value = "0" });
             var rtsp = new RtspAcceleratedPlayback(new MarshalCustomSetting { Value = "1" });
