@@ -16,6 +16,7 @@ namespace GARVOLIX.PluginCore.Enums
         Camera = Ipc,
         IpCamera = Ipc,
         IpChannel = Ipc,
+        PTZCamera = Ipc,
         Dvr = 3,
         DVR = Dvr,
         SingleChannelDvr = Dvr,
@@ -34,7 +35,6 @@ namespace GARVOLIX.PluginCore.Enums
         HDvr = 9,
         Hvr = HDvr,
         Vr = HDvr,
-        Dvs = 10,
-        PTZCamera = Dvs
+        Dvs = 10
     }
 }

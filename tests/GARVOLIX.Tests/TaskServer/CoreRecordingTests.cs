@@ -9,13 +9,22 @@ using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.MarshalObjects.Marshal.ArchiveSystemSettings;
 using GARVOLIX.MarshalObjects.Marshal.Device;
+using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording;
+using GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording.Messages;
+using GARVOLIX.MarshalObjects.Tasks.TaskMsg;
+using GARVOLIX.Repository.Interfaces.Archive;
+using GARVOLIX.TaskServer.ArchiveService.Recording;
 using GARVOLIX.TaskServer.ArchiveService.Cleaner.Interfaces;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingChannels;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingParams;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues.Interfaces;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy.EventArgs;
+using GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings.Interfaces;
+using GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter;
+using GARVOLIX.TaskServer.Core.Tasks;
+using GARVOLIX.TaskServer.Handlers.Nodes.Recording;
 using Xunit;
 
 namespace GARVOLIX.Tests.TaskServer
@@ -72,6 +81,32 @@ namespace GARVOLIX.Tests.TaskServer
         }
 
         [Fact]
+        public void RtspPackage_WithPreRecordBuffer_BeginsWithTheHeaderPacket()
+        {
+            using (var strategy = new OpenRtspStrategy(MakeParams(true)) { IsWriteConstantly = true })
+            {
+                strategy.EnableBuffer(1 << 16);
+
+                Assert.True(strategy.OpenPackage(4096));
+                var path = strategy.Path;
+                strategy.ClosePackage();
+
+                Assert.True(File.Exists(path));
+                Assert.Equal(Header(4096), File.ReadAllBytes(path));
+            }
+        }
+
+        private static byte[] Header(int size)
+        {
+            var header = new byte[size];
+            for (var i = 0; i < size; i++)
+            {
+                header[i] = (byte) (i % 251);
+            }
+            return header;
+        }
+
+        [Fact]
         public void ChannelHolder_ReportsTheLastStateTheChannelsRecordTaskGave()
         {
             var channel = Guid.NewGuid();
@@ -82,6 +117,71 @@ namespace GARVOLIX.Tests.TaskServer
 
             SatelliteThreadStatusCache.Instance.Update(new StartRecordProgressData(channel));
             Assert.False(RecordingChannelHolder.Instance.IsRecording(channel));
+        }
+
+        [Fact]
+        public void RecordService_StopThatEndsTheChannelsRecording_ForgetsItsTask()
+        {
+            var savedDispatcher = TaskDispatcher.Instance;
+            TaskDispatcher.Instance = new MainServerTaskDispatcher(null);
+            ServerTaskHandlerHolder.Instance.RegisterHandlerType(NodeServerStartRecordTask.ID, typeof(RecordingEndsOnStopHandler));
+            var channel = MakeParams(false).Channel;
+            var task = new NodeServerStartRecordTask("main", 1, channel, null, null, "cam:ch3", false);
+            BpExecuteState run = null;
+            try
+            {
+                // Registered and started as RecordService.StartInternal does.
+                RecordingChannelHolder.Instance.AddOrUpdate(task);
+                run = task.RunAsync();
+                Assert.True(RecordingEndsOnStopHandler.Started.Wait(TimeSpan.FromSeconds(10)));
+
+                using (var service = new RecordService(NullProxy<IArchiveSettingsImp>.Create(), NullProxy<IRecordFolderImp>.Create(),
+                    NullProxy<ISystemPerimeter>.Create(), NullProxy<IArchiveCleanerManager>.Create(), NullProxy<IRecordingEventManager>.Create(),
+                    NullProxy<IArchiveEventRepository>.Create(), NullProxy<IRecordFileRepository>.Create()))
+                {
+                    service.StopSync(channel, MarshalRecordEventType.ManualRecord);
+
+                    // The next start on the channel must create a new task, not message the ended one.
+                    Assert.Null(RecordingChannelHolder.Instance.GetTaskIdByChannel(channel.Guid));
+                }
+            }
+            finally
+            {
+                RecordingChannelHolder.Instance.Remove(task.Id);
+                RecordingEndsOnStopHandler.Stopped.Set();
+                if (run != null)
+                {
+                    run.WaitFor(TimeSpan.FromSeconds(10));
+                }
+                ServerTaskHandlerHolder.Instance.RegisterHandlerType(NodeServerStartRecordTask.ID, typeof(NodeServerStartRecordTaskServerHandler));
+                TaskDispatcher.Instance = savedDispatcher;
+            }
+        }
+
+        /// <summary>
+        /// Records until a stop leaves nothing to record, as the channel's record task does: such a
+        /// stop is reported handled and the task ends.
+        /// </summary>
+        private class RecordingEndsOnStopHandler : ServerTaskHandlerBase<NodeServerStartRecordTask>
+        {
+            public static readonly ManualResetEventSlim Started = new ManualResetEventSlim(false);
+            public static readonly ManualResetEventSlim Stopped = new ManualResetEventSlim(false);
+
+            public override void Execute(NodeServerStartRecordTask task)
+            {
+                Started.Set();
+                Stopped.Wait(TimeSpan.FromSeconds(30));
+            }
+
+            public override bool HandleMessage(NodeServerStartRecordTask task, BpMsg msg)
+            {
+                if (!(msg is StopEventByTypeMsg))
+                {
+                    return false;
+                }
+                Stopped.Set();
+                return true;
+            }
         }
 
         private RecordingPackageStrategyParams MakeParams(bool rtspEnabled)
@@ -107,9 +207,16 @@ namespace GARVOLIX.Tests.TaskServer
             {
             }
 
-            public bool OpenPackage()
+            /// <summary>
+            /// Opens a package as the recorder does: a new package is asked for, and the header
+            /// packet the recorder sends next rolls the output over to it.
+            /// </summary>
+            public bool OpenPackage(int headerSize = 16)
             {
-                return StartNewPackage(_channel);
+                ContinueWriteNewPackage(_channel);
+                typeof(RecordingPackageRtsp).GetMethod("RealDataCallBack", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(this, new object[] { Header(headerSize), headerSize, true });
+                return IsRecording;
             }
 
             public void Write(byte[] bytes)

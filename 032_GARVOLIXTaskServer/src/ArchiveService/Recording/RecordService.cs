@@ -247,7 +247,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
                 if (taskId != null)
                 {
                     SendTaskMsgResult result = SendTaskMsg(taskId.Value, new StopWithBufferMsg());
-                    if (result == SendTaskMsgResult.NotFound || result == SendTaskMsgResult.NotHandled)
+                    if (result == SendTaskMsgResult.NotFound || result == SendTaskMsgResult.Handled)
                     {
                         _recordingChannels.Remove(taskId.Value);
                     }
@@ -487,7 +487,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
                 {
                     SendTaskMsgResult result = SendTaskMsg(taskId.Value, msg);
 
-                    if (result == SendTaskMsgResult.NotFound || result == SendTaskMsgResult.NotHandled)
+                    if (result == SendTaskMsgResult.NotFound || result == SendTaskMsgResult.Handled)
                     {
                         _recordingChannels.Remove(taskId.Value);
                     }

@@ -159,13 +159,25 @@ namespace GARVOLIX.TaskServer.Domains.Factory
         }
 
         /// <summary>
-        /// Connects through the device's vendor plug-in; when that fails and not only SDK vendors
-        /// are allowed, tries ONVIF. The result's VendorId names the plug-in that answered.
+        /// Connects through the device's vendor plug-in, or, for a device whose vendor is not known
+        /// yet (one added by hand), through each SDK plug-in in turn; when that fails and not only
+        /// SDK vendors are allowed, tries ONVIF. The result's VendorId names the plug-in that answered.
         /// </summary>
         public async Task<ConnectToDeviceResult> ConnectToDeviceAsync(int vendorId, ConnectToDeviceInfo connectInfo, CancellationTokenSource tokenSource, TimeSpan? timeout = null, bool useOnlySdkVendors = false)
         {
-            var result = await Run<ConnectToDeviceResult, ConnectToDeviceInfo>(vendorId, m => m.ConnectToDeviceAsync, connectInfo, tokenSource, timeout);
-            if (result.ExecuteResult.IsSuccess || useOnlySdkVendors || vendorId == (int)Vendor.Onvif)
+            var vendors = GetWorker(vendorId) != null
+                ? new[] { vendorId }
+                : ((Vendor[])Enum.GetValues(typeof(Vendor))).Where(vendor => vendor != Vendor.Onvif).Select(vendor => (int)vendor).ToArray();
+            ConnectToDeviceResult result = null;
+            foreach (var id in vendors)
+            {
+                result = await Run<ConnectToDeviceResult, ConnectToDeviceInfo>(id, m => m.ConnectToDeviceAsync, connectInfo, tokenSource, timeout);
+                if (result.ExecuteResult.IsSuccess)
+                {
+                    return result;
+                }
+            }
+            if (useOnlySdkVendors || vendorId == (int)Vendor.Onvif)
             {
                 return result;
             }

@@ -46,7 +46,7 @@ namespace GARVOLIX.Client.Alarm.Templates.Base
         }
 
         /// <summary>
-        /// A new marshal of this trigger's kind (its constructor sets the matching type).
+        /// A new marshal of this trigger's kind (CreateMarshal sets its type: MarshalTriggerRecordChannel's constructor gives AlarmChannel).
         /// </summary>
         protected abstract MarshalTriggerBase CreateMarshalTrigger();
 
@@ -58,6 +58,8 @@ namespace GARVOLIX.Client.Alarm.Templates.Base
             mTrigger.IsEdited = IsEdited;
             mTrigger.IsDeleted = IsDeleted;
             mTrigger.TemplateGuid = templateGuid;
+            // The template validator picks each trigger's check by its type.
+            mTrigger.Type = Type;
             Source.FillMarshal(mTrigger.Source);
             Parameters.FillMarshal(mTrigger.Parameters);
             return mTrigger;

@@ -21,11 +21,12 @@ namespace GARVOLIX.Client.Alarm.Templates.TriggerSource
         }
 
         /// <summary>
-        /// The server finds the channel by its guid.
+        /// The server stores the channel by its guid; the template validator wants the channel itself.
         /// </summary>
         internal override void FillMarshal(MarshalTriggerSourceBase mSource)
         {
             ((MarshalTriggerChannelSource)mSource).ChannelGuid = Channel != null ? Channel.Guid : ChannelGuid;
+            ((MarshalTriggerChannelSource)mSource).Channel = Channel != null ? Channel.CreateMarshal() : null;
         }
     }
 }

@@ -23,6 +23,7 @@ namespace GARVOLIX.Client.Alarm.Templates.TriggerSource
         internal override void FillMarshal(MarshalTriggerSourceBase mSource)
         {
             ((MarshalTriggerSurvSource)mSource).SurvGuid = SurvGrid != null ? SurvGrid.Guid : SurvGuid;
+            ((MarshalTriggerSurvSource)mSource).SurvGrid = SurvGrid != null ? SurvGrid.CreateMarshal() : null;
         }
     }
 }

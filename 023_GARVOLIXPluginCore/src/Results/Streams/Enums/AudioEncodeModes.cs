@@ -19,6 +19,8 @@ namespace GARVOLIX.PluginCore.Results.Streams.Enums {
         G711A = 0,  
         G711a = G711A,
         A_LAW = G711A,
+        // The ONVIF plug-in's name for its G.711 audio (read back beside A_LAW).
+        mpG726 = G711A,
         Pcm = 1,    
         PCM = Pcm,
         G711U = 2,
@@ -33,7 +35,6 @@ namespace GARVOLIX.PluginCore.Results.Streams.Enums {
         MPEG = Mp2,
         G276 = 7,
         G726 = G276,
-        mpG726 = G276,
         G722 = 8,
         G723 = 9,
         G723_53 = 10,

@@ -250,16 +250,17 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
                     return true;
                 }
 
+                // Opened through the strategy's StartFlush, so an RTSP package begins with the header
+                // packet that asked for it.
                 var startDate = DateTime.Now;
-                if (IsError || !_outputStream.StartFlush(startDate, IsWriteConstantly || IsWriteEvent))
+                StartFlush(startDate, IsWriteConstantly || IsWriteEvent);
+                if (!_outputStream.IsFlushing)
                 {
                     return false;
                 }
 
                 WriteMessage(Resource.RecordingPackageAbstractStrategy_NeedStartWritingPacketStream, mChannel.Name, _outputStream.Path);
                 _lastWriteFrameDate = startDate;
-                RaiseRecordThreadStateChanged(true);
-                ActionAfterCreateFile(mChannel, _outputStream.Path, startDate);
                 return true;
             }
         }
