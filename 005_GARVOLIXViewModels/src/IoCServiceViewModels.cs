@@ -426,5 +426,13 @@ namespace GARVOLIX.ViewModels
             return _container.Get<TClass>();
         }
 
+        /// <summary>
+        /// Определить контейнер объекта, передав значения параметрам его конструктора (по имени)
+        /// </summary>
+        public TClass Get<TClass>(params Ninject.Parameters.IParameter[] parameters) where TClass : class
+        {
+            return _container.Get<TClass>(parameters);
+        }
+
     }
 }

@@ -211,14 +211,14 @@ namespace GARVOLIX.ViewModels.ConfigPerimeters
         }
 
         /// <summary>
-        /// Aborts the running manual add, if any.
+        /// Aborts the running manual add, if any. The add stays tracked, so the server's finished
+        /// event still ends the run in the automatic search control (which waits for it).
         /// </summary>
         public void StopAdding()
         {
             if (_taskAddGuid != Guid.Empty)
             {
                 TaskDispatcher.Instance.AbortTask(_taskAddGuid);
-                _taskAddGuid = Guid.Empty;
             }
         }
 

@@ -13,6 +13,7 @@ using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.Task.Core.Tasks.Events;
 using GARVOLIX.TaskClient.Core;
+using GARVOLIX.Utils;
 using GARVOLIX.ViewModels.ArchivePlayer;
 using GARVOLIX.ViewModels.Autorization.Interfaces;
 using GARVOLIX.ViewModels.Helpers;
@@ -297,6 +298,8 @@ namespace GARVOLIX.ViewModels.Surveillance
 
         /// <summary>
         /// Losing the configuration server asks the window for the restart dialog, once per loss.
+        /// The timer ticks on a pool thread; the window builds the dialog in its handler, so the
+        /// event is raised on the UI thread.
         /// </summary>
         private void ServerTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -311,7 +314,7 @@ namespace GARVOLIX.ViewModels.Surveillance
             {
                 var handler = OnRestartApplication;
                 if (handler != null)
-                    handler(this, new RestartWindowCloseEventArgs(true));
+                    DispatcherHelper.CheckBeginInvokeOnUI(() => handler(this, new RestartWindowCloseEventArgs(true)), false);
             }
         }
 

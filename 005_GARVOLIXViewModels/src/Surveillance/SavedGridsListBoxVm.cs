@@ -56,8 +56,9 @@ namespace GARVOLIX.ViewModels.Surveillance
         }
 
         /// <summary>
-        /// Choosing a scheme closes the scheme list and hands on the current layout's cells in
-        /// the chosen scheme, as a new, not yet saved layout.
+        /// Choosing a scheme in the open scheme list closes it and hands on the current layout's
+        /// cells in the chosen scheme, as a new, not yet saved layout. Set while the list is
+        /// closed (the panel marks the scheme of the layout it has just laid out), it only marks.
         /// </summary>
         public clGridScheme ChoicedScheme
         {
@@ -66,8 +67,9 @@ namespace GARVOLIX.ViewModels.Surveillance
             {
                 _choicedScheme = value;
                 RaisePropertyChanged("ChoicedScheme");
+                var isChosenFromList = IsOpenSchemeList;
                 IsOpenSchemeList = false;
-                if (value == null)
+                if (value == null || !isChosenFromList)
                     return;
 
                 var grid = CreateGrid(value);

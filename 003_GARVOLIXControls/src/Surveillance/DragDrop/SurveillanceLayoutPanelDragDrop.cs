@@ -136,8 +136,10 @@ namespace GARVOLIX.Controls.Surveillance.DragDrop
 
 		private static IEnumerable<GARVOLIX.Client.Device.clChannel> GetDraggedChannels(DragEventArgs e)
 		{
-			// Channels come from the device tree as its selected nodes.
-			var nodes = e.Data.GetData(typeof(List<NodeViewData>)) as List<NodeViewData>;
+			// Channels come from the device tree as its selected nodes, wrapped in the container the
+			// tree's drag puts them in (as the archive cells read them).
+			var container = e.Data.GetData(typeof(List<NodeViewData>)) as GARVOLIX.ViewModels.TreeViewControl.Helpers.NodeDataContainer;
+			var nodes = container != null ? container.Data as List<NodeViewData> : null;
 			if (nodes == null)
 				return Enumerable.Empty<GARVOLIX.Client.Device.clChannel>();
 			return nodes.Select(node => node.NodeData as INodeChannel)

@@ -38,10 +38,12 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSecurity.Helpers
         public string UsersNames { get; private set; }
 
         /// <summary>
-        /// Writes the row's texts again from the role (after the role was changed) and tells the grid.
+        /// Reads the role and its users (a role of the list comes without them; after a change the
+        /// row still holds the role it was made from), writes the row's texts and tells the grid.
         /// </summary>
         public void RefreshGrid()
         {
+            Role.LoadProperties();
             Operations = OperationNames(Role.Operations);
             UsersNames = Role.Users == null ? string.Empty : string.Join(", ", Role.Users.Select(u => u.Login));
             RaisePropertyChanged("Name");

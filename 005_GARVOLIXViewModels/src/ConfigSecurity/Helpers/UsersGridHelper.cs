@@ -14,14 +14,21 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSecurity.Helpers
         public UsersGridHelper(clUser user)
         {
             User = user;
-            RefreshGrid();
+            Fill();
         }
 
         /// <summary>
-        /// Reads the names of the user's roles, their operations and its allowed channels again (after
-        /// the user was changed) and tells the grid.
+        /// Reads the user again (after it was changed: the row still holds the user it was made
+        /// from), then the names of its roles, their operations and its allowed channels, and
+        /// tells the grid.
         /// </summary>
         public void RefreshGrid()
+        {
+            User.LoadProperties();
+            Fill();
+        }
+
+        private void Fill()
         {
             List<clRole> roles = clRole.GetAllForUser(User.Guid);
             Roles = string.Join(", ", roles.Select(r => r.Name));

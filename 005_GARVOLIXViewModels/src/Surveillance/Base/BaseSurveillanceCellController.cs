@@ -374,11 +374,20 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
         }
 
         /// <summary>
-        /// Представление ячейки
+        /// Представление ячейки: the panel asks for it when it lays the cell out (on the UI
+        /// thread); the first time, the view bound to the cell's view type is made for this
+        /// controller and registers itself with it.
         /// </summary>
         public System.Windows.Forms.Control Control
         {
-            get { return _view as System.Windows.Forms.Control; }
+            get
+            {
+                if (_view == null)
+                {
+                    IoCServiceViewModels.Instance.Get<TCellView>(new Ninject.Parameters.ConstructorArgument("controller", this));
+                }
+                return _view as System.Windows.Forms.Control;
+            }
         }
 
         /// <summary>

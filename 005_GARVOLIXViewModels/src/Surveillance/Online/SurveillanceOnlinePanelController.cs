@@ -45,6 +45,9 @@ namespace GARVOLIX.ViewModels.Surveillance.Online
 
             while (true)
             {
+                // The dialog's model is kept between showings, and a dialog closed by its frame
+                // sets no result: it counts as cancelled.
+                SaveSurveillanceWindowVm.DialogResult = DialogResultForm.Cancel;
                 if (view.SaveShowDialog() != DialogResultForm.Ok)
                     return;
 
