@@ -69,7 +69,7 @@ namespace GARVOLIX.ViewModels
             get
             {
                 string applicationThemeNameUser =
-                    ConfigFileDispatcher.Instance.ConfigFile.GetAppSetting(AppSettingConstants.LastSkinDevX);
+                    ConfigFileDispatcher.Instance.ConfigFile.GetAppSetting(AppSettingConstants.ThemeName);
                 if (!string.IsNullOrEmpty(applicationThemeNameUser))
                 {
                     return applicationThemeNameUser;

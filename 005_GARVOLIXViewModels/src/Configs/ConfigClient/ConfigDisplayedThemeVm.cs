@@ -67,7 +67,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigClient
 
 		private string GetActiveTheme()
 		{
-			var applicationTheme = ConfigFileDispatcher.Instance.ConfigFile.GetAppSetting(Constants.AppSettingConstants.ApplicationTheme);
+			var applicationTheme = ConfigFileDispatcher.Instance.ConfigFile.GetAppSetting(Constants.AppSettingConstants.ThemeName);
 			return applicationTheme ?? ThemesNames.Generic.ToString();
 		}
 
@@ -94,7 +94,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigClient
             if (SelectedTheme == null)
                 return;
 
-			ConfigFileDispatcher.Instance.ConfigFile.SetAppSetting(Constants.AppSettingConstants.ApplicationTheme, SelectedTheme);
+			ConfigFileDispatcher.Instance.ConfigFile.SetAppSetting(Constants.AppSettingConstants.ThemeName, SelectedTheme);
 			// Resets the baseline so CanSave is false until the next edit.
 			InitializeOldValues();
 		}

@@ -150,16 +150,6 @@ namespace GARVOLIX.TaskClient.Core.CustomConfigFile.Constants
         AlarmWindowSettingsSecondVideoCloseOnFinish,
 
         /// <summary>
-        /// Тема оформления приложения, выбранная пользователем.
-        /// </summary>
-        ApplicationTheme,
-
-        /// <summary>
-        /// Последняя выбранная тема DevExpress.
-        /// </summary>
-        LastSkinDevX,
-
-        /// <summary>
         /// Горячая клавиша записи в видеоячейке.
         /// </summary>
         HotKeyForRecord,
