@@ -5,6 +5,7 @@ using GARVOLIX.Client;
 using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Wcf;
 using GARVOLIX.Controls;
+using GARVOLIX.Controls.Resources;
 using GARVOLIX.Exceptions;
 using GARVOLIX.Operator.Wcf;
 using GARVOLIX.Task.Core.DiscoveryServers;
@@ -15,6 +16,7 @@ using GARVOLIX.TaskClient.WcfOperator;
 using GARVOLIX.ViewModels;
 using GARVOLIX.ViewModels.Autorization;
 using GARVOLIX.ViewModels.Configs.ConfigSystems;
+using GARVOLIX.ViewModels.Surveillance.MenuCommands;
 
 namespace GARVOLIX.Operator.Starters
 {
@@ -49,9 +51,33 @@ namespace GARVOLIX.Operator.Starters
 
             //Регистрация данных
             LoadPerimeter();
+            // The live cells' and panel's menu items take their captions from here (MenuHelper).
+            RegisterApplicationCommand();
 
             //Регистрация фасадов оператора (the player and the web settings call them)
             ServiceHolder.Instance.Add(typeof(OperatorFacade), typeof(IOperatorFacade), OperatorNetworkConstants.OperatorFacade);
+        }
+
+        /// <summary>
+        /// Устанавливаем команды поверхности отображения (контекстное меню ячеек)
+        /// </summary>
+        public void RegisterApplicationCommand()
+        {
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.RestartVideo, null, UiCoreResource.StarterClient_RepeatVideo);
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.OpenArchive, null, UiCoreResource.StarterClient_GoArchiveChannel);
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.OpenLocalArchive, null, UiCoreResource.StarterClient_InLocalServerArchive);
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.OpenDeviceArchive, null, UiCoreResource.StarterClient_OnHDDRecorder);
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.ChangeStreamType, null, UiCoreResource.StarterClient_StreamType);
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.MainStreamType, null, UiCoreResource.StarterClient_Main);
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.ExtraStreamType, null, UiCoreResource.StarterClient_Additional);
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.AspectRatio, null, UiCoreResource.StarterClient_AspectRatio);
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.AspectRatioOriginal, null, UiCoreResource.StarterClient_Original);
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.AspectRatioAllCell, null, UiCoreResource.StarterClient_StretchEntireAreaCell);
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.Close, null, UiCoreResource.StarterClient_ClearCell);
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCommands.CloseAll, null, UiCoreResource.StarterClient_ClearAllCells);
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.EnableManualRecording, null, UiCoreResource.StarterClient_EnableManualRecording);
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.MakeSeriesPictures, null, UiCoreResource.StarterClient_MakeSeriesPictures);
+            CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.SoundSwitchOn, null, UiCoreResource.StarterClient_EnableSound);
         }
 
         /// <summary>
