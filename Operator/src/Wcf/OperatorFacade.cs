@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using GARVOLIX.Client.SystemMaintenance;
 using GARVOLIX.Controls.Helpers;
+using GARVOLIX.Controls.Surveillance;
 using GARVOLIX.Controls.Surveillance.Helpers;
 using GARVOLIX.Controls.Windows;
+using GARVOLIX.MarshalObjects.Marshal.SystemMaintenance.Enums;
 using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.Task.Core.Tasks.Events;
 using GARVOLIX.TaskClient.Helpers;
@@ -14,6 +17,7 @@ using GARVOLIX.TaskClient.WcfPlayer;
 using GARVOLIX.ViewModels;
 using GARVOLIX.ViewModels.AppMenuItems;
 using GARVOLIX.ViewModels.Surveillance;
+using GARVOLIX.ViewModels.Surveillance.Online;
 
 namespace GARVOLIX.Operator.Wcf
 {
@@ -50,13 +54,22 @@ namespace GARVOLIX.Operator.Wcf
             OnUi(() => OpenPlayerTab(childIndexTab));
         }
 
+        /// <summary>
+        /// The "New surveillance" menu item: a new surveillance window for the logged-in user,
+        /// opened by the main window (OnAddSurveillance) once added to the window state. It has no
+        /// saved bounds, so only its state (maximized) is applied, on the primary monitor.
+        /// </summary>
         public void OpenNewSurvWindow()
         {
             OnUi(() =>
             {
-                var mainWindow = Application.Current.MainWindow;
-                mainWindow.Show();
-                mainWindow.Activate();
+                var surveillanceVm = IoCServiceViewModels.Instance.Get<ISurveillanceOnlineVm>();
+                surveillanceVm.InitializeUser();
+                SurveillanceWindowState.Instance.Add(surveillanceVm, new clWindowProperties
+                {
+                    WindowType = WindowType.SurveillanceWindow,
+                    WindowState = (int)WindowState.Maximized
+                });
             });
         }
 
