@@ -10,10 +10,6 @@ namespace GARVOLIX.Client.Security
     /// The client's face of a user role (MarshalRole): name, comment, the operations it allows and
     /// the users holding it.
     /// </summary>
-    /// <remarks>
-    /// MarshalRole carries no operations, so Operations is kept on the client only: the server
-    /// neither loads nor saves it through the role.
-    /// </remarks>
     public class clRole : clObject
     {
         private List<MarshalSecurityOperation> _operations = new List<MarshalSecurityOperation>();
@@ -55,6 +51,7 @@ namespace GARVOLIX.Client.Security
             IsDeleted = mRole.IsDeleted;
             Name = mRole.Name;
             Comment = mRole.Comment;
+            Operations = mRole.Operations;
         }
 
         public MarshalRole CreateMarshal()
@@ -66,7 +63,8 @@ namespace GARVOLIX.Client.Security
                            IsEdited = IsEdited,
                            IsDeleted = IsDeleted,
                            Name = Name,
-                           Comment = Comment
+                           Comment = Comment,
+                           Operations = Operations
                        };
         }
 

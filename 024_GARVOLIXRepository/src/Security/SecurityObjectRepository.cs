@@ -107,10 +107,14 @@ namespace GARVOLIX.Repository.Security
                           so.OBJECT_TYPE == iSecurityType &&
                           so.OPERATION_ID == iOperation);
 
-                marshalSo = CreateMarshalEntity();
-                // This mapping dereferences dbSo, so a missing row fails here rather than yielding
-                // null.
-                Update(marshalSo, dbSo, context);
+                // A missing row yields null (the caller reads it as no permission); null is not
+                // cached.
+                marshalSo = null;
+                if (dbSo != null)
+                {
+                    marshalSo = CreateMarshalEntity();
+                    Update(marshalSo, dbSo, context);
+                }
                 _repositoryCache.Put(cacheKey, marshalSo);
             }
 

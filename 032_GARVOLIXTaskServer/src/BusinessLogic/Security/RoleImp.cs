@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GARVOLIX.MarshalObjects.Marshal.Security;
 using GARVOLIX.MarshalObjects.Validator;
 using GARVOLIX.Repository.Interfaces.Security;
@@ -10,11 +11,13 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
 {
     /// <summary>
     /// Roles: stored through the role repository; the users of a role and the roles of a user
-    /// come from the user and role repositories.
+    /// come from the user and role repositories. A role's operations are its security objects
+    /// (no object Guid, no object type), the rows AuthorizationManagerHelper.CheckAccessList reads.
     /// </summary>
     internal class RoleImp : BusinessLogicBaseImp<MarshalRole, IRoleRepository, IValidator<MarshalRole>>, IRoleImp
     {
         private readonly IUserRepository _userRepository = IoCServiceServer.Instance.Get<IUserRepository>();
+        private readonly ISecurityObjectRepository _soRepository = IoCServiceServer.Instance.Get<ISecurityObjectRepository>();
 
         /// <summary>
         /// The users assigned to the role.
@@ -43,10 +46,31 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
         }
 
         /// <summary>
-        /// A role has no child data to load.
+        /// The role's operations are rewritten from scratch; a deleted role keeps none.
         /// </summary>
+        protected override void AfterSave(MarshalRole mEntity)
+        {
+            _soRepository.RemoveAllForSubject(mEntity.Guid);
+            if (!mEntity.IsDeleted)
+            {
+                foreach (var operation in mEntity.Operations)
+                {
+                    _soRepository.Save(new MarshalSecurityObject
+                        {
+                            Guid = Guid.NewGuid(),
+                            IsCreated = true,
+                            AccessSubjectGuid = mEntity.Guid,
+                            ObjectGuid = Guid.Empty,
+                            SecurityObjectType = MarshalSecurityObjectType.None,
+                            SecurityOperation = operation
+                        });
+                }
+            }
+        }
+
         protected override void FillData(MarshalRole mEntity, bool isLoadChild = true)
         {
+            mEntity.Operations = _soRepository.GetByAccessSubject(mEntity.Guid).Select(so => so.SecurityOperation).ToList();
         }
     }
 }

@@ -122,9 +122,9 @@ namespace GARVOLIX.TaskServer.Retranslator.Streamers.Archive
                 //освобождаем ресурсы
                 Marshal.FreeHGlobal(buffer);
 
-                // The replay-finish command is always sent last, even after an error, so the
-                // client learns that the replay is over.
-                var data = CommandHelper.ToBytes(RetranslatorCommand.ReplayFinish);
+                // The last-package command is always sent last, even after an error, so the
+                // client's download learns that the file is over.
+                var data = CommandHelper.ToBytes(RetranslatorCommand.ArchiveLastPackage);
                 _serverListener.NewFrameData(data);
                 logList.AddLast(new LogData()
                 {

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using GARVOLIX.MarshalObjects.Marshal;
+using GARVOLIX.MarshalObjects.Marshal.Security;
+using GARVOLIX.Repository.Interfaces.Security;
+using GARVOLIX.Repository.Interfaces.Utils;
+using GARVOLIX.TaskServer;
+using GARVOLIX.TaskServer.TaskServerFacade.Security;
+using Ninject;
+using Ninject.Parameters;
+using Ninject.Syntax;
+using Xunit;
+
+namespace GARVOLIX.Tests.TaskServerBusinessLogic
+{
+    // The operations the role editor saves are the role's security objects, the rows the
+    // authorization check looks up (role, no object, no object type, operation), and they load
+    // back with the role.
+    public class RoleOperationsTests
+    {
+        private class Store<T> : IRepository<T> where T : MarshalObject
+        {
+            public readonly List<T> Rows = new List<T>();
+            public string TableName { get { return typeof(T).Name; } }
+            public virtual void Create(T mEntity) { Rows.Add(mEntity); }
+            public void Update(T mEntity) { Delete(mEntity); Create(mEntity); }
+            public void Delete(T mEntity) { Rows.RemoveAll(r => r.Guid == mEntity.Guid); }
+            public List<T> GetAll() { return Rows.ToList(); }
+            public T GetByGuid(Guid guid) { return Rows.FirstOrDefault(r => r.Guid == guid); }
+            public void ClearTable() { Rows.Clear(); }
+            public void ClearGetAllCache() { }
+            public IDbConnection GetConnection() { throw new NotSupportedException(); }
+            public void AddParameter(IDataParameterCollection collection, string name, object value) { throw new NotSupportedException(); }
+        }
+
+        // Like the ROLES table, it keeps no operations.
+        private class Roles : Store<MarshalRole>, IRoleRepository
+        {
+            public override void Create(MarshalRole role) { base.Create(new MarshalRole { Guid = role.Guid, Name = role.Name, Comment = role.Comment }); }
+            public List<MarshalRole> GetByUserGuid(Guid guid) { throw new NotSupportedException(); }
+            public Guid Save(MarshalRole role) { throw new NotSupportedException(); }
+            public MarshalRole GetByName(string name) { return Rows.FirstOrDefault(r => r.Name == name); }
+        }
+
+        private class SecurityObjects : Store<MarshalSecurityObject>, ISecurityObjectRepository
+        {
+            public Guid Save(MarshalSecurityObject so) { Create(so); return so.Guid; }
+            public List<MarshalSecurityObject> GetByAccessSubject(Guid subject) { return Rows.Where(r => r.AccessSubjectGuid == subject).ToList(); }
+            public void RemoveAllForSubject(Guid subject) { Rows.RemoveAll(r => r.AccessSubjectGuid == subject); }
+
+            public MarshalSecurityObject Get(Guid subject, Guid objectGuid, MarshalSecurityObjectType type, MarshalSecurityOperation operation)
+            {
+                return Rows.FirstOrDefault(r => r.AccessSubjectGuid == subject && r.ObjectGuid == objectGuid &&
+                                                r.SecurityObjectType == type && r.SecurityOperation == operation);
+            }
+        }
+
+        // The server's own bindings, with the repositories set in Fakes served in their place.
+        private class Kernel : IKernel
+        {
+            private readonly StandardKernel _kernel = new StandardKernel();
+            public readonly Dictionary<Type, object> Fakes = new Dictionary<Type, object>();
+
+            public IBindingToSyntax<T> Bind<T>() { return _kernel.Bind<T>(); }
+            public T Get<T>(params IParameter[] parameters) { return (T)(Fake(typeof(T)) ?? _kernel.Get<T>(parameters)); }
+            public object TryGet(Type service, params IParameter[] parameters) { return Fake(service) ?? _kernel.TryGet(service, parameters); }
+
+            private object Fake(Type service)
+            {
+                object fake;
+                return Fakes.TryGetValue(service, out fake) ? fake : null;
+            }
+        }
+
+        private static readonly Kernel Server = Register();
+
+        private static Kernel Register()
+        {
+            var kernel = new Kernel();
+            IoCServiceServer.Instance.Register(kernel, true);
+            return kernel;
+        }
+
+        [Fact]
+        public void Save_WritesTheRolesOperationsAsItsSecurityObjects_AndGetByGuidLoadsThem()
+        {
+            var roles = new Roles();
+            var securityObjects = new SecurityObjects();
+            Server.Fakes[typeof(IRoleRepository)] = roles;
+            Server.Fakes[typeof(ISecurityObjectRepository)] = securityObjects;
+            var facade = new RoleFacade();
+            var role = new MarshalRole { Guid = Guid.NewGuid(), IsCreated = true, Name = "Operators" };
+            role.Operations.Add(MarshalSecurityOperation.Settings);
+            role.Operations.Add(MarshalSecurityOperation.ChannelOnline);
+
+            facade.Save(role);
+
+            Assert.NotNull(securityObjects.Get(role.Guid, Guid.Empty, MarshalSecurityObjectType.None, MarshalSecurityOperation.Settings));
+            Assert.Null(securityObjects.Get(role.Guid, Guid.Empty, MarshalSecurityObjectType.None, MarshalSecurityOperation.WindowControl));
+            Assert.Equal(new List<MarshalSecurityOperation> { MarshalSecurityOperation.Settings, MarshalSecurityOperation.ChannelOnline },
+                         facade.GetByGuid(role.Guid).Operations);
+        }
+    }
+}
