@@ -65,6 +65,16 @@ namespace GARVOLIX.Plugin3.Sunell
                 // Any nonzero state counts as online; only a device gone offline closes sessions.
                 if (deviceStateInfo.btOnlineState == 0)
                 {
+                    // As the other vendors' disconnect callbacks do, each session of the device is
+                    // closed in every part: its alarm keys report an error, its streams close.
+                    var sessionHolder = IoCPluginCore.Instance.Get<ISunellSessionHolder>();
+                    var sessionIds = sessionHolder.GetKeysBySessionId(deviceStateInfo.stInetAddr.hostIP, deviceStateInfo.stInetAddr.port)
+                        .Select(sessionHolder.GetByKey).Where(session => session != null).Select(session => session.SessionId).Distinct().ToList();
+                    foreach (var sessionId in sessionIds)
+                    {
+                        AutoCloseSessionId(sessionId);
+                    }
+
                     var deviceAutorization = IoCPluginCore.Instance.Get<ISunellDeviceAutorization>();
                     deviceAutorization.AutoCloseSessionId(deviceStateInfo.stInetAddr.hostIP, deviceStateInfo.stInetAddr.port);
                 }

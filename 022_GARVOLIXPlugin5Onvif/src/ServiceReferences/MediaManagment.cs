@@ -105,7 +105,14 @@ namespace GARVOLIX.Plugin5.MediaManagment
         [XmlElement(Order = 4)]
         public AudioEncoderConfiguration AudioEncoderConfiguration { get; set; }
 
+        /// <summary>
+        /// Not used; declared because the serializer reads the elements in schema order, and an
+        /// undeclared element here would make it skip the PTZ configuration that follows.
+        /// </summary>
         [XmlElement(Order = 5)]
+        public ConfigurationEntity VideoAnalyticsConfiguration { get; set; }
+
+        [XmlElement(Order = 6)]
         public PTZConfiguration PTZConfiguration { get; set; }
 
         [XmlAttribute]

@@ -185,6 +185,47 @@ namespace GARVOLIX.Tests.PluginSunell
         }
 
         /// <summary>
+        /// A device the SDK's online service reports offline has its sessions closed in every part,
+        /// as the other vendors' disconnect callbacks do, so its alarm keys go too. Run in a domain
+        /// of its own, since the plug-in's container is process-wide.
+        /// </summary>
+        [Fact]
+        public void OfflineDeviceDropsTheAlarmKeysOfItsSessions()
+        {
+            var domain = AppDomain.CreateDomain("SunellDomain", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
+            try
+            {
+                domain.DoCallBack(ReportDeviceOffline);
+                Assert.False((bool)domain.GetData("registered"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void ReportDeviceOffline()
+        {
+            var ioc = new IoCPlugin();
+            ioc.Register();
+            GARVOLIX.PluginCore.IoCPluginCore.Instance = ioc;
+            var device = Device("cam.test");
+            var key = new GARVOLIX.PluginCore.Base.SessionAutorization.SessionKey(device, null);
+            var session = new SunellSessionAutorization();
+            typeof(SunellSessionAutorization).BaseType.GetProperty("SessionKey").SetValue(session, key);
+            typeof(SunellSessionAutorization).BaseType.GetField("_sessionId", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(session, 42);
+            ioc.Get<ISunellSessionHolder>().AddOrUpdate(key, session);
+            var alarms = ioc.Get<ISunellDeviceAlarmRegisterHolder>();
+            alarms.AddOrUpdate(new Key(device, AlarmType.SourceDetection, 0), 42);
+
+            var vendor = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(GARVOLIX.Plugin3.Sunell.SunellVendorImp));
+            var state = new DeviceStateInfo { btOnlineState = 0, stInetAddr = new InetAddr { hostIP = "cam.test", port = 30001 } };
+            Invoke(vendor, "DeviceStateCallBack", 0, state, IntPtr.Zero);
+
+            AppDomain.CurrentDomain.SetData("registered", alarms.IsRegister(42));
+        }
+
+        /// <summary>
         /// The core's own alarm key is internal to it.
         /// </summary>
         private class Key : IAlarmKey

@@ -105,13 +105,14 @@ namespace GARVOLIX.Tests.PluginXm
         }
 
         /// <summary>
-        /// The live stream reports the codec of the SDK's compression code; codes without a case
-        /// report H264.
+        /// The live stream reports the codec of the SDK's compression code (MJPEG as MJPG, every
+        /// MPEG-4 variant as MPEG4); codes without a case report H264.
         /// </summary>
         [Theory]
         [InlineData(SdkCaptureCompT.SDK_CAPTURE_COMP_H265, VideoEncodeModes.H265)]
-        [InlineData(SdkCaptureCompT.SDK_CAPTURE_COMP_DIVX_MPEG4, VideoEncodeModes.MPEG4)]
-        [InlineData(SdkCaptureCompT.SDK_CAPTURE_COMP_MJPG, VideoEncodeModes.H264)]
+        [InlineData(SdkCaptureCompT.SDK_CAPTURE_COMP_FCC_MPEG4, VideoEncodeModes.MPEG4)]
+        [InlineData(SdkCaptureCompT.SDK_CAPTURE_COMP_MJPG, VideoEncodeModes.MJPG)]
+        [InlineData(SdkCaptureCompT.SDK_CAPTURE_COMP_NR, VideoEncodeModes.H264)]
         public void StreamCodecComesFromSdkCompression(SdkCaptureCompT sdk, VideoEncodeModes expected)
         {
             Assert.Equal(expected, Invoke(new XmStream(), "ConvertEncodeMode", sdk));

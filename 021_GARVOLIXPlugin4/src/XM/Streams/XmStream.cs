@@ -263,7 +263,11 @@ namespace GARVOLIX.Plugin4.Xm.Streams
                 case SdkCaptureCompT.SDK_CAPTURE_COMP_H265:
                     return VideoEncodeModes.H265;
                 case SdkCaptureCompT.SDK_CAPTURE_COMP_DIVX_MPEG4:
+                case SdkCaptureCompT.SDK_CAPTURE_COMP_MS_MPEG4:
+                case SdkCaptureCompT.SDK_CAPTURE_COMP_FCC_MPEG4:
                     return VideoEncodeModes.MPEG4;
+                case SdkCaptureCompT.SDK_CAPTURE_COMP_MJPG:
+                    return VideoEncodeModes.MJPG;
                 default:
                     return VideoEncodeModes.H264;
             }
