@@ -43,10 +43,7 @@ namespace GARVOLIX.Tests.TaskClient
         [Fact]
         public void ServerAnsweringAtANewAddressIsRewrittenInTheStoredServerLists()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "garvolix-clientcore-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            ConfigFileDispatcher.Instance.ConfigFile = new OperatorConfigFile(folder);
-            var configFile = ConfigFileDispatcher.Instance.ConfigFile;
+            var configFile = TestConfigFile.Get();
             configFile.SetAppSetting(AppSettingConstants.SystemConfigServerList, "net.tcp://127.0.0.1:8000;net.tcp://127.0.0.9:8000");
             var context = new NetworkContext(
                 new MarshalConfigServer { ConfigSystemGuid = Guid.NewGuid(), ServerId = "srv-1", Port = 8002, Protocol = "net.tcp" },
@@ -63,7 +60,6 @@ namespace GARVOLIX.Tests.TaskClient
             Assert.Equal(expected, new WebSettingsConfigFile().GetAppSetting(AppSettingConstants.SystemConfigServerList));
             File.Delete(new PlayerConfigFile().FilePath);
             File.Delete(new WebSettingsConfigFile().FilePath);
-            Directory.Delete(folder, true);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using GARVOLIX.TaskClient.Core.CustomConfigFile;
 using GARVOLIX.TaskClient.Core.CustomConfigFile.Constants;
 using GARVOLIX.ViewModels;
@@ -17,11 +16,7 @@ namespace GARVOLIX.Tests.ViewModelsConfigs
         [Fact]
         public void ThemeSavedInTheOperatorSettingsIsTheOneThePlayerAndWebSettingsLoad()
         {
-            // The first config file set stays for the process, so its folder stays too.
-            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "garvolix-theme-" + Guid.NewGuid().ToString("N")));
-            ConfigFileDispatcher.Instance.ConfigFile = new OperatorConfigFile(folder.FullName);
-            var file = ConfigFileDispatcher.Instance.ConfigFile;
-            Directory.CreateDirectory(Path.GetDirectoryName(file.FilePath));
+            var file = TestConfigFile.Get();
             var before = file.GetAppSetting(AppSettingConstants.ThemeName);
             try
             {

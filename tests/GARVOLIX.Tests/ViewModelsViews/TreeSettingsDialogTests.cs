@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Windows.Input;
 using GARVOLIX.Client.ConfigClient.ConfigSettings;
 using GARVOLIX.Client.ConfigClient.ConfigSettings.Settings;
 using GARVOLIX.Client.ConfigClient.ConfigSettings.Settings.ArchiveTreeSettings;
 using GARVOLIX.MarshalObjects.Marshal.Configs;
 using GARVOLIX.TaskClient.Core;
-using GARVOLIX.TaskClient.Core.CustomConfigFile;
 using GARVOLIX.ViewModels.TreeSettingsDialog;
 using Xunit;
 
@@ -43,10 +41,8 @@ namespace GARVOLIX.Tests.ViewModelsViews
         [Fact]
         public void ApplyStoresOnlyValidChangesAndClosingDropsTheRest()
         {
-            // The client's parameters (the gap's maximum) read the program's config file, here one
-            // that has no settings. The first file set stays for the process, so the folder stays too.
-            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "garvolix-treesettings-" + Guid.NewGuid().ToString("N")));
-            ConfigFileDispatcher.Instance.ConfigFile = new OperatorConfigFile(folder.FullName);
+            // The client's parameters (the gap's maximum) read the program's config file.
+            TestConfigFile.Get();
             var settings = new SettingsSet();
             var gap = new RecordsMinimumGapValue(new MarshalCustomSetting { Value = "0" });
             var rtsp = new RtspAcceleratedPlayback(new MarshalCustomSetting { Value = "1" });
