@@ -4,6 +4,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Threading;
 using DevExpress.Xpf.Core;
+using GARVOLIX.Controls.Autorization;
 using GARVOLIX.Controls.Exceptions;
 using GARVOLIX.Controls.Windows;
 using GARVOLIX.Operator.Starters;
@@ -21,8 +22,9 @@ using GARVOLIX.ViewModels.Surveillance;
 namespace GARVOLIX.Operator
 {
     /// <summary>
-    /// The operator program (GARVOLIX.Operator.exe): starts as the player's App does (config file,
-    /// theme, Starter, exception handlers), opens its own WCF hosts, then the main window.
+    /// The operator program (GARVOLIX.Operator.exe): starts as the player's App does (exception
+    /// handlers, config file, theme, Starter), opens its own WCF hosts, shows the login dialog and,
+    /// once a user has logged in, loads the perimeter and opens the main window.
     /// </summary>
     public partial class App
     {
@@ -64,20 +66,45 @@ namespace GARVOLIX.Operator
 
         protected override void OnStartup(StartupEventArgs e)
         {
-            SetTheme();
-            // Starter (TaskClient.Starter's base) sets CustomRequestInstance and registers the
-            // IoC kernels, the task handlers, the events and the operator's facade.
-            new Starter().Start(e.Args);
+            // Attached first, so a failing start is logged.
             Current.Dispatcher.UnhandledException += App_DispatcherUnhandledException;
             Current.DispatcherUnhandledException += ExceptionManager.Application_ThreadException;
             AppDomain.CurrentDomain.UnhandledException += ExceptionManager.Domain_UnhandledException;
             ExceptionManager.AddHeadHandler(SpecificExceptionHandler.TypeInitializationExceptionHandler);
             ExceptionManager.AddHeadHandler(SpecificExceptionHandler.TargetInvocationExceptionHandler);
 
+            SetTheme();
+            // Starter (TaskClient.Starter's base) sets CustomRequestInstance and registers the
+            // IoC kernels, the task handlers, the events and the operator's facade.
+            var starter = new Starter();
+            starter.Start(e.Args);
+
             //Запуск хостов оператора (IOperatorFacade for the player and the web settings)
             WcfStarter.StartHosts();
 
+            // The main window needs a logged-in user. Until then the login dialog is the only
+            // window, so its closing must not end the application; cancelling it does.
+            ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            if (!ShowAutorizationWindow())
+            {
+                Shutdown();
+                return;
+            }
+            starter.LoadPerimeter();
             InitializeMainWindow();
+            ShutdownMode = ShutdownMode.OnMainWindowClose;
+        }
+
+        /// <summary>
+        /// The login dialog, as the main window shows it on a user change (its view model starts
+        /// with a new server search); true once a user has logged in.
+        /// </summary>
+        private static bool ShowAutorizationWindow()
+        {
+            var autorizationWindow = IoCServiceViewModels.Instance.Get<AutorizationWindow>();
+            autorizationWindow.Topmost = true;
+            var val = autorizationWindow.ShowDialog();
+            return val == true;
         }
 
         private void InitializeMainWindow()

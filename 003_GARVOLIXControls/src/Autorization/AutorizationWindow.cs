@@ -1,17 +1,20 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using GARVOLIX.Controls.WindowBase;
 using GARVOLIX.ViewModels.Autorization.Interfaces;
+using GARVOLIX.ViewModels.Autorization.Strategies;
 using GARVOLIX.ViewModels.VmBase;
 using GARVOLIX.ViewModels.VmBase.EventArgs;
 
 namespace GARVOLIX.Controls.Autorization
 {
     /// <summary>
-    /// Login dialog of the operator: shows the login widget's current step and closes with the
-    /// view model's result (true once a sign-in succeeded). The main window resolves it from the
-    /// view model container and shows it with ShowDialog.
+    /// Login dialog of the operator: shows the login widget's current step through its view
+    /// (AutorizationStates.xaml) and closes with the view model's result (true once a sign-in
+    /// succeeded). The operator's start and the main window resolve it from the view model
+    /// container and show it with ShowDialog.
     /// </summary>
     public class AutorizationWindow : GarvolixModalWindow
     {
@@ -19,8 +22,14 @@ namespace GARVOLIX.Controls.Autorization
         {
             Title = GARVOLIX.Controls.Resources.UiCoreResource.AutorizationControl_Header;
             Width = 420;
-            Height = 320;
+            Height = 480;
             DataContext = autorizationVm;
+            Resources.MergedDictionaries.Add(new ResourceDictionary
+            {
+                Source = new Uri("pack://application:,,,/GARVOLIX.Controls;component/src/Autorization/AutorizationStates.xaml", UriKind.Absolute)
+            });
+            // A password box has no bindable password: its text goes to the state it shows.
+            AddHandler(PasswordBox.PasswordChangedEvent, new RoutedEventHandler(PasswordBox_PasswordChanged));
 
             var content = new ContentControl();
             content.SetBinding(ContentControl.ContentProperty, new Binding("Widget.CurrentState"));
@@ -38,6 +47,16 @@ namespace GARVOLIX.Controls.Autorization
                     dialogViewModel.CloseWindow -= DialogViewModel_CloseWindow;
                 }
             };
+        }
+
+        private static void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            var passwordBox = (PasswordBox)e.OriginalSource;
+            var state = passwordBox.DataContext as IAutorizationBaseState;
+            if (state != null)
+            {
+                state.Password = passwordBox.Password;
+            }
         }
 
         private void DialogViewModel_CloseWindow(object sender, DialogResultCloseEventArgs e)

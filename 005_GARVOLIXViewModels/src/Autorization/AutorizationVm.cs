@@ -102,6 +102,7 @@ namespace GARVOLIX.ViewModels.Autorization
                 : new AutorizationWidget(state);
             Widget.OnLogged += Widget_OnLogged;
             Widget.OnClose += Widget_OnClose;
+            RaisePropertyChanged("Widget");
         }
     }
 }

@@ -6,9 +6,7 @@ using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Wcf;
 using GARVOLIX.Controls;
 using GARVOLIX.Controls.Resources;
-using GARVOLIX.Exceptions;
 using GARVOLIX.Operator.Wcf;
-using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.TaskClient.Core;
 using GARVOLIX.TaskClient.Core.Wcf.Poll.Holders;
 using GARVOLIX.TaskClient.Perimeters;
@@ -22,14 +20,16 @@ namespace GARVOLIX.Operator.Starters
 {
     /// <summary>
     /// Процесс оператора. Настройка общих параметров (as the player's Starter does, without the
-    /// player's arguments: the operator's user logs in through the main window).
+    /// player's arguments: the operator's user logs in through the login dialog, which App shows
+    /// after Start).
     /// </summary>
     public class Starter : TaskClient.Starter
     {
         /// <summary>
-        /// IoC bindings come first, then the configuration server; the base class registers task
-        /// handlers, events and messages; the operator's own WCF services are registered last, so
-        /// the hosts opened after Start expose them.
+        /// IoC bindings come first, then the configuration server saved by the last login, if any;
+        /// the base class registers task handlers, events and messages; the operator's own WCF
+        /// services are registered last, so the hosts opened after Start expose them. The
+        /// perimeter is loaded once a user has logged in (LoadPerimeter).
         /// </summary>
         public override void Start(string[] args)
         {
@@ -49,8 +49,6 @@ namespace GARVOLIX.Operator.Starters
 
             base.Start(args);
 
-            //Регистрация данных
-            LoadPerimeter();
             // The live cells' and panel's menu items take their captions from here (MenuHelper).
             RegisterApplicationCommand();
 
@@ -81,9 +79,9 @@ namespace GARVOLIX.Operator.Starters
         }
 
         /// <summary>
-        /// Запуск асинхронной загрузки периметров (as the player does)
+        /// Запуск асинхронной загрузки периметров (as the player does; App calls it after the login)
         /// </summary>
-        private void LoadPerimeter()
+        public void LoadPerimeter()
         {
             SystemPerimeters.Instance.LoadAsync(() =>
                                                     {
@@ -93,9 +91,10 @@ namespace GARVOLIX.Operator.Starters
         }
 
         /// <summary>
-        /// Инициализация серверов
+        /// Инициализация серверов: the configuration server saved by the last login. Before the
+        /// first login none is saved; the login dialog finds the server and registers it.
         /// </summary>
-        private static ServerMetadata InitializatonServers()
+        private static void InitializatonServers()
         {
             var clConfigSystem = ConnectToServerHelper.FirstOrDefaultFromUrls(ClientParameters.ConfigurationServerList);
             if (clConfigSystem != null)
@@ -104,12 +103,6 @@ namespace GARVOLIX.Operator.Starters
             }
 
             ProcessManager.MainServerId = ClientParameters.ConfigurationServerId;
-            var server = ServerHolder.Instance.Get(ClientParameters.ConfigurationServerId);
-            if (server == null)
-            {
-                throw new BusinessLogicException(GARVOLIX.ViewModels.Resources.Starter_ServerNotFound);
-            }
-            return server;
         }
     }
 }
