@@ -71,6 +71,17 @@ namespace GARVOLIX.Controls.WindowStructureControls
       }
     }
 
+    /// <summary>
+    /// Opening the menu's top item refreshes its list of open windows.
+    /// </summary>
+    private void Menu_OnSubmenuOpened(object sender, RoutedEventArgs e)
+    {
+      if (ItemsControl.ItemsControlFromItemContainer((DependencyObject)e.OriginalSource) == sender)
+      {
+        ((IAppMenuItemListVm) DataContext).RefreshOpenedWindowsCommand.Execute(null);
+      }
+    }
+
     #endregion
   }
 }

@@ -97,6 +97,8 @@ namespace GARVOLIX.Controls.Windows
                 // Rights are refreshed before InitializeMainWindow, which enables window elements
                 // from CanOperateWindow.
                 UserSecurityOperationsHelper.UpdateOperations();
+                // The application menu holds only the items the user's rights allow.
+                IoCServiceViewModels.Instance.Get<IAppMenuItemListVm>().Fill();
 
                 //inicialization
                 Loaded += MainWindow_Loaded;
@@ -379,6 +381,7 @@ namespace GARVOLIX.Controls.Windows
             CloseSelectedSurveillance();
             
             UserSecurityOperationsHelper.UpdateOperations();
+            IoCServiceViewModels.Instance.Get<IAppMenuItemListVm>().Fill();
 
             StartPlayer(null, true);
 
@@ -479,6 +482,9 @@ namespace GARVOLIX.Controls.Windows
                 // If the helper declines, the window is dropped before any handlers or
                 // registration.
                 if (!OpenToMonitorHelper.OpenToMonitor(window, windowProperties, e.IsOpenAsConfiguration)) return;
+                // The window's panel stands now: it lays out the grid saved with the window (or the
+                // alarm's), a new window the default one.
+                e.ViewModel.SavedGridsListBoxVm.SelectedSurvGrid = windowProperties.Surveillance ?? clSurvGrid.GetDefaultSurvGrid();
 
                 window.Closed += Window_Closed;
                 // Same blocking checks as the main window, so any surveillance window can trigger

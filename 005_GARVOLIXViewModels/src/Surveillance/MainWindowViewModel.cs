@@ -7,6 +7,7 @@ using DevExpress.Xpf.Mvvm;
 using GARVOLIX.Client.Helper;
 using GARVOLIX.Client.SurvGrid;
 using GARVOLIX.Client.SystemMaintenance;
+using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.TriggerParameters;
 using GARVOLIX.MarshalObjects.Marshal.SystemMaintenance.Enums;
 using GARVOLIX.MarshalObjects.Tasks.Events;
 using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
@@ -18,6 +19,7 @@ using GARVOLIX.ViewModels.ArchivePlayer;
 using GARVOLIX.ViewModels.Autorization.Interfaces;
 using GARVOLIX.ViewModels.Helpers;
 using GARVOLIX.ViewModels.Restart;
+using GARVOLIX.ViewModels.SoundPlayer;
 using GARVOLIX.ViewModels.Surveillance.Online;
 using GARVOLIX.ViewModels.Surveillance.SurveillanceEventArgs;
 
@@ -25,7 +27,7 @@ namespace GARVOLIX.ViewModels.Surveillance
 {
     /// <summary>
     /// Модель главного окна оператора: права текущего пользователя, сетка просмотра, смена
-    /// пользователя и блокировка, потеря сервера конфигурации.
+    /// пользователя и блокировка, потеря сервера конфигурации, окна и звуки тревожных триггеров.
     /// </summary>
     public class MainWindowViewModel : ViewModelBase, IMainWindowViewModel, IEventConsumer
     {
@@ -175,14 +177,15 @@ namespace GARVOLIX.ViewModels.Surveillance
 
         /// <summary>
         /// Loads the current user's grids and tree, opens the grid the user left in the main window
-        /// (the default one when none) and places the main window where that user left it.
+        /// (the default one when none), places the main window where that user left it and opens
+        /// again the surveillance windows he left open.
         /// </summary>
         public void Initialization()
         {
             _surveillanceVm.InitializeUser();
 
-            var mainWindowProperties = clWindowProperties.GetWindowProperties()
-                .FirstOrDefault(wp => wp.WindowType == WindowType.MainWindow);
+            var savedWindows = clWindowProperties.GetWindowProperties();
+            var mainWindowProperties = savedWindows.FirstOrDefault(wp => wp.WindowType == WindowType.MainWindow);
             if (_surveillanceVm.SelectedSurveillance == null)
             {
                 var grid = (mainWindowProperties != null ? mainWindowProperties.Surveillance : null)
@@ -206,6 +209,7 @@ namespace GARVOLIX.ViewModels.Surveillance
                 if (handler != null)
                     handler(this, new SurveillanceWindowEventArgs(_surveillanceVm, mainWindowProperties));
             }
+            SurveillanceWindowState.Instance.Open(savedWindows, CreateSurveillanceVm);
         }
 
         public void OnWindowClosing(object sender, CancelEventArgs e)
@@ -235,7 +239,8 @@ namespace GARVOLIX.ViewModels.Surveillance
         }
 
         /// <summary>
-        /// The main window's own entry for the current user: its bounds, state, monitor and the grid it shows.
+        /// The open windows of the current user: the main window's entry (its bounds, state, monitor
+        /// and the grid it shows), then each surveillance window's.
         /// </summary>
         public List<clWindowProperties> GetOpenedWindowsProperties(double left, double top, double width, double height,
             System.Windows.WindowState windowState, int monitorNumber)
@@ -257,7 +262,9 @@ namespace GARVOLIX.ViewModels.Surveillance
             {
                 mainWindowProperties.SurveillanceGridGuid = selectedSurveillance.Guid;
             }
-            return new List<clWindowProperties> { mainWindowProperties };
+            var windowsProperties = new List<clWindowProperties> { mainWindowProperties };
+            windowsProperties.AddRange(SurveillanceWindowState.Instance.GetWindowsProperties(mainWindowProperties.UserGuid));
+            return windowsProperties;
         }
 
         #endregion
@@ -267,6 +274,8 @@ namespace GARVOLIX.ViewModels.Surveillance
         public void ConsumeEvent(EventDataBase eventData)
         {
             eventData.Consume<UserChanged>(UserChangedExecute, true);
+            eventData.Consume<OpenWindowEvent>(OpenWindowExecute, true);
+            eventData.Consume<PlaySoundEvent>(PlaySoundExecute);
         }
 
         /// <summary>
@@ -281,9 +290,53 @@ namespace GARVOLIX.ViewModels.Surveillance
             RaiseEvent(OnUserRemove);
         }
 
+        /// <summary>
+        /// An alarm's open-window trigger: a new surveillance window with the trigger's grid, on its
+        /// monitor, opened by the main window as a saved one is.
+        /// </summary>
+        private void OpenWindowExecute(OpenWindowEvent eventData)
+        {
+            if (!IsForThisWorkplace(eventData.Parameter))
+                return;
+            SurveillanceWindowState.Instance.Add(CreateSurveillanceVm(), new clWindowProperties
+            {
+                WindowType = WindowType.SurveillanceWindow,
+                WindowState = (int)System.Windows.WindowState.Maximized,
+                MonitorNumber = eventData.Parameter.Monitor,
+                Surveillance = new clSurvGrid(eventData.SurvGrid)
+            });
+        }
+
+        private void PlaySoundExecute(PlaySoundEvent eventData)
+        {
+            if (IsForThisWorkplace(eventData.Parameter))
+                IoCServiceViewModels.Instance.Get<ISoundPlayer>().PlayPresetSound(eventData.PresetNumber, eventData.Parameter.Duration);
+        }
+
+        /// <summary>
+        /// The server sends a trigger's event to every client: it acts on the workplaces its
+        /// parameters name by address, for the users they name or for all of them.
+        /// </summary>
+        private static bool IsForThisWorkplace(MarshalTriggerOnClientParameters parameters)
+        {
+            return parameters != null && parameters.Ips.Contains(ClientParameters.IP)
+                   && (parameters.IsAllLogin || parameters.Logins.Contains(CurrentUserHelper.GetCurrentLogin()));
+        }
+
         #endregion
 
         #region Private
+
+        /// <summary>
+        /// The view model of a surveillance window opened again or by an alarm: a new one, for the
+        /// user logged in.
+        /// </summary>
+        private static ISurveillanceOnlineVm CreateSurveillanceVm()
+        {
+            var surveillanceVm = IoCServiceViewModels.Instance.Get<ISurveillanceOnlineVm>();
+            surveillanceVm.InitializeUser();
+            return surveillanceVm;
+        }
 
         private void Block()
         {

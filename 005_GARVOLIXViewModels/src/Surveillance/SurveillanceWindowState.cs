@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GARVOLIX.Client.SystemMaintenance;
+using GARVOLIX.MarshalObjects.Marshal.SystemMaintenance.Enums;
 using GARVOLIX.ViewModels.Surveillance.Online;
 using GARVOLIX.ViewModels.Surveillance.SurveillanceEventArgs;
 
-namespace GARVOLIX.Controls.Surveillance
+namespace GARVOLIX.ViewModels.Surveillance
 {
     /// <summary>
     /// The operator's surveillance windows: the placement (window properties) of each, keyed by
@@ -62,6 +63,45 @@ namespace GARVOLIX.Controls.Surveillance
             {
                 _states.Remove(viewModel);
             }
+        }
+
+        /// <summary>
+        /// Opens again, each with a new view model, the surveillance windows among the user's saved
+        /// ones.
+        /// </summary>
+        public void Open(IEnumerable<clWindowProperties> savedWindows, Func<ISurveillanceOnlineVm> createViewModel)
+        {
+            foreach (var windowProperties in savedWindows.Where(wp => wp.WindowType == WindowType.SurveillanceWindow))
+            {
+                Add(createViewModel(), windowProperties);
+            }
+        }
+
+        /// <summary>
+        /// The open surveillance windows as the user's layout saves them: a copy of each placement
+        /// (saving turns the copy's bounds relative to its screen) with the state its window reports
+        /// and the grid its view model shows.
+        /// </summary>
+        public List<clWindowProperties> GetWindowsProperties(Guid userGuid)
+        {
+            List<KeyValuePair<ISurveillanceOnlineVm, clWindowProperties>> states;
+            lock (_sync)
+            {
+                states = _states.ToList();
+            }
+            return states.Select(state => new clWindowProperties
+            {
+                UserGuid = userGuid,
+                WindowType = WindowType.SurveillanceWindow,
+                Left = state.Value.Left,
+                Top = state.Value.Top,
+                Width = state.Value.Width,
+                Height = state.Value.Height,
+                WindowState = (int)state.Key.RaiseGetWindowStateEvent().State,
+                MonitorNumber = state.Value.MonitorNumber,
+                Surveillance = state.Key.SelectedSurveillance,
+                SurveillanceGridGuid = state.Key.SelectedSurveillance != null ? state.Key.SelectedSurveillance.Guid : Guid.Empty
+            }).ToList();
         }
 
         /// <summary>
