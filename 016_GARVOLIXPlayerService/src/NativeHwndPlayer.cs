@@ -1,4 +1,6 @@
 using System;
+using System.ServiceModel;
+using System.Threading;
 using GARVOLIX.NativePlayerWrap;
 using GARVOLIX.PlayerServiceAPI;
 
@@ -7,7 +9,9 @@ namespace GARVOLIX.PlayerService
     /// <summary>
     /// A window-handle player over the native player: the playback calls of IHwndPlayer go to the
     /// native player the subclass opened. The player counts in HwndPassivePlayerInstanceHolder
-    /// from a successful open until it shuts down.
+    /// from a successful open until it shuts down. While a file plays, its position is looked at
+    /// every SEND_ALIVE_TIMEOUT ms; once it stands still the file has ended, and the client is told
+    /// once through its callback's OnConnectionLost.
     /// </summary>
     public abstract class NativeHwndPlayer : BaseHwndPlayer
     {
@@ -18,6 +22,11 @@ namespace GARVOLIX.PlayerService
         protected const ushort PlayBackFileMode = 1;
 
         private ushort _openMode;
+
+        private readonly object _watchLock = new object();
+        private IHwndPlayerCallback _callback;
+        private Timer _endWatch;
+        private long _lastPosition;
 
         protected NativeHwndPlayer()
         {
@@ -33,12 +42,15 @@ namespace GARVOLIX.PlayerService
             Hwnd = new IntPtr(hwnd);
             Player = player;
             _openMode = openMode;
+            // The client's callback channel of this session (none outside a service call).
+            _callback = OperationContext.Current != null ? OperationContext.Current.GetCallbackChannel<IHwndPlayerCallback>() : null;
             ThrowExceptionIfPlayerIntptrIsZero();
             HwndPassivePlayerInstanceHolder.RegisterInstance(this);
         }
 
         protected override void Shutdown(bool disposing)
         {
+            WatchEnd(false);
             // Unregisters first, so a player that never opened is removed as well.
             HwndPassivePlayerInstanceHolder.ReleaseInstance(this);
 
@@ -62,17 +74,20 @@ namespace GARVOLIX.PlayerService
                 NativePlayer.InitializationFileMode(Player);
             }
             NativePlayer.Play(Player);
+            WatchEnd(_openMode == PlayBackFileMode);
         }
 
         public override void Pause()
         {
             ThrowExceptionIfPlayerIntptrIsZero();
+            WatchEnd(false);
             NativePlayer.Pause(Player);
         }
 
         public override void Stop()
         {
             ThrowExceptionIfPlayerIntptrIsZero();
+            WatchEnd(false);
             NativePlayer.Stop(Player);
         }
 
@@ -107,6 +122,7 @@ namespace GARVOLIX.PlayerService
         public override bool ShowNextFrame(long intervalMilliseconds = 0L)
         {
             ThrowExceptionIfPlayerIntptrIsZero();
+            WatchEnd(false);
             if (intervalMilliseconds == 0L)
             {
                 return NativePlayer.MoveToNextFrame(Player);
@@ -117,6 +133,7 @@ namespace GARVOLIX.PlayerService
         public override bool ShowPreviousFrame(long intervalMilliseconds = 0L)
         {
             ThrowExceptionIfPlayerIntptrIsZero();
+            WatchEnd(false);
             if (intervalMilliseconds == 0L)
             {
                 return NativePlayer.MoveToPreviousFrame(Player);
@@ -187,6 +204,58 @@ namespace GARVOLIX.PlayerService
         {
             ThrowExceptionIfPlayerIntptrIsZero();
             return NativePlayer.SetStretchMode(Player, isOriginalAspectRatio);
+        }
+
+        /// <summary>
+        /// Stops watching the file's end, and starts again from now when start is set (frame steps,
+        /// pause and stop leave the position standing on purpose).
+        /// </summary>
+        private void WatchEnd(bool start)
+        {
+            lock (_watchLock)
+            {
+                if (_endWatch != null)
+                {
+                    _endWatch.Dispose();
+                    _endWatch = null;
+                }
+                if (start && _callback != null)
+                {
+                    _lastPosition = long.MinValue;
+                    _endWatch = new Timer(CheckEnd, null, PlayerServiceApiConstants.SEND_ALIVE_TIMEOUT, PlayerServiceApiConstants.SEND_ALIVE_TIMEOUT);
+                }
+            }
+        }
+
+        private void CheckEnd(object state)
+        {
+            lock (_watchLock)
+            {
+                if (_endWatch == null || Player == IntPtr.Zero)
+                {
+                    return;
+                }
+                var position = NativePlayer.GetPlaybackPosition(Player);
+                if (position != _lastPosition)
+                {
+                    _lastPosition = position;
+                    return;
+                }
+                _endWatch.Dispose();
+                _endWatch = null;
+            }
+
+            try
+            {
+                _callback.OnConnectionLost();
+            }
+            catch (CommunicationException)
+            {
+                // The client is gone.
+            }
+            catch (TimeoutException)
+            {
+            }
         }
     }
 }

@@ -8,7 +8,8 @@ namespace GARVOLIX.Controls.ChannelsDialog
     public partial class ChannelsDialogControl : UserControl
     {
         /// <summary>
-        /// The XAML declares no content, so this control shows nothing of its own.
+        /// Shows the channel tree of the dialog's view model, with check boxes, and its apply and
+        /// cancel buttons.
         /// </summary>
         public ChannelsDialogControl()
         {

@@ -1,6 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
+using GARVOLIX.ViewModels.DownloadArchive;
+using GARVOLIX.ViewModels.Utilities;
 
 namespace GARVOLIX.Controls.DownloadArchive
 {
@@ -35,6 +37,23 @@ namespace GARVOLIX.Controls.DownloadArchive
             var view = sender as TableView;
             if (view != null)
                 view.PostEditor();
+        }
+
+        /// <summary>
+        /// Обработчик смены выбора в списке фрагментов: переносит выбор в SelectedItems
+        /// вьюмодели, которые удаляет команда удаления
+        /// </summary>
+        private void Fragments_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var vm = DataContext as GridViewModelBase<DownloadArchiveFragment>;
+            if (vm == null)
+                return;
+            foreach (DownloadArchiveFragment fragment in e.RemovedItems)
+                vm.SelectedItems.Remove(fragment);
+            // A fragment just added is already selected by the view model.
+            foreach (DownloadArchiveFragment fragment in e.AddedItems)
+                if (!vm.SelectedItems.Contains(fragment))
+                    vm.SelectedItems.Add(fragment);
         }
 
         #endregion // Обработчики событий

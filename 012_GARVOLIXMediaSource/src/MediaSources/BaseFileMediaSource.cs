@@ -236,7 +236,8 @@ namespace GARVOLIX.MediaSource.MediaSources {
           }
 
           lock(_lockObject) {
-            _player = GetPlayer();
+            // The pool gives null when no host takes the player.
+            _player = GetPlayer() ?? NullPlayer;
             if(PlayerIsNull()) {
               throw new PlayerException(Resource.ErrorCreatingPlayer, null);
             }

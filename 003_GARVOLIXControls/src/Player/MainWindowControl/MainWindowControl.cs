@@ -14,6 +14,7 @@ using GARVOLIX.Controls.TabControl.Tabs.TabMetadata;
 using GARVOLIX.Controls.TabControl.Tabs.TabPage;
 using GARVOLIX.Controls.TreeControl;
 using GARVOLIX.Controls.TreeSettingsControl;
+using GARVOLIX.ViewModels.DownloadArchive;
 using GARVOLIX.ViewModels.TreeViewControl;
 
 namespace GARVOLIX.Controls.Player.MainWindowControl
@@ -23,7 +24,9 @@ namespace GARVOLIX.Controls.Player.MainWindowControl
     /// registration order. A tree tab gets its tree, filter, commands, tree settings and archive
     /// viewer; any other tab its one control. Each part's control is created from its type and gets
     /// the registered view model as its data context; a tree tab's TreeTabNavigationController joins
-    /// its parts.
+    /// its parts. Once joined, the filter is initialized (it loads the start's channels and dates,
+    /// and a start with channels searches and plays the first result); an export page lists its
+    /// channels.
     /// </summary>
     public class MainWindowControl : UserControl, IDisposable
     {
@@ -103,6 +106,10 @@ namespace GARVOLIX.Controls.Player.MainWindowControl
                     PartVm(treeMetadata.TabCommandControl),
                     PartVm(treeMetadata.TreeSettingsControl),
                     PartVm(treeMetadata.ArchiveViewerControl)));
+                if (treeMetadata.FilterControl != null && treeMetadata.FilterControl.ControlVm != null)
+                {
+                    treeMetadata.FilterControl.ControlVm.Initialization();
+                }
                 return treePage;
             }
 
@@ -113,6 +120,11 @@ namespace GARVOLIX.Controls.Player.MainWindowControl
                 var control = (FrameworkElement)Activator.CreateInstance(baseMetadata.TabControl.Control);
                 control.DataContext = baseMetadata.TabControl.ControlVm;
                 ((Grid)page.Content).Children.Add(control);
+                var exportVm = baseMetadata.TabControl.ControlVm as IDownloadArchivePageControlVm;
+                if (exportVm != null)
+                {
+                    exportVm.Initalization();
+                }
             }
             return page;
         }

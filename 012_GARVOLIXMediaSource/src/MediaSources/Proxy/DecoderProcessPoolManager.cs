@@ -57,6 +57,11 @@ namespace GARVOLIX.MediaSource.MediaSources.Proxy
                 var playerAddress = host.Proxy.RunPlayer(vendorId);
                 if (string.IsNullOrEmpty(playerAddress))
                 {
+                    // A host that refuses and serves no player is ended, so that a refusal leaves no process behind.
+                    if (host.Players.Count == 0 && CanKillProcess(host))
+                    {
+                        RemoveHost(host);
+                    }
                     return null;
                 }
 

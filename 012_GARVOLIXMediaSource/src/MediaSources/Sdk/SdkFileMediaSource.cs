@@ -114,7 +114,8 @@ namespace GARVOLIX.MediaSource.MediaSources.Sdk
             ThrowIfDisposed();
             WaitPlayerCreated();
 
-            var wasSeek = _player.SetPosition(position);
+            // The position comes as ms since 1970 (as Position.ToTotalMilliseconds()); the player seeks by its own count.
+            var wasSeek = _player.SetPosition(position - _initialPosition.ToTotalMilliseconds());
             UpdateStreamInfo();
             return wasSeek;
         }
@@ -173,7 +174,7 @@ namespace GARVOLIX.MediaSource.MediaSources.Sdk
 
             if (!PlayerIsNull())
             {
-                Position = _streamParameters.Position.ToDateTime();
+                Position = ToPosition(_streamParameters.Position);
                 RaisePositionChanged();
             }
         }
@@ -183,11 +184,20 @@ namespace GARVOLIX.MediaSource.MediaSources.Sdk
             // The last position is read before Dispose releases the player.
             if (!PlayerIsNull())
             {
-                Position = _player.GetStreamInfo().Position.ToDateTime();
+                Position = ToPosition(_player.GetStreamInfo().Position);
             }
 
             Dispose();
             RaiseMediaEnded();
+        }
+
+        /// <summary>
+        /// The SDK player counts its position in ms from the first frame it got, and the stream
+        /// starts at the initial position (the reader was opened there).
+        /// </summary>
+        private DateTime ToPosition(long playerPosition)
+        {
+            return _initialPosition.AddMilliseconds(playerPosition);
         }
 
         private void Stream_NewFrameData(object sender, FrameDataEventArgs e)
