@@ -10,7 +10,6 @@ using GARVOLIX.Plugin5.DeviceManagement;
 using GARVOLIX.Plugin5.MediaManagment;
 using GARVOLIX.Plugin5.EventService;
 using GARVOLIX.Plugin5.PtzManagment;
-using Security = System.ServiceModel.Security;
 using NLog;
 
 namespace GARVOLIX.Plugin5.Onvif.Core
@@ -149,13 +148,8 @@ namespace GARVOLIX.Plugin5.Onvif.Core
                                     MaxReceivedMessageSize = 20000000,
                                     AuthenticationScheme = AuthenticationSchemes.Digest
                                 };
-            var security = SecurityBindingElement.CreateUserNameOverTransportBindingElement();
-            security.IncludeTimestamp = false;
-            security.DefaultAlgorithmSuite = Security.SecurityAlgorithmSuite.Basic256;
-            security.MessageSecurityVersion = MessageSecurityVersion.WSSecurity10WSTrustFebruary2005WSSecureConversationFebruary2005WSSecurityPolicy11BasicSecurityProfile10;
-            security.AllowInsecureTransport = true;
-
-            result.Elements.Add(security);
+            // The WS-Security user name token is put in each request by CustomCredentials, not by a
+            // security binding element (Mono's has no user name over plain HTTP).
             result.Elements.Add(textMessageEncoding);
             result.Elements.Add(transport);
             return result;
