@@ -80,6 +80,23 @@ namespace GARVOLIX.Client.Configs
 
         public clConfigServer(MarshalConfigServer mConfigServer)
         {
+            Update(mConfigServer);
+        }
+
+        /// <summary>
+        /// Reloads the server's record from the configuration server by its Guid.
+        /// </summary>
+        public override void LoadProperties()
+        {
+            var mConfigServer = ProcessManager.GetConfigServerFacade().GetByGuid(Guid);
+            if (mConfigServer != null)
+            {
+                Update(mConfigServer);
+            }
+        }
+
+        private void Update(MarshalConfigServer mConfigServer)
+        {
             Guid = mConfigServer.Guid;
             IsCreated = mConfigServer.IsCreated;
             IsEdited = mConfigServer.IsEdited;

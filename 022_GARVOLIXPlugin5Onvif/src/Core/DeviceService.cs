@@ -106,6 +106,31 @@ namespace GARVOLIX.Plugin5.Onvif.Core
         }
         
         /// <summary>
+        /// The device's users, each login followed by ';'.
+        /// </summary>
+        public Dictionary<string, string> GetUsers(DeviceInfo deviceInfo, AutorizationInfo autorizationInfo)
+        {
+            var users = GetDeviceClient(deviceInfo, autorizationInfo).GetUsers();
+            return new Dictionary<string, string> { { SettingsKeys.UserList, string.Concat(users.Select(user => user.Username + ";")) } };
+        }
+
+        /// <summary>
+        /// The device's clock (its local time, else its UTC time) and whether it keeps time by NTP.
+        /// </summary>
+        public Dictionary<string, string> GetTime(DeviceInfo deviceInfo, AutorizationInfo autorizationInfo)
+        {
+            var systemDateAndTime = GetDeviceClient(deviceInfo, autorizationInfo).GetSystemDateAndTime();
+            var clock = systemDateAndTime.LocalDateTime ?? systemDateAndTime.UTCDateTime;
+            var time = new System.DateTime(clock.Date.Year, clock.Date.Month, clock.Date.Day, clock.Time.Hour, clock.Time.Minute, clock.Time.Second);
+            return new Dictionary<string, string>
+            {
+                { SettingsKeys.Date, time.ToString("dd.MM.yyyy") },
+                { SettingsKeys.Time, time.ToString("HH:mm:ss") },
+                { SettingsKeys.NtpEnable, systemDateAndTime.DateTimeType == SetDateTimeType.NTP ? "1" : "0" }
+            };
+        }
+
+        /// <summary>
         /// Обновление времени на устройсте вручную или по NTP
         /// </summary>
         public void UpdateTime(DeviceInfo deviceInfo, AutorizationInfo autorizationInfo, IDictionary<string, string> settingsCollection, CancellationToken token)

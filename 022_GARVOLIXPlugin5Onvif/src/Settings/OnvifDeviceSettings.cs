@@ -109,8 +109,9 @@ namespace GARVOLIX.Plugin5.Onvif.Settings
 
         /// <summary>
         /// PTZ is enabled when the channel's main profile carries a PTZ configuration. Presets and
-        /// tours are addressed by zero-based index, as OnvifDevicePtz uses them, and the speed
-        /// scale ends at PtzService.MaxSpeed.
+        /// tours are addressed by zero-based index, as OnvifDevicePtz uses them (a device without
+        /// any reports a maximum below the minimum: none), and the speed scale ends at
+        /// PtzService.MaxSpeed.
         /// </summary>
         public override PtzInformationResult GetPtzInformationInternal(ISessionStartResult<string> session, PtzInformationInfo ptzInfo, CancellationToken token)
         {
@@ -128,7 +129,7 @@ namespace GARVOLIX.Plugin5.Onvif.Settings
                     var presets = _ptzService.GetPresets(deviceInfo, autorizationInfo, profile);
                     var tours = _ptzService.GetPresetTours(deviceInfo, autorizationInfo, profile);
                     ptzInitializationResult = new PtzInitializationResult(true, 1, PtzService.MaxSpeed,
-                        0, Math.Max(presets.Length - 1, 0), 0, Math.Max(tours.Length - 1, 0), 1);
+                        0, presets.Length - 1, 0, tours.Length - 1, 1);
                 }
                 else
                 {
@@ -202,11 +203,11 @@ namespace GARVOLIX.Plugin5.Onvif.Settings
         }
 
         /// <summary>
-        /// Device accounts are only written (create or change password), not read back.
+        /// The device's accounts are read as the list of their logins.
         /// </summary>
         protected override SettingsInformationResult GetAccountInformationInternal(ISessionStartResult<string> session, SettingsInformationInfo settingsInfo, CancellationToken token)
         {
-            return NotSupportedSettings(settingsInfo);
+            return ReadSettings(settingsInfo, () => _deviceService.GetUsers(settingsInfo.DeviceInfo, settingsInfo.DeviceInfo.AutorizationInfo));
         }
 
         protected override SetSettingsInformationResult CreateUserInternal(ISessionStartResult<string> session, SetSettingsInformationInfo setSettingsInfo, CancellationToken token)
@@ -221,12 +222,9 @@ namespace GARVOLIX.Plugin5.Onvif.Settings
                 _deviceService.CreateOrUpdateUsers(setSettingsInfo.DeviceInfo, setSettingsInfo.DeviceInfo.AutorizationInfo, setSettingsInfo.SettingsCollection, token));
         }
 
-        /// <summary>
-        /// The device time is only set, not read back.
-        /// </summary>
         protected override SettingsInformationResult GetTimeInformationInternal(ISessionStartResult<string> session, SettingsInformationInfo settingsInfo, CancellationToken token)
         {
-            return NotSupportedSettings(settingsInfo);
+            return ReadSettings(settingsInfo, () => _deviceService.GetTime(settingsInfo.DeviceInfo, settingsInfo.DeviceInfo.AutorizationInfo));
         }
 
         /// <summary>

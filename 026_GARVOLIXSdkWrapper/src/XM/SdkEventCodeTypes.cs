@@ -48,6 +48,8 @@ namespace GARVOLIX.SdkWrapper.XM
 
         // Names the callers in other parts use for the members above.
         AlarmLocal = SDK_EVENT_CODE_LOCAL_ALARM,
+        AlarmExt = SDK_EVENT_CODE_NET_ALARM,
+        AlarmOut = SDK_EVENT_CODE_MANUAL_ALARM,
         TI_AlarmLocal = SDK_EVENT_CODE_LOCAL_ALARM,
         TI_NetAlarm = SDK_EVENT_CODE_NET_ALARM,
         TI_VideoMotion = SDK_EVENT_CODE_VIDEO_MOTION,

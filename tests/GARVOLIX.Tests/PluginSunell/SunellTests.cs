@@ -124,6 +124,24 @@ namespace GARVOLIX.Tests.PluginSunell
             }
         }
 
+        /// <summary>
+        /// The device's time-zone code reads as the zone it stands for, the name the operator picks and
+        /// the write looks up: the codes rise eastward, 245 is GMT+00:00 and 0 is GMT+04:00.
+        /// </summary>
+        [Theory]
+        [InlineData(TimeZoneType.TimeZone15, "UTC +00:00")]
+        [InlineData(TimeZoneType.TimeZone18, "UTC +03:00")]
+        [InlineData(TimeZoneType.TimeZone32, "UTC +04:00")]
+        public void DeviceTimeZoneReadsAsItsZone(TimeZoneType code, string zone)
+        {
+            var settings = new SunellDeviceSettings(new SunellSettingsHolder());
+
+            var read = (SettingsInitializationResult)Invoke(settings, "GetSettingsInitializationResult",
+                (TimeStruct)new DateTime(2024, 5, 1, 12, 0, 0), new NtpParam { ntpIp = new char[49] }, new TimeZoneParam { TimeZone = code });
+
+            Assert.Equal(zone, read.SettingsInfo[SettingsKeys.TimeZone]);
+        }
+
         [Fact]
         public void FoundDeviceBecomesSunellSearchResult()
         {

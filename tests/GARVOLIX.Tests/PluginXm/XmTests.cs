@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -146,6 +147,33 @@ namespace GARVOLIX.Tests.PluginXm
             Assert.All(events, e => Assert.Equal(2, e.Number));
             Assert.True(events[0].IsActive);
             Assert.False(events[1].IsActive);
+        }
+
+        /// <summary>
+        /// The SDK's alarm codes reach the server as its two sources: motion detection as a detection
+        /// on the channel, local, output and external alarms as inputs; video loss answers no detection
+        /// rule.
+        /// </summary>
+        [Fact]
+        public void SdkAlarmCodesMapToDetectionAndInputs()
+        {
+            var device = Device();
+            var holder = new XmDeviceAlarmRegisterHolder();
+            var keyType = typeof(IAlarmKey).Assembly.GetType("GARVOLIX.PluginCore.Base.Alarm.AlarmKey");
+            holder.AddOrUpdate((IAlarmKey)Activator.CreateInstance(keyType, device, AlarmType.SourceDetection, 0), 7);
+            holder.AddOrUpdate((IAlarmKey)Activator.CreateInstance(keyType, device, AlarmType.SourceInputNumber, 0), 7);
+            var alarm = new XmDeviceAlarm(holder);
+            var events = new List<EventDeviceAlarm>();
+            alarm.SubscribeAlarmListen(events.Add, null, CancellationToken.None);
+
+            Assert.False(Message(alarm, 7, SdkEventCodeTypes.SDK_EVENT_CODE_VIDEO_LOSS, 0, 1));
+            Assert.True(Message(alarm, 7, SdkEventCodeTypes.SDK_EVENT_CODE_VIDEO_MOTION, 0, 1));
+            Assert.True(Message(alarm, 7, SdkEventCodeTypes.SDK_EVENT_CODE_LOCAL_ALARM, 0, 2));
+            Assert.True(Message(alarm, 7, SdkEventCodeTypes.SDK_EVENT_CODE_MANUAL_ALARM, 0, 3));
+            Assert.True(Message(alarm, 7, SdkEventCodeTypes.SDK_EVENT_CODE_NET_ALARM, 0, 4));
+
+            Assert.Equal(new[] { "SourceDetection 1", "Input 2", "Input 3", "Input 4" },
+                events.Select(e => (e.AlarmType == AlarmType.SourceDetection ? "SourceDetection " : "Input ") + e.Number));
         }
 
         /// <summary>

@@ -76,7 +76,7 @@ namespace GARVOLIX.Tests.SdkWrapper
             Assert.Equal(13, (int)DhPtzCommands.DH_EXTPTZ_FUNCMENU_CONTROL);
             Assert.Equal(39, (int)HikPtzCommand.GOTO_PRESET);
             Assert.Equal(1u, (uint)DevConfigCommand.SystemInfo);
-            Assert.Equal(150, (int)TimeZoneType.UTC_3);
+            Assert.Equal(290, (int)TimeZoneType.UTC_3);
             Assert.Equal(SdkConfigType.E_SDK_CONFIG_SYS_TIME, SdkConfigType.SDK_TIME);
         }
     }

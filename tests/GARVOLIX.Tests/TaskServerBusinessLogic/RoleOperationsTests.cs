@@ -2,22 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Threading;
 using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Marshal.Security;
+using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 using GARVOLIX.Repository.Interfaces.Security;
 using GARVOLIX.Repository.Interfaces.Utils;
-using GARVOLIX.TaskServer;
 using GARVOLIX.TaskServer.TaskServerFacade.Security;
-using Ninject;
-using Ninject.Parameters;
-using Ninject.Syntax;
 using Xunit;
 
 namespace GARVOLIX.Tests.TaskServerBusinessLogic
 {
     // The operations the role editor saves are the role's security objects, the rows the
     // authorization check looks up (role, no object, no object type, operation), and they load
-    // back with the role.
+    // back with the role; the clients are told of the change.
     public class RoleOperationsTests
     {
         private class Store<T> : IRepository<T> where T : MarshalObject
@@ -57,31 +55,7 @@ namespace GARVOLIX.Tests.TaskServerBusinessLogic
             }
         }
 
-        // The server's own bindings, with the repositories set in Fakes served in their place.
-        private class Kernel : IKernel
-        {
-            private readonly StandardKernel _kernel = new StandardKernel();
-            public readonly Dictionary<Type, object> Fakes = new Dictionary<Type, object>();
-
-            public IBindingToSyntax<T> Bind<T>() { return _kernel.Bind<T>(); }
-            public T Get<T>(params IParameter[] parameters) { return (T)(Fake(typeof(T)) ?? _kernel.Get<T>(parameters)); }
-            public object TryGet(Type service, params IParameter[] parameters) { return Fake(service) ?? _kernel.TryGet(service, parameters); }
-
-            private object Fake(Type service)
-            {
-                object fake;
-                return Fakes.TryGetValue(service, out fake) ? fake : null;
-            }
-        }
-
-        private static readonly Kernel Server = Register();
-
-        private static Kernel Register()
-        {
-            var kernel = new Kernel();
-            IoCServiceServer.Instance.Register(kernel, true);
-            return kernel;
-        }
+        private static readonly TestServer Server = TestServer.Instance;
 
         [Fact]
         public void Save_WritesTheRolesOperationsAsItsSecurityObjects_AndGetByGuidLoadsThem()
@@ -90,6 +64,7 @@ namespace GARVOLIX.Tests.TaskServerBusinessLogic
             var securityObjects = new SecurityObjects();
             Server.Fakes[typeof(IRoleRepository)] = roles;
             Server.Fakes[typeof(ISecurityObjectRepository)] = securityObjects;
+            Server.Fake<IUserRepository>(TestServer.Call("GetUsers", args => new List<MarshalUser>()));
             var facade = new RoleFacade();
             var role = new MarshalRole { Guid = Guid.NewGuid(), IsCreated = true, Name = "Operators" };
             role.Operations.Add(MarshalSecurityOperation.Settings);
@@ -101,6 +76,27 @@ namespace GARVOLIX.Tests.TaskServerBusinessLogic
             Assert.Null(securityObjects.Get(role.Guid, Guid.Empty, MarshalSecurityObjectType.None, MarshalSecurityOperation.WindowControl));
             Assert.Equal(new List<MarshalSecurityOperation> { MarshalSecurityOperation.Settings, MarshalSecurityOperation.ChannelOnline },
                          facade.GetByGuid(role.Guid).Operations);
+        }
+
+        /// <summary>
+        /// A saved role reaches the clients as RoleChanged with the role's users, as a saved user does as
+        /// UserChanged: the roles screens of the other clients update from it.
+        /// </summary>
+        [Fact]
+        public void Save_TellsTheClientsOfTheChangedRoleAndItsUsers()
+        {
+            Server.Fakes[typeof(IRoleRepository)] = new Roles();
+            Server.Fakes[typeof(ISecurityObjectRepository)] = new SecurityObjects();
+            Server.Fake<IUserRepository>(TestServer.Call("GetUsers", args => new List<MarshalUser> { new MarshalUser { Login = "guard" } }));
+            var events = TestServer.Events();
+            var role = new MarshalRole { Guid = Guid.NewGuid(), IsCreated = true, Name = "Guards" };
+
+            new RoleFacade().Save(role);
+
+            RoleChanged changed = null;
+            Assert.True(SpinWait.SpinUntil(() => (changed = events.OfType<RoleChanged>().FirstOrDefault(e => e.Role.Guid == role.Guid)) != null, 5000));
+            Assert.True(changed.Role.IsCreated);
+            Assert.Equal(new[] { "guard" }, changed.Users.Select(user => user.Login));
         }
     }
 }

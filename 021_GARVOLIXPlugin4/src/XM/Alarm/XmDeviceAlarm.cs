@@ -13,8 +13,9 @@ using GARVOLIX.SdkWrapper.XM;
 namespace GARVOLIX.Plugin4.XM.Alarm
 {
     /// <summary>
-    /// Receives SDK alarm messages for every logged-in session and forwards only video-loss and
-    /// input alarms of sessions registered in the holder.
+    /// Receives SDK alarm messages for every logged-in session and forwards only motion-detection
+    /// and input alarms of sessions registered in the holder (video loss is a kind of its own,
+    /// which no alarm rule listens for).
     /// </summary>
     class XmDeviceAlarm : BaseDeviceAlarm<IXmDeviceAlarmRegisterHolder, int>, IXmDeviceAlarm
     {
@@ -131,8 +132,20 @@ namespace GARVOLIX.Plugin4.XM.Alarm
                     OnChannelAlarm(videoLost); //только для видео потерь
                     return true;
 
-                // Local (external input) alarm events are reported as AlarmType.Input.
+                // Motion detection is a detection on the channel, as XmAlarmService reports it.
+                case SdkEventCodeTypes.SDK_EVENT_CODE_VIDEO_MOTION:
+                    var motionKey = _alarmHolder.GetKey(loginId, AlarmType.SourceDetection);
+                    if (motionKey == null)
+                    {
+                        return false;
+                    }
+                    OnChannelAlarm(new EventDeviceAlarm(motionKey.DeviceInfo.Guid, AlarmType.SourceDetection, isStart, alarmInfo.nChannel));
+                    return true;
+
+                // Local, output and external alarm events are all reported as AlarmType.Input.
                 case SdkEventCodeTypes.AlarmLocal:
+                case SdkEventCodeTypes.AlarmOut:
+                case SdkEventCodeTypes.AlarmExt:
                     var alarmInputKey = _alarmHolder.GetKey(loginId, AlarmType.Input);
                     if (alarmInputKey == null)
                     {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -21,6 +22,11 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Ptz
     /// </summary>
     internal class PtzImp : IPtzImp
     {
+        /// <summary>
+        /// The tour last started on each channel, the one its stop names.
+        /// </summary>
+        private static readonly ConcurrentDictionary<Guid, int> RunningTours = new ConcurrentDictionary<Guid, int>();
+
         /// <summary>
         /// A channel whose PTZ information cannot be read counts as having no PTZ.
         /// </summary>
@@ -59,14 +65,17 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Ptz
         public void PtzTourStart(Guid channel, int number)
         {
             SetTour(channel, number, true);
+            RunningTours[channel] = number;
         }
 
         /// <summary>
-        /// The tour running on the channel is stopped, so no tour number is given.
+        /// The tour running on the channel is stopped, so no tour number is given: the one last
+        /// started here, else the channel's first tour.
         /// </summary>
         public void PtzTourStop(Guid channel)
         {
-            SetTour(channel, 0, false);
+            int number;
+            SetTour(channel, RunningTours.TryRemove(channel, out number) ? number : GetPtzInformation(channel).MinTourIndex, false);
         }
 
         public void PtzLineScanStart(Guid channel)

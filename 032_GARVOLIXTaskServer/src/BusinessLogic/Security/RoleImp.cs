@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GARVOLIX.MarshalObjects.Marshal.Security;
+using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 using GARVOLIX.MarshalObjects.Validator;
 using GARVOLIX.Repository.Interfaces.Security;
 using GARVOLIX.TaskServer.BusinessLogic.Security.Interfaces;
 using GARVOLIX.TaskServer.Core;
+using GARVOLIX.TaskServer.Core.Tasks.Events;
 
 namespace GARVOLIX.TaskServer.BusinessLogic.Security
 {
@@ -46,7 +48,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
         }
 
         /// <summary>
-        /// The role's operations are rewritten from scratch; a deleted role keeps none.
+        /// The role's operations are rewritten from scratch; a deleted role keeps none. The clients
+        /// are told of the change, with the role's users.
         /// </summary>
         protected override void AfterSave(MarshalRole mEntity)
         {
@@ -66,6 +69,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
                         });
                 }
             }
+            EventHolder.Instance.RaiseEvent(new RoleChanged(mEntity, GetUsers(mEntity.Guid)));
         }
 
         protected override void FillData(MarshalRole mEntity, bool isLoadChild = true)

@@ -119,6 +119,22 @@ namespace GARVOLIX.TaskServer.Domains.Factory
             return combined;
         }
 
+        /// <summary>
+        /// One plug-in's part of a call made to every plug-in: a plug-in that fails to load or to
+        /// start (its SDK missing) answers a failed result, so the plug-ins after it still run.
+        /// </summary>
+        private static async Task<T> Each<T>(Func<Task<T>> start, Func<TaskExecuteResult, T> failed)
+        {
+            try
+            {
+                return await start();
+            }
+            catch (Exception e)
+            {
+                return failed(new TaskExecuteResult(TimeSpan.Zero, e.Message));
+            }
+        }
+
         public async Task<StartDeviceSearchResult> StartDeviceSearch(StartDeviceSearchInfo startInfo, Action<IDeviceSearchResult> findDeviceAction, TimeSpan timeout, bool isUseSdkProtocol, bool isUseOnvifProtocol, CancellationTokenSource tokenSource)
         {
             var vendors = ((Vendor[])Enum.GetValues(typeof(Vendor)))
@@ -127,7 +143,8 @@ namespace GARVOLIX.TaskServer.Domains.Factory
             foreach (var vendor in vendors)
             {
                 var worker = PluginsManager.GetWorker(vendor);
-                searches.Add(Tracked(tokenSource, null, token => worker.Domain.RunTask<StartDeviceSearchResult, StartDeviceSearchInfo>(worker.PluginManager.StartDeviceSearchs, startInfo, findDeviceAction, timeout, token)));
+                searches.Add(Each(() => Tracked(tokenSource, null, token => worker.Domain.RunTask<StartDeviceSearchResult, StartDeviceSearchInfo>(worker.PluginManager.StartDeviceSearchs, startInfo, findDeviceAction, timeout, token)),
+                    result => new StartDeviceSearchResult(startInfo, result)));
             }
             var results = await System.Threading.Tasks.Task.WhenAll(searches);
             return new StartDeviceSearchResult(startInfo, Combine(results));
@@ -152,7 +169,8 @@ namespace GARVOLIX.TaskServer.Domains.Factory
             foreach (Vendor vendor in Enum.GetValues(typeof(Vendor)))
             {
                 var worker = PluginsManager.GetWorker(vendor);
-                subscribes.Add(Tracked(tokenSource, null, token => worker.Domain.RunTask<SubscribeAlarmListenResult>(worker.PluginManager.SubscribeAlarmListen, alarmAction, alarmError, token)));
+                subscribes.Add(Each(() => Tracked(tokenSource, null, token => worker.Domain.RunTask<SubscribeAlarmListenResult>(worker.PluginManager.SubscribeAlarmListen, alarmAction, alarmError, token)),
+                    result => new SubscribeAlarmListenResult(result)));
             }
             var results = await System.Threading.Tasks.Task.WhenAll(subscribes);
             return new SubscribeAlarmListenResult(Combine(results));
@@ -165,7 +183,8 @@ namespace GARVOLIX.TaskServer.Domains.Factory
         /// </summary>
         public async Task<ConnectToDeviceResult> ConnectToDeviceAsync(int vendorId, ConnectToDeviceInfo connectInfo, CancellationTokenSource tokenSource, TimeSpan? timeout = null, bool useOnlySdkVendors = false)
         {
-            var vendors = GetWorker(vendorId) != null
+            var isKnownVendor = GetWorker(vendorId) != null;
+            var vendors = isKnownVendor
                 ? new[] { vendorId }
                 : ((Vendor[])Enum.GetValues(typeof(Vendor))).Where(vendor => vendor != Vendor.Onvif).Select(vendor => (int)vendor).ToArray();
             ConnectToDeviceResult result = null;
@@ -177,7 +196,7 @@ namespace GARVOLIX.TaskServer.Domains.Factory
                     return result;
                 }
             }
-            if (useOnlySdkVendors || vendorId == (int)Vendor.Onvif)
+            if (useOnlySdkVendors || isKnownVendor)
             {
                 return result;
             }

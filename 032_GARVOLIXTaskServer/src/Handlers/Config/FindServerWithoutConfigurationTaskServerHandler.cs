@@ -14,7 +14,8 @@ using GARVOLIX.Utils.Logger;
 namespace GARVOLIX.TaskServer.Handlers.Config
 {
     /// <summary>
-    /// Looks for servers on the network that belong to no configuration system and returns them.
+    /// Looks for servers on the network that belong to no configuration system (they carry the
+    /// default one) and returns them.
     /// </summary>
     public class FindServerWithoutConfigurationTaskServerHandler : ServerTaskHandlerBase<FindServerWithoutConfigurationTask>
     {
@@ -34,7 +35,7 @@ namespace GARVOLIX.TaskServer.Handlers.Config
                 EventHandler<ServerFindCompleteEventArgs> onComplete = (sender, e) =>
                 {
                     servers.AddRange(e.Servers
-                        .Where(found => found.NetworkContext != null && found.NetworkContext.SystemGuid == Guid.Empty)
+                        .Where(found => found.NetworkContext != null && found.NetworkContext.SystemGuid == ServerNodeParameters.Instance.CommonParameters.DefaultConfigSystem)
                         .Select(ToConfigServer));
                     completed.Set();
                 };

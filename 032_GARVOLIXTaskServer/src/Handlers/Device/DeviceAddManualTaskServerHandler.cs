@@ -17,8 +17,9 @@ namespace GARVOLIX.TaskServer.Handlers.Device
 {
     /// <summary>
     /// Adds devices given by hand: one device per address and port from the task's lists
-    /// (separated by commas, semicolons or spaces); each address that answers a ping is added by
-    /// its own DeviceAddOneServerTask, one after another.
+    /// (separated by commas, semicolons or spaces), on the server the operator chose and through
+    /// the SDK plug-ins or ONVIF as chosen; each address that answers a ping is added by its own
+    /// DeviceAddOneServerTask, one after another.
     /// </summary>
     public class DeviceAddManualTaskServerHandler : ServerTaskHandlerBase<DeviceAddManualServerTask>
     {
@@ -74,7 +75,8 @@ namespace GARVOLIX.TaskServer.Handlers.Device
 
         private static List<MarshalDevice> MakeDevices(DeviceAddManualServerTask task)
         {
-            var server = IoCServiceServer.Instance.Get<IConfigServerImp>().GetByServerId(((IClientServerBizTask) task).ServerId);
+            var server = IoCServiceServer.Instance.Get<IConfigServerImp>().GetByGuid(task.DeviceConfigServerGuid);
+            var vendor = task.UseSdkControlProtocol ? MarshalVendor.Undefined : MarshalVendor.Onvif;
             var addresses = (task.IpAddresses ?? string.Empty).Split(Separators, StringSplitOptions.RemoveEmptyEntries);
             var ports = (task.Ports ?? string.Empty).Split(Separators, StringSplitOptions.RemoveEmptyEntries)
                 .Select(int.Parse)
@@ -89,6 +91,7 @@ namespace GARVOLIX.TaskServer.Handlers.Device
                     var isIp = System.Net.IPAddress.TryParse(address, out ip);
                     devices.Add(new MarshalDevice(server)
                     {
+                        Guid = Guid.NewGuid(),
                         Ip = isIp ? address : null,
                         DomainName = isIp ? null : address,
                         Port = port,
@@ -97,8 +100,8 @@ namespace GARVOLIX.TaskServer.Handlers.Device
                         Login = task.UseSpecifiedLogin ? task.Login : null,
                         Password = task.UseSpecifiedLogin ? task.Password : null,
                         DeviceConfigServerGuid = task.DeviceConfigServerGuid,
-                        Vendor = MarshalVendor.Undefined,
-                        VendorId = MarshalVendor.Undefined.Id
+                        Vendor = vendor,
+                        VendorId = vendor.Id
                     });
                 }
             }

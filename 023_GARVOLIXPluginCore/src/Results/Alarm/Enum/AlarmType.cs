@@ -2,8 +2,8 @@ using System;
 
 namespace GARVOLIX.PluginCore.Results.Alarm.Enum {
     /// <summary>
-    /// Serializable so alarm results can be passed across domain boundaries. The other names are
-    /// the plug-ins' words for the same two sources.
+    /// Serializable so alarm results can be passed across domain boundaries. The other names of 1
+    /// and 2 are the plug-ins' words for the same two sources.
     /// </summary>
     [Serializable]
     public enum AlarmType
@@ -15,6 +15,10 @@ namespace GARVOLIX.PluginCore.Results.Alarm.Enum {
         SourceDetect = SourceDetection,
         Detection = SourceDetection,
         Motion = SourceDetection,
-        Video = SourceDetection
+
+        /// <summary>
+        /// Video loss on a channel: a source of its own, which no alarm rule listens for.
+        /// </summary>
+        Video = 3
     }
 }

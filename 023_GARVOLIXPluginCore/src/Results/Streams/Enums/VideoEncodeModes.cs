@@ -45,6 +45,10 @@ namespace GARVOLIX.PluginCore.Results.Streams.Enums
         MJPG411 = 18,
         MJPG43 = 19,
         VC1 = 20,
-        Unknown = -1
+
+        /// <summary>
+        /// 255, as MarshalEncodeModes.Unknown, which the recorder casts the stream's mode to.
+        /// </summary>
+        Unknown = 255
     }
 }
