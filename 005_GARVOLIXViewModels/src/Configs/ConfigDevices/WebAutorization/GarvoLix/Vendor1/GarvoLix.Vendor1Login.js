@@ -1,6 +1,7 @@
-// Login script of the Vendor1 devices' web page. DahuaWebAuthorizeStrategy injects it into the
-// loaded page and calls login(user, password): the page's user name and password fields are
-// filled and its login button pressed (the form is submitted when it has no button). While the
+// Login script of the devices' web pages. DahuaWebAuthorizeStrategy injects it into the loaded page
+// and calls login(user, password); the build also ships it as GarvoLix.Vendor2NvrLogin.js and
+// GarvoLix.Vendor3NewLogin.js, which the Vendor2 recorder and newer Vendor3 strategies read. The
+// page's user name and password fields are filled and its login button pressed (the form is submitted when it has no button). While the
 // page has no login form yet, login throws, and the strategy tries again.
 function login(user, password) {
     var userBox = null, passwordBox = null, button = null;
