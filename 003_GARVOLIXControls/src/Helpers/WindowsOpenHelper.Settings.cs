@@ -1,4 +1,5 @@
 using System.Linq;
+using GARVOLIX.Controls.Configs;
 using GARVOLIX.Controls.Surveillance.Helpers;
 using GARVOLIX.Controls.Windows;
 using GARVOLIX.ViewModels;
@@ -17,6 +18,7 @@ namespace GARVOLIX.Controls.Helpers
             var window = OpenedWindowsList.Instance.GetList<SettingsWindow>().FirstOrDefault();
             if (window == null)
             {
+                SettingsDialogs.Attach(appSettingsViewModel);
                 window = new SettingsWindow { DataContext = appSettingsViewModel };
                 OpenNewWindow(window);
             }

@@ -184,6 +184,11 @@ namespace GARVOLIX.Controls.Windows
             WindowsOpenHelper.Instance.Activate(AppSettingTabs.ConfigSystemVm);
         }
 
+        private void SessionLogs_OnClick(object sender, RoutedEventArgs e)
+        {
+            WindowsOpenHelper.Instance.OpenSessionLog();
+        }
+
         private void MainWindow_Loaded(object sender, RoutedEventArgs e)
         {
             try

@@ -40,6 +40,13 @@ namespace GARVOLIX.Controls.Configs.ConfigPerimeters.Dialogs
             // Unsubscribed before DataContext is cleared, so clearing does not run the handler
             // again.
             DataContextChanged -= LoginPasswordAddEditContextChanged;
+            // The login/password view model is shared by every opening of the dialog, so a
+            // closed dialog stops listening to it.
+            var vm = DataContext as ILoginPasswordAddEditVm;
+            if (vm != null)
+            {
+                vm.OnApply -= vm_OnApply;
+            }
             DataContext = null;
         }
     }

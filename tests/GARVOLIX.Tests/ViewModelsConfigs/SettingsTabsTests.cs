@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using GARVOLIX.ViewModels;
+using GARVOLIX.ViewModels.AppMenuItems;
+using GARVOLIX.ViewModels.Configs.ConfigAlarms;
+using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Interfaces;
+using GARVOLIX.ViewModels.Configs.ConfigClient.Interfaces;
+using GARVOLIX.ViewModels.Configs.ConfigDevices.Interfaces;
+using GARVOLIX.ViewModels.Configs.ConfigSync;
+using GARVOLIX.ViewModels.Configs.ConfigSystems.Interfaces;
+using GARVOLIX.ViewModels.Configs.ConfigWindows;
+using GARVOLIX.ViewModels.ConfigPerimeters.Interfaces;
+using GARVOLIX.ViewModels.ConfigSchedules.Interfaces;
+using GARVOLIX.ViewModels.ConfigSecurity.Interfaces;
+using Xunit;
+
+namespace GARVOLIX.Tests.ViewModelsConfigs
+{
+    /// <summary>
+    /// The settings window's tabs: the window selects its tab by the AppSettingTabs index the
+    /// settings view model activates, and that tab opens the asked child tab.
+    /// </summary>
+    public class SettingsTabsTests
+    {
+        [Fact]
+        public void ActivatingATabSelectsItsIndexOpensTheChildAndResetsThePreviousTab()
+        {
+            var log = new List<string>();
+            var vm = new AppSettingsViewModel(Tab<IAddDeviceViewModel>(log), Tab<IConfigDevicesVm>(log), Tab<IAccountsViewModel>(log),
+                Tab<IArchiveSystemSettingsControlVm>(log), Tab<IConfigAlarmRuleSettingsVm>(log), Tab<ISchedulesViewModel>(log), null,
+                Tab<IConfigSystemVm>(log), Tab<IConfigWindowsVm>(log), Tab<IConfigSyncVm>(log), Tab<IConfigClientVm>(log));
+
+            vm.Activate(AppSettingTabs.ConfigSystemVm, 1);
+            Assert.Equal(6, vm.SelectedIndexTabItem);
+            Assert.Equal(new[] { "IConfigSystemVm.Activate(1)" }, log);
+            Assert.Equal(string.Format(Resources.AppSettingsViewModel_Header, "IConfigSystemVm header"), vm.SelectedHeaderTabItem);
+
+            log.Clear();
+            vm.Activate(AppSettingTabs.ConfigClientVm);
+            Assert.Equal(9, vm.SelectedIndexTabItem);
+            Assert.Equal(new[] { "IConfigSystemVm.ResetActivate()", "IConfigClientVm.Activate(0)" }, log);
+        }
+
+        private static T Tab<T>(List<string> log) where T : class
+        {
+            return (T)new TabProxy(typeof(T), log).GetTransparentProxy();
+        }
+
+        /// <summary>Stands in for a settings tab: logs Activate and ResetActivate and names its header.</summary>
+        private class TabProxy : RealProxy, IRemotingTypeInfo
+        {
+            private readonly Type _type;
+            private readonly List<string> _log;
+
+            public TabProxy(Type type, List<string> log) : base(type)
+            {
+                _type = type;
+                _log = log;
+            }
+
+            public string TypeName { get; set; }
+
+            public bool CanCastTo(Type fromType, object o)
+            {
+                return fromType.IsInterface;
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var returnType = ((MethodInfo)call.MethodBase).ReturnType;
+                object value = null;
+                if (call.MethodName == "get_SelectedTabItemHeader")
+                    value = _type.Name + " header";
+                else if (call.MethodName == "Activate" || call.MethodName == "ResetActivate")
+                    _log.Add(_type.Name + "." + call.MethodName + "(" + string.Join(",", call.Args) + ")");
+                else if (returnType.IsValueType && returnType != typeof(void))
+                    value = Activator.CreateInstance(returnType);
+                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+            }
+        }
+    }
+}
