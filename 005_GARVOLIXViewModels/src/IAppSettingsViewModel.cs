@@ -11,5 +11,10 @@ namespace GARVOLIX.ViewModels
         /// Показывает вкладку mainTab и в ней дочернюю вкладку с индексом childIndexTab.
         /// </summary>
         void Activate(AppSettingTabs mainTab, int childIndexTab = 0);
+
+        /// <summary>
+        /// Пересчитывает доступность вкладок по правам текущего пользователя.
+        /// </summary>
+        void UpdateUserSecurityOperations();
     }
 }

@@ -1,15 +1,22 @@
 using System;
 using System.Linq;
 using System.Windows;
+using GARVOLIX.Controls.Configs.ConfigDevices.GroupConfig.GroupTemplateView;
 using GARVOLIX.Controls.Configs.ConfigPerimeters.Dialogs;
 using GARVOLIX.Controls.Configs.ConfigSchedules;
 using GARVOLIX.Controls.Configs.ConfigSecurity.ModalDialogs;
 using GARVOLIX.Controls.FileSystemBrowserDialog;
+using GARVOLIX.Controls.Surveillance.Helpers;
 using GARVOLIX.Controls.WindowBase;
+using GARVOLIX.Controls.Windows;
+using GARVOLIX.TaskClient.Tasks;
 using GARVOLIX.ViewModels;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates;
+using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.TwiceTriggers;
+using GARVOLIX.ViewModels.Configs.ConfigDevices.Templates.Events;
 using GARVOLIX.ViewModels.Configs.ConfigPerimeters.Dialogs;
 using GARVOLIX.ViewModels.Configs.ConfigPerimeters.Dialogs.AddingDevices;
+using GARVOLIX.ViewModels.Configs.ConfigSchedules;
 using GARVOLIX.ViewModels.FileBrowserDialog.Server;
 using GARVOLIX.ViewModels.VmBase;
 using GARVOLIX.ViewModels.VmBase.EventArgs;
@@ -36,6 +43,10 @@ namespace GARVOLIX.Controls.Configs
                 return;
             _isAttached = true;
 
+            // Device settings asked from the live view's device tree: the settings window comes
+            // forward (restored when minimized) on the device's settings.
+            vm.OnView += (s, e) => WindowInfo.ActivateWindow(OpenedWindowsList.Instance.GetList<SettingsWindow>().FirstOrDefault());
+
             var autoFind = vm.AddDeviceViewModel.AutoFindDevicesControl;
             autoFind.OnAddingDevicesFinished += (s, e) => ShowAddingDevices(e);
             autoFind.OnClosingAddingDevicesWindow += (s, e) => CloseAddingDevices();
@@ -50,7 +61,49 @@ namespace GARVOLIX.Controls.Configs
                 ShowWindow(new UsersAddEditDialog { DataContext = e.WindowVm });
 
             vm.SchedulesViewModel.SchedulesListControlVm.OnScheduleAddEditWindowShow += (s, e) =>
+            {
+                // The edited schedule's own periods: its holiday calendar and the copy of a day.
+                var edit = e.WindowVm as ScheduleEditViewModel;
+                if (edit != null)
+                {
+                    edit.SchedulePeriodsControlVm.OnHolidaysDialogShow += (s2, e2) =>
+                        ShowDialog(e2.WindowVm.HolidaysDialogControlVm, e2.WindowVm.Title);
+                    edit.SchedulePeriodsControlVm.DayIntervalsControlVm.OnCopyDialogShow += (s2, e2) =>
+                        ShowDialog(e2.WindowVm.SchedulesCopyControlVm, e2.WindowVm.Title);
+                }
                 ShowWindow(new ScheduleAddEditDialog { DataContext = e.WindowVm });
+            };
+
+            // Group device settings: a template to create or edit, or the settings read from a
+            // device, in the template window; the screen's questions and errors in a message box.
+            var groupConfig = vm.DeviceConfigViewModel.GroupConfigDevicesVm;
+            EventHandler<TemplateWindowOpenEventArgs> showTemplate = (s, e) =>
+                ShowWindow(new GroupTemplateWindow { DataContext = e.WindowVm });
+            groupConfig.OnCreateTemplate += showTemplate;
+            groupConfig.OnShowSettings += showTemplate;
+            groupConfig.OnMessageBoxShow += (s, e) =>
+                e.DialogResult = MessageBoxTask.RunTask(e.Message, e.Caption, true) == DialogResultForm.Ok;
+
+            // The program interface's window layouts: the editor closes once applied.
+            vm.ConfigWindowsVm.ConfigWindowListVm.OnConfigWindowEditShow += (s, e) =>
+            {
+                var editor = e.WindowVm.ConfigWindowEditVm;
+                var window = CreateWindow(editor, editor.Title);
+                EventHandler applied = (s2, e2) => window.DialogResult = true;
+                e.WindowVm.OnApply += applied;
+                try
+                {
+                    ShowWindow(window);
+                }
+                finally
+                {
+                    e.WindowVm.OnApply -= applied;
+                }
+            };
+
+            // Alarm rules: added and edited through the rule wizard.
+            vm.ConfigAlarmRuleSettingsVm.AlarmRulesVm.OnAlarmRuleWizardWindowShow += (s, e) =>
+                ShowDialog(e.WindowVm.AlarmRuleWizardVm, e.WindowVm.AlarmRuleWizardVm.Title);
 
             var videoArchive = vm.ArchiveSystemVm.VideoArchiveVm;
             videoArchive.OnAddRecordPath += (s, e) =>
@@ -73,6 +126,7 @@ namespace GARVOLIX.Controls.Configs
             {
                 var template = e.WindowVm.AlarmTemplateVm;
                 template.OnAlarmTemplateTriggerShow += ShowTriggerWizard;
+                template.OnTwiceWindowShow += ShowTwiceTriggers;
                 try
                 {
                     ShowDialog(template, e.WindowVm.Title);
@@ -80,6 +134,7 @@ namespace GARVOLIX.Controls.Configs
                 finally
                 {
                     template.OnAlarmTemplateTriggerShow -= ShowTriggerWizard;
+                    template.OnTwiceWindowShow -= ShowTwiceTriggers;
                 }
             };
         }
@@ -88,6 +143,15 @@ namespace GARVOLIX.Controls.Configs
         {
             var wizard = e.WindowVm.AlarmTemplateTriggerWizardVm;
             ShowDialog(wizard, wizard.Title);
+        }
+
+        /// <summary>
+        /// Triggers the template already holds: the user picks which of each pair to keep.
+        /// </summary>
+        private static void ShowTwiceTriggers(object sender, TwiceTriggerWindowShowEventArgs e)
+        {
+            var control = e.WindowVm.TwiceRecordControlVm;
+            ShowDialog(control, control.Title);
         }
 
         private static void ShowFolderBrowser(object sender, FolderBrowserDialogEventArgs e)

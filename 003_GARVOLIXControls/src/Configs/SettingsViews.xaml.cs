@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using GARVOLIX.ViewModels.ConfigSchedules.CopyDialogs.Interfaces;
 using GARVOLIX.ViewModels.ConfigSchedules.Interfaces;
 
 namespace GARVOLIX.Controls.Configs
@@ -24,13 +25,40 @@ namespace GARVOLIX.Controls.Configs
         private void SelectedItems_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var list = (ListBox)sender;
-            var property = list.DataContext == null ? null : list.DataContext.GetType().GetProperty((string)list.Tag);
-            var selected = property == null ? null : property.GetValue(list.DataContext, null) as IList;
+            CopySelection(list, list.SelectedItems);
+        }
+
+        /// <summary>
+        /// The same for a calendar's selected dates (the holiday calendar's dates to add).
+        /// </summary>
+        private void SelectedDates_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var calendar = (Calendar)sender;
+            CopySelection(calendar, calendar.SelectedDates);
+        }
+
+        private static void CopySelection(FrameworkElement element, IEnumerable items)
+        {
+            var property = element.DataContext == null ? null : element.DataContext.GetType().GetProperty((string)element.Tag);
+            var selected = property == null ? null : property.GetValue(element.DataContext, null) as IList;
             if (selected == null)
                 return;
             selected.Clear();
-            foreach (var item in list.SelectedItems)
+            foreach (var item in items)
                 selected.Add(item);
+        }
+
+        /// <summary>
+        /// Hides the copy mode that would copy the edited day onto itself (HideScheduleCopyMode).
+        /// </summary>
+        private void CopyModes_OnLoaded(object sender, RoutedEventArgs e)
+        {
+            var list = (ListBox)sender;
+            var vm = list.DataContext as ISchedulesCopyControlVm;
+            if (vm == null)
+                return;
+            foreach (ListBoxItem item in list.Items)
+                item.Visibility = Equals(item.Tag, vm.HideScheduleCopyMode) ? Visibility.Collapsed : Visibility.Visible;
         }
 
         /// <summary>

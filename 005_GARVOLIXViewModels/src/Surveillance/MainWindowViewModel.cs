@@ -195,6 +195,8 @@ namespace GARVOLIX.ViewModels.Surveillance
                 _surveillanceVm.Initialization(grid);
             }
 
+            // The settings tabs follow the rights of the user who has just logged in.
+            _appSettingsViewModel.UpdateUserSecurityOperations();
             RaisePropertyChanged("CurrentUsername");
             RaisePropertyChanged("IsSettingsAvailable");
             RaisePropertyChanged("IsWindowControlAvailable");

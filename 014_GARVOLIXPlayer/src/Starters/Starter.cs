@@ -235,7 +235,7 @@ namespace GARVOLIX.Player.Starters
         /// </summary>
         protected virtual void RegisterTabs(List<Guid> channels = null)
         {
-            // Cleared first so that only the archive and export tabs remain after this call.
+            // Cleared first so that only the archive, export and device archive tabs remain after this call.
             TabHolder.Instance.Clear();
             var settingsSet = IoCClient.Instance.Get<ISettingsSet>();
 
@@ -266,6 +266,26 @@ namespace GARVOLIX.Player.Starters
                 new TabExportViewControlVm(typeof(DownloadArchivePageControl), downloadArchiveVm));
 
             TabHolder.Instance.AddTabMetadata(ModuleBase.Tabs.ExportArchiveFragments, exportArchiveTabMetadata);
+
+            // The device archive tab, third (the operator asks for it by that number): its tree
+            // lists the records the devices themselves hold, its command panel searches and exports
+            // them straight from the device; its channel filter leaves out removed devices.
+            var drivesDeviceTabMetadata = new TreeTabMetadata(
+                ModuleBase.Tabs.DrivesDevice,
+                UiCoreResource.DrivesDeviceHeader,
+                new TabTreeViewControlVm(
+                    typeof(TreeViewControl),
+                    new GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime.TreePerimeterRecordsVm()),
+                new TabFilterControl(
+                    typeof(FilterControl), new FilterVm(new ArchiveSystemWithoutRemovedDevicesModuleVm(), null, settingsSet)),
+                new TabCommandControl(typeof(GARVOLIX.Controls.TabControl.TabCommandControls.TabCommandControl),
+                    new TabCommandDeviceControlVm()),
+                new TabArchiveViewerControl(
+                    typeof(ArchiveViewerControl),
+                    new ArchiveViewerControl()),
+                new TabTreeSettingsControl(
+                    typeof(TreeSettingsControl), new TreeSettingsControlVm()));
+            TabHolder.Instance.AddTabMetadata(ModuleBase.Tabs.DrivesDevice, drivesDeviceTabMetadata);
         }
 
         /// <summary>

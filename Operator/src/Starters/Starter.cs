@@ -15,6 +15,9 @@ using GARVOLIX.ViewModels;
 using GARVOLIX.ViewModels.Autorization;
 using GARVOLIX.ViewModels.Configs.ConfigSystems;
 using GARVOLIX.ViewModels.Surveillance.MenuCommands;
+using GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.Data;
+using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding;
+using GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.Commands.OpenConfigDevices;
 
 namespace GARVOLIX.Operator.Starters
 {
@@ -51,6 +54,7 @@ namespace GARVOLIX.Operator.Starters
 
             // The live cells' and panel's menu items take their captions from here (MenuHelper).
             RegisterApplicationCommand();
+            RegisterTreeNodeCommand();
 
             //Регистрация фасадов оператора (the player and the web settings call them)
             ServiceHolder.Instance.Add(typeof(OperatorFacade), typeof(IOperatorFacade), OperatorNetworkConstants.OperatorFacade);
@@ -76,6 +80,16 @@ namespace GARVOLIX.Operator.Starters
             CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.EnableManualRecording, null, UiCoreResource.StarterClient_EnableManualRecording);
             CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.MakeSeriesPictures, null, UiCoreResource.StarterClient_MakeSeriesPictures);
             CommandMetadataHolder.Instance.SetMetadata(SurveillanceCellCommands.SoundSwitchOn, null, UiCoreResource.StarterClient_EnableSound);
+        }
+
+        /// <summary>
+        /// Устанавливаем команды контекстного меню дерева устройств: a device or a channel of the
+        /// live view's tree opens its device settings.
+        /// </summary>
+        public void RegisterTreeNodeCommand()
+        {
+            TreeNodeCommandHolder.Instance.RegisterCommand(typeof(OpenConfigDevicesForDeviceCommand), typeof(DeviceNodeData), typeof(OpenConfigDevicesHandler));
+            TreeNodeCommandHolder.Instance.RegisterCommand(typeof(OpenConfigDevicesForChannelCommand), typeof(ChannelNodeData), typeof(OpenConfigDevicesHandler));
         }
 
         /// <summary>

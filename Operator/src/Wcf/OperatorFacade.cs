@@ -28,6 +28,8 @@ namespace GARVOLIX.Operator.Wcf
     /// </summary>
     public class OperatorFacade : IOperatorFacade
     {
+        private const int DeviceArchiveTabIndex = 2;
+
         public void RunTask(BizTask task)
         {
             TaskDispatcher.Instance.RunTask(task);
@@ -49,9 +51,14 @@ namespace GARVOLIX.Operator.Wcf
             OnUi(() => OpenPlayerTab(childIndexTab));
         }
 
+        /// <summary>
+        /// The device archive is the player's own tab (its third, as the player's starter registers
+        /// them); watching and exporting both happen there (its command panel exports from the
+        /// device), so either child item opens that tab.
+        /// </summary>
         public void OpenDeviceArchiveWindow(int childIndexTab = 0)
         {
-            OnUi(() => OpenPlayerTab(childIndexTab));
+            OnUi(() => OpenPlayerTab(DeviceArchiveTabIndex));
         }
 
         /// <summary>
