@@ -6,11 +6,7 @@ using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Marshal.Security;
 using GARVOLIX.Repository.Interfaces.Security;
 using GARVOLIX.Repository.Interfaces.Utils;
-using GARVOLIX.TaskServer;
 using GARVOLIX.TaskServer.TaskServerFacade.Security;
-using Ninject;
-using Ninject.Parameters;
-using Ninject.Syntax;
 using Xunit;
 
 namespace GARVOLIX.Tests.TaskServerBusinessLogic
@@ -57,31 +53,7 @@ namespace GARVOLIX.Tests.TaskServerBusinessLogic
             }
         }
 
-        // The server's own bindings, with the repositories set in Fakes served in their place.
-        private class Kernel : IKernel
-        {
-            private readonly StandardKernel _kernel = new StandardKernel();
-            public readonly Dictionary<Type, object> Fakes = new Dictionary<Type, object>();
-
-            public IBindingToSyntax<T> Bind<T>() { return _kernel.Bind<T>(); }
-            public T Get<T>(params IParameter[] parameters) { return (T)(Fake(typeof(T)) ?? _kernel.Get<T>(parameters)); }
-            public object TryGet(Type service, params IParameter[] parameters) { return Fake(service) ?? _kernel.TryGet(service, parameters); }
-
-            private object Fake(Type service)
-            {
-                object fake;
-                return Fakes.TryGetValue(service, out fake) ? fake : null;
-            }
-        }
-
-        private static readonly Kernel Server = Register();
-
-        private static Kernel Register()
-        {
-            var kernel = new Kernel();
-            IoCServiceServer.Instance.Register(kernel, true);
-            return kernel;
-        }
+        private static readonly TestServerKernel Server = TestServerKernel.Server;
 
         [Fact]
         public void Save_WritesTheRolesOperationsAsItsSecurityObjects_AndGetByGuidLoadsThem()

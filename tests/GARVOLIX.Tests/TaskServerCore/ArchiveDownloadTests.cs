@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using GARVOLIX.Client.Retranslator.Clients.Tcp;
@@ -17,40 +18,49 @@ namespace GARVOLIX.Tests.TaskServerCore
     {
         /// <summary>
         /// The server's RTSP file streamer (the one a download of an RTSP channel's file reaches) to the
-        /// client a download reads through: the stream ends with the command the download queue
-        /// (QueueDownloaded) takes as the file's last package.
+        /// client a download reads through: the record file comes as a playable Matroska stream, ended by
+        /// the command the download queue (QueueDownloaded) takes as the file's last package.
         /// </summary>
         [Fact]
-        public void RtspFileStreamer_EndsTheDownloadStreamWithTheArchiveLastPackage()
+        public void RtspFileStreamer_SendsThePlayableFile_AndEndsWithTheArchiveLastPackage()
         {
             if (ServerNodeParameters.Instance.CurrentServer.ConfigRetranslator == null)
             {
                 ServerNodeParameters.Instance.CurrentServer.ConfigRetranslator = new MarshalConfigRetranslator { IP = "127.0.0.1" };
             }
+            var file = Path.Combine(Path.GetTempPath(), "garvolix-download-" + Guid.NewGuid().ToString("N"));
+            var received = file + ".mkv";
+            TestMedia.WriteTestPicture(file, 2);
             var start = new DateTime(2026, 1, 1, 10, 0, 0);
             var record = new MarshalRecordFile(new MarshalConfigServer())
             {
-                FilePath = "archive.mkv",
+                FilePath = file,
                 StartRecord = start,
-                StopRecord = start.AddMinutes(1)
+                StopRecord = start.AddSeconds(2)
             };
             var streamer = new ArchiveTcpLocalRtspFileStreamer(record, start, new CancellationTokenSource());
-            // The native RtspExport library is absent here: its cache call throws, the streamer still sends
-            // its last package and closes, then rethrows on the socket's accept callback, which would end the
-            // test process under Mono; that pool thread is ended once the streamer has closed.
-            streamer.OnStreamerClosed += (sender, args) => Thread.CurrentThread.Abort();
             streamer.Start();
 
             var buffers = new List<byte[]>();
-            using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10)))
+            try
             {
-                var client = new TcpStreamClientWithLargeRecieveBuffer(streamer.IPEndPoint, timeout.Token);
-                client.OnReadBuffer += (sender, args) => buffers.Add(args.Buffer);
-                client.StartWait();
-            }
+                using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10)))
+                {
+                    var client = new TcpStreamClientWithLargeRecieveBuffer(streamer.IPEndPoint, timeout.Token);
+                    client.OnReadBuffer += (sender, args) => buffers.Add(args.Buffer);
+                    client.StartWait();
+                }
 
-            int position;
-            Assert.Equal(RetranslatorCommand.ArchiveLastPackage, buffers.Last().ToRetranslatorCommand(out position));
+                int position;
+                Assert.Equal(RetranslatorCommand.ArchiveLastPackage, buffers.Last().ToRetranslatorCommand(out position));
+                File.WriteAllBytes(received, buffers.Take(buffers.Count - 1).SelectMany(b => b).ToArray());
+                Assert.Equal("50", TestMedia.Probe(received)["nb_read_frames"]);
+            }
+            finally
+            {
+                File.Delete(file);
+                File.Delete(received);
+            }
         }
     }
 }
