@@ -71,7 +71,8 @@ namespace GARVOLIX.Tests.TaskServer
                 var probe = TestMedia.Probe(output);
                 Assert.Equal("h264", probe["codec_name"]);
                 var duration = double.Parse(probe["duration"], CultureInfo.InvariantCulture);
-                Assert.InRange(duration, (to - from).TotalSeconds - 1, (to - from).TotalSeconds + 1);
+                // A stream copy cuts at key frames: up to one GOP (1 s) and a frame more or less.
+                Assert.InRange(duration, (to - from).TotalSeconds - 1.1, (to - from).TotalSeconds + 1.1);
             }
             finally
             {
