@@ -94,13 +94,22 @@ namespace GARVOLIX.InstallScripts.DbCreator
                             Logger.Write(Resource.TransactionRollbackEnd);
                             Logger.Write(e.Message);
                             Logger.Write(e.StackTrace);
-                            MessageBox.Show(string.Format(Resource.InstallingScriptError, e.Message), Resource.Title);
+                            ShowError(e);
                             return;
                         }
                     }
                 }
             }
             Logger.Write(Resource.InstallingVersionEnd);
+        }
+
+        /// <summary>
+        /// Apart from InstallingVersion, so that the update also runs where WPF is missing (Mono):
+        /// PresentationFramework is loaded only when an error is shown.
+        /// </summary>
+        private static void ShowError(Exception e)
+        {
+            MessageBox.Show(string.Format(Resource.InstallingScriptError, e.Message), Resource.Title);
         }
 
         private void InstallingFileScripts(IDbCommand command, string version, IList<string> scripts, int markerId)
