@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Linq;
+using GARVOLIX.Data;
+using GARVOLIX.MarshalObjects.Marshal.Schedule;
+using GARVOLIX.Repository;
+using GARVOLIX.Repository.Schedules;
+using GARVOLIX.Repository.Security;
+using Xunit;
+
+namespace GARVOLIX.Tests.Repository
+{
+    /// <summary>
+    /// 024's repositories and GarvolixVmsManager on a fresh configuration database, through EF6's
+    /// Firebird provider (stubs/EntityFramework.Firebird) as the server's App.config names it.
+    /// </summary>
+    public class FirebirdProviderTests : IClassFixture<FirebirdProviderTests.Database>
+    {
+        [Fact]
+        public void DailySchedules_SavedThroughTheRepository_ReadBackFilteredAndOrdered_DeletingOneLeavesTheOther()
+        {
+            var schedule = new MarshalSchedule { Guid = Guid.NewGuid(), Name = "nights" };
+            var other = new MarshalSchedule { Guid = Guid.NewGuid(), Name = "days" };
+            new ScheduleRepository().Create(schedule);
+            new ScheduleRepository().Create(other);
+            var repository = new DailyScheduleRepository();
+            var friday = new MarshalDailySchedule { Guid = Guid.NewGuid(), ScheduleGuid = schedule.Guid, DayType = 5 };
+            var monday = new MarshalDailySchedule { Guid = Guid.NewGuid(), ScheduleGuid = schedule.Guid, DayType = 1 };
+            repository.Create(friday);
+            repository.Create(monday);
+            repository.Create(new MarshalDailySchedule { Guid = Guid.NewGuid(), ScheduleGuid = other.Guid, DayType = 0 });
+            monday.DayType = 6;
+            repository.Update(monday);
+
+            var read = repository.GetDailySchedules(schedule.Guid);
+            Assert.Equal(new[] { friday.Guid, monday.Guid }, read.Select(d => d.Guid));
+            Assert.Equal(new[] { 5, 6 }, read.Select(d => d.DayType));
+
+            repository.Delete(friday);
+            var left = repository.GetAll().Where(d => d.ScheduleGuid == schedule.Guid).ToList();
+            Assert.Equal(monday.Guid, left.Single().Guid);
+        }
+
+        [Fact]
+        public void Insert_ReadsTheTriggerFilledIdsBack_ForRowsAndTheirChildren()
+        {
+            var guid = Guid.NewGuid().ToString();
+            var first = new SCHEDULE { GUID = guid, NAME = "first", DAILY_SCHEDULE = new List<DAILY_SCHEDULE> { new DAILY_SCHEDULE { GUID = guid, DAY_TYPE_ID = 2 } } };
+            var second = new SCHEDULE { GUID = Guid.NewGuid().ToString(), NAME = "second" };
+            using (var context = GarvolixVmsManager.Get)
+            {
+                context.SCHEDULE.Add(first);
+                context.SCHEDULE.Add(second);
+                context.SaveChanges();
+            }
+
+            Assert.NotEqual(first.ID, second.ID);
+            using (var context = GarvolixVmsManager.Get)
+            {
+                Assert.Equal("second", context.SCHEDULE.Where(s => s.ID == second.ID).Select(s => s.NAME).Single());
+                Assert.Equal(first.ID, context.DAILY_SCHEDULE.Single(d => d.GUID == guid).SCHEDULE_ID);
+            }
+        }
+
+        [Fact]
+        public void IncludeAndNavigation_JoinTheRelatedRows()
+        {
+            var guid = Guid.NewGuid().ToString();
+            using (var context = GarvolixVmsManager.Get)
+            {
+                context.SCHEDULE.Add(new SCHEDULE
+                {
+                    GUID = guid, NAME = "weekend",
+                    DAILY_SCHEDULE = new List<DAILY_SCHEDULE> { new DAILY_SCHEDULE { GUID = Guid.NewGuid().ToString(), DAY_TYPE_ID = 6 }, new DAILY_SCHEDULE { GUID = Guid.NewGuid().ToString(), DAY_TYPE_ID = 0 } }
+                });
+                context.SaveChanges();
+            }
+
+            using (var context = GarvolixVmsManager.Get)
+            {
+                context.Configuration.LazyLoadingEnabled = false;
+                Assert.Equal(2, context.SCHEDULE.Include(s => s.DAILY_SCHEDULE).Single(s => s.GUID == guid).DAILY_SCHEDULE.Count);
+                var days = context.DAILY_SCHEDULE.Include(d => d.DAY_TYPE).Where(d => d.SCHEDULE.GUID == guid).OrderBy(d => d.DAY_TYPE_ID).ToList();
+                Assert.Equal(new[] { "Sunday", "Saturday" }, days.Select(d => d.DAY_TYPE.NAME));
+            }
+            // Users holding a role: the link table joined under EXISTS (the installer's admin is an Administrator).
+            var administrators = new UserRepository().GetUsers(new Guid("99e5a918-1d5b-4356-b1e1-0ec1e9307d70"));
+            Assert.Equal("admin", administrators.Single().Login);
+        }
+
+        [Fact]
+        public void Paging_FirstAndAggregates_FollowTheOrder()
+        {
+            using (var context = GarvolixVmsManager.Get)
+            {
+                Assert.Equal(new[] { 2, 3, 4 }, context.DAY_TYPE.OrderBy(d => d.ID).Skip(2).Take(3).Select(d => d.ID).ToList());
+                Assert.Equal("Holiday", context.DAY_TYPE.OrderByDescending(d => d.ID).First().NAME);
+                Assert.Equal(8, context.DAY_TYPE.Count());
+                Assert.Equal(7, context.DAY_TYPE.Max(d => d.ID));
+                Assert.Equal(0, context.DAY_TYPE.Min(d => d.ID));
+            }
+        }
+
+        [Fact]
+        public void ContainsAndStartsWith_PassTheirValuesAsParameters_AndLikeWildcardsStayCharacters()
+        {
+            using (var context = GarvolixVmsManager.Get)
+            {
+                var names = new List<string> { "Monday", "Friday", "x' OR 1=1 --" };
+                Assert.Equal(new[] { 1, 5 }, context.DAY_TYPE.Where(d => names.Contains(d.NAME)).OrderBy(d => d.ID).Select(d => d.ID).ToList());
+
+                var prefix = "S";
+                Assert.Equal(new[] { "Sunday", "Saturday" }, context.DAY_TYPE.Where(d => d.NAME.StartsWith(prefix)).OrderBy(d => d.ID).Select(d => d.NAME).ToList());
+                prefix = "S_n";
+                Assert.Empty(context.DAY_TYPE.Where(d => d.NAME.StartsWith(prefix)).ToList());
+                var part = "%";
+                Assert.Empty(context.DAY_TYPE.Where(d => d.NAME.Contains(part)).ToList());
+            }
+        }
+
+        [Fact]
+        public void ANodeNoQueryProduces_IsRefusedByName()
+        {
+            using (var context = GarvolixVmsManager.Get)
+            {
+                var query = context.DAY_TYPE.Select(d => d.NAME).Intersect(context.SCHEDULE.Select(s => s.NAME));
+                Exception error = Assert.ThrowsAny<Exception>(() => query.ToList());
+                while (error.InnerException != null) error = error.InnerException;
+                Assert.IsType<NotSupportedException>(error);
+                Assert.Contains("Intersect", error.Message);
+            }
+        }
+
+        public class Database : IDisposable
+        {
+            private readonly TestDatabase _database = TestDatabase.Create();
+
+            public void Dispose()
+            {
+                _database.Dispose();
+            }
+        }
+    }
+}
