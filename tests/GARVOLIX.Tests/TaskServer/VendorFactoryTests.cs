@@ -1,9 +1,11 @@
 using System;
 using System.Reflection;
 using GARVOLIX.PluginCore;
+using GARVOLIX.PluginCore.Domains;
 using GARVOLIX.PluginCore.Enums;
 using GARVOLIX.PluginCore.Results;
 using GARVOLIX.PluginCore.Results.Alarm;
+using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Domains;
 using GARVOLIX.TaskServer.Domains.Factory;
 using GARVOLIX.TaskServer.Domains.Plugins;
@@ -14,34 +16,64 @@ namespace GARVOLIX.Tests.TaskServer
     public class VendorFactoryTests
     {
         /// <summary>
-        /// The server subscribes to the alarms of every plug-in in turn. Here no plug-in is beside the
-        /// server, so Dahua's fails to load (as one whose SDK is missing fails to start); the ONVIF
-        /// plug-in, loaded already, is still subscribed after it, and the subscription ends with a result.
+        /// The server subscribes to the alarms of every plug-in in turn, each in a domain of its own.
+        /// Here no plug-in is beside the server, so Dahua's fails to load (as one whose SDK is missing
+        /// fails to start); the ONVIF plug-in, loaded already, is still subscribed after it, reading in
+        /// its domain the token the server gave it, and the subscription ends with a result.
         /// </summary>
         [Fact]
         public void PluginThatFailsToLoadDoesNotStopTheOthers()
         {
-            var subscribed = false;
-            var onvif = TestServer.Stub<IPluginManager>(TestServer.Call("SubscribeAlarmListen", args =>
-            {
-                subscribed = true;
-                return System.Threading.Tasks.Task.FromResult(new SubscribeAlarmListenResult(new TaskExecuteResult(TimeSpan.Zero)));
-            }));
+            // Read at the node's start (ServerParamImp): plug-ins run in separate domains.
+            ServerNodeParameters.Instance.InitializeFromConfigFile(false);
+            // PluginsDomain's domains take the process's folder, the test host's here: the tests' one is set.
+            var domain = AppDomain.CreateDomain("PluginsDomain", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
+            var onvif = (OnvifPlugin)domain.CreateInstanceAndUnwrap(typeof(OnvifPlugin).Assembly.FullName, typeof(OnvifPlugin).FullName);
+            var created = typeof(PluginsDomain).GetField("_domain", BindingFlags.NonPublic | BindingFlags.Instance);
             var loaded = typeof(PluginsDomain).GetField("_pluginManager", BindingFlags.NonPublic | BindingFlags.Instance);
-            var onvifDomain = typeof(PluginWorkerBase).GetField("_pluginsDomain", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(PluginsManager.GetWorker(Vendor.Onvif));
-            loaded.SetValue(onvifDomain, onvif);
+            var pluginsDomain = typeof(PluginWorkerBase).GetField("_pluginsDomain", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (Vendor vendor in Enum.GetValues(typeof(Vendor)))
+            {
+                created.SetValue(pluginsDomain.GetValue(PluginsManager.GetWorker(vendor)), domain);
+            }
+            loaded.SetValue(pluginsDomain.GetValue(PluginsManager.GetWorker(Vendor.Onvif)), onvif.Manager);
             try
             {
                 var subscribe = new VendorFactory().SubscribeAlarmListen(alarm => { }, error => { }, null);
 
                 Assert.True(subscribe.Wait(TimeSpan.FromSeconds(10)));
                 Assert.False(subscribe.Result.ExecuteResult.IsSuccess);
-                Assert.True(subscribed);
+                Assert.True(onvif.Subscribed);
             }
             finally
             {
-                loaded.SetValue(onvifDomain, null);
+                loaded.SetValue(pluginsDomain.GetValue(PluginsManager.GetWorker(Vendor.Onvif)), null);
+                foreach (Vendor vendor in Enum.GetValues(typeof(Vendor)))
+                {
+                    created.SetValue(pluginsDomain.GetValue(PluginsManager.GetWorker(vendor)), null);
+                }
+                AppDomain.Unload(domain);
+            }
+        }
+
+        /// <summary>
+        /// The ONVIF plug-in in its domain: it reads the token's CancellationToken there, as each
+        /// plug-in's BasePluginManager does.
+        /// </summary>
+        private sealed class OnvifPlugin : MarshalByRefObject
+        {
+            public bool Subscribed { get; private set; }
+
+            public IPluginManager Manager
+            {
+                get
+                {
+                    return TestServer.Stub<IPluginManager>(TestServer.Call("SubscribeAlarmListen", args =>
+                    {
+                        Subscribed = !((CrossDomainCancelToken)args[2]).Token.IsCancellationRequested;
+                        return System.Threading.Tasks.Task.FromResult(new SubscribeAlarmListenResult(new TaskExecuteResult(TimeSpan.Zero)));
+                    }));
+                }
             }
         }
     }

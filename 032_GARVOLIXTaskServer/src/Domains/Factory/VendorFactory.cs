@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Remoting.Lifetime;
 using System.Threading;
 using System.Threading.Tasks;
 using GARVOLIX.PluginCore;
@@ -37,7 +38,12 @@ namespace GARVOLIX.TaskServer.Domains.Factory
     /// </summary>
     public class VendorFactory : IVendorFactory
     {
-        private readonly List<CrossDomainCancelToken> _tokens = new List<CrossDomainCancelToken>();
+        private readonly List<CancellationTokenSource> _sources = new List<CancellationTokenSource>();
+
+        /// <summary>
+        /// Renews the lease (10 s, see CrossDomainCancelToken) of each running call's token.
+        /// </summary>
+        private readonly ClientSponsor _sponsor = new ClientSponsor();
 
         private static PluginWorkerBase GetWorker(int vendorId)
         {
@@ -46,59 +52,68 @@ namespace GARVOLIX.TaskServer.Domains.Factory
 
         /// <summary>
         /// A cross-domain token cancelled with the caller's source (which may be null) or once the
-        /// timeout, if given, runs out.
+        /// timeout, if given, runs out, until release is called. It is made in the plug-in's domain,
+        /// where its Token is read (a CancellationToken can't cross domains), and here only when
+        /// plug-ins share the server's domain.
         /// </summary>
-        private CrossDomainCancelToken CreateToken(CancellationTokenSource tokenSource, TimeSpan? timeout = null)
+        private CrossDomainCancelToken CreateToken(PluginWorkerBase worker, CancellationTokenSource tokenSource, TimeSpan? timeout, out Action release)
         {
-            var crossToken = new CrossDomainCancelToken();
+            var domain = worker.Domain;
+            var type = typeof(CrossDomainCancelToken);
+            var crossToken = domain == null ? new CrossDomainCancelToken() : (CrossDomainCancelToken)domain.CreateInstanceAndUnwrap(type.Assembly.FullName, type.FullName);
+            _sponsor.Register(crossToken);
             var source = tokenSource != null ? tokenSource.Token.NewTokenSource() : new CancellationTokenSource();
             if (timeout.HasValue)
             {
                 source.CancelAfter(timeout.Value);
             }
-            source.Token.Register(crossToken.Cancel);
-            lock (_tokens)
+            var registration = source.Token.Register(crossToken.Cancel);
+            lock (_sources)
             {
-                _tokens.Add(crossToken);
+                _sources.Add(source);
             }
+            // Once the call ends, a late cancel no longer reaches the token, whose lease then runs out.
+            release = () =>
+            {
+                registration.Dispose();
+                _sponsor.Unregister(crossToken);
+                lock (_sources)
+                {
+                    _sources.Remove(source);
+                }
+            };
             return crossToken;
         }
 
         private Task<T> Run<T, TInput>(int vendorId, Func<IPluginManager, Func<TInput, CrossDomainCancelToken, Task<T>>> method, TInput info, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
         {
             var worker = GetWorker(vendorId);
-            return Tracked(tokenSource, timeout, token => worker.Domain.RunTask<T, TInput>(method(worker.PluginManager), info, token));
+            return Tracked(worker, tokenSource, timeout, token => worker.Domain.RunTask<T, TInput>(method(worker.PluginManager), info, token));
         }
 
         /// <summary>
         /// Runs the call with a fresh token, kept for Dispose until the call ends.
         /// </summary>
-        private Task<T> Tracked<T>(CancellationTokenSource tokenSource, TimeSpan? timeout, Func<CrossDomainCancelToken, Task<T>> call)
+        private Task<T> Tracked<T>(PluginWorkerBase worker, CancellationTokenSource tokenSource, TimeSpan? timeout, Func<CrossDomainCancelToken, Task<T>> call)
         {
-            var token = CreateToken(tokenSource, timeout);
+            Action release;
+            var token = CreateToken(worker, tokenSource, timeout, out release);
             var task = call(token);
-            task.ContinueWith(t => Release(token));
+            task.ContinueWith(t => release());
             return task;
         }
 
-        private T Tracked<T>(CancellationTokenSource tokenSource, TimeSpan? timeout, Func<CrossDomainCancelToken, T> call)
+        private T Tracked<T>(PluginWorkerBase worker, CancellationTokenSource tokenSource, TimeSpan? timeout, Func<CrossDomainCancelToken, T> call)
         {
-            var token = CreateToken(tokenSource, timeout);
+            Action release;
+            var token = CreateToken(worker, tokenSource, timeout, out release);
             try
             {
                 return call(token);
             }
             finally
             {
-                Release(token);
-            }
-        }
-
-        private void Release(CrossDomainCancelToken token)
-        {
-            lock (_tokens)
-            {
-                _tokens.Remove(token);
+                release();
             }
         }
 
@@ -143,7 +158,7 @@ namespace GARVOLIX.TaskServer.Domains.Factory
             foreach (var vendor in vendors)
             {
                 var worker = PluginsManager.GetWorker(vendor);
-                searches.Add(Each(() => Tracked(tokenSource, null, token => worker.Domain.RunTask<StartDeviceSearchResult, StartDeviceSearchInfo>(worker.PluginManager.StartDeviceSearchs, startInfo, findDeviceAction, timeout, token)),
+                searches.Add(Each(() => Tracked(worker, tokenSource, null, token => worker.Domain.RunTask<StartDeviceSearchResult, StartDeviceSearchInfo>(worker.PluginManager.StartDeviceSearchs, startInfo, findDeviceAction, timeout, token)),
                     result => new StartDeviceSearchResult(startInfo, result)));
             }
             var results = await System.Threading.Tasks.Task.WhenAll(searches);
@@ -169,7 +184,7 @@ namespace GARVOLIX.TaskServer.Domains.Factory
             foreach (Vendor vendor in Enum.GetValues(typeof(Vendor)))
             {
                 var worker = PluginsManager.GetWorker(vendor);
-                subscribes.Add(Each(() => Tracked(tokenSource, null, token => worker.Domain.RunTask<SubscribeAlarmListenResult>(worker.PluginManager.SubscribeAlarmListen, alarmAction, alarmError, token)),
+                subscribes.Add(Each(() => Tracked(worker, tokenSource, null, token => worker.Domain.RunTask<SubscribeAlarmListenResult>(worker.PluginManager.SubscribeAlarmListen, alarmAction, alarmError, token)),
                     result => new SubscribeAlarmListenResult(result)));
             }
             var results = await System.Threading.Tasks.Task.WhenAll(subscribes);
@@ -205,7 +220,8 @@ namespace GARVOLIX.TaskServer.Domains.Factory
 
         public ConnectToDeviceResult ConnectToDevice(int vendorId, ConnectToDeviceInfo connectInfo, CancellationTokenSource tokenSource)
         {
-            return Tracked(tokenSource, null, token => GetWorker(vendorId).PluginManager.ConnectToDevice(connectInfo, token));
+            var worker = GetWorker(vendorId);
+            return Tracked(worker, tokenSource, null, token => worker.PluginManager.ConnectToDevice(connectInfo, token));
         }
 
         public Task<ConnectToStreamResult> ConnectToStreamAsync(int vendorId, ConnectToStreamInfo connectInfo, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
@@ -246,23 +262,25 @@ namespace GARVOLIX.TaskServer.Domains.Factory
         public Task<StartStreamResult> StartStreamAsync(int vendorId, StartStreamInfo streamInfo, IStreamObserver streamObserver, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
         {
             var worker = GetWorker(vendorId);
-            return Tracked(tokenSource, timeout, token => worker.Domain.RunTask<StartStreamResult, StartStreamInfo>(worker.PluginManager.StartStreamAsync, streamInfo, streamObserver, token));
+            return Tracked(worker, tokenSource, timeout, token => worker.Domain.RunTask<StartStreamResult, StartStreamInfo>(worker.PluginManager.StartStreamAsync, streamInfo, streamObserver, token));
         }
 
         public StartStreamResult StartStream(int vendorId, StartStreamInfo streamInfo, IStreamObserver streamObserver, CancellationTokenSource tokenSource)
         {
-            return Tracked(tokenSource, null, token => GetWorker(vendorId).PluginManager.StartStream(streamInfo, streamObserver, token));
+            var worker = GetWorker(vendorId);
+            return Tracked(worker, tokenSource, null, token => worker.PluginManager.StartStream(streamInfo, streamObserver, token));
         }
 
         public Task<StopStreamResult> StopStreamAsync(int vendorId, StopStreamInfo streamInfo, IStreamObserver streamObserver, CancellationTokenSource tokenSource)
         {
             var worker = GetWorker(vendorId);
-            return Tracked(tokenSource, null, token => worker.Domain.RunTask<StopStreamResult, StopStreamInfo>(worker.PluginManager.StopStreamAsync, streamInfo, streamObserver, token));
+            return Tracked(worker, tokenSource, null, token => worker.Domain.RunTask<StopStreamResult, StopStreamInfo>(worker.PluginManager.StopStreamAsync, streamInfo, streamObserver, token));
         }
 
         public StopStreamResult StopStream(int vendorId, StopStreamInfo streamInfo, IStreamObserver streamObserver, CancellationTokenSource tokenSource)
         {
-            return Tracked(tokenSource, null, token => GetWorker(vendorId).PluginManager.StopStream(streamInfo, streamObserver, token));
+            var worker = GetWorker(vendorId);
+            return Tracked(worker, tokenSource, null, token => worker.PluginManager.StopStream(streamInfo, streamObserver, token));
         }
 
         public Task<CurrentStreamResult> GetCurrentStreamInformation(int vendorId, CurrentStreamInfo streamInfo, CancellationTokenSource tokenSource)
@@ -297,7 +315,8 @@ namespace GARVOLIX.TaskServer.Domains.Factory
 
         public PtzMoveOperationResult SetMoveOperation(int vendorId, PtzMoveOperationInfo ptzInfo)
         {
-            return Tracked(null, null, token => GetWorker(vendorId).PluginManager.SetMoveOperation(ptzInfo, token));
+            var worker = GetWorker(vendorId);
+            return Tracked(worker, null, null, token => worker.PluginManager.SetMoveOperation(ptzInfo, token));
         }
 
         public Task<PtzSpeedResult> SetPtzSpeedAsync(int vendorId, PtzSpeedInfo ptzInfo)
@@ -328,7 +347,7 @@ namespace GARVOLIX.TaskServer.Domains.Factory
         public Task<StartDeviceExportRecordResult> DeviceExportRecordStartAsync(int vendorId, StartDeviceExportRecordInfo downloadedInfo, IExportRecordStreamObserver streamObserver, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
         {
             var worker = GetWorker(vendorId);
-            return Tracked(tokenSource, timeout, token => worker.Domain.RunTask<StartDeviceExportRecordResult, StartDeviceExportRecordInfo>(worker.PluginManager.DeviceExportRecordStartAsync, downloadedInfo, streamObserver, token));
+            return Tracked(worker, tokenSource, timeout, token => worker.Domain.RunTask<StartDeviceExportRecordResult, StartDeviceExportRecordInfo>(worker.PluginManager.DeviceExportRecordStartAsync, downloadedInfo, streamObserver, token));
         }
 
         /// <summary>
@@ -337,13 +356,13 @@ namespace GARVOLIX.TaskServer.Domains.Factory
         public Task<RecordRePackResult> DeviceRePackRecordAsync(int vendorId, DeviceRecordExporterInfo exporterInfo, CancellationTokenSource tokenSource)
         {
             var worker = GetWorker(vendorId);
-            return Tracked(tokenSource, null, token => worker.Domain.RunLongTask<RecordRePackResult, DeviceRecordExporterInfo>(worker.PluginManager.DeviceRePackRecordAsync, exporterInfo, token));
+            return Tracked(worker, tokenSource, null, token => worker.Domain.RunLongTask<RecordRePackResult, DeviceRecordExporterInfo>(worker.PluginManager.DeviceRePackRecordAsync, exporterInfo, token));
         }
 
         public Task<StartDeviceOnlineRecordResult> DeviceOnlineRecordAsync(int vendorId, StartDeviceOnlineRecordInfo onlineInfo, IOnlineRecordStreamObserver streamObserver, CancellationTokenSource tokenSource, TimeSpan? timeout = null)
         {
             var worker = GetWorker(vendorId);
-            return Tracked(tokenSource, timeout, token => worker.Domain.RunTask<StartDeviceOnlineRecordResult, StartDeviceOnlineRecordInfo>(worker.PluginManager.DeviceOnlineRecordAsync, onlineInfo, streamObserver, token));
+            return Tracked(worker, tokenSource, timeout, token => worker.Domain.RunTask<StartDeviceOnlineRecordResult, StartDeviceOnlineRecordInfo>(worker.PluginManager.DeviceOnlineRecordAsync, onlineInfo, streamObserver, token));
         }
 
         public Task<StopDeviceOnlineRecordResult> DeviceOnlineRecordStopAsync(int vendorId, StopDeviceOnlineRecordInfo stopInfo, CancellationTokenSource tokenSource)
@@ -362,13 +381,13 @@ namespace GARVOLIX.TaskServer.Domains.Factory
         /// </summary>
         public void Dispose()
         {
-            lock (_tokens)
+            lock (_sources)
             {
-                foreach (var token in _tokens)
+                foreach (var source in _sources.ToList())
                 {
-                    token.Cancel();
+                    source.Cancel();
                 }
-                _tokens.Clear();
+                _sources.Clear();
             }
         }
     }
