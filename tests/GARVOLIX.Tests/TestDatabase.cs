@@ -34,9 +34,6 @@ namespace GARVOLIX.Tests
 
         private TestDatabase()
         {
-            // Mono's WCF client leaves an ambient transaction on the calling thread (WcfHostTests); a new
-            // connection would enlist in it.
-            System.Transactions.Transaction.Current = null;
             FbConnection.CreateDatabase(ServerConnectionString, 8192, false, false);
             var type = typeof(DbCreatorContext).Assembly.GetType("GARVOLIX.InstallScripts.DbCreator.FirebirdDbCreator");
             Creator = (IDbCreator)Activator.CreateInstance(type, true);

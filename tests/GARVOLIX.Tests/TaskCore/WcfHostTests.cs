@@ -80,8 +80,6 @@ namespace GARVOLIX.Tests.TaskCore
             finally
             {
                 WcfStarter.Close();
-                // Mono's WCF client leaves an ambient transaction on the calling thread; later tests must not run inside it.
-                System.Transactions.Transaction.Current = null;
             }
         }
     }
