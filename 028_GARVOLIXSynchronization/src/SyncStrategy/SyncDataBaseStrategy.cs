@@ -35,12 +35,15 @@ namespace GARVOLIX.Synchronization.SyncStrategy
         }
 
         /// <summary>
-        /// Deletes every row of the table after first removing, row by row, all dependent rows in
-        /// child tables, so the final bulk delete hits no foreign key references. The returned
-        /// count covers only the final delete, not the cascaded child rows.
+        /// Deletes every row of the table that the patch doesn't hold (the source no longer has it),
+        /// first removing, row by row, all dependent rows in child tables. With an empty patch the
+        /// final bulk delete empties the table. The count is that of the rows the patch doesn't hold.
         /// </summary>
-        protected override int DeleteAllWithChild(SyncSchemaTable table)
+        protected override int DeleteAllWithChild(SyncSchemaTable table, DataTable patch)
         {
+            var patchKeys = new HashSet<string>(patch.Rows.Cast<DataRow>().Select(row =>
+                string.Join("|", table.PrimaryColumn.Select(column => Convert.ToString(row[column])))));
+            var deleted = 0;
             var listPrimaryColumn = SelectByPrimaryColumns(table);
             _logger.Debug(Resource.SyncDatabaseProvider_DeleteAllRecordsInTable, table.Name);
 
@@ -58,6 +61,11 @@ namespace GARVOLIX.Synchronization.SyncStrategy
                     {
                         dictionaryValuePK.Add(table.PrimaryColumn[i], reader.GetInt32(i));
                     }
+                    if (patchKeys.Contains(string.Join("|", dictionaryValuePK.Values)))
+                    {
+                        continue;
+                    }
+                    deleted++;
                     // With a composite key, each key column is cascaded separately, as if that one
                     // column were the whole key.
                     foreach (var p in dictionaryValuePK)
@@ -66,7 +74,7 @@ namespace GARVOLIX.Synchronization.SyncStrategy
                     }
                 }
             }
-            return DeleteAllRecords(table.Name);
+            return patch.Rows.Count == 0 ? deleted + DeleteAllRecords(table.Name) : deleted;
         }
 
         protected override bool IsExistRecordInDatabase(SyncSchemaTable table, DataRow row)

@@ -88,8 +88,8 @@ namespace GARVOLIX.Synchronization.SyncStrategy
         }
 
         /// <summary>
-        /// A patch without rows means the source holds none, so the table is emptied here.
-        /// Otherwise each row gets its parent links first, then is updated when the strategy finds
+        /// Rows the source no longer holds are deleted first (a patch without rows empties the
+        /// table). Then each row gets its parent links first, then is updated when the strategy finds
         /// it in the database, or inserted.
         /// </summary>
         public override ApplyChangesStatistics ApplyChanges(T changeBatch)
@@ -97,10 +97,7 @@ namespace GARVOLIX.Synchronization.SyncStrategy
             var statistics = new ApplyChangesStatistics();
             var table = _syncSchema.SyncSchemaTableCollection[changeBatch.TableName];
 
-            if (changeBatch.Changes.Rows.Count == 0)
-            {
-                statistics.Deleted = DeleteAllWithChild(table);
-            }
+            statistics.Deleted = DeleteAllWithChild(table, changeBatch.Changes);
 
             foreach (DataRow row in changeBatch.Changes.Rows)
             {
@@ -124,10 +121,15 @@ namespace GARVOLIX.Synchronization.SyncStrategy
         }
 
         /// <summary>
-        /// Deletes every row of the table and returns how many went.
+        /// With an empty patch (the source holds none) deletes every row of the table and returns how
+        /// many went; a patch with rows deletes nothing here.
         /// </summary>
-        protected virtual int DeleteAllWithChild(SyncSchemaTable table)
+        protected virtual int DeleteAllWithChild(SyncSchemaTable table, DataTable patch)
         {
+            if (patch.Rows.Count > 0)
+            {
+                return 0;
+            }
             var commandText = string.Format("delete from {0}", table.Name);
             using (var command = _provider.CreateCommand(commandText, _connection, _transaction))
             {

@@ -33,14 +33,15 @@ namespace GARVOLIX.Tests.Synchronization
         }
 
         [Fact]
-        public void RowsAreUpdatedByPrimaryKeyOrInserted()
+        public void RowsAreUpdatedByPrimaryKeyOrInsertedAndThoseTheSourceLacksDeleted()
         {
             var statistics = _provider.ApplyChanges(new ChangeTableBatch(Device(Tuple.Create(1, "d-1b"), Tuple.Create(2, "d-2"))));
             _provider.EndSession(false);
 
-            Assert.Equal(new[] { 0, 1, 1 }, new[] { statistics.Deleted, statistics.Updated, statistics.Inserted });
+            Assert.Equal(new[] { 1, 1, 1 }, new[] { statistics.Deleted, statistics.Updated, statistics.Inserted });
             Assert.Equal("d-1b", Scalar("select GUID from DEVICE where ID = 1"));
-            Assert.Equal(3L, Scalar("select count(*) from DEVICE"));
+            Assert.Equal(2L, Scalar("select count(*) from DEVICE"));
+            Assert.Equal(1L, Scalar("select count(*) from CHANNEL"));
         }
 
         [Fact]

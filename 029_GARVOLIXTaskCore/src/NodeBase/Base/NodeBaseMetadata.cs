@@ -101,6 +101,8 @@ namespace GARVOLIX.Task.Core.NodeBase.Base {
 					od.Behaviors.Remove(dsOperationBehavior);
 					od.Behaviors.Insert(index, new NetDataContractSerializerOperationBehavior(od));
 				}
+				// Mono's description holds no DataContractSerializerOperationBehavior to replace: the serializer is added.
+				else od.Behaviors.Add(new NetDataContractSerializerOperationBehavior(od));
 			}
 
 			// Mono's transaction flow element (in every net.tcp binding) opens a TransactionScope over a new transaction

@@ -49,6 +49,8 @@ namespace GARVOLIX.Task.Core.Wcf.Holders.Items
                         operation.Behaviors.Remove(behavior);
                         operation.Behaviors.Insert(pos, new NetDataContractSerializerOperationBehavior(operation));
                     }
+                    // Mono's description holds no DataContractSerializerOperationBehavior to replace: the serializer is added.
+                    else operation.Behaviors.Add(new NetDataContractSerializerOperationBehavior(operation));
 
                     var contextResolver = operation.Behaviors.Find<CallContextInitializerBehavior>();
 
