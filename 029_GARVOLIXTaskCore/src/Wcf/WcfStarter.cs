@@ -44,8 +44,11 @@ namespace GARVOLIX.Task.Core.Wcf
             // and the rest are skipped.
             foreach (var service in services)
             {
-                // Each item is passed itself as the service data.
+                // Each item is passed itself as the service data. Mono's net.tcp listener leaves a transaction of its
+                // own as the opening thread's ambient one (as the channel factories do, NodeBaseMetadata): the thread keeps its own.
+                var ambient = System.Transactions.Transaction.Current;
                 var host = service.OpenHost(service, config, throtlingConfig, netTcpBinding);
+                System.Transactions.Transaction.Current = ambient;
                 _hosts.Add(host);
             }
         }

@@ -102,6 +102,13 @@ namespace GARVOLIX.Task.Core.NodeBase.Base {
 					od.Behaviors.Insert(index, new NetDataContractSerializerOperationBehavior(od));
 				}
 			}
+
+			// Mono's transaction flow element (in every net.tcp binding) opens a TransactionScope over a new transaction
+			// when the factory opens, and leaves it as the thread's ambient transaction, in which the thread's later
+			// database connections would enlist and never commit: the factory is opened here and the thread keeps its own.
+			var ambient = System.Transactions.Transaction.Current;
+			factory.Open();
+			System.Transactions.Transaction.Current = ambient;
 		}
 
 		public void SetExecutingTaskCount(int count) {

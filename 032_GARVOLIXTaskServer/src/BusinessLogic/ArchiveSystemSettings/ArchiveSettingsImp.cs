@@ -102,6 +102,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
             // The settings row is created first so the folders saved after it can refer to it.
             foreach (var rf in mEntity.RecordFolders)
             {
+                rf.ArchiveSettingGuid = mEntity.Guid;
+                rf.ArchiveSettings = mEntity;
                 _recordFolderImp.Save(rf);
             }
 

@@ -40,11 +40,16 @@ namespace GARVOLIX.Task.Core.Wcf.Holders.Items
             host.AddServiceEndpoint(endpoint);
 
             //Service host endpoint
-            host.AddServiceEndpoint(new UdpDiscoveryEndpoint());
+            // A system endpoint, which the service itself doesn't implement: added to the description
+            // directly, since Mono's AddServiceEndpoint refuses a contract the service hasn't.
+            host.Description.Endpoints.Add(new UdpDiscoveryEndpoint());
 
             var sdb = new ServiceDiscoveryBehavior();
-            // Sends hello and bye announcements when the host opens and closes.
-            sdb.AnnouncementEndpoints.Add(new UdpAnnouncementEndpoint());
+            // Sends hello and bye announcements when the host opens and closes. Mono's announcement
+            // client fails on its own message schema, and its UDP discovery answers no probe: there the
+            // server is reached by its address.
+            if (Type.GetType("Mono.Runtime") == null)
+                sdb.AnnouncementEndpoints.Add(new UdpAnnouncementEndpoint());
             host.Description.Behaviors.Add(sdb);
             var endpointBehavior = new EndpointDiscoveryBehavior();
             // Clients can filter probes by this scope to find only these servers.

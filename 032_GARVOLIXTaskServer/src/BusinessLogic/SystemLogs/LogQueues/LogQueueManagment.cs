@@ -311,10 +311,6 @@ namespace GARVOLIX.TaskServer.BusinessLogic.SystemLogs.LogQueues
                     return;
                 }
 
-                // Set before the final flush, so the ExecuteQueue call below returns at once and
-                // queued events are not saved.
-                _isDisposed = true;
-
                 //Dispose timer.
                 if (_taskQueue != null)
                 {
@@ -322,8 +318,9 @@ namespace GARVOLIX.TaskServer.BusinessLogic.SystemLogs.LogQueues
                     _taskQueue = null;
                 }
 
-                //Save log.
+                //Save log: the events still queued (the server's exit record among them).
                 ExecuteQueue();
+                _isDisposed = true;
 
                 if (_logger != null)
                 {
