@@ -62,9 +62,15 @@ namespace GARVOLIX.Tests
         {
             var database = new TestDatabase();
             new DbCreatorContext(database.Creator).UpdateDb();
+            Use(database);
+            return database;
+        }
+
+        /// <summary>Points the EF connection string at the database.</summary>
+        public static void Use(TestDatabase database)
+        {
             UseTheTestsConfigFile();
             ConfigurationManager.ConnectionStrings["EntityDataModelContainer"].ConnectionString = database.EntityConnectionString;
-            return database;
         }
 
         /// <summary>
