@@ -26,9 +26,9 @@ namespace GARVOLIX.Tests
     /// The main server in the test process, started as ConsoleAppStarter starts it (its configuration read,
     /// then ConsoleAppStarter.OnStart with the first-start arguments) on a fresh TestDatabase, through
     /// TestServer.Instance's container, on http at 127.0.0.1 on a free port of 41000-41049 (Mono hosts
-    /// one net.tcp service a port only). The server is one per process: Instance starts it at first use and
-    /// points the EF connection string back at its database at each use. The client side is the
-    /// operator's own client code: Login logs in as the login dialog does.
+    /// one net.tcp service a port only). The server is one per process: Instance starts it at first use and,
+    /// at each use, points the EF connection string back at its database and clears TestServer's fakes (set
+    /// any after). The client side is the operator's own client code: Login logs in as the login dialog does.
     /// </summary>
     internal sealed class TestMainServer
     {
@@ -44,10 +44,12 @@ namespace GARVOLIX.Tests
             get { return "http://127.0.0.1:" + Port; }
         }
 
+        /// <summary>The running server; it runs on its real bindings, so the fakes other tests left in TestServer go.</summary>
         public static TestMainServer Instance
         {
             get
             {
+                TestServer.Instance.Fakes.Clear();
                 if (_instance == null)
                 {
                     _instance = new TestMainServer(TestDatabase.Create(), FreePort());
@@ -73,7 +75,7 @@ namespace GARVOLIX.Tests
         }
 
         /// <summary>ConsoleAppStarter.Start in the test's container, on a thread of its own (see TestWcfHost).</summary>
-        public static void Start(params string[] args)
+        private static void Start(params string[] args)
         {
             OnThread(() =>
             {
@@ -82,12 +84,6 @@ namespace GARVOLIX.Tests
                 Starter.Instance = new ConsoleAppStarter();
                 Starter.Instance.OnStart(args, IoCServiceServer.Instance.Get<IExecutedTaskRepository>());
             });
-        }
-
-        /// <summary>The console's Ctrl+C: OnStop, which runs OnServerStopped and closes the hosts.</summary>
-        public void Stop()
-        {
-            OnThread(() => Starter.Instance.OnStop());
         }
 
         /// <summary>

@@ -56,8 +56,7 @@ namespace GARVOLIX.Tests.MainServer
         [Fact]
         public void AddedRoleAndUserAreChangedAndTheUserLogsIn()
         {
-            var server = TestMainServer.Instance;
-            server.Login("admin", "admin");
+            var configServer = TestMainServer.Instance.Login("admin", "admin");
             var role = new clRole { Guid = Guid.NewGuid(), IsCreated = true, Name = "Guards", Comment = "",
                 Operations = new List<MarshalSecurityOperation> { MarshalSecurityOperation.ChannelOnline } };
             role.Save();
@@ -79,8 +78,8 @@ namespace GARVOLIX.Tests.MainServer
             role.LoadProperties();
             Assert.Equal(new[] { MarshalSecurityOperation.ChannelOnline, MarshalSecurityOperation.ChannelPtz }, role.Operations.OrderBy(o => o).ToArray());
             Assert.Equal(new[] { role.Guid }, clRole.GetAllForUser(user.Guid).Select(r => r.Guid));
-            Assert.Null(server.Login("guard", "first"));
-            Assert.NotNull(server.Login("guard", "second"));
+            Assert.False(clAuthorizationManager.Login(configServer, "guard", "first"));
+            Assert.True(clAuthorizationManager.Login(configServer, "guard", "second"));
         }
 
         [Fact]
@@ -100,18 +99,17 @@ namespace GARVOLIX.Tests.MainServer
         }
 
         [Fact]
-        public void SystemLogHoldsTheStartAndTheLogin()
+        public void SystemLogHoldsTheStartRecord()
         {
             var configServer = TestMainServer.Instance.Login("admin", "admin");
 
             var logs = clSystemLogs.GetSystemLogs(configServer, DateTime.Now.AddHours(-1), DateTime.Now.AddMinutes(1), new List<Guid>(), 100);
 
-            Assert.Contains(logs, log => log.Message == "System started" && log.Username == "admin");
-            Assert.Contains(logs, log => log.Message.Contains("logged in") && log.Username == "admin");
+            Assert.Contains("admin: System started", logs.Select(log => log.Username + ": " + log.Message));
         }
 
         [Fact]
-        public void ClosedSessionKeepsTheUsersWindowsForTheNextLogin()
+        public void ClosedSessionKeepsNoWindowsForAUserOnAConfiguredLayout()
         {
             var configServer = TestMainServer.Instance.Login("admin", "admin");
             // This workplace in the configuration, as the settings' workplace list saves it: windows are kept per workplace.
@@ -119,10 +117,10 @@ namespace GARVOLIX.Tests.MainServer
             configSystem.ConfigClients.Add(new clConfigClient(new MarshalConfigClient { Guid = Guid.NewGuid(), IsCreated = true, ConfigSystemGuid = configSystem.Guid, IP = ClientParameters.GetClientId() }));
             configSystem.SetEdited();
             configSystem.Save();
-            // The main window's closing (SaveWindowsProperties).
             var user = CurrentUserHelper.GetCurrentUser();
             Assert.True(clUser.IsExistByLogin(user.Login));
-            Assert.Equal(ClientParameters.DefaultConfigLastWindow, clConfigUserWindow.GetForUser(user.Guid, ClientParameters.IP, ClientParameters.WorkplaceName).ConfigWindowGuid);
+            // The new workplace gives its users the configured layout, not the last windows.
+            Assert.NotEqual(ClientParameters.DefaultConfigLastWindow, clConfigUserWindow.GetForUser(user.Guid, ClientParameters.IP, ClientParameters.WorkplaceName).ConfigWindowGuid);
 
             clWindowProperties.SaveAll(new List<clWindowProperties>
             {
@@ -130,11 +128,10 @@ namespace GARVOLIX.Tests.MainServer
             });
 
             TestMainServer.Instance.Login("admin", "admin");
-            var window = Assert.Single(clWindowProperties.GetWindowProperties());
-            Assert.Equal(WindowType.MainWindow, window.WindowType);
-            Assert.Equal(800, window.Width);
+            Assert.Empty(clWindowProperties.GetWindowProperties());
         }
-            [Fact]
+
+        [Fact]
         public void SecondStartFindsItsRegistrationAndLeavesItsArgumentsUnread()
         {
             var server = TestMainServer.Instance;

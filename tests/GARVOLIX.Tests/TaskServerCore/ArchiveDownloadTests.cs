@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Linq;
 using System.Threading;
 using GARVOLIX.Client.Retranslator.Clients.Tcp;
@@ -46,7 +47,7 @@ namespace GARVOLIX.Tests.TaskServerCore
             {
                 using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10)))
                 {
-                    var client = new TcpStreamClientWithLargeRecieveBuffer(streamer.IPEndPoint, timeout.Token);
+                    var client = new TcpStreamClientWithLargeRecieveBuffer(new IPEndPoint(IPAddress.Loopback, streamer.IPEndPoint.Port), timeout.Token);
                     client.OnReadBuffer += (sender, args) => buffers.Add(args.Buffer);
                     client.StartWait();
                 }
