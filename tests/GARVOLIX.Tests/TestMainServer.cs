@@ -66,11 +66,13 @@ namespace GARVOLIX.Tests
             // Mono's WCF http hosts each hold a pool thread while they wait for a request, and the client's
             // calls in this process wait for pool threads the pool adds one at a time.
             ThreadPool.SetMinThreads(100, 100);
+            // The client's config file before anything reads ClientParameters (a client request behaviour
+            // another test left in CustomRequestInstance may, on the server's own calls).
+            TestConfigFile.Get();
             Start("ConfigurationName=" + ConfigurationName, "ServerName=Test server", "ServerIp=127.0.0.1",
                 "ServerPort=" + port, "ServerProtocol=http", "TcpIntegrationIsEnabled=false",
                 "HttpIntegrationPort=" + (port + 50));
-            // The operator's client: its config file and the client starter, as the operator starts them.
-            TestConfigFile.Get();
+            // The operator's client starter, as the operator starts it.
             new GARVOLIX.TaskClient.Starter().Start(new string[0]);
         }
 
