@@ -67,17 +67,26 @@ namespace GARVOLIX.Tests
             return database;
         }
 
+        /// <summary>The client configuration system the tests' config file is read through, kept once made.</summary>
+        private static object _testsConfigSystem;
+
         /// <summary>
         /// Mono's WCF HTTP hosting (as the integration tests start it) loads System.Web, whose configuration
-        /// system leaves the tests' config file out; the client configuration system reads it again.
+        /// system leaves the tests' config file out; the client configuration system reads it again. Always the
+        /// same one: EF keeps the connection strings of the configuration system it first read.
         /// </summary>
         private static void UseTheTestsConfigFile()
         {
             var field = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
             var client = typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem");
-            if (field.GetValue(null).GetType() != client)
+            var current = field.GetValue(null);
+            if (_testsConfigSystem == null)
             {
-                field.SetValue(null, Activator.CreateInstance(client, true));
+                _testsConfigSystem = current.GetType() == client ? current : Activator.CreateInstance(client, true);
+            }
+            if (current != _testsConfigSystem)
+            {
+                field.SetValue(null, _testsConfigSystem);
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.TaskServer.Core.MultiNodes.Satellite;
@@ -56,6 +57,38 @@ namespace GARVOLIX.Tests.Satellite
         public void MalformedStartArgumentsAreRefused(Type error, string args)
         {
             Assert.Throws(error, () => new DinamycProcessArgsHelper(args.Split(' ')));
+        }
+
+        /// <summary>
+        /// The satellite program, started as the README says with a parent that ends a few seconds later:
+        /// it opens its endpoints while the parent lives and ends by itself once the parent is gone.
+        /// </summary>
+        [Fact]
+        public void TheSatelliteProgram_ServesWhileItsParentLives_AndEndsByItselfAfter()
+        {
+            var start = new System.Diagnostics.ProcessStartInfo("mono", "GARVOLIX.StreamServiceConsole.exe {0} http 127.0.0.1 41510 tcp 127.0.0.1 41511 239.0.0.1 239.0.0.10 recording")
+                { UseShellExecute = false, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (var parent = System.Diagnostics.Process.Start("sleep", "6"))
+            {
+                start.Arguments = string.Format(start.Arguments, parent.Id);
+                using (var satellite = System.Diagnostics.Process.Start(start))
+                {
+                    try
+                    {
+                        Assert.True(System.Threading.SpinWait.SpinUntil(() => System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties()
+                            .GetActiveTcpListeners().Any(e => e.Port == 41510), 5000), "no endpoint");
+                        Assert.False(satellite.HasExited);
+                        parent.WaitForExit();
+
+                        Assert.True(satellite.WaitForExit(30000), "the satellite outlived its parent");
+                    }
+                    finally
+                    {
+                        if (!satellite.HasExited) satellite.Kill();
+                    }
+                }
+            }
         }
 
         /// <summary>Runs one pass of the program's watch loop after the given number of idle checks; returns the idle count it ends with.</summary>

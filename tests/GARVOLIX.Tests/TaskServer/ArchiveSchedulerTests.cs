@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using GARVOLIX.MarshalObjects.Marshal.Schedule;
-using GARVOLIX.Repository.Interfaces.Schedules;
+using GARVOLIX.TaskServer.Interface.Interfaces;
 using GARVOLIX.TaskServer.Schedulers.Archive;
 using Xunit;
 
@@ -61,14 +61,14 @@ namespace GARVOLIX.Tests.TaskServer
         {
             private readonly MarshalSchedule _schedule;
 
-            private ScheduleRepository(MarshalSchedule schedule) : base(typeof(IScheduleRepository))
+            private ScheduleRepository(MarshalSchedule schedule) : base(typeof(IScheduleFacade))
             {
                 _schedule = schedule;
             }
 
-            public static IScheduleRepository Create(MarshalSchedule schedule)
+            public static IScheduleFacade Create(MarshalSchedule schedule)
             {
-                return (IScheduleRepository)new ScheduleRepository(schedule).GetTransparentProxy();
+                return (IScheduleFacade)new ScheduleRepository(schedule).GetTransparentProxy();
             }
 
             public override IMessage Invoke(IMessage msg)

@@ -3,10 +3,10 @@ using System.Linq;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.MarshalObjects.Marshal.Schedule;
 using GARVOLIX.MarshalObjects.Utils;
-using GARVOLIX.Repository.Interfaces.Devices;
-using GARVOLIX.Repository.Interfaces.Schedules;
 using GARVOLIX.TaskServer.ArchiveService.Manager.Interfaces;
+using GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter;
 using GARVOLIX.TaskServer.Core;
+using GARVOLIX.TaskServer.Interface.Interfaces;
 using GARVOLIX.TaskServer.Schedulers.Archive.Data;
 using GARVOLIX.TaskServer.Schedulers.Archive.Interfaces;
 using GARVOLIX.TaskServer.Schedulers.Archive.Jobs;
@@ -34,21 +34,21 @@ namespace GARVOLIX.TaskServer.Schedulers.Archive
 
         private readonly ISchedulerImp _scheduler;
         private readonly IArchiveManager _archiveManager;
-        private readonly IScheduleRepository _scheduleRepository;
-        private readonly IChannelRepository _channelRepository;
+        private readonly IScheduleFacade _scheduleFacade;
+        private readonly ISystemPerimeter _systemPerimeter;
 
         public ArchiveScheduler(ISchedulerImp scheduler, IArchiveManager archiveManager,
-            IScheduleRepository scheduleRepository, IChannelRepository channelRepository)
+            IScheduleFacade scheduleFacade, ISystemPerimeter systemPerimeter)
         {
             _scheduler = scheduler;
             _archiveManager = archiveManager;
-            _scheduleRepository = scheduleRepository;
-            _channelRepository = channelRepository;
+            _scheduleFacade = scheduleFacade;
+            _systemPerimeter = systemPerimeter;
         }
 
         public void Initialization()
         {
-            var schedules = _scheduleRepository.GetChannelsBySchedules(ServerNodeParameters.Instance.CurrentServer.Guid);
+            var schedules = _scheduleFacade.GetChannelsBySchedules(ServerNodeParameters.Instance.CurrentServer.Guid);
             foreach (var channelGuid in schedules.Keys)
             {
                 Initialization(channelGuid);
@@ -117,7 +117,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Archive
         /// </summary>
         public DayInterval GetNextInterval(DateTime date, Guid channelGuid, bool isNextWait = false)
         {
-            var schedule = _scheduleRepository.GetScheduleByChannelGuid(channelGuid);
+            var schedule = _scheduleFacade.GetScheduleByChannelGuid(channelGuid);
             if (schedule == null)
             {
                 return null;
@@ -174,7 +174,8 @@ namespace GARVOLIX.TaskServer.Schedulers.Archive
 
         private void AddInterval(Guid channelGuid, DayInterval interval, DateTime start)
         {
-            var channel = _channelRepository.GetByGuid(channelGuid);
+            // The perimeter's channel, with its device, streams and record settings, as the recording needs it.
+            var channel = _systemPerimeter.GetChannel(channelGuid);
             var archiveEvent = new MarshalArchiveEvent(ServerNodeParameters.Instance.CurrentServer, channel,
                 start, interval.Stop, MarshalRecordEventType.Ordinary) { Guid = Guid.NewGuid() };
             if (channel == null)
