@@ -34,6 +34,7 @@ namespace GARVOLIX.Tests
 
         private TestDatabase()
         {
+            NoAmbientTransaction.Clear();
             FbConnection.CreateDatabase(ServerConnectionString, 8192, false, false);
             var type = typeof(DbCreatorContext).Assembly.GetType("GARVOLIX.InstallScripts.DbCreator.FirebirdDbCreator");
             Creator = (IDbCreator)Activator.CreateInstance(type, true);

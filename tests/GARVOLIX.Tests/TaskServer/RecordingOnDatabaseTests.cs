@@ -69,7 +69,6 @@ namespace GARVOLIX.Tests.TaskServer
 
             public Node()
             {
-                System.Transactions.Transaction.Current = null;
                 _camera.Start();
                 var system = new MarshalConfigSystem(null) { Guid = Guid.NewGuid(), Name = "system" };
                 new ConfigSystemRepository().Create(system);
@@ -104,9 +103,9 @@ namespace GARVOLIX.Tests.TaskServer
         /// <summary>A device of the camera stand-in with one channel whose record folder is the test's own, in the database.</summary>
         public RecordingOnDatabaseTests(Node node)
         {
-            // In a whole run an earlier test's WCF call can leave its ambient transaction on the runner's thread,
+            // In a whole run an earlier test's WCF channel can leave its ambient transaction on the runner's thread,
             // in which these rows would stay uncommitted; the server's own threads have none.
-            System.Transactions.Transaction.Current = null;
+            NoAmbientTransaction.Clear();
             _server = node.Server;
             var folder = new MarshalRecordFolder(_server) { Guid = Guid.NewGuid(), ArchiveSettingGuid = node.Settings.Guid, Path = _folder, MaxSize = 1L << 30 };
             new RecordFolderRepository().Create(folder);
