@@ -81,16 +81,32 @@ namespace GARVOLIX.Tests
         {
             var field = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
             var client = typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem");
-            if (field.GetValue(null).GetType() != client)
+            // One and the same: EF keeps the connection strings of the configuration system it first read.
+            if (_testsConfigSystem == null)
             {
-                field.SetValue(null, Activator.CreateInstance(client, true));
+                _testsConfigSystem = field.GetValue(null).GetType() == client ? field.GetValue(null) : Activator.CreateInstance(client, true);
             }
+            field.SetValue(null, _testsConfigSystem);
         }
+
+        private static object _testsConfigSystem;
 
         public void Dispose()
         {
-            FbConnection.ClearAllPools();
-            FbConnection.DropDatabase(ServerConnectionString);
+            // The server's background writers (the system log queue's recurring save) may hold a connection a moment longer.
+            for (var attempt = 1; ; attempt++)
+            {
+                FbConnection.ClearAllPools();
+                try
+                {
+                    FbConnection.DropDatabase(ServerConnectionString);
+                    return;
+                }
+                catch (FbException) when (attempt < 5)
+                {
+                    System.Threading.Thread.Sleep(1000);
+                }
+            }
         }
     }
 }

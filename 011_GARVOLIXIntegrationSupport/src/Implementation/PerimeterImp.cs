@@ -34,7 +34,9 @@ namespace GARVOLIX.IntegrationSupport.Implementation
 
         // Each active satellite contributes its integration endpoint. Satellites without an
         // integration node are skipped rather than treated as errors.
-        var serverActives = ServerHolder.Instance.GetActiveSatellites().Values.ToList();
+        // The current server stands in the holder too; it is listed below from its own configuration.
+        var serverActives = ServerHolder.Instance.GetActiveSatellites().Values
+          .Where(s => s.ServerId != ServerNodeParameters.Instance.CurrentServer.ServerId).ToList();
         foreach (var serverActive in serverActives)
         {
           var conf = ServerNodeManager.GetServerNetwork(serverActive).GetIntegrationNode();

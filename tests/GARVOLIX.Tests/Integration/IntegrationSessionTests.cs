@@ -62,6 +62,7 @@ namespace GARVOLIX.Tests.Integration
         {
             // What Starter.Start does once the server's configuration enables HTTP integration.
             MessageRegister.FillMessageHolder();
+            IntegrationServiceHolder.Instance.Clear();
             WcfRegister.FillWcfServiceHolder();
             var config = new IntegrationElement { Protocol = "http", Ip = "127.0.0.1", Port = (ushort)FreePort(), IsEnabled = true };
             // Opened off the test thread, so the hosts don't dispatch calls through xunit's synchronization context.
@@ -84,6 +85,7 @@ namespace GARVOLIX.Tests.Integration
             finally
             {
                 hosts.ForEach(h => h.Abort());
+                IntegrationServiceHolder.Instance.Clear();
             }
         }
 

@@ -32,6 +32,14 @@ namespace GARVOLIX.TaskServer.Schedulers.Archive
         /// </summary>
         private const int DaysToSearch = 8;
 
+        /// <summary>
+        /// Group of the daily database upkeep jobs, their first choice of time, and the number of
+        /// recording jobs that makes a minute busy for them.
+        /// </summary>
+        private const string DatabaseJobsKey = "Database";
+        private static readonly TimeSpan DatabaseJobsTime = TimeSpan.FromHours(3);
+        private const int BusyMinuteJobs = 1;
+
         private readonly ISchedulerImp _scheduler;
         private readonly IArchiveManager _archiveManager;
         private readonly IScheduleRepository _scheduleRepository;
@@ -53,6 +61,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Archive
             {
                 Initialization(channelGuid);
             }
+            AddDatabaseJobs();
         }
 
         public void Reinitialization()
@@ -170,6 +179,22 @@ namespace GARVOLIX.TaskServer.Schedulers.Archive
                 .Select(i => new DayInterval(dayDate, i.StartTime, i.StopTime))
                 .OrderBy(i => i.Start)
                 .ToArray();
+        }
+
+        /// <summary>
+        /// Queues the daily database sweep, and the clearing of the connection pools after it, at the
+        /// first minutes from DatabaseJobsTime on in which no recording job is queued.
+        /// </summary>
+        private void AddDatabaseJobs()
+        {
+            _scheduler.RemoveJobs(DatabaseJobsKey);
+            var busy = _scheduler.GetMinutesOfBigNumberOfScheduledJobs(BusyMinuteJobs, new[] { JobType.Start, JobType.Stop })
+                .Select(m => m.TimeOfDay).ToList();
+            var start = DateTime.Today.Add(DatabaseJobsTime);
+            while (busy.Contains(start.TimeOfDay)) start = start.AddMinutes(1);
+            _scheduler.AddEverydayJob<DatabaseSweepJob>(DatabaseJobsKey, new DatabaseSweepJobData(start));
+            do start = start.AddMinutes(1); while (busy.Contains(start.TimeOfDay));
+            _scheduler.AddEverydayJob<ClearConnectionPoolJob>(DatabaseJobsKey, new ClearConnectionPoolJobData(start));
         }
 
         private void AddInterval(Guid channelGuid, DayInterval interval, DateTime start)

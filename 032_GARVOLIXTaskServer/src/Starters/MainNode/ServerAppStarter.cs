@@ -183,8 +183,7 @@ namespace GARVOLIX.TaskServer.Starters.MainNode
 		/// </summary>
 		private static void StartIntegration()
 		{
-			var path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location),
-				"GARVOLIX.Integration.dll");
+			var path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GARVOLIX.Integration.dll");
 			if (!System.IO.File.Exists(path))
 			{
 				Logger.Write(string.Format("{0} not found: the integration services are not started", path));
