@@ -99,8 +99,20 @@ namespace GARVOLIX.Tests
 
         public void Dispose()
         {
-            FbConnection.ClearAllPools();
-            FbConnection.DropDatabase(ServerConnectionString);
+            // The server's background writers (the system log queue's recurring save) may hold a connection a moment longer.
+            for (var attempt = 1; ; attempt++)
+            {
+                FbConnection.ClearAllPools();
+                try
+                {
+                    FbConnection.DropDatabase(ServerConnectionString);
+                    return;
+                }
+                catch (FbException) when (attempt < 5)
+                {
+                    System.Threading.Thread.Sleep(1000);
+                }
+            }
         }
     }
 }
