@@ -1,7 +1,9 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.Caching;
 using FirebirdSql.Data.FirebirdClient;
 using GARVOLIX.InstallScripts.DbCreator;
 
@@ -63,6 +65,11 @@ namespace GARVOLIX.Tests
             var database = new TestDatabase();
             new DbCreatorContext(database.Creator).UpdateDb();
             Use(database);
+            // The repositories cache rows process-wide (MemoryCache.Default): none of an earlier database stays.
+            foreach (var key in MemoryCache.Default.Select(item => item.Key).ToList())
+            {
+                MemoryCache.Default.Remove(key);
+            }
             return database;
         }
 

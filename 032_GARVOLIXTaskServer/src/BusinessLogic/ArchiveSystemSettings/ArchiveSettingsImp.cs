@@ -72,11 +72,11 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
 
         public MarshalArchiveSettings CreateIfNotExist(Guid guidArchiveSettings, Guid guidConfigServer, MarshalArchiveSettings mEntity)
         {
-            // When settings already exist, the passed entity comes back unchanged, even if null,
-            // and nothing is saved.
+            // When settings already exist, nothing is saved: the passed entity comes back, or the
+            // stored settings when none was passed (a folder saved with its settings' Guid alone).
             if (_repository.IsExist(guidArchiveSettings))
             {
-                return mEntity;
+                return mEntity ?? _repository.GetByGuid(guidArchiveSettings);
             }
 
             if (mEntity == null)

@@ -31,7 +31,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.AlarmServices.Handlers
                 // withdrawn.
                 foreach (StartAlarmTemplateTaskResult templateTaskResult in task.TaskResult.TemplateTasks)
                 {
-                    foreach (StartTriggerRecordTaskResult trigger in templateTaskResult.TriggerRecordTasks)
+                    foreach (StartTriggerRecordTaskResult trigger in templateTaskResult.TriggerRecordTasks.ToArray())
                     {
                         StopTriggerRecord(task.TaskResult.SourceGuid, task.TaskResult.AlarmGuid, trigger);
                     }
