@@ -28,7 +28,7 @@ namespace GARVOLIX.PluginCore.Helpers
         {
             try
             {
-                return new PingHostResult(deviceInfo.Ip, deviceInfo.Port, true);
+                return new PingHostResult(deviceInfo.Ip, deviceInfo.Port, Ping(deviceInfo.Ip ?? deviceInfo.DomainName, deviceInfo.Port));
             }
             catch
             {
@@ -68,7 +68,7 @@ namespace GARVOLIX.PluginCore.Helpers
             {
                 // The timeout is 2000 ms. If the echo fails, the TCP check is skipped, so a host
                 // that drops ICMP is reported as unreachable.
-                var reply = pingSender.Send(IPAddress.Parse(ip), 2000);
+                var reply = pingSender.Send(ip, 2000);
                 if (reply == null || reply.Status != IPStatus.Success)
                 {
                     return false;

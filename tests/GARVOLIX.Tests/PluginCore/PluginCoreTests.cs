@@ -154,9 +154,19 @@ namespace GARVOLIX.Tests.PluginCore
             }
         }
 
+        /// <summary>The device's port, open: the plug-in pings a device before asking it.</summary>
+        private static readonly System.Net.Sockets.TcpListener DevicePort = StartDevicePort();
+
+        private static System.Net.Sockets.TcpListener StartDevicePort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            return listener;
+        }
+
         private static DeviceInfo NewDevice(string login = "admin")
         {
-            return new DeviceInfo(new AutorizationInfo(login, "1"), Guid.NewGuid(), "127.0.0.1", 37777, null, "SN1", false);
+            return new DeviceInfo(new AutorizationInfo(login, "1"), Guid.NewGuid(), "127.0.0.1", ((System.Net.IPEndPoint)DevicePort.LocalEndpoint).Port, null, "SN1", false);
         }
 
         private static ISessionStartResult<int> Session(DeviceInfo device, string error = null)

@@ -30,11 +30,12 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
 
         #region Implementation of ISettingsFacade
 
-        public MarshalSettings GetSettings(Guid deviceGuid, Guid channelGuid, Guid templateTypeGuid)
+        public MarshalSettings GetSettings(Guid deviceGuid, Guid channelGuid, Guid templateGuid)
         {
             // A Fail device yields an empty settings dictionary here, so the count check below
-            // returns null for it as well as for a device that reported nothing.
-            var readResult = GetSettingsInformationResult(deviceGuid, channelGuid, templateTypeGuid);
+            // returns null for it as well as for a device that reported nothing. The device is
+            // asked for the settings of the template's type, as SetSettings writes them.
+            var readResult = GetSettingsInformationResult(deviceGuid, channelGuid, _groupTemplatesImp.GetTemplate(templateGuid).TemplateTypeGuid);
             return readResult.InitializationResult.SettingsInfo.Count > 0 ?
                 DeviceResultConverter.ToMarshalSettings(readResult, channelGuid) : null;
         }

@@ -205,7 +205,8 @@ namespace GARVOLIX.TaskServer.Domains.Factory
             ConnectToDeviceResult result = null;
             foreach (var id in vendors)
             {
-                result = await Run<ConnectToDeviceResult, ConnectToDeviceInfo>(id, m => m.ConnectToDeviceAsync, connectInfo, tokenSource, timeout);
+                result = await Each(() => Run<ConnectToDeviceResult, ConnectToDeviceInfo>(id, m => m.ConnectToDeviceAsync, connectInfo, tokenSource, timeout),
+                    failed => new ConnectToDeviceResult(id, connectInfo, failed));
                 if (result.ExecuteResult.IsSuccess)
                 {
                     return result;
