@@ -1,7 +1,11 @@
 using System;
 using System.IO;
+using System.Reflection;
 using GARVOLIX.TaskClient.Core.CustomConfigFile;
 using GARVOLIX.Utils.FileSystem;
+using Xunit.Sdk;
+
+[assembly: GARVOLIX.Tests.ClientConfigFile]
 
 namespace GARVOLIX.Tests
 {
@@ -19,6 +23,21 @@ namespace GARVOLIX.Tests
         {
             ConfigFileDispatcher.Instance.ConfigFile = new OperatorConfigFile(Folder);
             return ConfigFileDispatcher.Instance.ConfigFile;
+        }
+    }
+
+    /// <summary>
+    /// ClientParameters reads the client's config file once, in its type initializer, which any client call
+    /// may run (a client request behaviour an earlier test left in CustomRequestInstance, on a later test's
+    /// or a background thread): the file is there before the first test.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Assembly)]
+    internal sealed class ClientConfigFile : BeforeAfterTestAttribute
+    {
+        public override void Before(MethodInfo methodUnderTest)
+        {
+            if (ConfigFileDispatcher.Instance.ConfigFile == null)
+                TestConfigFile.Get();
         }
     }
 }

@@ -66,23 +66,29 @@ namespace GARVOLIX.Tests
             var database = new TestDatabase();
             new DbCreatorContext(database.Creator).UpdateDb();
             Use(database);
-            // The repositories cache rows process-wide (MemoryCache.Default): none of an earlier database stays.
-            foreach (var key in MemoryCache.Default.Select(item => item.Key).ToList())
-            {
-                MemoryCache.Default.Remove(key);
-            }
             return database;
         }
 
         /// <summary>Points the EF connection string at the database.</summary>
         public static void Use(TestDatabase database)
         {
+            // The repositories cache rows process-wide (MemoryCache.Default): none of another database stays.
+            if (database != _used)
+            {
+                foreach (var key in MemoryCache.Default.Select(item => item.Key).ToList())
+                {
+                    MemoryCache.Default.Remove(key);
+                }
+                _used = database;
+            }
             UseTheTestsConfigFile();
             ConfigurationManager.ConnectionStrings["EntityDataModelContainer"].ConnectionString = database.EntityConnectionString;
         }
 
         /// <summary>The client configuration system the tests' config file is read through, kept once made.</summary>
         private static object _testsConfigSystem;
+
+        private static TestDatabase _used;
 
         /// <summary>
         /// Mono's WCF HTTP hosting (as the integration tests start it) loads System.Web, whose configuration
