@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using GARVOLIX.Client.Alarm;
+using GARVOLIX.Client.Alarm.Rules.Sources;
+using GARVOLIX.Client.Alarm.Templates;
+using GARVOLIX.Client.Alarm.Templates.Alarms;
+using GARVOLIX.Client.Alarm.Templates.Sound;
+using GARVOLIX.Client.Alarm.Templates.TriggerParameters;
+using GARVOLIX.Client.Alarm.Templates.TriggerSource;
+using GARVOLIX.Client.Device;
+using GARVOLIX.Client.Helper;
+using GARVOLIX.Client.Schedule;
+using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Enums;
+using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Sources;
+using GARVOLIX.MarshalObjects.Marshal;
+using GARVOLIX.MarshalObjects.Marshal.Archive;
+using GARVOLIX.MarshalObjects.Marshal.Device;
+using GARVOLIX.MarshalObjects.Tasks;
+using GARVOLIX.MarshalObjects.Tasks.Events;
+using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
+using GARVOLIX.TaskClient.Core.Tasks.Events;
+using GARVOLIX.TaskServer;
+using GARVOLIX.TaskServer.BusinessLogic.Configs.Interfaces;
+using GARVOLIX.TaskServer.BusinessLogic.Devices.Interfaces;
+using GARVOLIX.TaskServer.Core.Tasks;
+using GARVOLIX.TaskServer.Interface.Interfaces;
+using GARVOLIX.TaskServer.Wcf.Contracts;
+using Xunit;
+
+namespace GARVOLIX.Tests.MainServer
+{
+    /// <summary>
+    /// The alarm job on the started server: the operator's client objects, as the rule wizard and the template and
+    /// schedule editors save them, and the events of a raised rule in the client's event list (what the operator's
+    /// App hands on each second to the main and alarm windows).
+    /// </summary>
+    public class ClientAlarmTests
+    {
+        [Fact]
+        public void ARuleSavedByTheClient_RaisedFromOutside_PutsItsTriggersEventsInTheClientsEventList_AndStopsThem()
+        {
+            var configServer = TestMainServer.Instance.Login("admin", "admin");
+            var user = CurrentUserHelper.GetCurrentUser();
+            var schedule = new clSchedule { Guid = Guid.NewGuid(), IsCreated = true, Name = "always" };
+            schedule.Save();
+            var sound = new clTriggerPlaySound { Guid = Guid.NewGuid(), IsCreated = true };
+            ((clTriggerSoundSource)sound.Source).PresetNumber = 4;
+            sound.GetParameters<clTriggerSoundParameters>().IsAllLogin = true;
+            // An external source has no channel of its own: the alarm window shows a camera of this server.
+            var window = new clTriggerAlarmChannel { Guid = Guid.NewGuid(), IsCreated = true, Channel = new clChannel(Channel(configServer.ServerId)) };
+            window.GetParameters<clTriggerWindowParameters>().IsAllLogin = true;
+            var template = new clTemplate { Guid = Guid.NewGuid(), IsCreated = true, Name = "door alarm" };
+            template.Triggers.Add(sound);
+            template.Triggers.Add(window);
+            template.Save();
+            var rule = new clAlarmRule { Guid = Guid.NewGuid(), IsCreated = true, Name = "door", Type = MarshalAlarmEventType.External,
+                Mode = MarshalAlarmRuleMode.Active, Schedule = schedule,
+                Source = new clAlarmSourceExternal { Guid = Guid.NewGuid(), IsCreated = true, UserGuid = user.Guid } };
+            rule.Templates.Add(template);
+            rule.Save();
+            // The client's poll has asked the server once, so the next answer holds what is raised from now on.
+            Thread.Sleep(2500);
+            EventHolder.Instance.ConsumeEvents();
+
+            // The server's tasks run on the server's dispatcher, as in the server's own process (the client's
+            // starter put its own in TaskDispatcher.Instance in this process).
+            var clientDispatcher = TaskDispatcher.Instance;
+            TaskDispatcher.Instance = (TaskDispatcher)typeof(TaskDispatcherClientAdapter).GetField("_dispatcher", BindingFlags.NonPublic | BindingFlags.Instance)
+                                                                                    .GetValue(TaskDispatcherClientAdapter.Instance);
+            // As the integration's AlarmRuleExecute raises the rule's external source.
+            var source = (MarshalAlarmSourceExternal)IoCServiceServer.Instance.Get<IAlarmRuleFacade>().GetByGuid(rule.Guid).Source;
+            var execute = IoCServiceServer.Instance.Get<IAlarmServiceExecuteFacade>();
+            execute.StartAsync(source, DateTime.Now, Guid.NewGuid());
+            var received = new List<EventDataBase>();
+            Assert.True(SpinWait.SpinUntil(() => Received(received).OfType<PlaySoundEvent>().Any() && received.OfType<AlarmEvent>().Any(), 30000));
+            execute.StopAsync(source, DateTime.Now);
+
+            Assert.True(SpinWait.SpinUntil(() => Received(received).OfType<AlarmEvent>().Any(e => !e.IsActive), 30000));
+            TaskDispatcher.Instance = clientDispatcher;
+            Assert.Equal(4, received.OfType<PlaySoundEvent>().Single().PresetNumber);
+            var started = received.OfType<AlarmEvent>().First();
+            Assert.True(started.IsActive);
+            Assert.Equal(rule.Guid, started.AlarmRule.Guid);
+            Assert.Equal(configServer.ServerId, started.SourceServerId);
+        }
+
+        /// <summary>A camera channel of the server, saved as the device-add handler saves a found device.</summary>
+        private static MarshalChannel Channel(string serverId)
+        {
+            var server = IoCServiceServer.Instance.Get<IConfigServerImp>().GetByServerId(serverId);
+            var device = new MarshalDevice(server) { Guid = Guid.NewGuid(), IsCreated = true, Name = "cam", Ip = "127.0.0.1", Port = 80, Vendor = MarshalVendor.Onvif,
+                VendorId = MarshalVendor.Onvif.Id, DeviceTypeId = 1, DeviceConfigServerGuid = server.Guid };
+            var channel = new MarshalChannel { Guid = Guid.NewGuid(), IsCreated = true, Name = "cam:1", CoupledDevice = device, Streams = new List<MarshalStream>() };
+            channel.RecordSettings = new MarshalChannelRecordSettings { Guid = Guid.NewGuid(), IsCreated = true, RecordMode = RecordMode.Stop, Channel = channel, ChannelGuid = channel.Guid };
+            channel.PreRecordSettings = new MarshalChannelPreRecordSettings { Guid = Guid.NewGuid(), IsCreated = true, Channel = channel, ChannelGuid = channel.Guid, Duration = 3, Bitrate = 1024 };
+            device.Channels.Add(channel);
+            IoCServiceServer.Instance.Get<IDeviceImp>().Save(device);
+            return IoCServiceServer.Instance.Get<IChannelImp>().GetByGuid(channel.Guid);
+        }
+
+        private static List<EventDataBase> Received(List<EventDataBase> received)
+        {
+            received.AddRange(EventHolder.Instance.ConsumeEvents());
+            Thread.Sleep(100);
+            return received;
+        }
+    }
+}
