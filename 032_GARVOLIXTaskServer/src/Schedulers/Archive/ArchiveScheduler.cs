@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.MarshalObjects.Marshal.Schedule;
@@ -190,11 +191,19 @@ namespace GARVOLIX.TaskServer.Schedulers.Archive
             _scheduler.RemoveJobs(DatabaseJobsKey);
             var busy = _scheduler.GetMinutesOfBigNumberOfScheduledJobs(BusyMinuteJobs, new[] { JobType.Start, JobType.Stop })
                 .Select(m => m.TimeOfDay).ToList();
-            var start = DateTime.Today.Add(DatabaseJobsTime);
-            while (busy.Contains(start.TimeOfDay)) start = start.AddMinutes(1);
-            _scheduler.AddEverydayJob<DatabaseSweepJob>(DatabaseJobsKey, new DatabaseSweepJobData(start));
-            do start = start.AddMinutes(1); while (busy.Contains(start.TimeOfDay));
-            _scheduler.AddEverydayJob<ClearConnectionPoolJob>(DatabaseJobsKey, new ClearConnectionPoolJobData(start));
+            var sweep = FirstFreeMinute(DateTime.Today.Add(DatabaseJobsTime), busy);
+            _scheduler.AddEverydayJob<DatabaseSweepJob>(DatabaseJobsKey, new DatabaseSweepJobData(sweep));
+            var clear = FirstFreeMinute(sweep.AddMinutes(1), busy);
+            _scheduler.AddEverydayJob<ClearConnectionPoolJob>(DatabaseJobsKey, new ClearConnectionPoolJobData(clear));
+        }
+
+        private static DateTime FirstFreeMinute(DateTime from, ICollection<TimeSpan> busy)
+        {
+            while (busy.Contains(from.TimeOfDay))
+            {
+                from = from.AddMinutes(1);
+            }
+            return from;
         }
 
         private void AddInterval(Guid channelGuid, DayInterval interval, DateTime start)
