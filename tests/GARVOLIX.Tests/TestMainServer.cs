@@ -3,12 +3,14 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Security;
 using GARVOLIX.Client.Wcf;
+using GARVOLIX.PluginCore.Enums;
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.TaskClient.Core;
 using GARVOLIX.TaskClient.Core.Security;
@@ -17,6 +19,8 @@ using GARVOLIX.TaskServer;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.ServerParams;
 using GARVOLIX.TaskServer.Core.Tasks;
+using GARVOLIX.TaskServer.Domains;
+using GARVOLIX.TaskServer.Domains.Plugins;
 using GARVOLIX.TaskServer.Starters.MainNode;
 using Starter = GARVOLIX.TaskServer.Core.Starter;
 
@@ -116,6 +120,27 @@ namespace GARVOLIX.Tests
         public void LoadPerimeter()
         {
             SystemPerimeters.Instance.LoadAsync(() => clDevice.GetAllFromBd().Select(dev => dev.CreateMarshalWithChannel()).ToList()).Wait();
+        }
+
+        /// <summary>
+        /// The plug-ins sit beside the tests, not in a Plugins/ folder: the ONVIF worker's plug-in domain is made
+        /// on the tests' folder (as OnvifDeviceServerTests does), once.
+        /// </summary>
+        public void UseOnvifPluginBesideTests()
+        {
+            var domain = typeof(PluginWorkerBase).GetField("_pluginsDomain", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(PluginsManager.GetWorker(Vendor.Onvif));
+            var folder = AppDomain.CurrentDomain.BaseDirectory;
+            if (!folder.Equals(PluginsDomainField("_pathToAssemblies").GetValue(domain)))
+            {
+                PluginsDomainField("_domain").SetValue(domain, AppDomain.CreateDomain("OnvifDomain", null, new AppDomainSetup { ApplicationBase = folder }));
+                PluginsDomainField("_pathToAssemblies").SetValue(domain, folder);
+            }
+        }
+
+        private static FieldInfo PluginsDomainField(string name)
+        {
+            return typeof(PluginsDomain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
         }
 
         private static ushort FreePort()
