@@ -147,6 +147,11 @@ namespace GARVOLIX.Tests
         {
             for (ushort port = 41000; port < 41050; port++)
             {
+                // The server's start waits while its port is among these (on Mono, a closed server's TIME_WAIT too).
+                if (System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(p => p.Port == port))
+                {
+                    continue;
+                }
                 var listener = new TcpListener(IPAddress.Any, port);
                 try
                 {
