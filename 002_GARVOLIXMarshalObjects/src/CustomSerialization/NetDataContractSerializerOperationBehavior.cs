@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.ServiceModel.Description;
 using System.Xml;
@@ -16,9 +17,12 @@ namespace GARVOLIX.MarshalObjects.CustomSerialization
     /// </summary>
     public class NetDataContractSerializerOperationBehavior : DataContractSerializerOperationBehavior
     {
+        private readonly OperationDescription _operation;
+
         public NetDataContractSerializerOperationBehavior(OperationDescription operation)
             : base(operation)
         {
+            _operation = operation;
         }
 
         public override XmlObjectSerializer CreateSerializer(Type type, string name, string ns, IList<Type> knownTypes)
@@ -26,6 +30,10 @@ namespace GARVOLIX.MarshalObjects.CustomSerialization
             if (IsAdoNetType(type))
             {
                 return new DataSetAndDataTableSerializer();
+            }
+            if (IsHeader(type))
+            {
+                return base.CreateSerializer(type, name, ns, knownTypes);
             }
 
             return new NetDataContractSerializer(name, ns);
@@ -37,8 +45,21 @@ namespace GARVOLIX.MarshalObjects.CustomSerialization
             {
                 return new DataSetAndDataTableSerializer();
             }
+            if (IsHeader(type))
+            {
+                return base.CreateSerializer(type, name, ns, knownTypes);
+            }
 
             return new NetDataContractSerializer(name, ns);
+        }
+
+        /// <summary>
+        /// Mono's WCF writes a message header without the type attributes NetDataContractSerializer reads back:
+        /// a header goes as a plain data contract.
+        /// </summary>
+        bool IsHeader(Type type)
+        {
+            return _operation.Messages.Any(message => message.Headers.Any(header => header.Type == type));
         }
 
         static bool IsAdoNetType(Type type)

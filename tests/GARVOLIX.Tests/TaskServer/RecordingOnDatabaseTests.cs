@@ -124,7 +124,7 @@ namespace GARVOLIX.Tests.TaskServer
             };
             new ChannelRepository().Create(_channel);
             device.Channels = new List<MarshalChannel> { _channel };
-            RelayRunningFor(_channel.Streams[0].RtspLink);
+            RelayRunningFor(_channel.Streams[0].RtspLink, RtspPort);
         }
 
         public void Dispose()
@@ -275,7 +275,7 @@ namespace GARVOLIX.Tests.TaskServer
         /// The relay, as 039's RtspStreamingServer keeps it once started for a source: a proxy whose thread
         /// runs, here relaying the camera's stream at the camera's own port (the stand-in serves every path).
         /// </summary>
-        private static void RelayRunningFor(string source)
+        internal static void RelayRunningFor(string source, int port)
         {
             var streaming = typeof(Streaming.RtspStreamingServer);
             var singleton = typeof(GARVOLIX.TaskServer.IoCServiceServer).Assembly.GetType("GARVOLIX.TaskServer.Retranslator.Factory.RtspStreamingServerSinglenton");
@@ -284,7 +284,7 @@ namespace GARVOLIX.Tests.TaskServer
             singleton.GetField("_server", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, server);
             singleton.GetField("_isTcp", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)tcp);
             var proxyType = streaming.GetNestedType("ProxyServer", BindingFlags.NonPublic);
-            var proxy = Activator.CreateInstance(proxyType, new Uri(source), "relay", (ushort)RtspPort, tcp, null, null);
+            var proxy = Activator.CreateInstance(proxyType, new Uri(source), "relay", (ushort)port, tcp, null, null);
             var thread = new Thread(() => Thread.Sleep(Timeout.Infinite)) { IsBackground = true };
             thread.Start();
             proxyType.BaseType.GetProperty("RunTask").SetValue(proxy, thread);

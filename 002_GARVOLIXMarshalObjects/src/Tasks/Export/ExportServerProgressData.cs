@@ -93,6 +93,9 @@ namespace GARVOLIX.MarshalObjects.Tasks.Export
 		protected ExportServerProgressData (ExportServerProgressData origin, BpCloneContext cloneContext)
 			: base (origin, cloneContext)
 		{
+			Files = origin.Files;
+			IsError = origin.IsError;
+			ErrorMessage = origin.ErrorMessage;
 		}
 		#endregion
 		public void SetForRecordProgress (string stageId)

@@ -24,13 +24,13 @@ namespace GARVOLIX.TaskServer.Interface.DataStreaming
     }
 
    /// <summary>
-   /// The request is a message contract, so the id goes as a SOAP header and matches the
-   /// header-only shape that streamed operations need.
+   /// The request is a message contract holding the id of the stream asked for.
    /// </summary>
    [MessageContract]
     public class DataStreamParams
     {
-        [MessageHeader]
+        // In the body: Mono's WCF writes a header without its xsi:type, and the server cannot read the derived id.
+        [MessageBodyMember]
         public DataStreamId Id { get; set; }
     }
 

@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using GARVOLIX.Client.Archive;
+using GARVOLIX.Client.ArchiveSystemSettings;
+using GARVOLIX.Client.Configs;
+using GARVOLIX.Client.Device;
+using GARVOLIX.MarshalObjects.Marshal.Archive;
+using GARVOLIX.MarshalObjects.Marshal.Export;
+using GARVOLIX.MarshalObjects.Tasks;
+using GARVOLIX.MarshalObjects.Tasks.Recording;
+using GARVOLIX.OnvifCamera;
+using GARVOLIX.TaskClient.Core;
+using GARVOLIX.TaskClient.Tasks.Device;
+using GARVOLIX.TaskClient.Tasks.Export;
+using GARVOLIX.TaskServer;
+using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingChannels;
+using GARVOLIX.TaskServer.BusinessLogic.Devices.Interfaces;
+using GARVOLIX.TaskServer.Core.Tasks;
+using GARVOLIX.Tests.TaskServer;
+using Xunit;
+
+namespace GARVOLIX.Tests.MainServer
+{
+    /// <summary>
+    /// The archive jobs on the started server through the operator's client code: the archive settings' default
+    /// record folder, the camera stand-in added by hand with RTSP, its channel recorded by hand from the cell
+    /// menu, its record files in the archive events the player and the export dialog read, and an export of a
+    /// range of them. The RTSP relay (039, LIVE555) is not here: it is taken to be running for the channel's
+    /// link, as in RecordingOnDatabaseTests.
+    /// </summary>
+    public class ClientArchiveTests : IClassFixture<ClientArchiveTests.Node>
+    {
+        private const int CameraPort = 41510;
+        private readonly Node _node;
+        private readonly clConfigServer _server;
+        private readonly clChannel _channel;
+        private readonly TaskDispatcher _client;
+        private readonly TaskDispatcher _serverDispatcher;
+
+        /// <summary>The camera stand-in and the folder of its records and exports.</summary>
+        public sealed class Node : IDisposable
+        {
+            private readonly Camera _camera = new Camera(CameraPort, "admin", "admin", CameraPort + 1, 0);
+            public readonly string Folder = Path.Combine(Path.GetTempPath(), "garvolix-client-archive-" + Guid.NewGuid().ToString("N"));
+
+            public Node()
+            {
+                _camera.Start();
+            }
+
+            public void Dispose()
+            {
+                _camera.Dispose();
+                if (Directory.Exists(Folder))
+                {
+                    Directory.Delete(Folder, true);
+                }
+            }
+        }
+
+        public ClientArchiveTests(Node node)
+        {
+            _node = node;
+            _server = TestMainServer.Instance.Login("admin", "admin");
+            // The server's own work runs on the server's dispatcher, as in its process: the client's starter put the
+            // client's in TaskDispatcher.Instance in this process.
+            _client = TaskDispatcher.Instance;
+            _serverDispatcher = (TaskDispatcher)typeof(TaskDispatcherClientAdapter).GetField("_dispatcher", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(TaskDispatcherClientAdapter.Instance);
+            TestMainServer.Instance.UseOnvifPluginBesideTests();
+            var device = clDevice.GetAllFromBd().SingleOrDefault(d => d.Port == CameraPort) ?? AddCamera(node.Folder);
+            _channel = device.Channels.Single();
+        }
+
+        /// <summary>
+        /// The archive settings page adds a default record folder (VideoArchiveVm), then the manual add dialog adds
+        /// the camera with RTSP: its channel is saved with that folder.
+        /// </summary>
+        private clDevice AddCamera(string folder)
+        {
+            var settings = clArchiveSettings.GetOrCreate(ClientParameters.ConfigurationServerId, _server.Guid);
+            settings.RecordFolders.Add(new clRecordFolder(_server)
+                { IsCreated = true, Guid = Guid.NewGuid(), IsAccessible = true, Path = folder, MaxSize = 1L << 30, IsDefault = true, ArchiveSettings = settings });
+            settings.SetEdited();
+            settings.Save();
+            Assert.True(DeviceAddManualClientTask.RunAsync(ClientParameters.ConfigurationServerId, "127.0.0.1", CameraPort.ToString(), true, true, "admin", "admin", _server.Guid, false)
+                .WaitFor(TimeSpan.FromSeconds(90)));
+            clDevice device = null;
+            Assert.True(SpinWait.SpinUntil(() => (device = clDevice.GetAllFromBd().SingleOrDefault(d => d.Port == CameraPort)) != null, 60000), "the camera is not saved");
+            TestMainServer.Instance.LoadPerimeter();
+            return device;
+        }
+
+        [Fact]
+        public void ManualRecording_FromTheClient_LeavesRecordFilesInTheArchiveTheClientReads()
+        {
+            var archive = RecordByHand();
+
+            Assert.NotEmpty(archive.RecordFiles);
+            foreach (var file in archive.RecordFiles)
+            {
+                Assert.StartsWith(_node.Folder, file.FilePath);
+                Assert.Equal("h264", TestMedia.Probe(file.FilePath)["codec_name"]);
+            }
+        }
+
+        /// <summary>The export dialog's export of a recorded range (LocalArchiveDowloadedHelper): a playable file in the chosen folder.</summary>
+        [Fact]
+        public void Export_OfARecordedRange_AskedByTheClient_GivesAPlayableFile()
+        {
+            var archive = RecordByHand();
+            var target = Path.Combine(_node.Folder, "export");
+            Directory.CreateDirectory(target);
+            var pack = new MarshalLocalPackInfo { ArchiveEvents = new List<MarshalArchiveEvent> { archive.CreateMarshal() }, OutputFormat = "avi", CreateNewFileIfExist = true };
+
+            Assert.True(ClientExportServerTask.RunAsync(_server.ServerId, pack, target).WaitFor(TimeSpan.FromSeconds(120)), "the export does not end");
+
+            var probe = TestMedia.Probe(Assert.Single(Directory.GetFiles(target)));
+            Assert.Equal("h264", probe["codec_name"]);
+            // A stream copy cuts at key frames: up to one GOP (1 s) and a frame less.
+            Assert.True(double.Parse(probe["duration"], CultureInfo.InvariantCulture) > (archive.StopTime.Value - archive.StartTime).TotalSeconds - 1.1, probe["duration"] + " s");
+        }
+
+        /// <summary>
+        /// The cell menu's start and stop of a manual record (BaseSurveillanceCellController), sent through the client's
+        /// dispatcher while the server works on its own; returns the channel's manual record event as the player's
+        /// playlist reads it (EventFileIntersection), once its record files are finished.
+        /// </summary>
+        private clArchiveEvent RecordByHand()
+        {
+            var from = DateTime.Now.AddSeconds(-1);
+            var stream = IoCServiceServer.Instance.Get<IChannelImp>().GetByGuid(_channel.Guid).Streams.First(s => (int)s.Type == _channel.RecordSettings.RecordStreamType);
+            RecordingOnDatabaseTests.RelayRunningFor(stream.RtspLink, CameraPort + 1);
+            TaskDispatcher.Instance = _serverDispatcher;
+            try
+            {
+                OnClient(new RecordingStartServerTask(_server.ServerId, _channel.CreateMarshal(true), MarshalRecordEventType.ManualRecord));
+                // The archive shows a record file once it is finished: the server's recording holder tells when it runs.
+                Assert.True(SpinWait.SpinUntil(() => RecordingChannelHolder.Instance.IsRecording(_channel.Guid), 60000), "not recording");
+                Thread.Sleep(6000);
+                OnClient(new RecordingStopServerTask(_server.ServerId, _channel.CreateMarshal(true), MarshalRecordEventType.ManualRecord));
+                Assert.True(SpinWait.SpinUntil(() => RecordingChannelHolder.Instance.GetTaskIdByChannel(_channel.Guid) == null, 30000), "still recording");
+                clArchiveEvent archive = null;
+                Assert.True(SpinWait.SpinUntil(() => (archive = Archive(from).SingleOrDefault()) != null && archive.StopTime != null && archive.RecordFiles.All(f => f.StopRecord != null), 45000),
+                    "the record does not end");
+                return archive;
+            }
+            finally
+            {
+                TaskDispatcher.Instance = _client;
+            }
+        }
+
+        private IList<clArchiveEvent> Archive(DateTime from)
+        {
+            return clArchiveEvent.GetArchiveEventsIntersection(_server, _channel.Guid, from, DateTime.Now.AddMinutes(1), 0, MarshalRecordEventType.ManualRecord);
+        }
+
+        /// <summary>As the task's RunAsync starts it, on the client's dispatcher.</summary>
+        private void OnClient(ClientServerBizTask task)
+        {
+            task.SetNetworkAsync();
+            _client.RunTaskAsync(task);
+        }
+    }
+}
