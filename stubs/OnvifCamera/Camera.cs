@@ -95,6 +95,20 @@ namespace GARVOLIX.OnvifCamera
             }
         }
 
+        /// <summary>
+        /// The first profile's encoder resolution, width and height, as set last.
+        /// </summary>
+        public int[] Resolution
+        {
+            get
+            {
+                lock (_lock)
+                {
+                    return new[] { _encoders[0].Width, _encoders[0].Height };
+                }
+            }
+        }
+
         public void Start()
         {
             _listener.Start();
