@@ -5,7 +5,9 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using System.ServiceModel.Channels;
 using System.Threading;
+using System.Xml;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Security;
@@ -73,6 +75,15 @@ namespace GARVOLIX.Tests
             // Mono's WCF http hosts each hold a pool thread while they wait for a request, and the client's
             // calls in this process wait for pool threads the pool adds one at a time.
             ThreadPool.SetMinThreads(100, 100);
+            // Mono's MessageHeader adds the names of its attributes (actor, role) to one shared XmlDictionary
+            // without a lock the first time: a header is written once here, before the server's and client's
+            // threads write theirs at the same time.
+            foreach (var version in new[] { MessageVersion.Soap11, MessageVersion.Soap12WSAddressing10 })
+            {
+                var message = Message.CreateMessage(version, "Warm-up");
+                message.Headers.Add(MessageHeader.CreateHeader("Warm-up", "urn:test", "", true, "urn:test"));
+                message.WriteMessage(XmlDictionaryWriter.CreateTextWriter(Stream.Null));
+            }
             // The client's config file before anything reads ClientParameters (a client request behaviour
             // another test left in CustomRequestInstance may, on the server's own calls).
             TestConfigFile.Get();
