@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -12,6 +13,7 @@ using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Security;
 using GARVOLIX.Client.Wcf;
+using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.PluginCore.Enums;
 using GARVOLIX.PluginCore.Results.Alarm.Actions;
 using GARVOLIX.Task.Core.DiscoveryServers;
@@ -137,6 +139,19 @@ namespace GARVOLIX.Tests
         }
 
         /// <summary>
+        /// The server's own task dispatcher: in the test process the operator's client starter put the client's in
+        /// TaskDispatcher.Instance (one static field), where the server's own process keeps the server's.
+        /// </summary>
+        public static TaskDispatcher ServerDispatcher
+        {
+            get
+            {
+                return (TaskDispatcher)typeof(TaskDispatcherClientAdapter).GetField("_dispatcher", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(TaskDispatcherClientAdapter.Instance);
+            }
+        }
+
+        /// <summary>
         /// The plug-ins sit beside the tests, not in a Plugins/ folder: the ONVIF worker's plug-in domain is made
         /// on the tests' folder (as OnvifDeviceServerTests does), once.
         /// </summary>
@@ -166,10 +181,11 @@ namespace GARVOLIX.Tests
 
         private static ushort FreePort()
         {
+            // The server's start waits while its port is among these (on Mono, a closed server's TIME_WAIT too).
+            var listened = IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Select(endPoint => endPoint.Port).ToList();
             for (ushort port = 41000; port < 41050; port++)
             {
-                // The server's start waits while its port is among these (on Mono, a closed server's TIME_WAIT too).
-                if (System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(p => p.Port == port))
+                if (listened.Contains(port))
                 {
                     continue;
                 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using GARVOLIX.Client.Alarm;
 using GARVOLIX.Client.Alarm.Rules.Sources;
@@ -68,8 +67,7 @@ namespace GARVOLIX.Tests.MainServer
             // The server's tasks run on the server's dispatcher, as in the server's own process (the client's
             // starter put its own in TaskDispatcher.Instance in this process).
             var clientDispatcher = TaskDispatcher.Instance;
-            TaskDispatcher.Instance = (TaskDispatcher)typeof(TaskDispatcherClientAdapter).GetField("_dispatcher", BindingFlags.NonPublic | BindingFlags.Instance)
-                                                                                    .GetValue(TaskDispatcherClientAdapter.Instance);
+            TaskDispatcher.Instance = TestMainServer.ServerDispatcher;
             // As the integration's AlarmRuleExecute raises the rule's external source.
             var source = (MarshalAlarmSourceExternal)IoCServiceServer.Instance.Get<IAlarmRuleFacade>().GetByGuid(rule.Guid).Source;
             var execute = IoCServiceServer.Instance.Get<IAlarmServiceExecuteFacade>();

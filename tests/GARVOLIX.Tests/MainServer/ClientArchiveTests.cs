@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using GARVOLIX.Client.Archive;
 using GARVOLIX.Client.ArchiveSystemSettings;
@@ -40,7 +39,6 @@ namespace GARVOLIX.Tests.MainServer
         private readonly clConfigServer _server;
         private readonly clChannel _channel;
         private readonly TaskDispatcher _client;
-        private readonly TaskDispatcher _serverDispatcher;
 
         /// <summary>The camera stand-in and the folder of its records and exports.</summary>
         public sealed class Node : IDisposable
@@ -70,8 +68,6 @@ namespace GARVOLIX.Tests.MainServer
             // The server's own work runs on the server's dispatcher, as in its process: the client's starter put the
             // client's in TaskDispatcher.Instance in this process.
             _client = TaskDispatcher.Instance;
-            _serverDispatcher = (TaskDispatcher)typeof(TaskDispatcherClientAdapter).GetField("_dispatcher", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(TaskDispatcherClientAdapter.Instance);
             TestMainServer.Instance.UseOnvifPluginBesideTests();
             var device = clDevice.GetAllFromBd().SingleOrDefault(d => d.Port == CameraPort) ?? AddCamera(node.Folder);
             _channel = device.Channels.Single();
@@ -136,7 +132,7 @@ namespace GARVOLIX.Tests.MainServer
             var from = DateTime.Now.AddSeconds(-1);
             var stream = IoCServiceServer.Instance.Get<IChannelImp>().GetByGuid(_channel.Guid).Streams.First(s => (int)s.Type == _channel.RecordSettings.RecordStreamType);
             RecordingOnDatabaseTests.RelayRunningFor(stream.RtspLink, CameraPort + 1);
-            TaskDispatcher.Instance = _serverDispatcher;
+            TaskDispatcher.Instance = TestMainServer.ServerDispatcher;
             try
             {
                 OnClient(new RecordingStartServerTask(_server.ServerId, _channel.CreateMarshal(true), MarshalRecordEventType.ManualRecord));

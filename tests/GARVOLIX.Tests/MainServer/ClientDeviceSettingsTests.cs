@@ -153,8 +153,7 @@ namespace GARVOLIX.Tests.MainServer
             // The server's tasks run on the server's dispatcher, as in the server's own process (the client's
             // starter put its own in TaskDispatcher.Instance in this process).
             var clientDispatcher = TaskDispatcher.Instance;
-            TaskDispatcher.Instance = (TaskDispatcher)typeof(TaskDispatcherClientAdapter).GetField("_dispatcher", BindingFlags.NonPublic | BindingFlags.Instance)
-                                                                                    .GetValue(TaskDispatcherClientAdapter.Instance);
+            TaskDispatcher.Instance = TestMainServer.ServerDispatcher;
             var received = new List<EventDataBase>();
             try
             {
