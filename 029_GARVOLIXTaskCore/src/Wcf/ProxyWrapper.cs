@@ -33,9 +33,14 @@ namespace GARVOLIX.Task.Core.Wcf
         /// </summary>
         private readonly ChannelFactory<T> _factory;
 
+        private readonly NodeBaseMetadata _server;
+        private readonly string _wcfEndpointName;
+
         public ProxyWrapper(NodeBaseMetadata server, string wcfEndpointName, TransferMode transferMode)
         {
             _factory = server.AcquireChannelFactory<T>(wcfEndpointName, transferMode);
+            _server = server;
+            _wcfEndpointName = wcfEndpointName;
         }
 
         public ProxyWrapper(NodeBaseMetadata server, string wcfEndpointName, InstanceContext typeCallback)
@@ -80,11 +85,22 @@ namespace GARVOLIX.Task.Core.Wcf
                 {
                     channel.Abort();
                 }
+                ReleaseFactory();
 
                 throw;
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// Mono's client channel aborts its channel factory with it: the node's shared factory is
+        /// dropped after a failed call, so that the next call makes a new one.
+        /// </summary>
+        private void ReleaseFactory()
+        {
+            if (_server != null)
+                _server.ReleaseChannelFactory(_wcfEndpointName);
         }
 
         /// <summary>
@@ -121,6 +137,7 @@ namespace GARVOLIX.Task.Core.Wcf
                 {
                     channel.Abort();
                 }
+                ReleaseFactory();
 
                 throw;
             }
@@ -166,6 +183,7 @@ namespace GARVOLIX.Task.Core.Wcf
                 {
                     channel.Abort();
                 }
+                ReleaseFactory();
 
                 throw;
             }

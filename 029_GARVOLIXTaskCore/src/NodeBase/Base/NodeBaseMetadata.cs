@@ -72,6 +72,14 @@ namespace GARVOLIX.Task.Core.NodeBase.Base {
 			return (ChannelFactory<T1>)_channelFactories.GetOrAdd(wcfEndpointName, (en) => GetChannelFactory<T1>(en, transferMode));
 		}
 
+		/// <summary>
+		/// Forgets the factory of the endpoint: the next call makes a new one.
+		/// </summary>
+		public void ReleaseChannelFactory(string wcfEndpointName) {
+			ChannelFactory factory;
+			_channelFactories.TryRemove(wcfEndpointName, out factory);
+		}
+
 		private ChannelFactory<T> GetChannelFactory<T>(string wcfEndpointName, TransferMode transferMode) {
 			var epa = WCFAutomationHelper.GetEndpointAddress(wcfEndpointName, Config);
 			var factory = new ChannelFactory<T>(WCFAutomationHelper.GetBinding(Config, transferMode), epa);
