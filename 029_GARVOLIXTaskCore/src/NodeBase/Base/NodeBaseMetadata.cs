@@ -16,7 +16,7 @@ namespace GARVOLIX.Task.Core.NodeBase.Base {
 	public abstract class NodeBaseMetadata {
 		public ClientEndpointElement Config;
 
-		public bool IsActive { get; set; }
+		public virtual bool IsActive { get; set; }
 		public string ServerId { get; protected set; }
 		public string Address { get; set; }
 		public string IP { get; protected set; }

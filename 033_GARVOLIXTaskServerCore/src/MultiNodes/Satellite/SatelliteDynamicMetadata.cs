@@ -17,7 +17,7 @@ namespace GARVOLIX.TaskServer.Core.MultiNodes.Satellite
         /// <summary>
         /// Активен
         /// </summary>
-        public bool IsActive
+        public override bool IsActive
         {
             get { return _isActive; }
             set
