@@ -19,6 +19,8 @@ namespace GARVOLIX.TaskServer.Core.MultiNodes.Satellite
             // Config and Role are set only by this constructor; the other one leaves Config unset.
             Config = se.ClientEndpoint;
             Role = _se.Role;
+            // Held and polled under its server id, as the dynamic satellite is.
+            Address = ServerId;
         }
 
         public SatelliteMetadata(string protocol, string ip, ushort port, string role)
