@@ -97,6 +97,10 @@ namespace GARVOLIX.TaskServer.Core.Tasks
 		/// </summary>
 		public static int StartProcess(string path, string args)
 		{
+			// Off Windows there is no kernel32: the program starts as the export's ffmpeg does.
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+				return System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(path, args) { UseShellExecute = false, CreateNoWindow = true }).Id;
+
 			STARTUPINFO si = new STARTUPINFO();
 			PROCESS_INFORMATION pi;
 
