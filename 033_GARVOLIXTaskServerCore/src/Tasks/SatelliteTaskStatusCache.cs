@@ -35,7 +35,8 @@ namespace GARVOLIX.TaskServer.Core.Tasks
         }
 
         /// <summary>
-        /// Replaces the node's tasks with the ones it has just reported and keeps its next time mark.
+        /// Replaces the node's tasks with the ones it has just reported and keeps its next time mark;
+        /// the completed ones are handed to the senders waiting for them.
         /// </summary>
         public void UpdateCache(string nodeName, List<byte[]> serializedTasks, DateTime nextLimitOfCompleted)
         {
@@ -44,7 +45,11 @@ namespace GARVOLIX.TaskServer.Core.Tasks
             {
                 foreach (var serializedTask in serializedTasks)
                 {
-                    tasks.Add(new TaskStatusData(TaskSerializer.GetTaskFromByteArray(serializedTask), serializedTask));
+                    var task = TaskSerializer.GetTaskFromByteArray(serializedTask);
+                    // A completed task wakes the sender waiting for it.
+                    if (task.Status == BpStatus.Completed)
+                        NonImmediateTaskSender.Instance.TaskCompleted(nodeName, task);
+                    tasks.Add(new TaskStatusData(task, serializedTask));
                 }
             }
 

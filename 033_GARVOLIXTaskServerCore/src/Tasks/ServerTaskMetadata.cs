@@ -64,7 +64,8 @@ namespace GARVOLIX.TaskServer.Core.Tasks
         }
 
         /// <summary>
-        /// Runs the task on its satellite and takes the satellite's copy of the task as the result.
+        /// Starts the task on its satellite and takes the satellite's copy of the task, reported
+        /// when it completes there, as the result.
         /// </summary>
         public void ExecuteOnSatellite()
         {
@@ -75,7 +76,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks
             try
             {
                 _isSentOnSatellite = true;
-                BizTask executed = ServerNodeManager.GetProcessDispatcher(Satellite).ExecuteTask(Task.Clone(BpCloneContext.SendOnServer));
+                BizTask executed = NonImmediateTaskSender.Instance.SendTaskToSatellite(Satellite, Task.Clone(BpCloneContext.SendOnServer));
                 if (parent != null)
                 {
                     lock (parent.ChildTasks)
