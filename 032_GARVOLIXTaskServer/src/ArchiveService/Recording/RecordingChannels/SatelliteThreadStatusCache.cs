@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
+using System.Linq;
 using GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording;
+using GARVOLIX.TaskServer.Core.Tasks;
 
 namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingChannels
 {
@@ -32,12 +34,15 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingChannels
         }
 
         /// <summary>
-        /// The last state reported for the channel, or null when none was reported.
+        /// The last state reported for the channel here, else the state of the channel's record task
+        /// running on a satellite as the satellite last reported it, or null when there is none.
         /// </summary>
         public StartRecordProgressData GetThreadRecording(Guid channelGuid)
         {
             StartRecordProgressData progressData;
-            return _threads.TryGetValue(channelGuid, out progressData) ? progressData : null;
+            return _threads.TryGetValue(channelGuid, out progressData) ? progressData
+                : SatelliteTaskStatusCache.Instance.GetSatelliteTasks().Where(data => !data.IsCompleted).Select(data => data.Task).OfType<NodeServerStartRecordTask>()
+                    .Select(task => task.RecordProgressData).FirstOrDefault(progress => progress != null && progress.Channel == channelGuid);
         }
     }
 }
