@@ -20,7 +20,6 @@ using GARVOLIX.Utils;
 using GARVOLIX.ViewModels.DeviceArchive;
 using GARVOLIX.ViewModels.DownloadArchive.Fast;
 using GARVOLIX.ViewModels.Helpers;
-using GARVOLIX.ViewModels.HotKey;
 using GARVOLIX.ViewModels.Player.ArchiveViewer.ViewInterfaces;
 using GARVOLIX.ViewModels.TreeViewControl.Helpers;
 using GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime.Data;

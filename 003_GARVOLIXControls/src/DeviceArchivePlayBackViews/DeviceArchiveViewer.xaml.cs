@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using DevExpress.Xpf.Editors.Helpers;
 using GARVOLIX.Client;
-using GARVOLIX.TaskClient.Core.Models.ArchivePLayBack;
 using GARVOLIX.Utils;
 using GARVOLIX.ViewModels.DeviceArchive;
 using GARVOLIX.ViewModels.Player.ArchiveViewer.ViewInterfaces;

@@ -20,6 +20,7 @@ using GARVOLIX.Controls.Player;
 using GARVOLIX.Controls.Player.ArchiveViewer;
 using GARVOLIX.Controls.Player.MainWindowControl;
 using GARVOLIX.Controls.DownloadArchive;
+using GARVOLIX.Controls.DeviceArchivePlayBackViews;
 using GARVOLIX.Controls.TreeControl;
 using GARVOLIX.Controls.TreeSettingsControl;
 using GARVOLIX.Exceptions;
@@ -39,6 +40,7 @@ using GARVOLIX.TaskClient.WcfPlayer;
 using GARVOLIX.Utils.Helpers;
 using GARVOLIX.ViewModels;
 using GARVOLIX.ViewModels.DownloadArchive;
+using GARVOLIX.ViewModels.DeviceArchive;
 using GARVOLIX.ViewModels.Autorization;
 using GARVOLIX.ViewModels.Configs.ConfigSystems;
 using GARVOLIX.ViewModels.FileBrowserDialog.Module;
@@ -269,7 +271,9 @@ namespace GARVOLIX.Player.Starters
 
             // The device archive tab, third (the operator asks for it by that number): its tree
             // lists the records the devices themselves hold, its command panel searches and exports
-            // them straight from the device; its channel filter leaves out removed devices.
+            // them straight from the device; its channel filter leaves out removed devices. Its
+            // viewer plays the device's records in four cells (the one device playback model); the
+            // archive viewer above is attached once per process.
             var drivesDeviceTabMetadata = new TreeTabMetadata(
                 ModuleBase.Tabs.DrivesDevice,
                 UiCoreResource.DrivesDeviceHeader,
@@ -281,8 +285,8 @@ namespace GARVOLIX.Player.Starters
                 new TabCommandControl(typeof(GARVOLIX.Controls.TabControl.TabCommandControls.TabCommandControl),
                     new TabCommandDeviceControlVm()),
                 new TabArchiveViewerControl(
-                    typeof(ArchiveViewerControl),
-                    new ArchiveViewerControl()),
+                    typeof(DeviceArchiveViewer),
+                    new DeviceArchiveViewer { DataContext = IoCServiceViewModels.Instance.Get<IDeviceArchivePlayBackViewModel>() }),
                 new TabTreeSettingsControl(
                     typeof(TreeSettingsControl), new TreeSettingsControlVm()));
             TabHolder.Instance.AddTabMetadata(ModuleBase.Tabs.DrivesDevice, drivesDeviceTabMetadata);
