@@ -25,7 +25,7 @@ using GARVOLIX.MarshalObjects.Utils;
 
 namespace GARVOLIX.ViewModels.Surveillance.Base
 {
-    public abstract partial class BaseSurveillanceVm<TPanelController> : ViewModelBase, ISurveillanceVm<TPanelController>, IDisposable, IEventConsumer
+    public abstract partial class BaseSurveillanceVm<TPanelController> : ViewModelBase, ISurveillanceVm<TPanelController>, IDisposable, IEventConsumer, ISubscribeDragDrop
         where TPanelController : class, ISurveillanceLayoutPanelController
     {
         private static readonly IClientCache _clientCache = IoCClient.Instance.Get<IClientCache>();
@@ -121,6 +121,10 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
             set
             {
                 _selectedCellVm = value;
+                // The PTZ panel shows the chosen cell's PTZ model: it is checked and filled once
+                // (its lists are added to), and checked again while the channel has no PTZ.
+                if (value != null && value.PtzVm != null && !value.IsPtz)
+                    value.PtzVm.LoadAsync();
                 RaisePropertyChanged(() => SelectedCellVm);
             }
         }
@@ -133,6 +137,8 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
                 return;
             _panelController = panelController;
             _panelController.OnChangedGrid += _panelController_OnChangedGrid;
+            // Channels dropped on the panel (its view's AddChannel) come back through here.
+            SubscribeDragDrop.Instance.Subscribe(this);
         }
 
         public TPanelController GetPanel()
@@ -165,6 +171,15 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
                 }
             }
             
+        }
+
+        /// <summary>
+        /// Channels dropped on a panel: only the window whose panel took the drop adds them.
+        /// </summary>
+        public void AddChannels(IDragSource destionation, IEnumerable<clChannel> list, int position = -1)
+        {
+            if (ReferenceEquals(destionation, _panelController))
+                AddChannels(list, position);
         }
         
         public virtual ISurveillanceCellController AddChannel(clChannel channel, int position = -1, bool isSelected = true)
@@ -426,6 +441,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
             CancelLoadSurvThread();
             DisposeInternal();
             _systemPerimeters.OnPerimeterChanged -= _systemPerimeters_OnPerimeterChanged;
+            SubscribeDragDrop.Instance.UnSubscribe(this);
             if (_panelController != null)
             {
                 _panelController.OnChangedGrid -= _panelController_OnChangedGrid;
