@@ -13,6 +13,7 @@ using GARVOLIX.Client.SystemMaintenance;
 using GARVOLIX.Client.SurvGrid;
 using GARVOLIX.Client.Security;
 using GARVOLIX.Client.ConfigWindows;
+using GARVOLIX.Controls.AlarmWindow;
 using GARVOLIX.Controls.Annotations;
 using GARVOLIX.Controls.Autorization;
 using GARVOLIX.Controls.Helpers;
@@ -196,6 +197,11 @@ namespace GARVOLIX.Controls.Windows
             try
             {
                 _windowViewModel.Initialization();
+                // The alarm window: its grid is laid out before its panel is made; it stays hidden
+                // until an alarm or the menu's alarms item shows it, and then this window is restored.
+                _alarmWindowVm.InitWindow(true);
+                new AlarmWindowWindow { DataContext = _alarmWindowVm, Owner = this };
+                _alarmWindowVm.OnActionEvent += windowViewModel_ActivateOnEvent;
             }
             catch (Exception exception)
             {

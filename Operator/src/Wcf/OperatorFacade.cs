@@ -15,6 +15,7 @@ using GARVOLIX.TaskClient.Tasks.Events;
 using GARVOLIX.TaskClient.WcfOperator;
 using GARVOLIX.TaskClient.WcfPlayer;
 using GARVOLIX.ViewModels;
+using GARVOLIX.ViewModels.AlarmWindow;
 using GARVOLIX.ViewModels.AppMenuItems;
 using GARVOLIX.ViewModels.Surveillance;
 using GARVOLIX.ViewModels.Surveillance.Online;
@@ -80,9 +81,13 @@ namespace GARVOLIX.Operator.Wcf
             });
         }
 
+        /// <summary>
+        /// The application menu's alarms item: the alarm window is shown (the main window, which
+        /// owns it, is restored with it).
+        /// </summary>
         public void OpenAlarmWindow(int monitorNumber)
         {
-            OnUi(() => IoCServiceViewModels.Instance.Get<IMainWindowViewModel>().ActivateWindowOnEvent());
+            OnUi(() => IoCServiceViewModels.Instance.Get<IAlarmWindowVm>().InitWindow(false));
         }
 
         public void OpenMonitoringWindow(bool isOpenExportTab)
