@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using GARVOLIX.Client.Archive;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
@@ -11,8 +10,8 @@ namespace GARVOLIX.Tests.Player
     /// <summary>
     /// The player's device archive tab (its third tab) has a viewer of its own, the device archive viewer
     /// (DeviceArchiveViewer, WPF), on the process's one device playback model; the archive tab keeps the one
-    /// archive viewer. The viewer's four cells as it makes them (InitVideoPanel) and a device record dropped as it
-    /// drops one (DeviceArchiveViewer.DropNodes picks the cell, the cell's DropNodes starts it).
+    /// archive viewer. The viewer's four cells as it makes them (InitVideoPanel), and device records dropped on
+    /// them as a cell's DropNodes plays one.
     /// </summary>
     public class DeviceArchiveViewerTests
     {
@@ -28,21 +27,11 @@ namespace GARVOLIX.Tests.Player
             return new clPlayBackDeviceRecord(new MarshalDeviceRecord { Channel = channel, StartTime = start, EndTime = start.AddMinutes(30) });
         }
 
-        // The viewer's cell for a record: the cell already showing its channel, else the first cell not playing,
-        // else the first.
-        private static DeviceArchiveVideoControlViewModel Drop(DeviceArchivePlayBackViewModel viewer, clPlayBackDeviceRecord record)
+        private static void Play(DeviceArchiveVideoControlViewModel cell, clPlayBackDeviceRecord record)
         {
-            var number = viewer.ChannelIndex(record.Channel.Guid) ?? 0;
-            if (number == 0)
-            {
-                var empty = viewer.VideoControls.FirstOrDefault(cell => !cell.IsPlaybackStarted);
-                number = empty != null ? empty.NumberControl : 1;
-            }
-            var target = viewer.VideoControls[number - 1];
-            target.StopPlayBackCommand.Execute(null);
-            target.SelectedRecord = record;
-            target.StartPlayBackCommand.Execute(null);
-            return target;
+            cell.StopPlayBackCommand.Execute(null);
+            cell.SelectedRecord = record;
+            cell.StartPlayBackCommand.Execute(null);
         }
 
         [Fact]
@@ -51,25 +40,29 @@ namespace GARVOLIX.Tests.Player
             var viewer = new DeviceArchivePlayBackViewModel();
             for (var number = 1; number <= 4; number++)
                 viewer.AddVideoControl(new DeviceArchiveVideoControlViewModel(viewer, number));
+            var gateCell = viewer.VideoControls[0];
+            var yardCell = viewer.VideoControls[1];
             var gate = Channel("Gate");
             var yard = Channel("Yard");
 
-            var gateCell = Drop(viewer, Record(gate, 9));
-            Assert.Equal(1, gateCell.NumberControl);
+            Play(gateCell, Record(gate, 9));
             Assert.True(gateCell.IsPlaybackStarted);
             Assert.Equal(30 * 60 * 1000, gateCell.FileLength);
+            Assert.Equal(1, viewer.ChannelIndex(gate.Guid));
             Assert.False(viewer.ShowSyncControl);
 
-            var yardCell = Drop(viewer, Record(yard, 9));
-            Assert.Equal(2, yardCell.NumberControl);
+            Play(yardCell, Record(yard, 9));
+            Assert.Equal(2, viewer.ChannelIndex(yard.Guid));
             Assert.True(viewer.ShowSyncControl);
 
-            // Another record of a channel on show replaces the one in its cell; no other cell takes that channel.
-            var later = Record(gate, 10);
-            Assert.Same(gateCell, Drop(viewer, later));
-            Assert.Same(later, gateCell.SelectedRecord);
-            Assert.True(gateCell.CanAddChannel(gate.Guid));
+            // A channel on show may be dropped again only on its own cell or on a free one.
             Assert.False(yardCell.CanAddChannel(gate.Guid));
+            Assert.True(gateCell.CanAddChannel(gate.Guid));
+            Assert.True(viewer.VideoControls[2].CanAddChannel(gate.Guid));
+            var later = Record(gate, 10);
+            Play(gateCell, later);
+            Assert.Same(later, gateCell.SelectedRecord);
+            Assert.Equal(1, viewer.ChannelIndex(gate.Guid));
 
             // The viewer's pause and play reach every playing cell.
             viewer.PausePlayBackCommand.Execute(null);
