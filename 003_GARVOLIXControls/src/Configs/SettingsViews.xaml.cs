@@ -1,7 +1,10 @@
 using System.Collections;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using DevExpress.Xpf.Grid;
+using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Interfaces;
 using GARVOLIX.ViewModels.ConfigSchedules.CopyDialogs.Interfaces;
 using GARVOLIX.ViewModels.ConfigSchedules.Interfaces;
 
@@ -59,6 +62,20 @@ namespace GARVOLIX.Controls.Configs
                 return;
             foreach (ListBoxItem item in list.Items)
                 item.Visibility = Equals(item.Tag, vm.HideScheduleCopyMode) ? Visibility.Collapsed : Visibility.Visible;
+        }
+
+        /// <summary>
+        /// Hands the record modes tab the rows its grid shows (the copy commands with filters act on
+        /// them), as ContinuousRecordModeView does for its tab.
+        /// </summary>
+        private void RecordModesRows_OnPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            var grid = (GridControl)sender;
+            var vm = grid.DataContext as IRecordModesVm;
+            if (vm == null || e.PropertyName != "VisibleRowCount")
+                return;
+            vm.SaveVisibleRow(Enumerable.Range(0, grid.VisibleRowCount)
+                .Select(i => (IRecordModeChannelVm)grid.GetRow(grid.GetRowHandleByVisibleIndex(i))).ToList());
         }
 
         /// <summary>

@@ -1,8 +1,10 @@
 // Stand-in for DevExpress.Xpf.Grid.GridControl, the data grid of the part 003 views. Written from
 // those callers: ItemsSource, View (a TableView), VisibleRowCount, GetRowHandleByVisibleIndex,
 // GetRow, ExpandMasterRow with MasterRowExpanded/MasterRowCollapsed, ItemsSourceChanged, and a
-// PropertyChanged notice for VisibleRowCount. A WPF ItemsControl: a row handle is the row's index
-// in the ItemsSource, a visible index its place among the rows the items view shows.
+// PropertyChanged notice for VisibleRowCount, and the selected row (SelectedItem) and rows
+// (SelectedItems, a list of the view model's that the grid keeps in step). A WPF ListBox: a row
+// handle is the row's index in the ItemsSource, a visible index its place among the rows the items
+// view shows.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,7 +34,7 @@ namespace DevExpress.Xpf.Grid
         public object Row { get; private set; }
     }
 
-    public class GridControl : ItemsControl, INotifyPropertyChanged
+    public class GridControl : ListBox, INotifyPropertyChanged
     {
         /// <summary>
         /// The handle GetRowHandleByVisibleIndex gives for an index with no row.
@@ -42,6 +44,9 @@ namespace DevExpress.Xpf.Grid
         public static readonly DependencyProperty ViewProperty =
             DependencyProperty.Register("View", typeof(TableView), typeof(GridControl),
                                         new PropertyMetadata(null, OnViewChanged));
+
+        public static readonly new DependencyProperty SelectedItemsProperty =
+            DependencyProperty.Register("SelectedItems", typeof(IList), typeof(GridControl));
 
         public static readonly RoutedEvent MasterRowExpandedEvent =
             EventManager.RegisterRoutedEvent("MasterRowExpanded", RoutingStrategy.Direct, typeof(RowEventHandler), typeof(GridControl));
@@ -83,6 +88,15 @@ namespace DevExpress.Xpf.Grid
         {
             get { return (TableView)GetValue(ViewProperty); }
             set { SetValue(ViewProperty, value); }
+        }
+
+        /// <summary>
+        /// The bound list that holds the selected rows.
+        /// </summary>
+        public new IList SelectedItems
+        {
+            get { return (IList)GetValue(SelectedItemsProperty); }
+            set { SetValue(SelectedItemsProperty, value); }
         }
 
         /// <summary>
@@ -145,6 +159,18 @@ namespace DevExpress.Xpf.Grid
             if (handler != null)
                 handler(this, EventArgs.Empty);
             UpdateVisibleRowCount();
+        }
+
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            IList selected = SelectedItems;
+            if (selected == null)
+                return;
+            foreach (object row in e.RemovedItems)
+                selected.Remove(row);
+            foreach (object row in e.AddedItems)
+                selected.Add(row);
         }
 
         protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)

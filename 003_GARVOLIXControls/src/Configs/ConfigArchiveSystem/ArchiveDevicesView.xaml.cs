@@ -7,9 +7,7 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
-using GARVOLIX.Client.Enums;
 using GARVOLIX.MarshalObjects.Marshal.Device;
-using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.FilterModels;
 using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Interfaces;
 using GARVOLIX.Controls.Configs.ConfigArchiveSystem.RecordModesArchiveDialogs;
 using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.RecordModesArchiveDialogs;
@@ -111,12 +109,12 @@ namespace GARVOLIX.Controls.Configs.ConfigArchiveSystem
                     new CustomComboBoxItem
                         {
                             DisplayValue = "Выкл", 
-                            EditValue = RecordMode.Off
+                            EditValue = RecordMode.Stop
                         },
                     new CustomComboBoxItem
                         {
                             DisplayValue = "По расписанию", 
-                            EditValue = RecordMode.BySchedule
+                            EditValue = RecordMode.Schedule
                         }
                 };
 
