@@ -313,13 +313,19 @@ namespace GARVOLIX.ViewModels
     #endregion
 
     /// <summary>
-    ///   Выбранный пункт главного меню
+    ///   Выбранный пункт главного меню. A tab chosen by its header is activated as the menu's
+    ///   Activate does (the previous tab reset, the chosen one initialised on its first child tab).
     /// </summary>
     public int SelectedIndexTabItem
     {
       get { return _selectedIndexTabItem; }
       set
       {
+        if (value != _selectedIndexTabItem && Enum.IsDefined(typeof(AppSettingTabs), value))
+        {
+          Activate((AppSettingTabs)value);
+          return;
+        }
         _selectedIndexTabItem = value;
         RaisePropertyChanged(() => SelectedIndexTabItem);
       }
@@ -444,7 +450,8 @@ namespace GARVOLIX.ViewModels
         var currentTab = GetTab((AppSettingTabs)SelectedIndexTabItem);
         currentTab.ResetActivate();
       }
-      SelectedIndexTabItem = indexTab;
+      _selectedIndexTabItem = indexTab;
+      RaisePropertyChanged(() => SelectedIndexTabItem);
       var tab = GetTab(mainTab);
       tab.Activate(childIndexTab);
       // The header is set immediately, and again whenever the child tab header changes later.

@@ -45,6 +45,32 @@ namespace GARVOLIX.Tests.ViewModelsConfigs
             Assert.Equal(new[] { "IConfigSystemVm.ResetActivate()", "IConfigClientVm.Activate(0)" }, log);
         }
 
+        /// <summary>
+        /// The settings window's tab strip writes the clicked header's index (SettingsWindow's
+        /// SelectedIndex binding): that tab is initialised as the menu's Activate does it.
+        /// </summary>
+        [Fact]
+        public void ATabChosenByItsHeaderIsActivatedAndThePreviousOneReset()
+        {
+            var log = new List<string>();
+            var vm = new AppSettingsViewModel(Tab<IAddDeviceViewModel>(log), Tab<IConfigDevicesVm>(log), Tab<IAccountsViewModel>(log),
+                Tab<IArchiveSystemSettingsControlVm>(log), Tab<IConfigAlarmRuleSettingsVm>(log), Tab<ISchedulesViewModel>(log), null,
+                Tab<IConfigSystemVm>(log), Tab<IConfigWindowsVm>(log), Tab<IConfigSyncVm>(log), Tab<IConfigClientVm>(log));
+
+            vm.SelectedIndexTabItem = (int)AppSettingTabs.SchedulesViewModel;
+            Assert.Equal(5, vm.SelectedIndexTabItem);
+            Assert.Equal(new[] { "ISchedulesViewModel.Activate(0)" }, log);
+            Assert.Equal(string.Format(Resources.AppSettingsViewModel_Header, "ISchedulesViewModel header"), vm.SelectedHeaderTabItem);
+
+            log.Clear();
+            vm.SelectedIndexTabItem = (int)AppSettingTabs.SchedulesViewModel;
+            Assert.Empty(log);
+
+            vm.SelectedIndexTabItem = (int)AppSettingTabs.ArchiveSystemSettingsControlVm;
+            Assert.Equal(3, vm.SelectedIndexTabItem);
+            Assert.Equal(new[] { "ISchedulesViewModel.ResetActivate()", "IArchiveSystemSettingsControlVm.Activate(0)" }, log);
+        }
+
         private static T Tab<T>(List<string> log) where T : class
         {
             return (T)new TabProxy(typeof(T), log).GetTransparentProxy();
