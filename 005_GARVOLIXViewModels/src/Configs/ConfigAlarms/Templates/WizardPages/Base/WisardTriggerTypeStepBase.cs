@@ -21,6 +21,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages.Base
             _types.Add(new WisardTriggerTypeItem(Resources.WisardTriggerTypeStep_RecordChannel, WizardTriggerType.Record));
             _types.Add(new WisardTriggerTypeItem(Resources.WisardTriggerTypeStep_AlarmWindow, WizardTriggerType.Alarm));
             _types.Add(new WisardTriggerTypeItem(Resources.WisardTriggerTypeStep_OpenWindow, WizardTriggerType.OpenWindow));
+            _types.Add(new WisardTriggerTypeItem(Resources.WisardTriggerTypeStep_PlaySound, WizardTriggerType.PlaySound));
             _types.Add(new WisardTriggerTypeItem(Resources.WisardTriggerTypeStep_PresetTransfer, WizardTriggerType.PresetTransfer));
 
             _selectedItem = _types.FirstOrDefault(t => t.Type == wisardTriggers.Type);

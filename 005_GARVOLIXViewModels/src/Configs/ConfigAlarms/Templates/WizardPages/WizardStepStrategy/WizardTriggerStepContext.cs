@@ -42,6 +42,8 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages.WizardS
                     return new WizardStepAlarmWindowStrategy(_wisardObject);
                 case WizardTriggerType.OpenWindow:
                     return new WizardStepOpenWindowStrategy(_wisardObject);
+                case WizardTriggerType.PlaySound:
+                    return new WizardStepPlaySoundStrategy(_wisardObject);
                 case WizardTriggerType.PresetTransfer:
                     return new WizardStepPresetTransferStrategy(_wisardObject);
                 default:
@@ -59,6 +61,8 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages.WizardS
                     return typeof(WizardStepAlarmWindowStrategy);
                 case WizardTriggerType.OpenWindow:
                     return typeof(WizardStepOpenWindowStrategy);
+                case WizardTriggerType.PlaySound:
+                    return typeof(WizardStepPlaySoundStrategy);
                 case WizardTriggerType.PresetTransfer:
                     return typeof(WizardStepPresetTransferStrategy);
                 default:
