@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
@@ -18,13 +20,35 @@ namespace GARVOLIX.Utils
     /// </remarks>
     public static class DispatcherHelper
     {
+        private static bool _isWpfMissing;
+
+        /// <summary>
+        /// The application's dispatcher; none where WPF itself is not installed (Mono has no
+        /// PresentationFramework), which is a process without a WPF application too.
+        /// </summary>
         private static Dispatcher UIDispatcher
         {
             get
             {
-                var application = Application.Current;
-                return application != null ? application.Dispatcher : null;
+                if (_isWpfMissing)
+                    return null;
+                try
+                {
+                    return ApplicationDispatcher();
+                }
+                catch (FileNotFoundException)
+                {
+                    _isWpfMissing = true;
+                    return null;
+                }
             }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static Dispatcher ApplicationDispatcher()
+        {
+            var application = Application.Current;
+            return application != null ? application.Dispatcher : null;
         }
 
         /// <summary>
