@@ -6,15 +6,18 @@ using GARVOLIX.Client.Alarm;
 using GARVOLIX.Client.Alarm.Rules.Sources;
 using GARVOLIX.Client.Alarm.Templates;
 using GARVOLIX.Client.Alarm.Templates.Alarms;
+using GARVOLIX.Client.Alarm.Templates.OpenWindows;
 using GARVOLIX.Client.Alarm.Templates.Sound;
 using GARVOLIX.Client.Alarm.Templates.TriggerParameters;
 using GARVOLIX.Client.Alarm.Templates.TriggerSource;
+using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Helper;
 using GARVOLIX.Client.Schedule;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Enums;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Sources;
 using GARVOLIX.MarshalObjects.Marshal;
+using GARVOLIX.MarshalObjects.Marshal.Configs;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Tasks;
@@ -27,6 +30,11 @@ using GARVOLIX.TaskServer.BusinessLogic.Devices.Interfaces;
 using GARVOLIX.TaskServer.Core.Tasks;
 using GARVOLIX.TaskServer.Interface.Interfaces;
 using GARVOLIX.TaskServer.Wcf.Contracts;
+using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates;
+using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages;
+using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages.Base;
+using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages.PlaySound;
+using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages.WizardStepStrategy;
 using Xunit;
 
 namespace GARVOLIX.Tests.MainServer
@@ -83,6 +91,53 @@ namespace GARVOLIX.Tests.MainServer
             Assert.True(started.IsActive);
             Assert.Equal(rule.Guid, started.AlarmRule.Guid);
             Assert.Equal(configServer.ServerId, started.SourceServerId);
+        }
+
+        /// <summary>
+        /// The alarm template's trigger wizard, its pages walked as AlarmTemplateTriggerWizardVm walks them (the page's
+        /// ApplyChanges, then the step context's next page): the play-sound type, an alarm sound, a workplace for all
+        /// users and a duration make a play-sound trigger, which the template saves. The wizard's Add starts on a
+        /// record trigger, whose device tree page is WPF's (not loaded under Mono): this walk starts on a new
+        /// open-window trigger.
+        /// </summary>
+        [Fact]
+        public void PlaySoundTriggerMadeByTheTriggerWizardIsSavedWithItsSoundWorkplaceAndDuration()
+        {
+            var configServer = TestMainServer.Instance.Login("admin", "admin");
+            // A workplace of the configuration, as the settings' workplace list saves it: the wizard offers these.
+            var configSystem = clConfigSystem.GetByGuid(configServer.ConfigSystemGuid, configServer);
+            configSystem.ConfigClients.Add(new clConfigClient(new MarshalConfigClient { Guid = Guid.NewGuid(), IsCreated = true, ConfigSystemGuid = configSystem.Guid, IP = "10.0.0.7" }));
+            configSystem.SetEdited();
+            configSystem.Save();
+            var wizard = new WizardTriggers(new TriggerVm(new clTriggerOpenWindow { Guid = Guid.NewGuid(), IsCreated = true }));
+            var context = new WizardTriggerStepContext();
+            context.Initialization(wizard);
+
+            var type = (WisardTriggerTypeStepBase)context.Next(0);
+            type.SelectedItem = type.Types.Single(item => item.Type == WizardTriggerType.PlaySound);
+            type.ApplyChanges();
+            var sound = (WizardSourcePlaySoundStep)context.Next(1);
+            Assert.False(sound.IsValid());
+            sound.SelectedPresetNumber = sound.PresetNumbers.Last();
+            sound.ApplyChanges();
+            var parameters = (WizardParameterPlaySoundStep)context.Next(2);
+            parameters.Ips.Single(ip => ip.Name == "10.0.0.7").IsChecked = true;
+            parameters.IsAllLogin = true;
+            Assert.False(parameters.IsValid());
+            parameters.Duration = 5;
+            Assert.True(parameters.IsValid());
+            parameters.ApplyChanges();
+
+            var trigger = (clTriggerPlaySound)wizard.Triggers.Single().GetTrigger();
+            var template = new clTemplate { Guid = Guid.NewGuid(), IsCreated = true, Name = "siren" };
+            template.Triggers.Add(trigger);
+            template.Save();
+            var saved = clTemplate.GetByGuid(template.Guid).Triggers.OfType<clTriggerPlaySound>().Single();
+            Assert.Equal(sound.PresetNumbers.Last(), ((clTriggerSoundSource)saved.Source).PresetNumber);
+            var savedParameters = saved.GetParameters<clTriggerSoundParameters>();
+            Assert.Equal(5, savedParameters.Duration);
+            Assert.Equal(new[] { "10.0.0.7" }, savedParameters.Ips);
+            Assert.True(savedParameters.IsAllLogin);
         }
 
         /// <summary>A camera channel of the server, saved as the device-add handler saves a found device.</summary>

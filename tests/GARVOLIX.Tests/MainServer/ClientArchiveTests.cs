@@ -3,12 +3,15 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using GARVOLIX.Client.Archive;
 using GARVOLIX.Client.ArchiveSystemSettings;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.Device;
+using GARVOLIX.Client.Schedule;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
+using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Marshal.Export;
 using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.MarshalObjects.Tasks.Recording;
@@ -21,6 +24,9 @@ using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingChannels;
 using GARVOLIX.TaskServer.BusinessLogic.Devices.Interfaces;
 using GARVOLIX.TaskServer.Core.Tasks;
 using GARVOLIX.Tests.TaskServer;
+using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem;
+using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Interfaces;
+using GARVOLIX.ViewModels.ListServers;
 using Xunit;
 
 namespace GARVOLIX.Tests.MainServer
@@ -120,6 +126,45 @@ namespace GARVOLIX.Tests.MainServer
             Assert.Equal("h264", probe["codec_name"]);
             // A stream copy cuts at key frames: up to one GOP (1 s) and a frame less.
             Assert.True(double.Parse(probe["duration"], CultureInfo.InvariantCulture) > (archive.StopTime.Value - archive.StartTime).TotalSeconds - 1.1, probe["duration"] + " s");
+        }
+
+        /// <summary>
+        /// The archive settings' record mode tab (ContinuousRecordModeVm, as ContinuousRecordModeView shows it), opened
+        /// as the settings window's archive tab opens its third child tab (ArchiveSystemSettingsControlVm.SwitchTabPage;
+        /// that tab itself is not built here, its folders tab holds a WPF collection view): the camera's channel set to
+        /// record by a schedule is saved with that schedule, and set back to off is saved off.
+        /// </summary>
+        [Fact]
+        public void RecordModeChosenInTheRecordModeTabIsSavedForTheChannel()
+        {
+            var schedule = new clSchedule { Guid = Guid.NewGuid(), IsCreated = true, Name = "never" };
+            schedule.Save();
+            var servers = new ListServersControlVm();
+            var tab = new ContinuousRecordModeVm(servers);
+            servers.Initialization();
+            tab.Initialization();
+
+            Assert.Equal(RecordMode.Schedule, SaveRecordMode(tab, RecordMode.Schedule, schedule).RecordSettings.RecordMode);
+            Assert.Equal(schedule.Guid, IoCServiceServer.Instance.Get<IChannelImp>().GetByGuid(_channel.Guid).ScheduleGuid);
+            Assert.Equal(RecordMode.Stop, SaveRecordMode(tab, RecordMode.Stop, schedule).RecordSettings.RecordMode);
+        }
+
+        /// <summary>
+        /// The tab's row of the channel once its load has ended, set to the mode and schedule, and what the tab's apply
+        /// command runs on its worker (the command itself ends in WPF's CommandManager, which Mono has not); the
+        /// channel as the server then holds it.
+        /// </summary>
+        private MarshalChannel SaveRecordMode(ContinuousRecordModeVm tab, RecordMode mode, clSchedule schedule)
+        {
+            IContinuousRecordModeChannelVm row = null;
+            Assert.True(SpinWait.SpinUntil(() => !tab.IsLoading && (row = tab.ChannelsCollection.ToList().SingleOrDefault(r => r.Channel.Guid == _channel.Guid)) != null, 30000),
+                "the channel is not listed");
+            row.SelectedRecordMode = mode;
+            row.SelectedSchedule = tab.Schedules.Single(s => s.Guid == schedule.Guid);
+            Assert.True(((System.Windows.Input.ICommand)tab.ApplyCommand).CanExecute(null));
+            typeof(ContinuousRecordModeVm).GetMethod("ApplyInternal", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tab, null);
+            Assert.False(row.IsEdit);
+            return IoCServiceServer.Instance.Get<IChannelImp>().GetByGuid(_channel.Guid);
         }
 
         /// <summary>
