@@ -207,13 +207,13 @@ namespace GARVOLIX.MarshalObjects.Tasks
             IsWaitRunDynamicNode = true;
         }
 
-        /// <summary>
-        /// Copies none of its own fields, so a clone gets zero or false or null for them and not
-        /// the constructor defaults.
-        /// </summary>
         protected DynamicClientServerBizTask(DynamicClientServerBizTask origin, BpCloneContext cloneContext)
             : base(origin, cloneContext)
         {
+            MaxTaskOnNode = origin.MaxTaskOnNode;
+            IsWaitRunDynamicNode = origin.IsWaitRunDynamicNode;
+            ServerId = origin.ServerId;
+            VendorId = origin.VendorId;
         }
         #endregion
 

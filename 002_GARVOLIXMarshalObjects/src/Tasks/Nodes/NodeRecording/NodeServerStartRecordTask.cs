@@ -164,6 +164,9 @@ namespace GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording
                 Event = origin.Event;
                 Folder = origin.Folder;
                 IsNeedLog = origin.IsNeedLog;
+                RtspProxyPort = origin.RtspProxyPort;
+                UseTcpBackendRtspStreaming = origin.UseTcpBackendRtspStreaming;
+                UseTcpForRecording = origin.UseTcpForRecording;
             }
             _channelName = origin._channelName;
             _streamType = origin._streamType;
