@@ -74,6 +74,8 @@ namespace Streaming
         {
             _serverIpAddress = serverIpAddress;
             _useTcpBackendStream = useTcpBackendStream;
+            // Mono waits at exit for the background threads, and a native server returns only once its stop flag is raised.
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => Dispose();
         }
 
         public IPAddress ServerIpAddress { get { return _serverIpAddress; } }
