@@ -14,20 +14,14 @@ using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Security;
 using GARVOLIX.Client.Wcf;
 using GARVOLIX.MarshalObjects.Tasks;
-using GARVOLIX.PluginCore.Enums;
-using GARVOLIX.PluginCore.Results.Alarm.Actions;
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.TaskClient.Core;
 using GARVOLIX.TaskClient.Core.Security;
 using GARVOLIX.TaskClient.Perimeters;
 using GARVOLIX.TaskServer;
-using GARVOLIX.TaskServer.BusinessLogic.AlarmServices.Interfaces;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.ServerParams;
 using GARVOLIX.TaskServer.Core.Tasks;
-using GARVOLIX.TaskServer.Domains;
-using GARVOLIX.TaskServer.Domains.Factory;
-using GARVOLIX.TaskServer.Domains.Plugins;
 using GARVOLIX.TaskServer.Starters.MainNode;
 using Starter = GARVOLIX.TaskServer.Core.Starter;
 
@@ -149,34 +143,6 @@ namespace GARVOLIX.Tests
                 return (TaskDispatcher)typeof(TaskDispatcherClientAdapter).GetField("_dispatcher", BindingFlags.NonPublic | BindingFlags.Instance)
                     .GetValue(TaskDispatcherClientAdapter.Instance);
             }
-        }
-
-        /// <summary>
-        /// The plug-ins sit beside the tests, not in a Plugins/ folder: the ONVIF worker's plug-in domain is made
-        /// on the tests' folder (as OnvifDeviceServerTests does), once.
-        /// </summary>
-        public void UseOnvifPluginBesideTests()
-        {
-            var domain = typeof(PluginWorkerBase).GetField("_pluginsDomain", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(PluginsManager.GetWorker(Vendor.Onvif));
-            var folder = AppDomain.CurrentDomain.BaseDirectory;
-            if (!folder.Equals(PluginsDomainField("_pathToAssemblies").GetValue(domain)))
-            {
-                PluginsDomainField("_domain").SetValue(domain, AppDomain.CreateDomain("OnvifDomain", null, new AppDomainSetup { ApplicationBase = folder }));
-                PluginsDomainField("_pathToAssemblies").SetValue(domain, folder);
-                // The server's start subscribed its alarm service to each plug-in (AlarmService.SubscribeToAlarmServiceEvents):
-                // so is the plug-in loaded here, with the same callbacks.
-                var alarms = IoCServiceServer.Instance.Get<IAlarmService>();
-                IoCServiceServer.Instance.Get<IVendorFactory>().SubscribeAlarmListen(
-                    (Action<EventDeviceAlarm>)Delegate.CreateDelegate(typeof(Action<EventDeviceAlarm>), alarms, "OnDeviceAlarm"),
-                    (Action<EventDeviceError>)Delegate.CreateDelegate(typeof(Action<EventDeviceError>), alarms, "OnDeviceError"),
-                    (CancellationTokenSource)alarms.GetType().GetField("_tokenSource", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(alarms)).Wait();
-            }
-        }
-
-        private static FieldInfo PluginsDomainField(string name)
-        {
-            return typeof(PluginsDomain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
         }
 
         private static ushort FreePort()

@@ -80,8 +80,10 @@ namespace GARVOLIX.TaskServer.Domains
                 // null and calls CreateDomain again on each access.
                 if (ServerNodeParameters.Instance.IsUseSeparateDomain)
                 {
-                    //Создаем новый домен
-                    domain = AppDomain.CreateDomain(_domainName);
+                    //Создаем новый домен, set up as the domain that loads the plug-in (its folder and config file, where the
+                    // plug-in's references are found); without a setup it would take the process's default domain's, another
+                    // folder when the server runs in a domain of its own (as in a test host)
+                    domain = AppDomain.CreateDomain(_domainName, null, AppDomain.CurrentDomain.SetupInformation);
 
                     // The return value is discarded; the call itself does not change how long the
                     // domain stays alive.

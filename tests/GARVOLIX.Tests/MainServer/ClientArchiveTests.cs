@@ -68,7 +68,6 @@ namespace GARVOLIX.Tests.MainServer
             // The server's own work runs on the server's dispatcher, as in its process: the client's starter put the
             // client's in TaskDispatcher.Instance in this process.
             _client = TaskDispatcher.Instance;
-            TestMainServer.Instance.UseOnvifPluginBesideTests();
             var device = clDevice.GetAllFromBd().SingleOrDefault(d => d.Port == CameraPort) ?? AddCamera(node.Folder);
             _channel = device.Channels.Single();
         }

@@ -60,7 +60,6 @@ namespace GARVOLIX.Tests.MainServer
                 IoCClient.Instance.Register(new StandardKernel());
                 // The user's operations, as the main window reads them at each login.
                 UserSecurityOperationsHelper.UpdateOperations();
-                TestMainServer.Instance.UseOnvifPluginBesideTests();
                 Camera = new Camera(CameraPort, "admin", "secret", CameraPort + 1, 0);
                 Camera.Start();
                 // The manual add dialog's add (005's ManualFindDeviceControlVm through 030's task).

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Marshal.Configs;
@@ -29,7 +28,6 @@ using GARVOLIX.TaskServer.Core.Tasks;
 using GARVOLIX.TaskServer.Core.Tasks.Messages;
 using GARVOLIX.TaskServer.Domains;
 using GARVOLIX.TaskServer.Domains.Factory;
-using GARVOLIX.TaskServer.Domains.Plugins;
 using GARVOLIX.TaskServer.Handlers.Device;
 using GARVOLIX.TaskServer.TaskServerFacade.Devices;
 using Xunit;
@@ -39,7 +37,8 @@ namespace GARVOLIX.Tests.TaskServer
     /// <summary>
     /// The server's device jobs against the ONVIF camera stand-in: the server's device tasks run through its
     /// task dispatcher on a fresh configuration database, and reach plug-in 022 through VendorFactory and
-    /// PluginsManager's ONVIF worker, which loads the plug-in in a domain of its own.
+    /// PluginsManager's ONVIF worker, which loads the plug-in from Plugins/ beside the server's assemblies in a
+    /// domain of its own, as the server's config has it.
     /// </summary>
     public class OnvifDeviceServerTests : IClassFixture<OnvifDeviceServerTests.ServerFixture>
     {
@@ -60,7 +59,6 @@ namespace GARVOLIX.Tests.TaskServer
             public readonly System.Collections.Concurrent.ConcurrentQueue<GARVOLIX.MarshalObjects.Tasks.Events.EventDataBase> Events = TestServer.Events();
             private TaskDispatcher _savedDispatcher;
             private readonly MarshalConfigServer _savedServer = ServerNodeParameters.Instance.CurrentServer;
-            private readonly object _savedPluginsPath = PluginsDomainField("_pathToAssemblies").GetValue(PluginsDomain());
 
             public ServerFixture()
             {
@@ -96,35 +94,15 @@ namespace GARVOLIX.Tests.TaskServer
                 handlers.RegisterHandlerType(DeviceReconnectServerTask.ID, typeof(DeviceReconnectServerHandler));
                 handlers.RegisterHandlerType(ChannelReconnectServerTask.ID, typeof(ChannelReconnectServerHandler));
 
-                // The server's plug-in domains take the process's folder, and its Plugins/ is beside the server's
-                // assembly: here the test host's folder and xunit's shadow copy. The ONVIF worker's domain is made on
-                // the tests' folder, and its plug-in is loaded from there (the plug-ins are beside the tests), on its
-                // first call.
-                var folder = AppDomain.CurrentDomain.BaseDirectory;
-                PluginsDomainField("_domain").SetValue(PluginsDomain(), AppDomain.CreateDomain("OnvifDomain", null, new AppDomainSetup { ApplicationBase = folder }));
-                PluginsDomainField("_pathToAssemblies").SetValue(PluginsDomain(), folder);
-
                 Camera = new Camera(CameraPort, "admin", "secret", CameraPort + 1, 0);
                 Camera.Start();
                 Device = AddByHand(Server, CameraPort, "secret");
-            }
-
-            private static object PluginsDomain()
-            {
-                var field = typeof(PluginWorkerBase).GetField("_pluginsDomain", BindingFlags.NonPublic | BindingFlags.Instance);
-                return field.GetValue(PluginsManager.GetWorker(Vendor.Onvif));
-            }
-
-            private static FieldInfo PluginsDomainField(string name)
-            {
-                return typeof(PluginsDomain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
             }
 
             public void Dispose()
             {
                 // The plug-in stays loaded in its domain, as in the server until it stops: under Mono, unloading a
                 // domain whose plug-in still has reads running crashes the process.
-                PluginsDomainField("_pathToAssemblies").SetValue(PluginsDomain(), _savedPluginsPath);
                 Camera.Dispose();
                 // Stopped as MainServerStarter.OnServerStopped stops them (the status holder is an internal class).
                 ClientMessageDispatcher.Instance.Stop();
