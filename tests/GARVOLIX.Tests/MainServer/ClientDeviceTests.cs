@@ -28,9 +28,7 @@ namespace GARVOLIX.Tests.MainServer
 
         private static clConfigServer Start()
         {
-            var configServer = TestMainServer.Instance.Login("admin", "admin");
-            TestMainServer.Instance.UseOnvifPluginBesideTests();
-            return configServer;
+            return TestMainServer.Instance.Login("admin", "admin");
         }
 
         /// <summary>
@@ -49,7 +47,7 @@ namespace GARVOLIX.Tests.MainServer
             return result;
         }
 
-        /// <summary>The camera added by hand is defined through the ONVIF plug-in and saved with its channel.</summary>
+        /// <summary>The camera added by hand is defined through the ONVIF plug-in and saved with its channel, named by its number.</summary>
         [Fact]
         public void CameraAddedByHandIsDefinedSavedAndReadBackByTheClient()
         {
@@ -63,7 +61,8 @@ namespace GARVOLIX.Tests.MainServer
                 var device = clDevice.GetAllFromBd().Single(d => d.Port == CameraPort);
                 Assert.IsType<MarshalVendorOnvif>(device.Vendor);
                 Assert.Equal("admin", device.Login);
-                Assert.NotEmpty(device.Channels);
+                // Each new channel is named by its number, from 1.
+                Assert.Equal("Channel 1", Assert.Single(device.Channels).Name);
             }
         }
 
