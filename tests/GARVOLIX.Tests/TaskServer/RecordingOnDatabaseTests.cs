@@ -17,12 +17,14 @@ using GARVOLIX.MarshalObjects.Marshal.Schedule;
 using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Tasks.Recording;
 using GARVOLIX.MarshalObjects.Tasks;
+using GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording;
 using GARVOLIX.OnvifCamera;
 using GARVOLIX.Repository.ArchiveSystemSettings;
 using GARVOLIX.Repository.Configs;
 using GARVOLIX.Repository.Devices;
 using GARVOLIX.Repository.Schedules;
 using GARVOLIX.TaskServer.ArchiveService.Cleaner.Interfaces;
+using GARVOLIX.TaskServer.ArchiveService.Manager.Interfaces;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingChannels;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings.Interfaces;
@@ -194,6 +196,34 @@ namespace GARVOLIX.Tests.TaskServer
             {
                 File.Delete(output);
             }
+        }
+
+        /// <summary>
+        /// An ONVIF channel records over RTSP only (plug-in 022 opens no stream of its own): the channel of a device added
+        /// with RTSP off, recorded by hand, goes to the SDK strategy, whose stream the plug-in refuses. No record file is
+        /// written; the recording task's status, as the clients' monitor gets it, says the recording does not go; and once
+        /// stopped, the channel records nothing (what the integration's perimeter reads as IsRecordOnline).
+        /// </summary>
+        [Fact]
+        public void ManualRecording_OfAnOnvifChannelWithRtspOff_FailsInItsTaskStatus_AndEndsWithTheChannelNotRecording()
+        {
+            _channel.CoupledDevice.RtspEnabled = false;
+            new RecordingStartServerHandler().Execute(new RecordingStartServerTask(_server.ServerId, _channel, MarshalRecordEventType.ManualRecord));
+            StartRecordProgressData status = null;
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                // The task's status as the server's task status holder copies it for the clients.
+                var task = RecordingChannelHolder.Instance.GetTaskByChannel(_channel.Guid);
+                status = task == null ? null : (StartRecordProgressData)task.Clone(BpCloneContext.Status).Progress;
+                return status != null && status.IsError;
+            }, 20000), "the recording does not fail");
+            Assert.Equal(NodeServerStartRecordTask.StageNotRecord, status.StageId);
+
+            new RecordingStopServerHandler().Execute(new RecordingStopServerTask(_server.ServerId, _channel, MarshalRecordEventType.ManualRecord));
+
+            Assert.True(SpinWait.SpinUntil(() => !IoCServiceServer.Instance.Get<IArchiveManager>().GetRecordingTypes(_channel.Guid).Any(), 30000),
+                "the channel stays recording");
+            Assert.False(Directory.Exists(_folder) && Directory.EnumerateFiles(_folder, "*", SearchOption.AllDirectories).Any(), "a record file is written");
         }
 
         /// <summary>Records the channel by hand for a few seconds, as the operator's cell menu does; returns when it began.</summary>

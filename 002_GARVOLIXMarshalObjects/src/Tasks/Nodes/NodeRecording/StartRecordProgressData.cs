@@ -126,9 +126,21 @@ namespace GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording
 
         public override BpProgressData Clone(BpCloneContext cloneContext)
         {
-            // The clone shares the _types list with the original and ignores cloneContext.
-            return new StartRecordProgressData(
-                _isRecording, _isError, _channelGuid, _path, _types);
+            return new StartRecordProgressData(this, cloneContext);
+        }
+
+        /// <summary>
+        /// The clone shares the _types list with the original; the stage and elapsed time go with it, so the task's
+        /// status shows whether the channel records.
+        /// </summary>
+        protected StartRecordProgressData(StartRecordProgressData origin, BpCloneContext cloneContext)
+            : base(origin, cloneContext)
+        {
+            _isRecording = origin._isRecording;
+            _isError = origin._isError;
+            _channelGuid = origin._channelGuid;
+            _path = origin._path;
+            _types = origin._types;
         }
 
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording;
@@ -62,6 +63,11 @@ namespace GARVOLIX.TaskServer.Handlers.Nodes.Recording
             finally
             {
                 _thread.Dispose();
+                // The channel's thread records nothing more: its last state says so, or the channel would stay recording
+                // the types it last had (RecordingChannelHolder reads the channels' states from this cache).
+                task.SetForRecordProgress(_stopwatch.Elapsed, false, task.RecordProgressData.IsError, task.Channel.Guid, _thread.Path,
+                    new List<MarshalObjects.Marshal.Archive.MarshalRecordEventType>());
+                SatelliteThreadStatusCache.Instance.Update(task.RecordProgressData);
             }
         }
 
