@@ -54,7 +54,9 @@ namespace GARVOLIX.Tests.PluginOnvif
                 var folder = AppDomain.CurrentDomain.BaseDirectory;
                 Domain = AppDomain.CreateDomain("OnvifDomain", null, new AppDomainSetup { ApplicationBase = folder });
                 var assemblyManager = (AssemblyManager)Domain.CreateInstanceAndUnwrap(typeof(AssemblyManager).Assembly.FullName, typeof(AssemblyManager).FullName);
-                Plugin = assemblyManager.GetPluginManager<IPluginManager>("GARVOLIX.Plugin5.PluginManager", folder, "GARVOLIX.Plugin5.Onvif");
+                // From Plugins/, as the server loads it: under Mono the tests' own copy, loaded again in a domain that is
+                // unloaded, breaks its next load.
+                Plugin = assemblyManager.GetPluginManager<IPluginManager>("GARVOLIX.Plugin5.PluginManager", System.IO.Path.Combine(folder, "Plugins"), "GARVOLIX.Plugin5.Onvif");
                 Plugin.Initialization();
             }
 

@@ -20,7 +20,9 @@ namespace GARVOLIX.Tests.PluginOnvif
                 var assemblyManager = (AssemblyManager)domain.CreateInstanceAndUnwrap(
                     typeof(AssemblyManager).Assembly.FullName, typeof(AssemblyManager).FullName);
 
-                var pluginManager = assemblyManager.GetPluginManager<IPluginManager>("GARVOLIX.Plugin5.PluginManager", folder, "GARVOLIX.Plugin5.Onvif");
+                // From Plugins/, as the server loads it: under Mono the tests' own copy, loaded again in a domain that is
+                // unloaded, breaks its next load.
+                var pluginManager = assemblyManager.GetPluginManager<IPluginManager>("GARVOLIX.Plugin5.PluginManager", System.IO.Path.Combine(folder, "Plugins"), "GARVOLIX.Plugin5.Onvif");
 
                 Assert.NotNull(pluginManager);
             }

@@ -17,16 +17,16 @@ namespace GARVOLIX.Tests.TaskServer
     {
         /// <summary>
         /// The server subscribes to the alarms of every plug-in in turn, each in a domain of its own.
-        /// Here no plug-in is beside the server, so Dahua's fails to load (as one whose SDK is missing
-        /// fails to start); the ONVIF plug-in, loaded already, is still subscribed after it, reading in
-        /// its domain the token the server gave it, and the subscription ends with a result.
+        /// Dahua's fails to load (its SDK is missing here); the ONVIF plug-in, loaded already, is still
+        /// subscribed after it, reading in its domain the token the server gave it, and the subscription
+        /// ends with a result.
         /// </summary>
         [Fact]
         public void PluginThatFailsToLoadDoesNotStopTheOthers()
         {
             // Read at the node's start (ServerParamImp): plug-ins run in separate domains.
             ServerNodeParameters.Instance.InitializeFromConfigFile(false);
-            // PluginsDomain's domains take the process's folder, the test host's here: the tests' one is set.
+            // One domain on the tests' folder for every vendor, where the ONVIF plug-in's stand-in is made.
             var domain = AppDomain.CreateDomain("PluginsDomain", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
             var onvif = (OnvifPlugin)domain.CreateInstanceAndUnwrap(typeof(OnvifPlugin).Assembly.FullName, typeof(OnvifPlugin).FullName);
             var created = typeof(PluginsDomain).GetField("_domain", BindingFlags.NonPublic | BindingFlags.Instance);
