@@ -74,7 +74,7 @@ namespace GARVOLIX.Tests.MainServer
             // The server's own work runs on the server's dispatcher, as in its process: the client's starter put the
             // client's in TaskDispatcher.Instance in this process.
             _client = TaskDispatcher.Instance;
-            var device = clDevice.GetAllFromBd().SingleOrDefault(d => d.Port == CameraPort) ?? AddCamera(node.Folder);
+            var device = clDevice.GetAllFromBd().SingleOrDefault(d => d.Port == CameraPort) ?? AddCamera(_server, CameraPort, node.Folder);
             _channel = device.Channels.Single();
         }
 
@@ -82,17 +82,17 @@ namespace GARVOLIX.Tests.MainServer
         /// The archive settings page adds a default record folder (VideoArchiveVm), then the manual add dialog adds
         /// the camera with RTSP: its channel is saved with that folder.
         /// </summary>
-        private clDevice AddCamera(string folder)
+        internal static clDevice AddCamera(clConfigServer server, int port, string folder)
         {
-            var settings = clArchiveSettings.GetOrCreate(ClientParameters.ConfigurationServerId, _server.Guid);
-            settings.RecordFolders.Add(new clRecordFolder(_server)
+            var settings = clArchiveSettings.GetOrCreate(ClientParameters.ConfigurationServerId, server.Guid);
+            settings.RecordFolders.Add(new clRecordFolder(server)
                 { IsCreated = true, Guid = Guid.NewGuid(), IsAccessible = true, Path = folder, MaxSize = 1L << 30, IsDefault = true, ArchiveSettings = settings });
             settings.SetEdited();
             settings.Save();
-            Assert.True(DeviceAddManualClientTask.RunAsync(ClientParameters.ConfigurationServerId, "127.0.0.1", CameraPort.ToString(), true, true, "admin", "admin", _server.Guid, false)
+            Assert.True(DeviceAddManualClientTask.RunAsync(ClientParameters.ConfigurationServerId, "127.0.0.1", port.ToString(), true, true, "admin", "admin", server.Guid, false)
                 .WaitFor(TimeSpan.FromSeconds(90)));
             clDevice device = null;
-            Assert.True(SpinWait.SpinUntil(() => (device = clDevice.GetAllFromBd().SingleOrDefault(d => d.Port == CameraPort)) != null, 60000), "the camera is not saved");
+            Assert.True(SpinWait.SpinUntil(() => (device = clDevice.GetAllFromBd().SingleOrDefault(d => d.Port == port)) != null, 60000), "the camera is not saved");
             TestMainServer.Instance.LoadPerimeter();
             return device;
         }
