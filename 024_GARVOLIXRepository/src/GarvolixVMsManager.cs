@@ -49,6 +49,10 @@ namespace GARVOLIX.Repository
                             {
                                 context.Database.Connection.ConnectionString += ";enlist=true";
                             }
+                            // Opened here, EF leaves it open until the completion handler disposes the
+                            // context: closed after each query, FirebirdClient's pool would hand the
+                            // connection, still in this transaction, to another thread's transaction.
+                            context.Database.Connection.Open();
                             // If another thread added a context for this transaction first, the
                             // stored one is kept but this call still returns its own new instance.
                             _contexts.GetOrAdd(localId, context);

@@ -2,11 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using System.Threading;
 using GARVOLIX.Data;
 using GARVOLIX.MarshalObjects.Marshal.Schedule;
+using GARVOLIX.MarshalObjects.Marshal.Sync;
 using GARVOLIX.Repository;
 using GARVOLIX.Repository.Schedules;
 using GARVOLIX.Repository.Security;
+using GARVOLIX.Repository.Sync;
+using GARVOLIX.TaskServer.Core.Trx;
 using Xunit;
 
 namespace GARVOLIX.Tests.Repository
@@ -117,6 +121,55 @@ namespace GARVOLIX.Tests.Repository
                 var part = "%";
                 Assert.Empty(context.DAY_TYPE.Where(d => d.NAME.Contains(part)).ToList());
             }
+        }
+
+        [Fact]
+        public void TwoThreadsSaveInTheirOwnTransactions_WhileTheFirstIsStillOpen_BothCommit()
+        {
+            // The order of two server saves (a device define and a background save): the first
+            // transaction has written and not yet committed when the second writes.
+            var repository = new SyncCommandRepository();
+            var firstId = Guid.NewGuid();
+            var secondId = Guid.NewGuid();
+            var firstWritten = new ManualResetEventSlim();
+            var secondDone = new ManualResetEventSlim();
+            Exception firstError = null;
+            var first = new Thread(() =>
+            {
+                try
+                {
+                    new Tx().RequiredReadUncommitted(() =>
+                    {
+                        repository.CreateOrUpdate(Command(firstId));
+                        firstWritten.Set();
+                        secondDone.Wait(TimeSpan.FromSeconds(30));
+                    });
+                }
+                catch (Exception ex)
+                {
+                    firstError = ex;
+                    firstWritten.Set();
+                }
+            });
+            first.Start();
+            firstWritten.Wait();
+            try
+            {
+                new Tx().RequiredReadUncommitted(() => repository.CreateOrUpdate(Command(secondId)));
+            }
+            finally
+            {
+                secondDone.Set();
+                first.Join();
+            }
+
+            Assert.Null(firstError);
+            Assert.Equal(2, repository.GetByObjectIds(new List<Guid> { firstId, secondId }).Count);
+        }
+
+        private static MarshalSyncCommand Command(Guid objectId)
+        {
+            return new MarshalSyncCommand { Guid = Guid.NewGuid(), ObjectId = objectId, TableName = "DEVICE", DateCreate = DateTime.Now, DateExecuted = DateTime.Now };
         }
 
         [Fact]
