@@ -16,11 +16,8 @@ using GARVOLIX.OnvifCamera;
 using GARVOLIX.TaskClient.Core;
 using GARVOLIX.TaskClient.Tasks.Device;
 using GARVOLIX.TaskClient.Tasks.Export;
-using GARVOLIX.TaskServer;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingChannels;
-using GARVOLIX.TaskServer.BusinessLogic.Devices.Interfaces;
 using GARVOLIX.TaskServer.Core.Tasks;
-using GARVOLIX.Tests.TaskServer;
 using Xunit;
 
 namespace GARVOLIX.Tests.MainServer
@@ -29,8 +26,8 @@ namespace GARVOLIX.Tests.MainServer
     /// The archive jobs on the started server through the operator's client code: the archive settings' default
     /// record folder, the camera stand-in added by hand with RTSP, its channel recorded by hand from the cell
     /// menu, its record files in the archive events the player and the export dialog read, and an export of a
-    /// range of them. The RTSP relay (039, LIVE555) is not here: it is taken to be running for the channel's
-    /// link, as in RecordingOnDatabaseTests.
+    /// range of them. The recording reads the camera through 039's relay, whose native library stubs/RtspRelay
+    /// stands in for.
     /// </summary>
     public class ClientArchiveTests : IClassFixture<ClientArchiveTests.Node>
     {
@@ -130,8 +127,6 @@ namespace GARVOLIX.Tests.MainServer
         private clArchiveEvent RecordByHand()
         {
             var from = DateTime.Now.AddSeconds(-1);
-            var stream = IoCServiceServer.Instance.Get<IChannelImp>().GetByGuid(_channel.Guid).Streams.First(s => (int)s.Type == _channel.RecordSettings.RecordStreamType);
-            RecordingOnDatabaseTests.RelayRunningFor(stream.RtspLink, CameraPort + 1);
             TaskDispatcher.Instance = TestMainServer.ServerDispatcher;
             try
             {

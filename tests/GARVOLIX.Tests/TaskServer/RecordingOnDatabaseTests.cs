@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Reflection;
 using System.Threading;
 using GARVOLIX.Client.Archive;
 using GARVOLIX.Client.Configs;
@@ -44,8 +42,8 @@ namespace GARVOLIX.Tests.TaskServer
     /// classes (by hand through RecordingStartServerTask/RecordingStopServerTask's handlers, and by its
     /// schedule through the archive scheduler): the record files land in the channel's record folder, their
     /// RECORD_FILE rows are found by the client's archive code through the server's facade, the ring cleaner
-    /// and the export work on them. The RTSP relay (039, LIVE555) is not here: it is taken to be running for
-    /// the camera's link, relaying it at the camera's own port.
+    /// and the export work on them. The recording reads the camera through 039's relay, whose native library
+    /// stubs/RtspRelay stands in for.
     /// </summary>
     public class RecordingOnDatabaseTests : IClassFixture<RecordingOnDatabaseTests.Node>, IDisposable
     {
@@ -124,7 +122,6 @@ namespace GARVOLIX.Tests.TaskServer
             };
             new ChannelRepository().Create(_channel);
             device.Channels = new List<MarshalChannel> { _channel };
-            RelayRunningFor(_channel.Streams[0].RtspLink, RtspPort);
         }
 
         public void Dispose()
@@ -269,27 +266,6 @@ namespace GARVOLIX.Tests.TaskServer
             TestWcfHost.WithServer(typeof(RecordFilesFacade), typeof(IRecordFilesFacade), "RecordFilesFacade", port =>
                 found = clRecordFile.GetRecordFilesInInterval(new clConfigServer(_server) { IPRemote = "127.0.0.1", Port = port }, _channel.Guid, from, DateTime.Now));
             return found;
-        }
-
-        /// <summary>
-        /// The relay, as 039's RtspStreamingServer keeps it once started for a source: a proxy whose thread
-        /// runs, here relaying the camera's stream at the camera's own port (the stand-in serves every path).
-        /// </summary>
-        internal static void RelayRunningFor(string source, int port)
-        {
-            var streaming = typeof(Streaming.RtspStreamingServer);
-            var singleton = typeof(GARVOLIX.TaskServer.IoCServiceServer).Assembly.GetType("GARVOLIX.TaskServer.Retranslator.Factory.RtspStreamingServerSinglenton");
-            var tcp = ServerNodeParameters.Instance.RtspBackendStreamingTransport.ToLower() == "tcp";
-            var server = new Streaming.RtspStreamingServer(IPAddress.Loopback, tcp);
-            singleton.GetField("_server", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, server);
-            singleton.GetField("_isTcp", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, (bool?)tcp);
-            var proxyType = streaming.GetNestedType("ProxyServer", BindingFlags.NonPublic);
-            var proxy = Activator.CreateInstance(proxyType, new Uri(source), "relay", (ushort)port, tcp, null, null);
-            var thread = new Thread(() => Thread.Sleep(Timeout.Infinite)) { IsBackground = true };
-            thread.Start();
-            proxyType.BaseType.GetProperty("RunTask").SetValue(proxy, thread);
-            var proxies = (System.Collections.IDictionary)streaming.GetField("_proxyServers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
-            proxies[new Uri(source)] = proxy;
         }
     }
 }
