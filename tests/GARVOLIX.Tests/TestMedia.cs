@@ -46,11 +46,13 @@ namespace GARVOLIX.Tests
         }
 
         /// <summary>
-        /// The first video stream's codec_name and nb_read_frames, and the duration, by ffprobe.
+        /// The first video stream's codec_name and nb_read_frames, and the duration, by ffprobe; of a live
+        /// RTSP link, its first two seconds (over TCP).
         /// </summary>
         public static Dictionary<string, string> Probe(string file)
         {
-            using (var ffprobe = Start("ffprobe", "-v error -count_frames -select_streams v:0 -show_entries stream=codec_name,nb_read_frames:format=duration -of default=nw=1 \"" + file + "\""))
+            var live = file.StartsWith("rtsp://") ? "-rtsp_transport tcp -read_intervals %+2 " : "";
+            using (var ffprobe = Start("ffprobe", "-v error -count_frames " + live + "-select_streams v:0 -show_entries stream=codec_name,nb_read_frames:format=duration -of default=nw=1 \"" + file + "\""))
             {
                 var lines = ffprobe.StandardOutput.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
                 ffprobe.WaitForExit();
