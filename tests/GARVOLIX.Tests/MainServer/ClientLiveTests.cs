@@ -61,7 +61,6 @@ namespace GARVOLIX.Tests.MainServer
         {
             _server = TestMainServer.Instance.Login("admin", "admin");
             _client = TaskDispatcher.Instance;
-            TestMainServer.Instance.UseOnvifPluginBesideTests();
             var device = clDevice.GetAllFromBd().SingleOrDefault(d => d.Port == CameraPort);
             if (device == null)
             {
