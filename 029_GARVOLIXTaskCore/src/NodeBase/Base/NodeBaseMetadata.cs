@@ -16,7 +16,7 @@ namespace GARVOLIX.Task.Core.NodeBase.Base {
 	public abstract class NodeBaseMetadata {
 		public ClientEndpointElement Config;
 
-		public bool IsActive { get; set; }
+		public virtual bool IsActive { get; set; }
 		public string ServerId { get; protected set; }
 		public string Address { get; set; }
 		public string IP { get; protected set; }
@@ -70,6 +70,14 @@ namespace GARVOLIX.Task.Core.NodeBase.Base {
 
 		public ChannelFactory<T1> AcquireChannelFactory<T1>(string wcfEndpointName, TransferMode transferMode) {
 			return (ChannelFactory<T1>)_channelFactories.GetOrAdd(wcfEndpointName, (en) => GetChannelFactory<T1>(en, transferMode));
+		}
+
+		/// <summary>
+		/// Forgets the factory of the endpoint: the next call makes a new one.
+		/// </summary>
+		public void ReleaseChannelFactory(string wcfEndpointName) {
+			ChannelFactory factory;
+			_channelFactories.TryRemove(wcfEndpointName, out factory);
 		}
 
 		private ChannelFactory<T> GetChannelFactory<T>(string wcfEndpointName, TransferMode transferMode) {
