@@ -205,12 +205,14 @@ namespace GARVOLIX.Tests.PluginSunell
         /// <summary>
         /// A device the SDK's online service reports offline has its sessions closed in every part,
         /// as the other vendors' disconnect callbacks do, so its alarm keys go too. Run in a domain
-        /// of its own, since the plug-in's container is process-wide.
+        /// of its own, since the plug-in's container is process-wide; the domain loads copies of the tests' assemblies
+        /// (Mono 6.8 aborted the test process later, in PluginCore's generic session locker, after a domain that shared
+        /// them was unloaded).
         /// </summary>
         [Fact]
         public void OfflineDeviceDropsTheAlarmKeysOfItsSessions()
         {
-            var domain = AppDomain.CreateDomain("SunellDomain", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
+            var domain = AppDomain.CreateDomain("SunellDomain", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ShadowCopyFiles = "true" });
             try
             {
                 domain.DoCallBack(ReportDeviceOffline);
