@@ -202,14 +202,18 @@ namespace GARVOLIX.MediaSource.MediaSources {
       _windowHandle = windowHandle;
 
       _createPlayerTask = CreateNativePlayer(PathToFile, _initialPosition);
-      // A faulted creation disposes the source; success reads stream info. Cancellation runs
-      // neither continuation.
-      _createPlayerTask.ContinueWith(t => Dispose(), TaskContinuationOptions.NotOnRanToCompletion | TaskContinuationOptions.NotOnCanceled | TaskContinuationOptions.ExecuteSynchronously);
+      // Success reads stream info; a faulted creation disposes the source below. Cancellation does
+      // neither.
       _createPlayerTask.ContinueWith(t => UpdateStreamInfo(), TaskContinuationOptions.NotOnFaulted | TaskContinuationOptions.NotOnCanceled | TaskContinuationOptions.ExecuteSynchronously);
 
       // Blocks the caller until creation ends; a fault comes out here as an AggregateException,
-      // after Dispose has already run.
-      _createPlayerTask.Wait();
+      // after Dispose has already run (Wait can return before a continuation has run).
+      try {
+        _createPlayerTask.Wait();
+      } catch(AggregateException) when(_createPlayerTask.IsFaulted) {
+        Dispose();
+        throw;
+      }
     }
 
     protected abstract IHwndPlayer GetPlayer();
