@@ -145,6 +145,24 @@ namespace GARVOLIX.Tests
             }
         }
 
+        /// <summary>
+        /// Runs the call on the server's dispatcher, as the server's own work runs in its process, and then gives
+        /// TaskDispatcher.Instance back to the client's.
+        /// </summary>
+        public static T OnServer<T>(Func<T> call)
+        {
+            var client = TaskDispatcher.Instance;
+            TaskDispatcher.Instance = ServerDispatcher;
+            try
+            {
+                return call();
+            }
+            finally
+            {
+                TaskDispatcher.Instance = client;
+            }
+        }
+
         private static ushort FreePort()
         {
             // The server's start waits while its port is among these (on Mono, a closed server's TIME_WAIT too).

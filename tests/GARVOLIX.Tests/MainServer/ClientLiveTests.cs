@@ -78,12 +78,12 @@ namespace GARVOLIX.Tests.MainServer
         public void LiveRequest_AsTheCellAsksIt_AnswersALinkThatPlays()
         {
             var id = Guid.NewGuid();
-            var result = OnServer(() => ((StartOnlineRetranslatorServerTask)_client.RunTask(new StartOnlineRetranslatorServerTask(_server.ServerId,
+            var result = TestMainServer.OnServer(() => ((StartOnlineRetranslatorServerTask)_client.RunTask(new StartOnlineRetranslatorServerTask(_server.ServerId,
                 new MarshalStartOnlineInfo(_channel.Guid, (uint)MarshalStreamTypes.MainStream), ClientParameters.IP, id))).ResultEx);
 
             Assert.True(result.IsSuccessful, result.ErrorMessage);
             Assert.Equal("h264", TestMedia.Probe(result.RtspLink)["codec_name"]);
-            Assert.NotNull(OnServer(() => _client.RunTask(new StopRetranslatorServerTask(_server.ServerId, ClientParameters.IP, id))));
+            Assert.NotNull(TestMainServer.OnServer(() => _client.RunTask(new StopRetranslatorServerTask(_server.ServerId, ClientParameters.IP, id))));
         }
 
         /// <summary>
@@ -105,32 +105,18 @@ namespace GARVOLIX.Tests.MainServer
                 Assert.Equal(0, integration.SessionInitialiazation(new SessionInitialiazationIn
                     { Header = new HeaderRequest { Session = session, Request = Guid.NewGuid() }, Login = "admin", Password = "admin" }).Header.HeaderResponseMessage.Code);
 
-                var answer = OnServer(() => integration.VideoRtspStreamingStart(new ChannelRtspStreamingStartIn
+                var answer = TestMainServer.OnServer(() => integration.VideoRtspStreamingStart(new ChannelRtspStreamingStartIn
                     { Header = new HeaderRequest { Session = session, Request = Guid.NewGuid() }, ChannelGuid = _channel.Guid, StreamNumber = 0 }));
 
                 Assert.Equal(0, answer.Header.HeaderResponseMessage.Code);
                 Assert.Equal("h264", TestMedia.Probe(answer.Uri)["codec_name"]);
                 var port = new Uri(answer.Uri).Port;
-                Assert.True(OnServer(() => SpinWait.SpinUntil(() => !IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(e => e.Port == port), 120000)),
+                Assert.True(TestMainServer.OnServer(() => SpinWait.SpinUntil(() => !IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(e => e.Port == port), 120000)),
                     "the relay still runs");
             }
             finally
             {
                 factory.Abort();
-            }
-        }
-
-        /// <summary>The server's own work runs on the server's dispatcher, as in its process (see ClientArchiveTests).</summary>
-        private T OnServer<T>(Func<T> call)
-        {
-            TaskDispatcher.Instance = TestMainServer.ServerDispatcher;
-            try
-            {
-                return call();
-            }
-            finally
-            {
-                TaskDispatcher.Instance = _client;
             }
         }
     }

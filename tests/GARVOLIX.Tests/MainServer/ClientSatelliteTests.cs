@@ -79,7 +79,7 @@ namespace GARVOLIX.Tests.MainServer
         [Fact]
         public void ChannelsOfOneVendor_RecordedByHand_RunInOneSatelliteStartedForTheVendor_AndTheStopEndsThemThere()
         {
-            OnServer(RecordByHandInASatellite);
+            TestMainServer.OnServer(RecordByHandInASatellite);
         }
 
         private int RecordByHandInASatellite()
@@ -128,7 +128,7 @@ namespace GARVOLIX.Tests.MainServer
                     Assert.True(SatelliteHolder.Instance.IsSatelliteActive(satellite.ServerId), "no longer active");
 
                     var task = new NodeServerDeviceReconnectServerTask(satellite.ServerId, clDevice.GetAllFromBd().Single(d => d.Port == CameraPort).CreateMarshal());
-                    var done = OnServer(() => TestMainServer.ServerDispatcher.RunTask(task));
+                    var done = TestMainServer.OnServer(() => TestMainServer.ServerDispatcher.RunTask(task));
 
                     Assert.Equal(BpRunningNode.Type.Satellite, done.Node.NodeType);
                     Assert.Equal(BpStatus.Completed, done.Status);
@@ -148,20 +148,6 @@ namespace GARVOLIX.Tests.MainServer
                 var clientTask = task(channel);
                 clientTask.SetNetworkAsync();
                 _client.RunTaskAsync(clientTask);
-            }
-        }
-
-        /// <summary>The server's own work runs on the server's dispatcher, as in its process (see ClientArchiveTests).</summary>
-        private T OnServer<T>(Func<T> call)
-        {
-            TaskDispatcher.Instance = TestMainServer.ServerDispatcher;
-            try
-            {
-                return call();
-            }
-            finally
-            {
-                TaskDispatcher.Instance = _client;
             }
         }
     }
