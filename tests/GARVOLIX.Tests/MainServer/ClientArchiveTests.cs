@@ -122,8 +122,15 @@ namespace GARVOLIX.Tests.MainServer
 
             var probe = TestMedia.Probe(Assert.Single(Directory.GetFiles(target)));
             Assert.Equal("h264", probe["codec_name"]);
-            // A stream copy cuts at key frames: up to one GOP (1 s) and a frame less.
-            Assert.True(double.Parse(probe["duration"], CultureInfo.InvariantCulture) > (archive.StopTime.Value - archive.StartTime).TotalSeconds - 1.1, probe["duration"] + " s");
+            // The event's record files hold what the camera sent once the recorder had joined it, so the event's span
+            // bounds the export only as far as they reach; a stream copy cuts at key frames: up to one GOP (1 s) and a frame less.
+            var recorded = Math.Min((archive.StopTime.Value - archive.StartTime).TotalSeconds, archive.RecordFiles.Sum(f => Seconds(TestMedia.Probe(f.FilePath))));
+            Assert.True(Seconds(probe) > recorded - 1.1, probe["duration"] + " s of " + recorded + " s");
+        }
+
+        private static double Seconds(Dictionary<string, string> probe)
+        {
+            return double.Parse(probe["duration"], CultureInfo.InvariantCulture);
         }
 
         /// <summary>
