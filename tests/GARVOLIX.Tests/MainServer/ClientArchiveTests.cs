@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -122,15 +121,17 @@ namespace GARVOLIX.Tests.MainServer
 
             var probe = TestMedia.Probe(Assert.Single(Directory.GetFiles(target)));
             Assert.Equal("h264", probe["codec_name"]);
-            // The event's record files hold what the camera sent once the recorder had joined it, so the event's span
-            // bounds the export only as far as they reach; a stream copy cuts at key frames: up to one GOP (1 s) and a frame less.
-            var recorded = Math.Min((archive.StopTime.Value - archive.StartTime).TotalSeconds, archive.RecordFiles.Sum(f => Seconds(TestMedia.Probe(f.FilePath))));
-            Assert.True(Seconds(probe) > recorded - 1.1, probe["duration"] + " s of " + recorded + " s");
+            // The event's record files hold what the camera sent once the recorder had joined it (Matroska left without
+            // its duration when the recorder is stopped), so their frames bound the export as far as the event reaches; a
+            // stream copy cuts at key frames: up to one GOP of the camera stand-in (50 frames at 25 fps) and a frame less.
+            var recorded = Math.Min((archive.StopTime.Value - archive.StartTime).TotalSeconds * 25, archive.RecordFiles.Sum(f => Frames(TestMedia.Probe(f.FilePath))));
+            Assert.True(Frames(probe) > recorded - 51, Frames(probe) + " frames of " + recorded);
         }
 
-        private static double Seconds(Dictionary<string, string> probe)
+        private static int Frames(Dictionary<string, string> probe)
         {
-            return double.Parse(probe["duration"], CultureInfo.InvariantCulture);
+            string frames;
+            return probe.TryGetValue("nb_read_frames", out frames) ? int.Parse(frames) : 0;
         }
 
         /// <summary>
