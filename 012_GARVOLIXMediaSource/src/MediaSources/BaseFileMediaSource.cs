@@ -206,8 +206,8 @@ namespace GARVOLIX.MediaSource.MediaSources {
       // neither.
       _createPlayerTask.ContinueWith(t => UpdateStreamInfo(), TaskContinuationOptions.NotOnFaulted | TaskContinuationOptions.NotOnCanceled | TaskContinuationOptions.ExecuteSynchronously);
 
-      // Blocks the caller until creation ends; a fault comes out here as an AggregateException,
-      // after Dispose has already run (Wait can return before a continuation has run).
+      // Blocks the caller until creation ends; a fault disposes the source and comes out here as an
+      // AggregateException.
       try {
         _createPlayerTask.Wait();
       } catch(AggregateException) when(_createPlayerTask.IsFaulted) {
