@@ -74,18 +74,19 @@ namespace GARVOLIX.Tests.MainServer
 
             // The server's tasks run on the server's dispatcher, as in the server's own process (the client's
             // starter put its own in TaskDispatcher.Instance in this process).
-            var clientDispatcher = TaskDispatcher.Instance;
-            TaskDispatcher.Instance = TestMainServer.ServerDispatcher;
-            // As the integration's AlarmRuleExecute raises the rule's external source.
-            var source = (MarshalAlarmSourceExternal)IoCServiceServer.Instance.Get<IAlarmRuleFacade>().GetByGuid(rule.Guid).Source;
-            var execute = IoCServiceServer.Instance.Get<IAlarmServiceExecuteFacade>();
-            execute.StartAsync(source, DateTime.Now, Guid.NewGuid());
-            var received = new List<EventDataBase>();
-            Assert.True(SpinWait.SpinUntil(() => Received(received).OfType<PlaySoundEvent>().Any() && received.OfType<AlarmEvent>().Any(), 30000));
-            execute.StopAsync(source, DateTime.Now);
+            var received = TestMainServer.OnServer(() =>
+            {
+                // As the integration's AlarmRuleExecute raises the rule's external source.
+                var source = (MarshalAlarmSourceExternal)IoCServiceServer.Instance.Get<IAlarmRuleFacade>().GetByGuid(rule.Guid).Source;
+                var execute = IoCServiceServer.Instance.Get<IAlarmServiceExecuteFacade>();
+                execute.StartAsync(source, DateTime.Now, Guid.NewGuid());
+                var events = new List<EventDataBase>();
+                Assert.True(SpinWait.SpinUntil(() => Received(events).OfType<PlaySoundEvent>().Any() && events.OfType<AlarmEvent>().Any(), 30000));
+                execute.StopAsync(source, DateTime.Now);
 
-            Assert.True(SpinWait.SpinUntil(() => Received(received).OfType<AlarmEvent>().Any(e => !e.IsActive), 30000));
-            TaskDispatcher.Instance = clientDispatcher;
+                Assert.True(SpinWait.SpinUntil(() => Received(events).OfType<AlarmEvent>().Any(e => !e.IsActive), 30000));
+                return events;
+            });
             Assert.Equal(4, received.OfType<PlaySoundEvent>().Single().PresetNumber);
             var started = received.OfType<AlarmEvent>().First();
             Assert.True(started.IsActive);

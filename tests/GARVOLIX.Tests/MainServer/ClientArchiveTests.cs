@@ -181,8 +181,7 @@ namespace GARVOLIX.Tests.MainServer
         private clArchiveEvent RecordByHand()
         {
             var from = DateTime.Now.AddSeconds(-1);
-            TaskDispatcher.Instance = TestMainServer.ServerDispatcher;
-            try
+            return TestMainServer.OnServer(() =>
             {
                 OnClient(new RecordingStartServerTask(_server.ServerId, _channel.CreateMarshal(true), MarshalRecordEventType.ManualRecord));
                 // The archive shows a record file once it is finished: the server's recording holder tells when it runs.
@@ -194,11 +193,7 @@ namespace GARVOLIX.Tests.MainServer
                 Assert.True(SpinWait.SpinUntil(() => (archive = Archive(from).SingleOrDefault()) != null && archive.StopTime != null && archive.RecordFiles.All(f => f.StopRecord != null), 45000),
                     "the record does not end");
                 return archive;
-            }
-            finally
-            {
-                TaskDispatcher.Instance = _client;
-            }
+            });
         }
 
         private IList<clArchiveEvent> Archive(DateTime from)

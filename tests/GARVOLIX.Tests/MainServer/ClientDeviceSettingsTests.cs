@@ -167,26 +167,27 @@ namespace GARVOLIX.Tests.MainServer
 
             // The server's tasks run on the server's dispatcher, as in the server's own process (the client's
             // starter put its own in TaskDispatcher.Instance in this process).
-            var clientDispatcher = TaskDispatcher.Instance;
-            TaskDispatcher.Instance = TestMainServer.ServerDispatcher;
             var received = new List<EventDataBase>();
             try
             {
-                // The plug-in subscribes its pull point on the camera in the background: the motion is made again
-                // until the rule's start is heard.
-                var motion = false;
-                Assert.True(SpinWait.SpinUntil(() =>
+                TestMainServer.OnServer(() =>
                 {
-                    motion = !motion;
-                    _fixture.Camera.SetMotion(motion);
-                    return SpinWait.SpinUntil(() => RuleEvents(received, rule).Any(e => e.IsActive), 3000);
-                }, 60000));
-                _fixture.Camera.SetMotion(false);
-                Assert.True(SpinWait.SpinUntil(() => RuleEvents(received, rule).Any(e => !e.IsActive), 30000));
+                    // The plug-in subscribes its pull point on the camera in the background: the motion is made again
+                    // until the rule's start is heard.
+                    var motion = false;
+                    Assert.True(SpinWait.SpinUntil(() =>
+                    {
+                        motion = !motion;
+                        _fixture.Camera.SetMotion(motion);
+                        return SpinWait.SpinUntil(() => RuleEvents(received, rule).Any(e => e.IsActive), 3000);
+                    }, 60000));
+                    _fixture.Camera.SetMotion(false);
+                    Assert.True(SpinWait.SpinUntil(() => RuleEvents(received, rule).Any(e => !e.IsActive), 30000));
+                    return 0;
+                });
             }
             finally
             {
-                TaskDispatcher.Instance = clientDispatcher;
                 // The rule is switched off and saved, as its wizard saves an edited rule: the server stops listening to
                 // the camera (under Mono, a plug-in domain still reading at the process's end crashes it).
                 rule.Mode = MarshalAlarmRuleMode.Disable;
