@@ -57,11 +57,12 @@ namespace GARVOLIX.Controls.Surveillance.Base
         protected BaseSurveillanceLayoutPanelView(TSurveillanceVm surveillanceVm)
         {
             _surveillanceVm = surveillanceVm;
-            // The view model drives the grid through this panel's controller.
-            _surveillanceVm.SetPanel(Controller);
-
+            // Made first: a view model that lays its grid out at SetPanel makes the empty cells here.
             _layoutPanelDragDrop = new SurveillanceLayoutPanelDragDrop<TSurveillanceVm, TPanelController>(this);
             AllowDrop = true;
+
+            // The view model drives the grid through this panel's controller.
+            _surveillanceVm.SetPanel(Controller);
 
             _contextMenuStrip = new ContextMenuStrip();
             MenuHelper.Create(_contextMenuStrip, Controller.GetCommands(), false);
@@ -580,6 +581,8 @@ namespace GARVOLIX.Controls.Surveillance.Base
             var newPanel = new EmptyPanel { Position = position };
             SubscribeEvents(newPanel);
             newPanel.MouseUp += BaseSurveillanceLayoutPanelView_MouseUp;
+            // An empty cell takes a drop as the panel does (a channel from the tree, or a cell moved there).
+            _layoutPanelDragDrop.Subscribe(newPanel, AllowDrop);
             return newPanel;
         }
 
@@ -588,6 +591,7 @@ namespace GARVOLIX.Controls.Surveillance.Base
             if (panel is EmptyPanel)
             {
                 panel.MouseUp -= BaseSurveillanceLayoutPanelView_MouseUp;
+                _layoutPanelDragDrop.UnSubscribe(panel);
             }
         }
 
