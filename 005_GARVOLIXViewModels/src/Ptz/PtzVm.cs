@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -12,6 +11,7 @@ using GARVOLIX.Client.Helper;
 using GARVOLIX.Client.Ptz;
 using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Marshal.Ptz;
+using GARVOLIX.ViewModels.Helpers;
 
 namespace GARVOLIX.ViewModels.Ptz
 {
@@ -42,10 +42,11 @@ namespace GARVOLIX.ViewModels.Ptz
 
         #region collections
 
-        private readonly ObservableCollection<int>
-            _ptzPresetNumberCollection = new ObservableCollection<int>();
+        // LoadAsync fills them on a worker thread; their notices reach the bound combo boxes on the UI thread.
+        private readonly AsyncObservableCollection<int>
+            _ptzPresetNumberCollection = new AsyncObservableCollection<int>();
 
-        private readonly ObservableCollection<int> _ptzTourNumberCollection = new ObservableCollection<int>();
+        private readonly AsyncObservableCollection<int> _ptzTourNumberCollection = new AsyncObservableCollection<int>();
 
         #endregion
 
