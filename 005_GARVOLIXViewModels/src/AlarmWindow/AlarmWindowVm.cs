@@ -17,6 +17,7 @@ using GARVOLIX.ViewModels.AlarmWindow.AlarmWindowStrategy;
 using GARVOLIX.ViewModels.AlarmWindow.AlarmWindowStrategy.FinishEventsStrategy;
 using GARVOLIX.ViewModels.AlarmWindow.AlarmWindowStrategy.OnNewEventsStrategy;
 using GARVOLIX.ViewModels.AlarmWindow.AlarmWindowStrategy.ProcessingEventStrategy;
+using GARVOLIX.ViewModels.Surveillance;
 using GARVOLIX.ViewModels.Surveillance.Alarm;
 
 namespace GARVOLIX.ViewModels.AlarmWindow
@@ -260,12 +261,13 @@ namespace GARVOLIX.ViewModels.AlarmWindow
         }
 
         /// <summary>
-        /// An alarm turning on opens its channels and goes to the new-events strategy; when the last
-        /// active alarm turns off, the finished-events strategy takes over.
+        /// An alarm turning on opens its channels and goes to the new-events strategy, at the
+        /// workplaces and for the users its trigger names (the end carries no parameters); when the
+        /// last active alarm turns off, the finished-events strategy takes over.
         /// </summary>
         private void ConsumeAlarmEvent(AlarmEvent eventData)
         {
-            if (eventData.AlarmRule == null)
+            if (eventData.AlarmRule == null || eventData.IsActive && !MainWindowViewModel.IsForThisWorkplace(eventData.Parameter))
             {
                 return;
             }

@@ -319,7 +319,7 @@ namespace GARVOLIX.ViewModels.Surveillance
         /// The server sends a trigger's event to every client: it acts on the workplaces its
         /// parameters name by address, for the users they name or for all of them.
         /// </summary>
-        private static bool IsForThisWorkplace(MarshalTriggerOnClientParameters parameters)
+        internal static bool IsForThisWorkplace(MarshalTriggerOnClientParameters parameters)
         {
             return parameters != null && parameters.Ips.Contains(ClientParameters.IP)
                    && (parameters.IsAllLogin || parameters.Logins.Contains(CurrentUserHelper.GetCurrentLogin()));
