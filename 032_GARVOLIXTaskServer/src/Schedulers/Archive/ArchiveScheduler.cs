@@ -65,11 +65,21 @@ namespace GARVOLIX.TaskServer.Schedulers.Archive
             AddDatabaseJobs();
         }
 
+        /// <summary>
+        /// A recording channel whose schedule no longer covers now stops, as a channel's own schedule change stops it.
+        /// </summary>
         public void Reinitialization()
         {
+            var now = DateTime.Now;
             foreach (var job in RecordingJobHolder.Instance.GetAll())
             {
                 _scheduler.RemoveJobs(job.ArchiveEvent.ChannelGuid.ToString());
+                var interval = GetNextInterval(now, job.ArchiveEvent.ChannelGuid);
+                if (interval == null || interval.Start > now)
+                {
+                    RemoveJob(job.ArchiveEvent.ChannelGuid);
+                    _archiveManager.StopAsync(job.ArchiveEvent.ChannelGuid, MarshalRecordEventType.Ordinary);
+                }
             }
             Initialization();
         }
@@ -210,8 +220,9 @@ namespace GARVOLIX.TaskServer.Schedulers.Archive
         {
             // The perimeter's channel, with its device, streams and record settings, as the recording needs it.
             var channel = _systemPerimeter.GetChannel(channelGuid);
+            // No stop time: the stop job gives the interval's, an earlier stop the time the recording stopped.
             var archiveEvent = new MarshalArchiveEvent(ServerNodeParameters.Instance.CurrentServer, channel,
-                start, interval.Stop, MarshalRecordEventType.Ordinary) { Guid = Guid.NewGuid() };
+                start, null, MarshalRecordEventType.Ordinary) { Guid = Guid.NewGuid() };
             if (channel == null)
             {
                 archiveEvent.ChannelGuid = channelGuid;
