@@ -17,6 +17,7 @@ using GARVOLIX.MarshalObjects.Tasks.Recording;
 using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording;
 using GARVOLIX.OnvifCamera;
+using GARVOLIX.Repository.Archive;
 using GARVOLIX.Repository.ArchiveSystemSettings;
 using GARVOLIX.Repository.Configs;
 using GARVOLIX.Repository.Devices;
@@ -242,17 +243,7 @@ namespace GARVOLIX.Tests.TaskServer
         public void ScheduledRecording_RunsForTheSchedulesInterval_LeavingRecordFilesTheClientFinds()
         {
             var now = DateTime.Now;
-            var schedule = new MarshalSchedule { Guid = Guid.NewGuid(), Name = "now" };
-            new ScheduleRepository().Create(schedule);
-            var day = new MarshalDailySchedule { Guid = Guid.NewGuid(), ScheduleGuid = schedule.Guid, DayType = (int)now.DayOfWeek };
-            new DailyScheduleRepository().Create(day);
-            new ScheduleIntervalRepository().Create(new MarshalScheduleInterval
-                { Guid = Guid.NewGuid(), DailyScheduleGuid = day.Guid, StartTime = now.TimeOfDay.Add(TimeSpan.FromMinutes(-1)), StopTime = now.TimeOfDay.Add(TimeSpan.FromSeconds(10)) });
-            _channel.ScheduleGuid = schedule.Guid;
-            new ChannelRepository().SetScheduleId(_channel);
-            // The server's perimeter holds the device, as its start loads it from the database.
-            IoCServiceServer.Instance.Get<ISystemPerimeter>().Add(_channel.CoupledDevice, false);
-            var scheduler = IoCServiceServer.Instance.Get<IArchiveScheduler>();
+            var scheduler = ScheduleTheChannel(now.TimeOfDay.Add(TimeSpan.FromSeconds(10)));
             try
             {
                 scheduler.Initialization(_channel.Guid);
@@ -264,6 +255,57 @@ namespace GARVOLIX.Tests.TaskServer
             {
                 scheduler.RemoveJob(_channel.Guid);
             }
+        }
+
+        /// <summary>
+        /// The channel recording by its schedule, whose interval is then saved, as the schedule screen saves it,
+        /// to have ended a second ago: the save stops the recording, and the schedule's event has the time its
+        /// recording stopped, not the interval's planned stop.
+        /// </summary>
+        [Fact]
+        public void ScheduledRecording_WhoseScheduleIsSavedNoLongerCoveringNow_Stops_AndItsEventHasTheTimeItStopped()
+        {
+            var scheduler = ScheduleTheChannel(DateTime.Now.TimeOfDay.Add(TimeSpan.FromMinutes(2)));
+            try
+            {
+                scheduler.Initialization(_channel.Guid);
+                Assert.True(SpinWait.SpinUntil(() => RecordingChannelHolder.Instance.IsRecording(_channel.Guid), 20000), "not recording");
+                Thread.Sleep(3000);
+                var facade = IoCServiceServer.Instance.Get<IScheduleFacade>();
+                var schedule = facade.GetScheduleByChannelGuid(_channel.Guid);
+                var interval = schedule.DailySchedules.SelectMany(d => d.Intervals).Single();
+                var saved = DateTime.Now;
+                interval.StopTime = saved.TimeOfDay.Add(TimeSpan.FromSeconds(-1));
+                interval.SetEdited();
+                schedule.SetEdited();
+                facade.Save(schedule);
+
+                Assert.True(SpinWait.SpinUntil(() => RecordingChannelHolder.Instance.GetTaskIdByChannel(_channel.Guid) == null, 20000), "still recording");
+                MarshalArchiveEvent archiveEvent = null;
+                Assert.True(SpinWait.SpinUntil(() => (archiveEvent = new ArchiveEventRepository().GetByChannel(_channel.Guid).Single()).StopTime != null, 30000), "no stop time");
+                Assert.InRange(archiveEvent.StopTime.Value, saved, DateTime.Now);
+            }
+            finally
+            {
+                scheduler.RemoveJob(_channel.Guid);
+            }
+        }
+
+        /// <summary>The channel's schedule in the database, with an interval today from a minute ago to stop.</summary>
+        private IArchiveScheduler ScheduleTheChannel(TimeSpan stop)
+        {
+            var now = DateTime.Now;
+            var schedule = new MarshalSchedule { Guid = Guid.NewGuid(), Name = "now" };
+            new ScheduleRepository().Create(schedule);
+            var day = new MarshalDailySchedule { Guid = Guid.NewGuid(), ScheduleGuid = schedule.Guid, DayType = (int)now.DayOfWeek };
+            new DailyScheduleRepository().Create(day);
+            new ScheduleIntervalRepository().Create(new MarshalScheduleInterval
+                { Guid = Guid.NewGuid(), DailyScheduleGuid = day.Guid, StartTime = now.TimeOfDay.Add(TimeSpan.FromMinutes(-1)), StopTime = stop });
+            _channel.ScheduleGuid = schedule.Guid;
+            new ChannelRepository().SetScheduleId(_channel);
+            // The server's perimeter holds the device, as its start loads it from the database.
+            IoCServiceServer.Instance.Get<ISystemPerimeter>().Add(_channel.CoupledDevice, false);
+            return IoCServiceServer.Instance.Get<IArchiveScheduler>();
         }
 
         /// <summary>
