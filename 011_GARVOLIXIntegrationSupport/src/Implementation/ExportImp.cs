@@ -12,6 +12,7 @@ using GARVOLIX.MarshalObjects.Marshal.Export;
 using GARVOLIX.TaskServer;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Exceptions;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Interfaces;
+using GARVOLIX.Utils.Helpers;
 
 namespace GARVOLIX.IntegrationSupport.Implementation
 {
@@ -63,8 +64,10 @@ namespace GARVOLIX.IntegrationSupport.Implementation
                 CheckAllowChannel(documentIn.Header.Session, channel.Guid);
 
                 var exportedFile = Export(documentIn.Header.Session, FillPackInfo(packInfo, channel.Guid, documentIn.TimeStart, documentIn.TimeStop, documentIn.Header.Request));
-                // Held under the same path the later segment requests build from the file name.
-                resultFile = Path.Combine(ExportDirectory, Path.GetFileName(exportedFile));
+                // Moved into the export folder, where the later segment requests build the path from the file name.
+                Directory.CreateDirectory(ExportDirectory);
+                resultFile = FileSystemHelper.CreateNewFileIfExist(Path.Combine(ExportDirectory, Path.GetFileName(exportedFile)));
+                File.Move(exportedFile, resultFile);
                 ExportedFileHolder.Instance.Register(resultFile);
             }
             else
