@@ -42,7 +42,6 @@ namespace GARVOLIX.Tests.MainServer
         private readonly Node _node;
         private readonly clConfigServer _server;
         private readonly clChannel _channel;
-        private readonly TaskDispatcher _client;
 
         /// <summary>The camera stand-in and the folder of its records and exports.</summary>
         public sealed class Node : IDisposable
@@ -69,9 +68,6 @@ namespace GARVOLIX.Tests.MainServer
         {
             _node = node;
             _server = TestMainServer.Instance.Login("admin", "admin");
-            // The server's own work runs on the server's dispatcher, as in its process: the client's starter put the
-            // client's in TaskDispatcher.Instance in this process.
-            _client = TaskDispatcher.Instance;
             var device = clDevice.GetAllFromBd().SingleOrDefault(d => d.Port == CameraPort) ?? AddCamera(_server, CameraPort, node.Folder);
             _channel = device.Channels.Single();
         }
@@ -98,7 +94,7 @@ namespace GARVOLIX.Tests.MainServer
         [Fact]
         public void ManualRecording_FromTheClient_LeavesRecordFilesInTheArchiveTheClientReads()
         {
-            var archive = RecordByHand();
+            var archive = RecordByHand(_server, _channel);
 
             Assert.NotEmpty(archive.RecordFiles);
             foreach (var file in archive.RecordFiles)
@@ -112,7 +108,7 @@ namespace GARVOLIX.Tests.MainServer
         [Fact]
         public void Export_OfARecordedRange_AskedByTheClient_GivesAPlayableFile()
         {
-            var archive = RecordByHand();
+            var archive = RecordByHand(_server, _channel);
             var target = Path.Combine(_node.Folder, "export");
             Directory.CreateDirectory(target);
             var pack = new MarshalLocalPackInfo { ArchiveEvents = new List<MarshalArchiveEvent> { archive.CreateMarshal() }, OutputFormat = "avi", CreateNewFileIfExist = true };
@@ -178,34 +174,37 @@ namespace GARVOLIX.Tests.MainServer
         /// dispatcher while the server works on its own; returns the channel's manual record event as the player's
         /// playlist reads it (EventFileIntersection), once its record files are finished.
         /// </summary>
-        private clArchiveEvent RecordByHand()
+        internal static clArchiveEvent RecordByHand(clConfigServer server, clChannel channel, int seconds = 6)
         {
+            // The server's own work runs on the server's dispatcher, as in its process: the client's starter put the
+            // client's in TaskDispatcher.Instance in this process.
+            var client = TaskDispatcher.Instance;
             var from = DateTime.Now.AddSeconds(-1);
             return TestMainServer.OnServer(() =>
             {
-                OnClient(new RecordingStartServerTask(_server.ServerId, _channel.CreateMarshal(true), MarshalRecordEventType.ManualRecord));
+                OnClient(client, new RecordingStartServerTask(server.ServerId, channel.CreateMarshal(true), MarshalRecordEventType.ManualRecord));
                 // The archive shows a record file once it is finished: the server's recording holder tells when it runs.
-                Assert.True(SpinWait.SpinUntil(() => RecordingChannelHolder.Instance.IsRecording(_channel.Guid), 60000), "not recording");
-                Thread.Sleep(6000);
-                OnClient(new RecordingStopServerTask(_server.ServerId, _channel.CreateMarshal(true), MarshalRecordEventType.ManualRecord));
-                Assert.True(SpinWait.SpinUntil(() => RecordingChannelHolder.Instance.GetTaskIdByChannel(_channel.Guid) == null, 30000), "still recording");
+                Assert.True(SpinWait.SpinUntil(() => RecordingChannelHolder.Instance.IsRecording(channel.Guid), 60000), "not recording");
+                Thread.Sleep(seconds * 1000);
+                OnClient(client, new RecordingStopServerTask(server.ServerId, channel.CreateMarshal(true), MarshalRecordEventType.ManualRecord));
+                Assert.True(SpinWait.SpinUntil(() => RecordingChannelHolder.Instance.GetTaskIdByChannel(channel.Guid) == null, 30000), "still recording");
                 clArchiveEvent archive = null;
-                Assert.True(SpinWait.SpinUntil(() => (archive = Archive(from).SingleOrDefault()) != null && archive.StopTime != null && archive.RecordFiles.All(f => f.StopRecord != null), 45000),
+                Assert.True(SpinWait.SpinUntil(() => (archive = Archive(server, channel, from).SingleOrDefault()) != null && archive.StopTime != null && archive.RecordFiles.All(f => f.StopRecord != null), 45000),
                     "the record does not end");
                 return archive;
             });
         }
 
-        private IList<clArchiveEvent> Archive(DateTime from)
+        private static IList<clArchiveEvent> Archive(clConfigServer server, clChannel channel, DateTime from)
         {
-            return clArchiveEvent.GetArchiveEventsIntersection(_server, _channel.Guid, from, DateTime.Now.AddMinutes(1), 0, MarshalRecordEventType.ManualRecord);
+            return clArchiveEvent.GetArchiveEventsIntersection(server, channel.Guid, from, DateTime.Now.AddMinutes(1), 0, MarshalRecordEventType.ManualRecord);
         }
 
         /// <summary>As the task's RunAsync starts it, on the client's dispatcher.</summary>
-        private void OnClient(ClientServerBizTask task)
+        private static void OnClient(TaskDispatcher client, ClientServerBizTask task)
         {
             task.SetNetworkAsync();
-            _client.RunTaskAsync(task);
+            client.RunTaskAsync(task);
         }
     }
 }
