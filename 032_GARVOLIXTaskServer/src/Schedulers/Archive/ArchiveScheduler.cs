@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
+using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Marshal.Schedule;
 using GARVOLIX.MarshalObjects.Utils;
 using GARVOLIX.TaskServer.ArchiveService.Manager.Interfaces;
@@ -17,7 +18,7 @@ using GARVOLIX.TaskServer.Schedulers.Base.Data;
 namespace GARVOLIX.TaskServer.Schedulers.Archive
 {
     /// <summary>
-    /// Scheduled recording: for each channel of this server with a schedule, the start and the
+    /// Scheduled recording: for each channel of this server recording by its schedule, the start and the
     /// stop of its current or next schedule interval are queued as jobs under the channel's guid;
     /// each start job queues the interval after it (RecordingStartJobThread).
     /// </summary>
@@ -60,7 +61,13 @@ namespace GARVOLIX.TaskServer.Schedulers.Archive
             var schedules = _scheduleFacade.GetChannelsBySchedules(ServerNodeParameters.Instance.CurrentServer.Guid);
             foreach (var channelGuid in schedules.Keys)
             {
-                Initialization(channelGuid);
+                // A channel keeps its schedule link in other record modes: only one by schedule is queued, as ChannelImp
+                // does; the perimeter holds its record settings as last saved.
+                var channel = _systemPerimeter.GetChannel(channelGuid);
+                if (channel != null && channel.RecordSettings.RecordMode == RecordMode.Schedule)
+                {
+                    Initialization(channelGuid);
+                }
             }
             AddDatabaseJobs();
         }
