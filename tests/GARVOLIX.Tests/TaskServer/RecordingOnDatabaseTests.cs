@@ -291,6 +291,29 @@ namespace GARVOLIX.Tests.TaskServer
             }
         }
 
+        /// <summary>
+        /// The channel linked to a schedule covering now but in record mode off (the mode it was made with): the
+        /// schedule's save, as the schedule screen saves it, does not record it.
+        /// </summary>
+        [Fact]
+        public void ChannelInModeOff_LinkedToAScheduleCoveringNow_IsNotRecordedWhenTheScheduleIsSaved()
+        {
+            var scheduler = ScheduleTheChannel(DateTime.Now.TimeOfDay.Add(TimeSpan.FromMinutes(2)));
+            try
+            {
+                var facade = IoCServiceServer.Instance.Get<IScheduleFacade>();
+                var schedule = facade.GetScheduleByChannelGuid(_channel.Guid);
+                schedule.SetEdited();
+                facade.Save(schedule);
+
+                Assert.False(SpinWait.SpinUntil(() => RecordingChannelHolder.Instance.GetTaskIdByChannel(_channel.Guid) != null, 10000), "recording");
+            }
+            finally
+            {
+                scheduler.RemoveJob(_channel.Guid);
+            }
+        }
+
         /// <summary>The channel's schedule in the database, with an interval today from a minute ago to stop.</summary>
         private IArchiveScheduler ScheduleTheChannel(TimeSpan stop)
         {
