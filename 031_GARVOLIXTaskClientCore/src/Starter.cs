@@ -24,6 +24,8 @@ namespace GARVOLIX.TaskClient.Core
 
 		public virtual void Start(string[] args)
 		{
+			// The client's settings, from the config file the program's App has set.
+			new ClientParameters().InitializeFromConfigFile();
 			// Calls to the servers carry the caller's context in the "Context" header.
 			CustomRequestInstance.Instance = new CustomRequest();
 
