@@ -16,6 +16,7 @@ using GARVOLIX.Client.Helper;
 using GARVOLIX.Client.Schedule;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Enums;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Sources;
+using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Windows;
 using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Marshal.Configs;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
@@ -30,6 +31,7 @@ using GARVOLIX.TaskServer.BusinessLogic.Devices.Interfaces;
 using GARVOLIX.TaskServer.Core.Tasks;
 using GARVOLIX.TaskServer.Interface.Interfaces;
 using GARVOLIX.TaskServer.Wcf.Contracts;
+using GARVOLIX.ViewModels.AlarmWindow;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates.WizardPages.Base;
@@ -139,6 +141,23 @@ namespace GARVOLIX.Tests.MainServer
             Assert.Equal(5, savedParameters.Duration);
             Assert.Equal(new[] { "10.0.0.7" }, savedParameters.Ips);
             Assert.True(savedParameters.IsAllLogin);
+        }
+
+        /// <summary>
+        /// The alarm window's settings as the operator's main window makes the alarm window after the login: the
+        /// client's starter has read them from the client's config file (a first start's: shown at once, minimized
+        /// when alarms end, four cells).
+        /// </summary>
+        [Fact]
+        public void AlarmWindowSettingsAreTheOnesTheClientsStarterRead()
+        {
+            TestMainServer.Instance.Login("admin", "admin");
+
+            var settings = new AlarmWindowSettingsVm();
+
+            Assert.Equal(AlarmWindowStatusOnNewEvents.Show, settings.StatusOnNewEvents);
+            Assert.Equal(AlarmWindowStatusFinishEvents.Minimized, settings.StatusFinishEvents);
+            Assert.Equal(4, settings.CellsCount);
         }
 
         /// <summary>A camera channel of the server, saved as the device-add handler saves a found device.</summary>
