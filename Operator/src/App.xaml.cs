@@ -74,8 +74,9 @@ namespace GARVOLIX.Operator
             ExceptionManager.AddHeadHandler(SpecificExceptionHandler.TargetInvocationExceptionHandler);
 
             SetTheme();
-            // Starter (TaskClient.Starter's base) sets CustomRequestInstance and registers the
-            // IoC kernels, the task handlers, the events and the operator's facade.
+            // Set before the Starter, as the player does: the Starter asks the server saved by the last login first.
+            GARVOLIX.Task.Core.Wcf.CustomRequestInstance.Instance = new GARVOLIX.TaskClient.Core.Wcf.CustomRequest();
+            // Starter registers the IoC kernels, the task handlers, the events and the operator's facade.
             var starter = new Starter();
             starter.Start(e.Args);
 
