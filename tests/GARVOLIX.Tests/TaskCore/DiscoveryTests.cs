@@ -6,6 +6,7 @@ using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.Task.Core.NodeBase.DiscoveryBase;
 using GARVOLIX.Task.Core.NodeBase.DiscoveryBase.EventArgs;
 using GARVOLIX.Task.Core.Wcf.Holders;
+using GARVOLIX.TaskServer.Core.DiscoveryServers;
 using Xunit;
 
 namespace GARVOLIX.Tests.TaskCore
@@ -108,6 +109,21 @@ namespace GARVOLIX.Tests.TaskCore
 
             Assert.Null(result);
             Assert.Equal("127.0.0.1", sm.IP);
+        }
+
+        [Fact]
+        public void FindThatNobodyAnswersCompletesAtOnceWithNoServers()
+        {
+            // Under Mono nobody answers a probe: the server's discovery completes at once, without its client.
+            var discovery = new ServerDiscovery();
+            var found = new List<List<DiscoveryServerFind>>();
+            discovery.OnComplete += (sender, e) => found.Add(e.Servers);
+
+            discovery.FindAsync(10000);
+            Assert.Empty(Assert.Single(found));
+            discovery.Find(10000);
+            Assert.Equal(2, found.Count);
+            Assert.Empty(found[1]);
         }
     }
 }

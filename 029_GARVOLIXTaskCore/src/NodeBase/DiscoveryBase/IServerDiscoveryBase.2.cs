@@ -6,7 +6,7 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase
     {
         /// <summary>
         /// Progress may fire many times during a search, and completion fires once when the
-        /// duration has elapsed.
+        /// duration has elapsed (under Mono at once, with no servers).
         /// </summary>
         event System.EventHandler<ServerFindProgressEventArgs> OnProgress;
         event System.EventHandler<ServerFindCompleteEventArgs> OnComplete;

@@ -58,6 +58,12 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase {
 
 
 		private void FindInternal(int duration = 10000, bool isAsync = true) {
+			// Mono's UDP discovery answers no probe (UdpDiscoveryNodeItem), and its client fails on a thread of its own
+			// when nobody answers: there a find completes at once with no servers.
+			if (Type.GetType("Mono.Runtime") != null) {
+				RaiseOnComplete(new List<DiscoveryServerFind>());
+				return;
+			}
 			var discoveryEndpoint = new UdpDiscoveryEndpoint();
 			discoveryEndpoint.Behaviors.Add(new WcfDiscoveryAddressFixEndpointBehavior());
 
