@@ -97,9 +97,11 @@ namespace GARVOLIX.TaskServer.Core.Tasks
 		/// </summary>
 		public static int StartProcess(string path, string args)
 		{
-			// Off Windows there is no kernel32: the program starts as the export's ffmpeg does.
+			// Off Windows there is no kernel32: mono runs the program through setsid (util-linux), which execs it
+			// in a session of its own (same process id), so that, as with CREATE_NO_WINDOW below, the Ctrl+C of
+			// this process's terminal doesn't reach it.
 			if (Environment.OSVersion.Platform == PlatformID.Unix)
-				return System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(path, args) { UseShellExecute = false, CreateNoWindow = true }).Id;
+				return System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("setsid", "mono \"" + path + "\" " + args) { UseShellExecute = false, CreateNoWindow = true }).Id;
 
 			STARTUPINFO si = new STARTUPINFO();
 			PROCESS_INFORMATION pi;
