@@ -91,6 +91,9 @@ namespace GARVOLIX.Tests.MainServer
             var satellite = Assert.Single(SatelliteHolder.Instance.GetAllSatellites<SatelliteDynamicMetadata>());
             Assert.Equal(MarshalVendor.Onvif.Id, satellite.VendorId);
             Assert.Contains("GARVOLIX.StreamServiceConsole.exe", File.ReadAllText("/proc/" + satellite.IdProccess + "/cmdline"));
+            // In a session of its own (as CREATE_NO_WINDOW gives it a console of its own): the Ctrl+C of the server's terminal doesn't reach it.
+            Func<object, string> session = pid => File.ReadAllText("/proc/" + pid + "/stat").Split(')')[1].Split(' ')[4];
+            Assert.NotEqual(session("self"), session(satellite.IdProccess));
             Assert.All(_channels, channel => Assert.Equal(satellite.ServerId, RecordingChannelHolder.Instance.GetTaskByChannel(channel.Guid).ServerId));
             Thread.Sleep(6000);
 
