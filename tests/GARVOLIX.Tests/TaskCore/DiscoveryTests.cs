@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.ServiceModel;
+using System.Threading;
 using GARVOLIX.MarshalObjects.Marshal.Configs;
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.Task.Core.NodeBase.DiscoveryBase;
 using GARVOLIX.Task.Core.NodeBase.DiscoveryBase.EventArgs;
 using GARVOLIX.Task.Core.Wcf.Holders;
+using GARVOLIX.TaskClient.Core.DiscoveryServers;
 using GARVOLIX.TaskServer.Core.DiscoveryServers;
 using Xunit;
 
@@ -46,6 +49,10 @@ namespace GARVOLIX.Tests.TaskCore
             public Updater(IServerDiscoveryBase discovery) : base(discovery)
             {
             }
+        }
+
+        private class Dispatcher : GARVOLIX.Task.Core.NodeBase.DiscoveryBase.ServerАvailabilityDispatcher
+        {
         }
 
         private static NetworkContext Context(string serverId, ushort port)
@@ -124,6 +131,33 @@ namespace GARVOLIX.Tests.TaskCore
             discovery.Find(10000);
             Assert.Equal(2, found.Count);
             Assert.Empty(found[1]);
+        }
+
+        [Fact]
+        public void ServerLostPastIntervalLostIsReachedAgainAtItsAddressOnceItAnswers()
+        {
+            // The operator's poll (ConfigurationServerListHelper), each second here a tenth; other tests' servers keep their state.
+            var sm = new ServerMetadata("http://127.0.0.1:8100", "srv-lost");
+            var answers = false;
+            ServerHolder.Instance.RegisterOrUpdate(sm);
+            try
+            {
+                new Dispatcher().Start(s => s != sm ? s.IsActive : answers ? true : throw new EndpointNotFoundException(),
+                    ServerHolder.Instance, new ClientUpdaterServerIp(new ClientServerDiscovery()), 100, 300, 3);
+                Thread.Sleep(1500);
+                answers = true;
+                for (var i = 0; i < 50 && !sm.IsActive; i++)
+                {
+                    Thread.Sleep(100);
+                }
+
+                Assert.True(sm.IsActive);
+                Assert.Equal("127.0.0.1", sm.IP);
+            }
+            finally
+            {
+                ServerHolder.Instance.Delete("srv-lost");
+            }
         }
     }
 }

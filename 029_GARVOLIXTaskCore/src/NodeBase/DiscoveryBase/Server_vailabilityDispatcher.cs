@@ -200,7 +200,9 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase
         /// </summary>
         private void FindServerByUdp()
         {
-            if (_isStartedFindServer || _notAvailableServers.Count == 0)
+            // Mono's UDP discovery answers no probe (UdpDiscoveryNodeItem): there a lost server keeps its address,
+            // where the poll finds it again once it answers.
+            if (_isStartedFindServer || _notAvailableServers.Count == 0 || Type.GetType("Mono.Runtime") != null)
             {
                 return;
             }
