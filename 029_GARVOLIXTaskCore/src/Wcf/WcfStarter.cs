@@ -101,6 +101,13 @@ namespace GARVOLIX.Task.Core.Wcf
         {
             var ipGlobalProperties = IPGlobalProperties.GetIPGlobalProperties();
 
+            // Mono lists every socket on the port among the listeners, a stopped server's TIME_WAIT ones too (which
+            // its HTTP listener binds over): there only the listening ones count.
+            if (System.Type.GetType("Mono.Runtime") != null)
+            {
+                return ipGlobalProperties.GetActiveTcpConnections().Any(c => c.State == TcpState.Listen && c.LocalEndPoint.Port == port);
+            }
+
             // Only TCP listeners are checked, on any local address, so an HTTP.sys registration on
             // the port is not detected.
             var tcpConnInfoArray = ipGlobalProperties.GetActiveTcpListeners();

@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
@@ -81,6 +82,25 @@ namespace GARVOLIX.Tests.TaskCore
             {
                 WcfStarter.Close();
             }
+        }
+
+        [Fact]
+        public void HostsStartAtOnceOnAPortItsStoppedServerLeftConnectionsOn()
+        {
+            // A server killed for a restart leaves its side of its connections in TIME_WAIT on its port for a minute.
+            var port = FreePort();
+            var listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            using (var client = new TcpClient("127.0.0.1", port))
+            {
+                listener.AcceptTcpClient().Close();
+            }
+            listener.Stop();
+            var started = DateTime.Now;
+
+            WcfStarter.StartHosts(new Holder(), new ClientEndpointElement { Protocol = "http", Ip = "127.0.0.1", Port = port });
+
+            Assert.True((DateTime.Now - started).TotalSeconds < 10);
         }
     }
 }
