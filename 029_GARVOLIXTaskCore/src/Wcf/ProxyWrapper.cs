@@ -95,9 +95,10 @@ namespace GARVOLIX.Task.Core.Wcf
 
         /// <summary>
         /// Mono's client channel aborts its channel factory with it: the node's shared factory is
-        /// dropped after a failed call, so that the next call makes a new one.
+        /// dropped after a failed call (also by the callers that abort a channel of GetProxy), so that
+        /// the next call makes a new one.
         /// </summary>
-        private void ReleaseFactory()
+        public void ReleaseFactory()
         {
             if (_server != null)
                 _server.ReleaseChannelFactory(_wcfEndpointName);

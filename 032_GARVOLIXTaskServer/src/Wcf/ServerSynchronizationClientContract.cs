@@ -64,6 +64,7 @@ namespace GARVOLIX.TaskServer.Wcf
 				// exception is then rethrown unchanged.
 				if (_channel != null)
 					_channel.Abort();
+				wrapper.ReleaseFactory();
 				throw;
 			}
 		}
@@ -78,6 +79,7 @@ namespace GARVOLIX.TaskServer.Wcf
 			{
 				if (_channel != null)
 					_channel.Abort();
+				wrapper.ReleaseFactory();
 				throw;
 			}
 		}
@@ -92,6 +94,7 @@ namespace GARVOLIX.TaskServer.Wcf
 			{
 				if (_channel != null)
 					_channel.Abort();
+				wrapper.ReleaseFactory();
 				throw;
 			}
 		}
@@ -109,6 +112,7 @@ namespace GARVOLIX.TaskServer.Wcf
 			{
 				if (_channel != null)
 					_channel.Abort();
+				wrapper.ReleaseFactory();
 				throw;
 			}
 		}

@@ -55,6 +55,7 @@ namespace GARVOLIX.TaskServer.Wcf
 				// original exception is rethrown.
 				if (_channel != null)
 					_channel.Abort();
+				wrapper.ReleaseFactory();
 				throw;
 			}
 		}

@@ -20,7 +20,7 @@ namespace GARVOLIX.Tests.Synchronization
     /// The master server (this test's domain, on its own database) runs the SynchronizationTask that the
     /// operator's configuration screens send it; the other server runs in an application domain of its own
     /// (IoCServiceServer and ServerNodeParameters hold one server per domain) on a second database and
-    /// serves its ServerSynchronizationFacade over net.tcp, as the server's WCF starter opens it.
+    /// serves its ServerSynchronizationFacade over http, as the server's WCF starter opens it when started under Mono.
     /// </summary>
     public class ServerSynchronizationTests : IDisposable
     {
@@ -49,7 +49,7 @@ namespace GARVOLIX.Tests.Synchronization
             ServerNodeParameters.Instance.InitializeFromConfigFile();
             // As the server's Starter does: its calls to other servers carry the server's request context.
             CustomRequestInstance.Instance = new CustomRequest();
-            ServerHolder.Instance.RegisterOrUpdate(new ServerMetadata("net.tcp://127.0.0.1:" + PeerPort + "/", "peer"));
+            ServerHolder.Instance.RegisterOrUpdate(new ServerMetadata("http://127.0.0.1:" + PeerPort + "/", "peer"));
         }
 
         [Fact]
@@ -90,6 +90,20 @@ namespace GARVOLIX.Tests.Synchronization
             Assert.Equal(Scalar(_master, "select count(*) from USER_ROLE_LINK"), _peer.Scalar("select count(*) from USER_ROLE_LINK"));
             _peer.Execute("insert into ROLES (GUID, NAME) values ('{7B0F0C1E-0000-4000-8000-000000000004}', 'after')");
             Assert.Equal("after", _peer.Scalar("select NAME from ROLES where ID = (select max(ID) from ROLES)"));
+        }
+
+        /// <summary>
+        /// A sync to the other server while it is stopped fails, and once it is back the next one succeeds: Mono's
+        /// client channel, aborted after the failure, aborts the channel factory it came from with it.
+        /// </summary>
+        [Fact]
+        public void SyncToTheOtherServerBackFromAStopSucceeds()
+        {
+            _peer.Stop();
+            Assert.False(Assert.Single(Synchronize().SynchronizationServerResult).IsSuccess);
+            _peer.Start(PeerPort);
+
+            Assert.True(Assert.Single(Synchronize().SynchronizationServerResult).IsSuccess);
         }
 
         private SynchronizationResult Synchronize()
@@ -149,7 +163,12 @@ namespace GARVOLIX.Tests.Synchronization
                 TestServer.Instance.Fake<IConfigServerImp>(TestServer.Call("Restart", args => Restarts++));
                 var holder = new Holder();
                 holder.Add(typeof(ServerSynchronizationFacade), typeof(IServerSynchronizationFacade), "ServerSynchronizationFacade");
-                WcfStarter.StartHosts(holder, new ClientEndpointElement { Protocol = "net.tcp", Ip = "127.0.0.1", Port = port });
+                WcfStarter.StartHosts(holder, new ClientEndpointElement { Protocol = "http", Ip = "127.0.0.1", Port = port });
+            }
+
+            public void Stop()
+            {
+                WcfStarter.Close();
             }
 
             public void CreateDatabase()
