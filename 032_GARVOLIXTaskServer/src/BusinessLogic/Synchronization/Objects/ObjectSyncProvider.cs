@@ -1,4 +1,5 @@
 using System;
+using System.Transactions;
 using GARVOLIX.PluginCore.Helpers;
 using GARVOLIX.Synchronization;
 using GARVOLIX.Synchronization.Logger;
@@ -45,11 +46,16 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization.Objects
         }
 
         /// <summary>
-        /// Opens a session on the database provider; it must be paired with EndSession.
+        /// Opens a session on the database provider; it must be paired with EndSession. The session is opened
+        /// outside the caller's ambient transaction (the auto sync's), as the manual sync opens its own: its
+        /// connection would enlist in it, and the session's own transaction could not be opened beside it.
         /// </summary>
         public override void BeginSession(SyncSessionContext syncSessionContext)
         {
-            _databaseProvider.BeginSession(syncSessionContext);
+            using (new TransactionScope(TransactionScopeOption.Suppress))
+            {
+                _databaseProvider.BeginSession(syncSessionContext);
+            }
         }
 
         /// <summary>
