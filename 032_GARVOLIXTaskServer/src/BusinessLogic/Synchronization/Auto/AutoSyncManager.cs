@@ -93,8 +93,10 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization.Auto
                         return;
                     }
 
+                    // The command was made on its ServerId: that server's copy of the object is taken here (an
+                    // upload sent this server's copy back to it, and where this server had none, deleted it there).
                     var syncOrchestrator = _orchestratorManager.CreateSyncOrchestrator(syncRecord.ServerId,
-                                                                                       SyncDirectionOrder.UploadAndDownload, true);
+                                                                                       SyncDirectionOrder.Download, true);
                     syncOrchestrator.Synchronize(syncRecord.TableName, syncRecord.ObjectId);
 
                     // The record is marked executed and its error cleared only after Synchronize
