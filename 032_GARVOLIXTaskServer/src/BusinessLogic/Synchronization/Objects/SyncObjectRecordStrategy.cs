@@ -43,14 +43,12 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization.Objects
         /// <param name="objectId">GUID rows.</param>
         public override ChangeObjectRecordBatch GetChanges(string tableName, string objectId = null)
         {
-            // The finally block ends the session with isRollback false even when parsing or
-            // reading fails, so a session begun here is never left open.
+            // The record is read in the session ObjectSyncProvider.BeginSession opened on the provider (another
+            // one begun here left that one's connection and transaction open for good). The finally block ends
+            // it with isRollback false even when parsing or reading fails.
             try
             {
-                // A null or non-GUID objectId throws before any session is opened, yet the finally
-                // still calls EndSession.
                 var objGuid = Guid.Parse(objectId);
-                _databaseProvider.BeginSession(new SyncSessionContext(true));
                 // The provider's table batch is used only for its foreign-key rows; the record
                 // itself is read again through business logic or a repository.
                 var foreignKeyBatchSeession =  _databaseProvider.GetChanges(tableName, objGuid) as FirebirdChangeTableRowBatch;
