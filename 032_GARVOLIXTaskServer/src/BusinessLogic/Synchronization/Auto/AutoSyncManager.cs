@@ -54,7 +54,9 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization.Auto
             // group processed as one list.
             Dictionary<string, List<MarshalSyncCommand>> datas = _storageManager.GetWaitingSyncRecord(100);
 
-            foreach (var data in datas)
+            // The groups (transactions) run in the order they were made, as each group's commands do: a user
+            // taken before the role it is in was saved without it.
+            foreach (var data in datas.OrderBy(d => d.Value[0].DateCreate))
             {
                 try
                 {
