@@ -1,15 +1,21 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using FirebirdSql.Data.FirebirdClient;
 using GARVOLIX.MarshalObjects.Configuration;
+using GARVOLIX.MarshalObjects.Marshal.Configs;
+using GARVOLIX.MarshalObjects.Marshal.Security;
 using GARVOLIX.MarshalObjects.Tasks.Synchronization;
 using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.Task.Core.Wcf;
 using GARVOLIX.Task.Core.Wcf.Holders;
+using GARVOLIX.TaskServer;
 using GARVOLIX.TaskServer.BusinessLogic.Configs.Interfaces;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.MultiNodes;
+using GARVOLIX.TaskServer.Core.Sync;
 using GARVOLIX.TaskServer.Handlers.Synchronization;
+using GARVOLIX.TaskServer.TaskServerFacade.Security;
 using GARVOLIX.TaskServer.TaskServerFacade.Synchronization;
 using GARVOLIX.TaskServer.Wcf.Contracts;
 using Xunit;
@@ -25,6 +31,7 @@ namespace GARVOLIX.Tests.Synchronization
     public class ServerSynchronizationTests : IDisposable
     {
         private const ushort PeerPort = 41300;
+        private const ushort MasterPort = 41301;
 
         /// <summary>
         /// One other server for the test run, its domain never unloaded: Mono aborts the process when a domain
@@ -106,6 +113,34 @@ namespace GARVOLIX.Tests.Synchronization
             Assert.True(Assert.Single(Synchronize().SynchronizationServerResult).IsSuccess);
         }
 
+        /// <summary>
+        /// The other server's auto sync manager, started as the server starts it, takes the commands of a role and a
+        /// user in it saved on the master, and brings the master's copies over in the order they were saved.
+        /// </summary>
+        [Fact]
+        public void RoleAndUserSavedOnTheMasterReachTheOtherServerThroughItsAutoSync()
+        {
+            ServerNodeParameters.Instance.LoadConfiguration(new MarshalConfigServer { ServerId = "master" });
+            var role = new MarshalRole { Guid = Guid.NewGuid(), IsCreated = true, Name = "patrols" };
+            new RoleFacade().Save(role);
+            var user = new MarshalUser { Guid = Guid.NewGuid(), IsCreated = true, Login = "patrol", Password = "patrol1", Date = DateTime.Now };
+            user.Roles.Add(role.Guid);
+            new UserFacade().Save(user);
+            PeerServer.Serve(MasterPort);
+            try
+            {
+                _peer.StartAutoSync("http://127.0.0.1:" + MasterPort + "/");
+
+                Assert.True(SpinWait.SpinUntil(() => "patrols".Equals(_peer.Scalar(
+                    "select r.NAME from USERS u join USER_ROLE_LINK l on l.USER_ID = u.ID join ROLES r on r.ID = l.ROLE_ID where u.LOGIN = 'patrol'")), 30000));
+            }
+            finally
+            {
+                _peer.StopAutoSync();
+                WcfStarter.Close();
+            }
+        }
+
         private SynchronizationResult Synchronize()
         {
             var task = new SynchronizationTask("master", new List<string> { "peer" });
@@ -161,9 +196,30 @@ namespace GARVOLIX.Tests.Synchronization
             public void Start(ushort port)
             {
                 TestServer.Instance.Fake<IConfigServerImp>(TestServer.Call("Restart", args => Restarts++));
+                Serve(port);
+            }
+
+            /// <summary>Serves the calling domain's server's ServerSynchronizationFacade over http.</summary>
+            public static void Serve(ushort port)
+            {
                 var holder = new Holder();
                 holder.Add(typeof(ServerSynchronizationFacade), typeof(IServerSynchronizationFacade), "ServerSynchronizationFacade");
                 WcfStarter.StartHosts(holder, new ClientEndpointElement { Protocol = "http", Ip = "127.0.0.1", Port = port });
+            }
+
+            /// <summary>Starts the server's auto sync manager as its start does, the master among its active servers.</summary>
+            public void StartAutoSync(string masterUrl)
+            {
+                ServerNodeParameters.Instance.LoadConfiguration(new MarshalConfigServer { ServerId = "peer" });
+                CustomRequestInstance.Instance = new CustomRequest();
+                ServerHolder.Instance.RegisterOrUpdate(new ServerMetadata(masterUrl, "master") { IsActive = true });
+                IoCServiceServer.Instance.Get<IAutoSyncManager>().Start();
+            }
+
+            public void StopAutoSync()
+            {
+                IoCServiceServer.Instance.Get<IAutoSyncManager>().Stop();
+                ServerHolder.Instance.Remove("master");
             }
 
             public void Stop()
