@@ -54,7 +54,9 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization.Auto
             // group processed as one list.
             Dictionary<string, List<MarshalSyncCommand>> datas = _storageManager.GetWaitingSyncRecord(100);
 
-            foreach (var data in datas)
+            // The groups (transactions) run in the order they were made, as each group's commands do: a user
+            // taken before the role it is in was saved without it.
+            foreach (var data in datas.OrderBy(d => d.Value[0].DateCreate))
             {
                 try
                 {
@@ -93,8 +95,10 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization.Auto
                         return;
                     }
 
+                    // The command was made on its ServerId: that server's copy of the object is taken here (an
+                    // upload sent this server's copy back to it, and where this server had none, deleted it there).
                     var syncOrchestrator = _orchestratorManager.CreateSyncOrchestrator(syncRecord.ServerId,
-                                                                                       SyncDirectionOrder.UploadAndDownload, true);
+                                                                                       SyncDirectionOrder.Download, true);
                     syncOrchestrator.Synchronize(syncRecord.TableName, syncRecord.ObjectId);
 
                     // The record is marked executed and its error cleared only after Synchronize
