@@ -84,7 +84,7 @@ namespace GARVOLIX.TaskServer.Schedulers.Archive
                 var interval = GetNextInterval(now, job.ArchiveEvent.ChannelGuid);
                 if (interval == null || interval.Start > now)
                 {
-                    RemoveJob(job.ArchiveEvent.ChannelGuid);
+                    RecordingJobHolder.Instance.RemoveJob(job.ArchiveEvent.ChannelGuid);
                     _archiveManager.StopAsync(job.ArchiveEvent.ChannelGuid, MarshalRecordEventType.Ordinary);
                 }
             }
