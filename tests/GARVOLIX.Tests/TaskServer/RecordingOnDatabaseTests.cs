@@ -243,7 +243,7 @@ namespace GARVOLIX.Tests.TaskServer
         public void ScheduledRecording_RunsForTheSchedulesInterval_LeavingRecordFilesTheClientFinds()
         {
             var now = DateTime.Now;
-            var scheduler = ScheduleTheChannel(now.TimeOfDay.Add(TimeSpan.FromSeconds(10)));
+            var scheduler = ScheduleTheChannel(TimeSpan.FromSeconds(10));
             try
             {
                 scheduler.Initialization(_channel.Guid);
@@ -265,7 +265,7 @@ namespace GARVOLIX.Tests.TaskServer
         [Fact]
         public void ScheduledRecording_WhoseScheduleIsSavedNoLongerCoveringNow_Stops_AndItsEventHasTheTimeItStopped()
         {
-            var scheduler = ScheduleTheChannel(DateTime.Now.TimeOfDay.Add(TimeSpan.FromMinutes(2)));
+            var scheduler = ScheduleTheChannel(TimeSpan.FromMinutes(2));
             try
             {
                 scheduler.Initialization(_channel.Guid);
@@ -298,7 +298,7 @@ namespace GARVOLIX.Tests.TaskServer
         [Fact]
         public void ChannelInModeOff_LinkedToAScheduleCoveringNow_IsNotRecordedWhenTheScheduleIsSaved()
         {
-            var scheduler = ScheduleTheChannel(DateTime.Now.TimeOfDay.Add(TimeSpan.FromMinutes(2)));
+            var scheduler = ScheduleTheChannel(TimeSpan.FromMinutes(2));
             try
             {
                 var facade = IoCServiceServer.Instance.Get<IScheduleFacade>();
@@ -314,16 +314,25 @@ namespace GARVOLIX.Tests.TaskServer
             }
         }
 
-        /// <summary>The channel's schedule in the database, with an interval today from a minute ago to stop.</summary>
-        private IArchiveScheduler ScheduleTheChannel(TimeSpan stop)
+        /// <summary>
+        /// The channel's schedule in the database, with an interval today from a minute ago to stopAfter from now.
+        /// A day's interval lies within that day: where the interval, or an edit up to a minute past its stop,
+        /// would cross midnight, it first waits until the new day has begun.
+        /// </summary>
+        private IArchiveScheduler ScheduleTheChannel(TimeSpan stopAfter)
         {
             var now = DateTime.Now;
+            if (now.TimeOfDay < TimeSpan.FromMinutes(1) || now.TimeOfDay + stopAfter + TimeSpan.FromMinutes(1) >= TimeSpan.FromDays(1))
+            {
+                Thread.Sleep(now.Date.AddDays(now.TimeOfDay < TimeSpan.FromMinutes(1) ? 0 : 1).AddMinutes(1).AddSeconds(1) - now);
+                now = DateTime.Now;
+            }
             var schedule = new MarshalSchedule { Guid = Guid.NewGuid(), Name = "now" };
             new ScheduleRepository().Create(schedule);
             var day = new MarshalDailySchedule { Guid = Guid.NewGuid(), ScheduleGuid = schedule.Guid, DayType = (int)now.DayOfWeek };
             new DailyScheduleRepository().Create(day);
             new ScheduleIntervalRepository().Create(new MarshalScheduleInterval
-                { Guid = Guid.NewGuid(), DailyScheduleGuid = day.Guid, StartTime = now.TimeOfDay.Add(TimeSpan.FromMinutes(-1)), StopTime = stop });
+                { Guid = Guid.NewGuid(), DailyScheduleGuid = day.Guid, StartTime = now.TimeOfDay.Add(TimeSpan.FromMinutes(-1)), StopTime = now.TimeOfDay.Add(stopAfter) });
             _channel.ScheduleGuid = schedule.Guid;
             new ChannelRepository().SetScheduleId(_channel);
             // The server's perimeter holds the device, as its start loads it from the database.

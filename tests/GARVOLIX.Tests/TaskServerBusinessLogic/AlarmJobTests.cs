@@ -26,6 +26,7 @@ using GARVOLIX.PluginCore.Results.Alarm.Enum;
 using GARVOLIX.PluginCore.Info.Alarm;
 using GARVOLIX.TaskServer.ArchiveService.Manager.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.AlarmServices;
+using GARVOLIX.TaskServer.BusinessLogic.AlarmServices.Holders;
 using GARVOLIX.TaskServer.BusinessLogic.AlarmServices.Interfaces;
 using GARVOLIX.TaskServer.Domains.Factory;
 using GARVOLIX.TaskServer.BusinessLogic.Security.Interfaces;
@@ -208,7 +209,8 @@ namespace GARVOLIX.Tests.TaskServerBusinessLogic
                 new AlarmService().SubscribeToAlarmServiceEvents();
                 Assert.Equal(channel.DeviceGuid, listened.Last().DeviceInfo.Guid);
                 report(new EventDeviceAlarm(channel.DeviceGuid, AlarmType.SourceDetection, true, channel.ChannelNumber));
-                Assert.True(SpinWait.SpinUntil(() => events.OfType<PlaySoundEvent>().Any(), 5000));
+                // The end is reported once the start has run its whole template: the reaction holds the rule as executing.
+                Assert.True(SpinWait.SpinUntil(() => AlarmExecutingHolder.Instance.IsExecuting(rule.CreateMarshal()), 10000));
                 report(new EventDeviceAlarm(channel.DeviceGuid, AlarmType.SourceDetection, false, channel.ChannelNumber));
 
                 Assert.True(SpinWait.SpinUntil(() => events.OfType<AlarmEvent>().Count() == 2, 5000));
