@@ -22,6 +22,7 @@ using GARVOLIX.PluginCore.Enums;
 using GARVOLIX.TaskServer;
 using GARVOLIX.TaskServer.BusinessLogic.Configs.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.Devices.Interfaces;
+using GARVOLIX.TaskServer.BusinessLogic.Helpers;
 using GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.Tasks;
@@ -75,7 +76,8 @@ namespace GARVOLIX.Tests.TaskServer
                 // The server's own parts throughout, none of the fakes other tests left.
                 server.Fakes.Clear();
                 _database = TestDatabase.Create();
-                ServerNodeParameters.Instance.InitializeFromConfigFile(false);
+                // As the main server reads its settings: the database's connection string that its executed tasks are logged with.
+                ServerNodeParameters.Instance.InitializeFromConfigFile();
                 // As the server's start: this server is registered in the configuration and becomes the current one.
                 server.Get<IConfigSystemImp>().RegisterConfigurationIfNotExist(new string[0]);
                 Server = ServerNodeParameters.Instance.CurrentServer;
@@ -177,7 +179,6 @@ namespace GARVOLIX.Tests.TaskServer
         {
             using (var other = new Camera(CameraPort + 4, "admin", "secret", CameraPort + 5, 0))
             {
-                other.Start();
                 var device = new clDevice(new clConfigServer(_fixture.Server))
                 {
                     Name = "gate", Ip = "127.0.0.1", Port = CameraPort + 4, Login = "admin", Password = "secret", Vendor = MarshalVendor.Undefined,
@@ -185,6 +186,11 @@ namespace GARVOLIX.Tests.TaskServer
                 };
                 device.Channels.Add(new clChannel { CoupledDevice = device, Name = "gate 1", Number = 0, RecordSettings = new clChannelRecordSettings(), PreRecordSettings = new clChannelPreRecordSettings(), Streams = new List<clStream>() });
                 var added = new DeviceFacade().ManualAddDevice(device.CreateMarshalWithChannel());
+                // The add starts a define of its own, which finds no camera listening yet: once the dispatcher has
+                // logged it as executed, the camera starts and the settings window's define alone runs.
+                var dispatcher = (ServerTaskDispatcher)TaskDispatcher.Instance;
+                Assert.True(SpinWait.SpinUntil(() => dispatcher.GetAllTaskFromDatabase().OfType<DeviceTryDefineServerTask>().Any(), 60000));
+                other.Start();
 
                 var result = DeviceTryDefineServerTask.RunSync(_fixture.Server.ServerId, added, false);
 
@@ -263,7 +269,10 @@ namespace GARVOLIX.Tests.TaskServer
             }
             finally
             {
-                alarms.UnSubscribeToDevice(Device, MarshalAlarmEventType.Detection, 0);
+                // The plug-in stops listening before the service's token is cancelled: the service's own unsubscribe runs in
+                // the background, and its Dispose could cancel it before it ran, leaving the plug-in's pull loop calling
+                // back into this domain until the test domain was unloaded under it (a native crash at the process's end).
+                TestServer.Instance.Get<IVendorFactory>().StopDeviceAlarmListen(Device.VendorId, Device.ToStopDeviceAlarmListenInfo(MarshalAlarmEventType.Detection), null).Wait(TimeSpan.FromSeconds(20));
                 alarms.Dispose();
                 TestServer.Instance.Fakes.Remove(typeof(IAlarmServiceExecuteImp));
             }
