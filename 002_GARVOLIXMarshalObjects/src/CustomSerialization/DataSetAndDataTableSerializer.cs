@@ -110,7 +110,8 @@ namespace GARVOLIX.MarshalObjects.CustomSerialization
             catch (Exception)
             {
                 // Disconnected channels return responses with a return value of null or throw an exception.
-                // To prevent this from breaking the serializer, we ignore these requests.
+                // Null values are skipped in WriteObjectContent; exceptions are passed on to the caller.
+                throw;
             }
         }
     }
