@@ -80,7 +80,7 @@ namespace GARVOLIX.MarshalObjects.Marshal.Retranslator.Helpers
                 int end2;
                 // A prefix with no later postfix ends the scan, and that partial frame is not
                 // returned.
-                if (!FindPosition(source, postfix, out end2, end))
+                if (!FindPosition(source, postfix, out end2, pos + 1))
                     break;
                 start = pos;
                 end = end2;
