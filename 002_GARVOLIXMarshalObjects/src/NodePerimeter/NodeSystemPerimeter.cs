@@ -44,8 +44,11 @@ namespace GARVOLIX.MarshalObjects.NodePerimeter
             {
                 _isLoaded = false;
                 _isLoading = true;
-                // Clear is not taken under _lockObject.
-                _perimeter.Devices.Clear();
+                // Clear is taken under _lockObject.
+                lock (_lockObject)
+                {
+                    _perimeter.Devices.Clear();
+                }
 
                 if (actionLoad != null)
                 {
