@@ -292,9 +292,9 @@ namespace GARVOLIX.MarshalObjects.Tasks.Export
                 if(localPackInfo.ArchiveEvents != null && localPackInfo.ArchiveEvents.Count > 0)
                 {
                     startDate = localPackInfo.ArchiveEvents.Min(e => e.StartTime);
-                    // Only events with a stop time count. If none of them has one, Max throws on
-                    // the empty sequence.
-                    stopDate = localPackInfo.ArchiveEvents.Where(e=>e.StopTime.HasValue).Max(e => e.StopTime.Value);
+                    // Only events with a stop time count. If none of them has one, stopDate stays
+                    // DateTime.MinValue.
+                    stopDate = localPackInfo.ArchiveEvents.Where(e=>e.StopTime.HasValue).Select(e => e.StopTime.Value).DefaultIfEmpty(DateTime.MinValue).Max();
                 }
             }
 
@@ -305,8 +305,8 @@ namespace GARVOLIX.MarshalObjects.Tasks.Export
                 {
                     startDate = devicePackInfo.Records.Min(e => e.StartTime);
                     // Same rule as for archive events: records without a stop time are skipped,
-                    // and if all lack one, Max throws.
-                    stopDate = devicePackInfo.Records.Where(e=> e.StopRecord.HasValue).Max(e => e.StopRecord.Value);
+                    // and if all lack one, stopDate stays DateTime.MinValue.
+                    stopDate = devicePackInfo.Records.Where(e=> e.StopRecord.HasValue).Select(e => e.StopRecord.Value).DefaultIfEmpty(DateTime.MinValue).Max();
                 }
             }
 
