@@ -154,10 +154,12 @@ namespace GARVOLIX.MarshalObjects.Tasks.Nodes.NodeTranslator
         /// <returns>Копия экземпляра, от которого вызван данный метод.</returns>
         public override BpProgressData Clone(BpCloneContext cloneContext)
         {
-            // The new instance shares the same list and result references as this one, so a later
-            // change to the list shows in both. StageId and ElapsedTime are not passed to this
-            // constructor.
-            return new StartTranslatorProgressData(Channel, StreamType, RetranslatorIds, StartResult, IsError);
+            // The new instance gets its own copy of the list and shares the result reference with
+            // this one. StageId and ElapsedTime are copied after construction.
+            var clone = new StartTranslatorProgressData(Channel, StreamType, new List<RetranslatorId>(RetranslatorIds), StartResult, IsError);
+            clone.StageId = StageId;
+            clone.ElapsedTime = ElapsedTime;
+            return clone;
         }
 
         #endregion Implementation of ICloneable
