@@ -53,6 +53,7 @@ namespace GARVOLIX.MarshalObjects.WCF
                     if (dicReader.Read())
                     {
                         var deserializer = new NetDataContractSerializer();
+                        deserializer.Binder = new FaultDetailBinder();
                         try
                         {
                             return deserializer.ReadObject(dicReader);
@@ -66,6 +67,20 @@ namespace GARVOLIX.MarshalObjects.WCF
             }
 
             return null;
+        }
+
+        private sealed class FaultDetailBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                // "0" is the serializer's short name for mscorlib.
+                Type type = Type.GetType(typeName + ", " + (assemblyName == "0" ? typeof(object).Assembly.FullName : assemblyName), true);
+                Type inner = type.IsArray ? type.GetElementType() : type;
+                if (typeof(Exception).IsAssignableFrom(inner) || inner.IsPrimitive || inner == typeof(string)
+                    || type.FullName.StartsWith("System.Collections.ListDictionaryInternal"))
+                    return type;
+                throw new SerializationException("Type not permitted in fault detail: " + type.FullName);
+            }
         }
     }
 }
