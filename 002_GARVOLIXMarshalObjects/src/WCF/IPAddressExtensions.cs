@@ -101,7 +101,7 @@ namespace GARVOLIX.MarshalObjects.Wcf
         {
             try
             {
-                return GetAllNetworkAddress().FirstOrDefault();
+                return GetAllNetworkAddress().FirstOrDefault() ?? "localhost";
             }
             catch (Exception ex)
             {
