@@ -97,9 +97,9 @@ namespace GARVOLIX.MarshalObjects.WCF
         public static string GetServerUri(string protocol, string host, ushort port, IEnumerable<MarshalServerIp> serverIps)
         {
             string serverIp = GetServerIp(host, serverIps);
-            // protocol is written as given, without the GetProtocol mapping, so "tcp" stays "tcp"
+            // protocol goes through the GetProtocol mapping, so "tcp" becomes "net.tcp"
             // here.
-            return string.Format("{0}://{1}:{2}", protocol, serverIp, port);
+            return string.Format("{0}://{1}:{2}", GetProtocol(protocol), serverIp, port);
         }
 
         /// <summary>
