@@ -669,7 +669,7 @@ namespace GARVOLIX.Controls.DeviceArchivePlayBackViews
 
       // Сохраняем снимок
       var vm = DataContext as DeviceArchiveVideoControlViewModel;
-      if (vm != null)
+      if (vm != null && vm.SelectedRecord != null)
       {
         var channelName = DeviceChannelNameHelper.GetChannelName(vm.SelectedRecord.Channel);
         Player.SaveSnapshot(ClientParameters.SnapShotFolder, channelName, ClientParameters.SnapShotSecInterval, ClientParameters.SnapShotCount);
