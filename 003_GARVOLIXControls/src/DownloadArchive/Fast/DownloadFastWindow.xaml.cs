@@ -15,6 +15,14 @@ namespace GARVOLIX.Controls.DownloadArchive.Fast
         {
             InitializeComponent();
             DataContextChanged += DownloadFastWindow_DataContextChanged;
+            Closed += (s, args) =>
+            {
+                var closedDataContext = DataContext as IDownloadFastVm;
+                if (closedDataContext != null)
+                {
+                    closedDataContext.OnFastExportStarted -= vm_OnFastExportStarted;
+                }
+            };
         }
 
         /// <summary>
