@@ -136,7 +136,7 @@ namespace GARVOLIX.Controls.FilterControl
                 {
                     hours = 0;
                 }
-                Value = new TimeSpan(hours, Value.Minutes, Value.Seconds);
+                Value = HoldAtMaximum(increase, new TimeSpan(hours, Value.Minutes, Value.Seconds));
             }
             else if (teTime.SelectionStart == 3)
             {
@@ -146,7 +146,7 @@ namespace GARVOLIX.Controls.FilterControl
                 {
                     minutes = 0;
                 }
-                Value = new TimeSpan(Value.Hours, minutes, Value.Seconds);
+                Value = HoldAtMaximum(increase, new TimeSpan(Value.Hours, minutes, Value.Seconds));
             }
             else if (teTime.SelectionStart == 6)
             {
@@ -156,11 +156,15 @@ namespace GARVOLIX.Controls.FilterControl
                 {
                     seconts = 0;
                 }
-                Value = new TimeSpan(Value.Hours, Value.Minutes, seconts);
+                Value = HoldAtMaximum(increase, new TimeSpan(Value.Hours, Value.Minutes, seconts));
             }
         }
+        private TimeSpan HoldAtMaximum(bool increase, TimeSpan stepped)
+        {
+            return increase && stepped > Maximum ? Maximum : stepped;
+        }
         /// <summary>
-        /// The limits are checked against the value before the step, not the stepped result.
+        /// The limits are checked against the value before the step; ChangeTime holds a step up at Maximum.
         /// </summary>
         private void ChangeCommand(bool increase, TimeSpan value)
         {
