@@ -9,6 +9,11 @@ namespace GARVOLIX.Controls.Helpers {
 
             // The centre moves from Minimum + length/2 to Maximum - length/2 as Value goes from
             // Minimum to Maximum.
+            if (range == 0)
+            {
+                return s.Minimum;
+            }
+
             return thumbLength / 2 + s.Minimum + (s.Value - s.Minimum) * (range - thumbLength) / range;
         }
 
