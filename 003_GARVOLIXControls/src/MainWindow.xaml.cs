@@ -188,12 +188,13 @@ namespace GARVOLIX.Controls
         #region Blocking
         private void Window_CheckBlocking(object sender, RoutedEventArgs e)
         {
-            // The authorization dialog is shown only while blocked. On success, the event is
-            // marked handled so the click or key press that triggered unlocking does not also act
-            // on the window.
-            if (_blockService.IsBlocked && ShowAutorizationWindow())
+            // The authorization dialog is shown only while blocked. Whether or not it succeeds,
+            // the event is marked handled so the click or key press that triggered it does not
+            // also act on the window.
+            if (_blockService.IsBlocked)
             {
-                _blockService.UnBlock();
+                if (ShowAutorizationWindow())
+                    _blockService.UnBlock();
                 e.Handled = true;
             }
         }
