@@ -67,13 +67,22 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.LayoutPanel
 
 	    /// <summary>
 	    /// Rebuilds the row and column styles only when the grid size actually changes. A scheme
-	    /// with the same size keeps its styles, including the zero sizes left behind by
-	    /// MaximizeCell.
+	    /// with the same size keeps its styles, with the equal sizes restored over any zero sizes
+	    /// left behind by MaximizeCell.
 	    /// </summary>
 	    private void MakeLayout(int columnCount, int rowCount)
 		{
 			if (ColumnCount == columnCount && RowCount == rowCount)
 			{
+				foreach (RowStyle rowStyle in RowStyles)
+				{
+					rowStyle.Height = _currentHeight;
+				}
+
+				foreach (ColumnStyle colStyle in ColumnStyles)
+				{
+					colStyle.Width = _currentWidth;
+				}
 				return;
 			}
 
@@ -201,6 +210,7 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.LayoutPanel
 
 				        Controls.Add(cellView, cell.Col, cell.Row);
 				        cellView.Margin = Padding.Empty;
+				        cellView.Visible = true;
 				        cellView.Invalidate();
 				    }
 				}
