@@ -48,7 +48,7 @@ namespace GARVOLIX.Controls.Surveillance.ChangeStreamStrategy
                         {
                             // A good result is only returned after the strategy raises OnExecuted,
                             // which for a new source happens once stream info arrives.
-                            _resetEventSlim.Wait();
+                            _resetEventSlim.Wait(_tokenSource.Token);
                             return t.Result;
                         }
                     }, _tokenSource.Token,TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Current);
