@@ -13,6 +13,7 @@ namespace GARVOLIX.Controls.Surveillance.ContextMenus
     public class HighlightingControlHost : ToolStripControlHost
     {
         private bool _isSelected;
+        private ToolStrip _hookedOwner;
 
         public override bool CanSelect
         {
@@ -46,6 +47,20 @@ namespace GARVOLIX.Controls.Surveillance.ContextMenus
         /// </summary>
         void OnOwnerChanged(object sender, EventArgs e)
         {
+            if (_hookedOwner != null)
+            {
+                _hookedOwner.MouseMove -= Owner_MouseMove;
+                _hookedOwner.MouseLeave -= Owner_MouseLeave;
+
+                var oldDropDown = _hookedOwner as ToolStripDropDown;
+                if (oldDropDown != null)
+                    oldDropDown.Closed -= Owner_Closed;
+            }
+
+            _hookedOwner = Owner;
+            if (Owner == null)
+                return;
+
             Owner.MouseMove += Owner_MouseMove; ;
             Owner.MouseLeave += Owner_MouseLeave;
 
