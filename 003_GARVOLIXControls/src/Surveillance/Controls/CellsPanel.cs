@@ -72,6 +72,7 @@ namespace GARVOLIX.Controls.Surveillance.Controls
             {
                 clSchemeCell c;
                 var pos = GetCell(childUiElement);
+                if (Scheme == null) continue;
                 // First throws when no scheme cell has this position. That child then keeps its
                 // current row and column.
                 try
