@@ -80,9 +80,27 @@ namespace GARVOLIX.Controls.Surveillance.Helpers
             // blocked.
             ThreadPool.QueueUserWorkItem(arg =>
                                              {
-                                                 Process process = Process.Start(processStartInfo);
-                                                 process.EnableRaisingEvents = true;
-                                                 process.WaitForInputIdle();
+                                                 Process process;
+                                                 try
+                                                 {
+                                                     process = Process.Start(processStartInfo);
+                                                     if (process == null)
+                                                     {
+                                                         return;
+                                                     }
+                                                     process.EnableRaisingEvents = true;
+                                                 }
+                                                 catch (Exception)
+                                                 {
+                                                     return;
+                                                 }
+                                                 try
+                                                 {
+                                                     process.WaitForInputIdle();
+                                                 }
+                                                 catch (InvalidOperationException)
+                                                 {
+                                                 }
                                                  process.Exited += Window_ProcessOnExited;
                                                  _process = process;
 
