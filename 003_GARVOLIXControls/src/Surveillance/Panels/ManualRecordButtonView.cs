@@ -107,7 +107,7 @@ namespace GARVOLIX.Controls.Surveillance.Panels
         {
             SafeThreadWinFormHeper.UiIBeginInvoke(this, () =>
             {
-                _btnRecord.Text = isRecord ? UiCoreResource.NotRecorded : UiCoreResource.Recorded;
+                _btnRecord.Text = isRecord ? UiCoreResource.Recorded : UiCoreResource.NotRecorded;
                 _toolTip.SetToolTip(_btnRecord, isRecord ? ViewModels.Resources.StopRecording : ViewModels.Resources.StartRecording);
             });
         }
@@ -126,7 +126,7 @@ namespace GARVOLIX.Controls.Surveillance.Panels
                 {
                     // Only the not-recording branch resets the button text. A true status leaves
                     // the text to SetRecordText.
-                    _btnRecord.Text = UiCoreResource.Recorded;
+                    _btnRecord.Text = UiCoreResource.NotRecorded;
                     _pnlStatusRecord.EllipseColor = Color.White;
                     _pnlStatusRecord.Refresh();
                 }
