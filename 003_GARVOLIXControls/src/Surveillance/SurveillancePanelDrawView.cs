@@ -271,7 +271,7 @@ namespace GARVOLIX.Controls.Surveillance
                 }
 
                 // Цвет для прозрачности должен быть в формате Color.FromArgb(0,0,0,0), Color.Red - не красный, а непрозрачный
-                SetStyle(ControlStyles.Opaque, color == Color.Transparent);
+                SetStyle(ControlStyles.Opaque, color == Color.Transparent || color.ToArgb() == 0);
 
                 BackColor = color;
 
