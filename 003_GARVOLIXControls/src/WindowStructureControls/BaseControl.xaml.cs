@@ -40,6 +40,8 @@ namespace GARVOLIX.Controls.WindowStructureControls
 
         // The callback runs after the new value is stored, so control.Header here is the same
         // element as e.NewValue.
+        if (e.OldValue != null) control.MainGrid.Children.Remove((UIElement)e.OldValue);
+        if (e.NewValue == null) return;
         Grid.SetRow(control.Header, 0);
         control.MainGrid.Children.Add((UIElement)e.NewValue);
       }
@@ -72,6 +74,7 @@ namespace GARVOLIX.Controls.WindowStructureControls
         var control = dependencyObject as BaseControl;
         if (control == null) return;
 
+        if (e.OldValue != null) control.MainGrid.Children.Remove((UIElement)e.OldValue);
         Grid.SetRow(control.Footer, 2);
         control.MainGrid.Children.Add((UIElement)e.NewValue);
       }
