@@ -53,6 +53,7 @@ namespace GARVOLIX.Controls.Windows
         private ArchiveWindow _archiveWindow;
         private readonly SurveillanceWindowState _windowState;
         private RestartWindow _restartWindow;
+        private bool _lastLogonSucceeded;
 
         /// <summary>
         /// Access rights come from the last UpdateOperations call, so this reflects the logged-in
@@ -148,11 +149,14 @@ namespace GARVOLIX.Controls.Windows
 
         private void Window_CheckBlocking(object sender, RoutedEventArgs e)
         {
-            // Input is consumed and the block cleared only after a successful login; if the dialog
-            // is cancelled the block stays and the event continues.
-            if (_blockService.IsBlocked && ShowAutorizationWindow())
+            // Input is consumed while blocked and the block cleared only after a successful login;
+            // if the dialog is cancelled the block stays.
+            if (_blockService.IsBlocked)
             {
-                _blockService.UnBlock();
+                if (ShowAutorizationWindow())
+                {
+                    _blockService.UnBlock();
+                }
                 e.Handled = true;
             }
         }
@@ -301,9 +305,12 @@ namespace GARVOLIX.Controls.Windows
 
         private void windowViewModel_OnBlocking(object sender, EventArgs e)
         {
-            // UnBlock and minimize run whether or not the login succeeded.
+            // UnBlock runs only after a successful login; minimize runs either way.
             UserChanged();
-            _blockService.UnBlock();
+            if (_lastLogonSucceeded)
+            {
+                _blockService.UnBlock();
+            }
             WindowsOpenHelper.Instance.MinimizeWindow();
         }
         #endregion
@@ -343,6 +350,7 @@ namespace GARVOLIX.Controls.Windows
             ToggleAllWindows(false);
 
             var isLogon = ShowAutorizationWindow();
+            _lastLogonSucceeded = isLogon;
             // A cancelled login restores the windows but reloads nothing for a new user.
             if (!isLogon)
             {
