@@ -21,9 +21,9 @@ namespace GARVOLIX.ViewModels.AlarmWindow.AlarmWindowStrategy.ProcessingEventStr
 
         protected override IEnumerable<AlarmEventVm> GetSameRuleEvents(clAlarmRule rule)
         {
-            // Every listed event counts as the same source, so a new external alarm closes all
-            // current events in this list, not only those with the same name.
-            return _alarmEvents;
+            // Only listed events with the same name as the external rule count as the same source.
+            var externalRule = (clAlarmSourceExternal)rule.Source;
+            return _alarmEvents.Where(ev => ev.Name == externalRule.AlarmRule.Name).ToList();
         }
 
         protected override AlarmEventVm GetActiveEvent(clAlarmRule rule)
