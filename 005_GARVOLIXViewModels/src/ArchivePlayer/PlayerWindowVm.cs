@@ -34,8 +34,8 @@ namespace GARVOLIX.ViewModels.ArchivePlayer
 
         public override Memento GetMemento()
         {
-            // Width and Height are written into the caretaker's stored object when one exists.
-            var memento = _caretaker.Memento ?? base.GetMemento();
+            // Width and Height are written into the memento built by the base class.
+            var memento = base.GetMemento();
             memento.Width = Width;
             memento.Height = Height;
             return memento;
