@@ -61,7 +61,14 @@ namespace GARVOLIX.ViewModels.Autorization.Strategies
             // Unsubscribes before handling, so a later search does not deliver its results twice.
             _serverDiscovery.OnComplete -= ServerDiscoveryOnComplete;
             
-            FillFromNetwork(e.Servers);
+            try
+            {
+                FillFromNetwork(e.Servers);
+            }
+            finally
+            {
+                ProccessFindServerExecute(false);
+            }
         }
 
         public override clConfigServer Server
@@ -75,25 +82,29 @@ namespace GARVOLIX.ViewModels.Autorization.Strategies
 
             System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
+                var searching = false;
                 try
                 {
                     if (_isFindInNetwork)
                     {
                         FindInNetwork();
+                        searching = true;
                     }
                     else
                     {
                         if (!RestoreFromConfig())
                         {
                             FindInNetwork();
+                            searching = true;
                         }
                     }
                 }
                 finally
                 {
-                    // This runs once FindAsync has returned, so the busy indicator and "not found"
-                    // message appear while the network search may still be running.
-                    ProccessFindServerExecute(false);
+                    // When a network search has started, the busy state is cleared once its
+                    // results arrive in ServerDiscoveryOnComplete.
+                    if (!searching)
+                        ProccessFindServerExecute(false);
                 }
             });
         }
