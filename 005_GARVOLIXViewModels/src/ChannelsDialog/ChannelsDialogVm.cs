@@ -223,7 +223,7 @@ namespace GARVOLIX.ViewModels.ChannelsDialog
                 {
                     return;
                 }
-                task.ContinueWith(delegate { OnInitializationStartupChannels(); })
+                task.ContinueWith(delegate { DispatcherHelper.CheckBeginInvokeOnUI(OnInitializationStartupChannels); })
                     .ContinueWith(delegate { OnInitializationEnd(); });
             }
         }
@@ -347,7 +347,12 @@ namespace GARVOLIX.ViewModels.ChannelsDialog
 
             if (_isInitialization)
             {
-                TreeControl.RefreshAsync().ContinueWith(delegate { OnInitializationStartupChannels(); }).ContinueWith(delegate{ OnInitializationEnd(); });
+                var task = TreeControl.RefreshAsync();
+                if (task == null)
+                {
+                    return;
+                }
+                task.ContinueWith(delegate { DispatcherHelper.CheckBeginInvokeOnUI(OnInitializationStartupChannels); }).ContinueWith(delegate{ OnInitializationEnd(); });
             }
             else
             {
