@@ -230,6 +230,7 @@ namespace GARVOLIX.ViewModels.ConfigArchiveSystem
                 // The collections are cleared before reading, so the grid is empty while the load
                 // runs and a cancelled load leaves it partly filled.
                 ChannelsCollection.Clear();
+                DeviceCollection.Clear();
                 Schedules.Clear();
                 foreach (var schedule in clSchedule.GetAll())
                 {
