@@ -39,7 +39,7 @@ namespace GARVOLIX.ViewModels.ConfigArchiveSystem
 
             /// <summary>
             /// Keyed by the first character of a folder path, taken as the drive letter. It is
-            /// filled once per drive and not cleared on a repeat Initialization, so later
+            /// cleared on each Initialization and filled once per drive, so later
             /// free-space updates reach only drives seen here.
             /// </summary>
             private readonly Dictionary<string, DriveSpace> _drivesSpaces = new Dictionary<string, DriveSpace>();
@@ -105,6 +105,7 @@ namespace GARVOLIX.ViewModels.ConfigArchiveSystem
                     IsLoading = true;
                     _server = server;
                     _settings = settings;
+                    _drivesSpaces.Clear();
                     return FillRecordFolderVms(server, token);
                 }
                 finally
@@ -270,6 +271,7 @@ namespace GARVOLIX.ViewModels.ConfigArchiveSystem
             // The row is removed only after Remove has returned. If Remove throws, the grid keeps
             // the folder.
             Source.Remove(recordFolderVm);
+            _settings.RecordFolders.Remove(recordFolderVm.RecordFolder);
             UpdateFreeSpace();
 
             if (OnChangeFolder != null)
