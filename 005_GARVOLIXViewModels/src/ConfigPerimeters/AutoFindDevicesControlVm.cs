@@ -341,8 +341,8 @@ namespace GARVOLIX.ViewModels.ConfigPerimeters
         private void InterruptSelectedAddDeviceCommand()
         {
             // The add task is aborted, along with any manual adding, and the server list is
-            // unlocked even if aborting throws. IsAddCommandStarted is not reset here; that waits
-            // for the finished event or a late result.
+            // unlocked even if aborting throws. The run is then ended here, which stops the timeout,
+            // resets IsAddCommandStarted and raises the report.
             try
             {
                 IsEnableListServer(false);
@@ -355,6 +355,8 @@ namespace GARVOLIX.ViewModels.ConfigPerimeters
             }
             finally
             {
+                StopAddDeviceLongWork();
+                DispatcherHelper.InvalidateRequerySuggested();
                 IsEnableListServer(true);
             }
         }
