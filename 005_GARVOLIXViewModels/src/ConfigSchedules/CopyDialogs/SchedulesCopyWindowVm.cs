@@ -37,7 +37,7 @@ namespace GARVOLIX.ViewModels.ConfigSchedules.CopyDialogs
 						return Resources.ScheduleWednesday;
 
 					case DayOfWeek.Thursday:
-						return Resources.ScheduleTuesday;
+						return Resources.ScheduleThursday;
 
 					case DayOfWeek.Friday:
 						return Resources.ScheduleFriday;
