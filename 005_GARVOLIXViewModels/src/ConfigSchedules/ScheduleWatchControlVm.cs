@@ -169,9 +169,12 @@ namespace GARVOLIX.ViewModels.ConfigSchedules
 
         private void SetDailySchedule(clDailySchedule source, ObservableCollection<clScheduleInterval> destionation)
         {
-            // A missing day leaves the collection's earlier contents in place.
-            if (source == null) 
+            // A missing day empties the collection.
+            if (source == null)
+            {
+                DispatcherHelper.CheckBeginInvokeOnUI(() => destionation.Clear());
                 return;
+            }
 
             // Clear and refill run on the UI thread because the grid binds to these collections.
             // From another thread this is queued and runs after the method returns.
