@@ -217,7 +217,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
         /// </summary>
         private bool CanApplyInternal()
         {
-            return string.IsNullOrEmpty(Validate(propertyName)) && TwoTreeTransferingDataVm.RightTree.HasNodes && HasOnlineAction(TwoTreeTransferingDataVm.RightTree.GetNodes<IActionData>());
+            return _current != null && string.IsNullOrEmpty(Validate(propertyName)) && TwoTreeTransferingDataVm.RightTree.HasNodes && HasOnlineAction(TwoTreeTransferingDataVm.RightTree.GetNodes<IActionData>());
         }
 
         /// <summary>
