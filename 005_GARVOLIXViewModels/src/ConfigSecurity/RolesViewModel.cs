@@ -386,11 +386,15 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
 
         private bool NeedRefresh(clRole exist, clRole roleData)
         {
-            // Except is one-sided: operations or users only added in roleData, with nothing
-            // removed, do not count as a change unless the name or comment differ.
+            // Except is checked both ways: operations or users added or removed in roleData
+            // count as a change, as do a different name or comment.
             return (exist.Operations.Except(roleData.Operations).ToList().Count > 0
                    ||
+                   roleData.Operations.Except(exist.Operations).ToList().Count > 0
+                   ||
                    exist.Users.Except(roleData.Users).ToList().Count > 0
+                   ||
+                   roleData.Users.Except(exist.Users).ToList().Count > 0
                     || exist.Name != roleData.Name)
                    ||
                    exist.Comment != roleData.Comment;
