@@ -249,7 +249,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
                    string.IsNullOrEmpty(Validate(PropertyLogin)) &&
                    string.IsNullOrEmpty(Validate(PropertyPassword)) &&
                    (
-                       (_current.IsEdited && (_isChangedPassword || !string.Equals(_current.Comment, Comment))) ||
+                       (_current.IsEdited && (_isChangedPassword || !string.Equals(_current.Login, Login) || !string.Equals(_current.Comment, Comment))) ||
                        IsRolesChanged() ||
                        IsChannelsChanged()
                    )
