@@ -147,7 +147,9 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
         private bool NeedRefresh(clUser exist, clUser userData)
         {
             return ((exist.Roles.Except(userData.Roles)).ToList().Count > 0 ||
+                    (userData.Roles.Except(exist.Roles)).ToList().Count > 0 ||
                     (exist.Channels.Except(userData.Channels)).ToList().Count > 0 ||
+                    (userData.Channels.Except(exist.Channels)).ToList().Count > 0 ||
                      exist.Login != userData.Login)
                    || exist.Comment != userData.Comment;
         }
