@@ -56,18 +56,21 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Rules
         /// <summary>
         /// Compares the rule's own Mode, which only picks up the mode view model's choice once
         /// GetAlarmRule copies it back. Schedules are compared by name, not guid, and a rule with
-        /// no current schedule always reports false.
+        /// no schedule is compared against the snapshot by presence alone.
         /// </summary>
         public bool IsEdited
         {
             get
             {
-                if (_alarmRule == null || AlarmRuleModeVm == null || _alarmRule.Schedule == null)
+                if (_alarmRule == null || AlarmRuleModeVm == null)
                 {
                     return false;
                 }
 
-                return _alarmRule.Mode != _initialMode || !_alarmRule.Schedule.Name.Equals(_initialSchedule.Name);
+                return _alarmRule.Mode != _initialMode
+                       || (_alarmRule.Schedule == null
+                               ? _initialSchedule != null
+                               : _initialSchedule == null || !_alarmRule.Schedule.Name.Equals(_initialSchedule.Name));
             }
         }
 
