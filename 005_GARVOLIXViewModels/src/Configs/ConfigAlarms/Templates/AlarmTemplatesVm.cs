@@ -39,6 +39,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates
         /// than a plain observable one.
         /// </summary>
         private readonly AsyncObservableCollection<ITemplateVm> _templates = new AsyncObservableCollection<ITemplateVm>();
+        private System.Threading.Tasks.Task _loadTask;
         private bool _isLoading;
         private ITemplateVm _selectedTemplate;
         private DelegateCommand _addCommand;
@@ -236,7 +237,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates
             CancellationToken cancellationToken = _tokenSource.Token;
             // The token is also passed to StartNew, so a load cancelled before it starts never
             // runs, and IsLoading stays unchanged.
-            System.Threading.Tasks.Task.Factory.StartNew(() =>
+            _loadTask = System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 try
                 {
@@ -275,18 +276,23 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Templates
         }
 
         /// <summary>
-        /// The load runs in the background, so the lookup below may run before the list is refilled
-        /// and find nothing, which sets the selection to null.
+        /// The load runs in the background, so the selection is restored once the list is refilled.
         /// </summary>
         private void ReloadAll()
         {
             var oldTemplate = SelectedTemplate;
             InitializationInternal();
-            if (oldTemplate != null)
+            CancellationToken token = _tokenSource.Token;
+            _loadTask.ContinueWith(t =>
             {
-                SelectedTemplate = Templates.FirstOrDefault(vm => vm.TemplateGuid == oldTemplate.TemplateGuid);
-            }
-            TriggerGridViewVm.Initialization(SelectedTemplate);
+                if (token.IsCancellationRequested)
+                    return;
+                if (oldTemplate != null)
+                {
+                    SelectedTemplate = Templates.FirstOrDefault(vm => vm.TemplateGuid == oldTemplate.TemplateGuid);
+                }
+                TriggerGridViewVm.Initialization(SelectedTemplate);
+            });
         }
 
         #endregion
