@@ -111,9 +111,9 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
             }
         }
 
-        IContinuousRecordModeChannelVm IContinuousRecordModeVm.SelectedChannelViewModel { get; set; }
+        IContinuousRecordModeChannelVm IContinuousRecordModeVm.SelectedChannelViewModel { get { return SelectedChannelViewModel; } set { SelectedChannelViewModel = value; } }
 
-        AsyncObservableCollection<IContinuousRecordModeChannelVm> IContinuousRecordModeVm.ChannelsCollection { get; set; }
+        AsyncObservableCollection<IContinuousRecordModeChannelVm> IContinuousRecordModeVm.ChannelsCollection { get { return ChannelsCollection; } set { ChannelsCollection = value; } }
 
         public AsyncObservableCollection<IContinuousRecordModeChannelVm> ChannelsCollection { get; set; }
 
