@@ -44,13 +44,13 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem {
         public override long ArchiveSpace {
             get { return _archiveSpace; }
             set {
-                // The equality checks end the mutual calls between the two setters. Setting GB
-                // sets bytes, and bytes derive the same GB value back, which is then ignored.
+                // Setting GB sets bytes, and bytes store the derived GB value in the field
+                // directly, so the byte size is kept exactly as given.
                 if(_archiveSpace != value) {
                     _archiveSpace = value;
                     // Integer division drops the remainder, so any size below one BytesInGb shows
                     // as 0 GB.
-                    ArchiveSpaceInGb = value/ClientParameters.BytesInGb;
+                    _archiveSpaceInGb = value/ClientParameters.BytesInGb;
                     RecordFolder.MaxSize = _archiveSpace;
                     RecordFolder.SetEdited();
                     RaisePropertyChanged(() => ArchiveSpace);
