@@ -83,7 +83,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Records
             }
 
             // Null when no listed type matches the channel's recorded type. Members that read
-            // RecordableStream.StreamType assume it is set.
+            // RecordableStream.StreamType then keep the channel's recorded type.
             RecordableStream = AvaliableStreamTypes.FirstOrDefault(x => x.StreamType == (MarshalStreamTypes)_channel.RecordSettings.RecordStreamType);
 
             // Shown in whole megabytes by integer division, so any remainder is dropped. For
@@ -131,7 +131,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Records
         /// </summary>
         private bool IsRecordableStreamChanged
         {
-            get { return (int)_recordableStream.StreamType != _channel.RecordSettings.RecordStreamType; }
+            get { return _recordableStream != null && (int)_recordableStream.StreamType != _channel.RecordSettings.RecordStreamType; }
         }
 
         /// <summary>
@@ -294,7 +294,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Records
         public void ApplyChanges()
         {
             ApplyRecordStreamChanges();
-            _channel.ChangeScheduleAndRecordSettings(this.RecordableStream.StreamType, this.RecordingPacketSize, (RecordMode)this.SelectedRecordMode, this.SelectedSchedule);
+            _channel.ChangeScheduleAndRecordSettings(this.RecordableStream != null ? this.RecordableStream.StreamType : (MarshalStreamTypes)_channel.RecordSettings.RecordStreamType, this.RecordingPacketSize, (RecordMode)this.SelectedRecordMode, this.SelectedSchedule);
             // The restart baseline moves to the applied size.
             _prevRecordingPacketSize = RecordingPacketSize;
             RaisePropertiesChanged("IsRecordableStreamChanged");
