@@ -133,9 +133,10 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.VideoArchiveDialogs
         /// <returns> true - корректно </returns>
         private bool IsArchiveSpaceCorrect()
         {
-            // Inclusive range from the default size to the free space. For example, with a default
-            // of 10 and 50 GB free, 10 through 50 are accepted.
-            return ArchiveSpace >= ClientParameters.VideoDefaultDirectorySpace && ArchiveSpace <= _availableSpace;
+            // Inclusive range from the default size to the free space, or to the folder's size at
+            // open when that is larger (0 when adding), so an edited folder can always shrink. For
+            // example, with a default of 10 and 50 GB free, 10 through 50 are accepted when adding.
+            return ArchiveSpace >= ClientParameters.VideoDefaultDirectorySpace && ArchiveSpace <= Math.Max(_availableSpace, _oldValueArchivedPlace);
         }
 
         /// <summary>
