@@ -200,6 +200,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
                 // UseDefaultFolder is reset before the default is resolved so a folder list
                 // without saved settings starts with the option off.
                 UseDefaultFolder = false;
+                _defaultRecordFolderVm = null;
                 RefreshDefaultFolder();
 
                 if ((settings != null) && (settings.DefaultRecordFolder != null))
