@@ -40,7 +40,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigClient
 
         public DelegateCommand SaveWorkplaceCommand
         {
-            get { return _saveWorkplaceCommand ?? (_saveWorkplaceCommand = new DelegateCommand(SaveWorkplaceInternal, CanSaveWorkplaceInternal)); }
+            get { return _saveWorkplaceCommand ?? (_saveWorkplaceCommand = new DelegateCommand(SaveWorkplaceInternal, () => !ErrorOccurredWorkplaceInternal() && CanSaveWorkplaceInternal())); }
         }
 
 		public void Initialization()
