@@ -135,8 +135,8 @@ namespace GARVOLIX.ViewModels.Configs.ConfigDevices.GroupConfig
                 _lastStatus = value;
 
                 // Only Success and Error set a name; any other status keeps the previous name. The
-                // field is written directly rather than through LastStatusName, so only LastStatus
-                // is announced.
+                // field is written directly rather than through LastStatusName, so LastStatusName
+                // is announced together with LastStatus.
                 if (value.Equals(ApplicationStatus.Done))
                 {
                     _lastStatusName = Resources.GroupConfigItemBaseVm_Success;
@@ -147,6 +147,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigDevices.GroupConfig
                 }
 
                 RaisePropertyChanged("LastStatus");
+                RaisePropertyChanged("LastStatusName");
             }
         }
 
