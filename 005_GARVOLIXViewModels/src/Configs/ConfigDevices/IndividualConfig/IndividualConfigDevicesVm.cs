@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using DevExpress.Xpf.Mvvm;
@@ -382,10 +383,18 @@ namespace GARVOLIX.ViewModels.Configs.ConfigDevices.IndividualConfig
         /// <param name="uid">Id контрола</param>
         public void HandleValidationError(bool hasError, string uid)
         {
-            // Only the latest report is kept, whatever control it came from, so an error cleared
-            // on one control clears the whole flag.
-            HasValidationError = hasError;
+            // Errors are kept per control, so the flag clears only when no control reports one.
+            if (hasError)
+                _invalidControls.Add(uid);
+            else
+                _invalidControls.Remove(uid);
+            HasValidationError = _invalidControls.Count > 0;
         }
+
+        /// <summary>
+        /// Контролы с ошибкой валидации
+        /// </summary>
+        private readonly HashSet<string> _invalidControls = new HashSet<string>();
 
         public void ConsumeEvent(GARVOLIX.MarshalObjects.Tasks.Events.EventDataBase eventData)
         {
