@@ -74,7 +74,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSync
         private void SyncInternal()
         {
             var serverIds = ServerVms.Where(s => s.IsChecked).Select(s => s.ConfigServer.ServerId).ToList();
-            ServersSynchronizationHelper.Synchronize(ClientParameters.ConfigurationServerId, serverIds);
+            ServersSynchronizationHelper.Synchronize(SelectedSource.ConfigServer.ServerId, serverIds);
         }
 
         protected override void SwitchTabPage(int index)
