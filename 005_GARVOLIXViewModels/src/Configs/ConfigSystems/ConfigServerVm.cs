@@ -57,8 +57,8 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSystems
 
         private void ListServersControlVm_OnSelectedServerChanged(object sender, System.EventArgs e)
         {
-            // If SelectedServer becomes null, Equals is called on null and throws.
-            if (ListServersControlVm == null || ListServersControlVm.SelectedServer.Equals(_currentServer))
+            // SelectedServer becomes null when the selection in the list is cleared.
+            if (ListServersControlVm == null || object.Equals(ListServersControlVm.SelectedServer, _currentServer))
                 return;
             _currentServer = ListServersControlVm.SelectedServer;
             Initialization();
