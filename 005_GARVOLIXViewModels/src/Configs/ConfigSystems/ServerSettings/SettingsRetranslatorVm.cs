@@ -63,7 +63,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSystems.ServerSettings
                     return false;
                 // The stored protocol is matched by suffix, case-insensitively, so a longer stored
                 // value ending in TCP or UDP still matches the selection.
-                return _entity.Port != Port || !_entity.Protocol.EndsWith(SelectedProtocol, true, CultureInfo.InvariantCulture) ||
+                return _entity.Port != Port || (SelectedProtocol != null && !_entity.Protocol.EndsWith(SelectedProtocol, true, CultureInfo.InvariantCulture)) ||
                        !_entity.LowestUdpMulticastAddress.Equals(LowestUdpMulticastAddress) ||
                        !_entity.HighestUdpMulticastAddress.Equals(HighestUdpMulticastAddress);
             }
