@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Collections.Generic;
 using System.Windows;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.ViewModels.Configs.ConfigSystems.Interfaces.ServerSettings;
@@ -85,7 +86,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSystems.ServerSettings
                 return !(_entity.DisplayName.Equals(Name) &&
                     _entity.IP.Equals(IP) &&
                     _entity.Port == Port) ||
-                    !_entity.Protocol.EndsWith(SelectedProtocol, true, System.Globalization.CultureInfo.InvariantCulture);
+                    !_entity.Protocol.EndsWith(SelectedProtocol ?? string.Empty, true, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
@@ -173,13 +174,19 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSystems.ServerSettings
             get { return "error"; }
         }
 
+        private readonly HashSet<string> _validationErrorUids = new HashSet<string>();
+
         /// <summary>
-        /// Only the last reported state is kept; the uid is ignored, so one field clearing its
-        /// error clears the flag for all.
+        /// The state is kept per uid, so the flag stays set while any field still reports an
+        /// error.
         /// </summary>
         public void HandleValidationError(bool hasError, string uid)
         {
-            HasValidationError = hasError;
+            if (hasError)
+                _validationErrorUids.Add(uid);
+            else
+                _validationErrorUids.Remove(uid);
+            HasValidationError = _validationErrorUids.Count > 0;
         }
 
         #endregion
