@@ -438,6 +438,7 @@ namespace GARVOLIX.ViewModels.DeviceArchive
         private void ResumePlayBack()
         {
             _isPaused = false;
+            RaisePropertyChanged("IsPaused");
             RaisePropertyChanged("CanExecuteScalePlaybackSpeed");
         }
 
@@ -449,6 +450,7 @@ namespace GARVOLIX.ViewModels.DeviceArchive
         private void PausePlayBack()
         {
             _isPaused = true;
+            RaisePropertyChanged("IsPaused");
             RaisePropertyChanged("CanExecuteScalePlaybackSpeed");
         }
 
@@ -478,9 +480,11 @@ namespace GARVOLIX.ViewModels.DeviceArchive
 
         private void StartPlayBack()
 		{            
+			var record = SelectedRecord;
 			if (_playBackDeviceRecord != null)
 				StopPlayBack();
 
+			SelectedRecord = record;
 			_playBackDeviceRecord = SelectedRecord;
             RaisePropertyChanged("IsPlaybackStarted");
             RaisePropertyChanged("PlaybackChannelDescription");
