@@ -82,12 +82,13 @@ namespace GARVOLIX.ViewModels.FileBrowserDialog.Module.LocalBrowser.Data
         /// </summary>
         void INodeRename.Save(string name)
         {
-            if (this.Folder.Name.Equals(name, StringComparison.OrdinalIgnoreCase))
+            if (string.IsNullOrEmpty(Folder.OldPath) || Folder.OldPath.Equals(Folder.Path, StringComparison.OrdinalIgnoreCase))
             {
                 // Name is not changed
                 return;
             }
             FileSystemHelper.RenameFolder(Folder.OldPath, Folder.Path);
+            Folder.OldPath = Folder.Path;
         }
 
         /// <summary>
