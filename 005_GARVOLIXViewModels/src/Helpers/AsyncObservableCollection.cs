@@ -117,9 +117,8 @@ namespace GARVOLIX.ViewModels.Helpers
 		/// <param name="item">Объект который будем добавлять.</param>
 		public void Add(T item)
 		{
-			// The index is read outside the lock, so a concurrent insert can shift it before this
-			// one takes the lock.
-			InsertInternal(_items.Count, item);
+			// The index is read inside the lock, at the current end of the list.
+			InsertInternal(0, item, false, true);
 		}
 
 		/// <summary>
@@ -130,7 +129,7 @@ namespace GARVOLIX.ViewModels.Helpers
 		{
 			// The item is stored at once; only the notices are queued to the UI, so a subscriber
 			// may see Count ahead of the events it has received.
-			InsertInternal(_items.Count, item, true);
+			InsertInternal(0, item, true, true);
 		}
 
 		/// <summary>
@@ -159,7 +158,6 @@ namespace GARVOLIX.ViewModels.Helpers
 		public bool Contains(T item)
 		{
 			// Contains, Count, IndexOf and the indexer getter read without taking the lock.
-			CheckReentrancy();
 			return _items.Contains(item);
 		}
 
@@ -172,7 +170,6 @@ namespace GARVOLIX.ViewModels.Helpers
 		{
 			LockedAction(() =>
 				{
-					CheckReentrancy();
 					_items.CopyTo(array, arrayIndex);
 				});
 		}
@@ -184,9 +181,21 @@ namespace GARVOLIX.ViewModels.Helpers
 		/// <returns>True - удачно; False - неудачно.</returns>
 		public bool Remove(T item)
 		{
-			int index = IndexOf(item);
+			int index = -1;
+			T removed = LockedAction(() =>
+				{
+					CheckReentrancy();
+					index = _items.IndexOf(item);
+					if (index < 0) return default(T);
+					T tmpItem = _items[index];
+					_items.RemoveAt(index);
+					return tmpItem;
+				});
 			if (index < 0) return false;
-			RemoveAt(index);
+
+			OnPropertyChanged(new PropertyChangedEventArgs(CountString));
+			OnPropertyChanged(new PropertyChangedEventArgs(IndexerName));
+			OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, removed, index));
 			return true;
 		}
 
@@ -230,11 +239,12 @@ namespace GARVOLIX.ViewModels.Helpers
 			InsertInternal(index, item);
 		}
 
-		private void InsertInternal(int index, T item, bool isAsync = false)
+		private void InsertInternal(int index, T item, bool isAsync = false, bool append = false)
 		{
 			LockedAction(() =>
 				{
 					CheckReentrancy();
+					if (append) index = _items.Count;
 					_items.Insert(index, item);
 				});
 
@@ -348,14 +358,16 @@ namespace GARVOLIX.ViewModels.Helpers
 			get { return _items[index]; }
 			set
 			{
-				LockedAction(() =>
+				T oldItem = LockedAction(() =>
 					{
 						CheckReentrancy();
+						T tmpItem = _items[index];
 						_items[index] = value;
+						return tmpItem;
 					});
 
 				OnPropertyChanged(new PropertyChangedEventArgs(IndexerName));
-				OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, index));
+				OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, oldItem, index));
 			}
 		}
 
