@@ -68,7 +68,7 @@ namespace GARVOLIX.ViewModels.Helpers
         {
             // Scans every element and matches the whole className string, so an element carrying
             // several classes does not match.
-            return doc.all.Cast<IHTMLElement>().Where(e => e.getAttribute("className") == className);
+            return doc.all.Cast<IHTMLElement>().Where(e => e.getAttribute("className") as string == className);
         }
     }
 }
