@@ -222,9 +222,9 @@ namespace GARVOLIX.ViewModels.Helpers
                     newEv.StartTime = filterStartTime;
                 }
 
-                // Max over an empty sequence of DateTime throws, so at least one file in the run
-                // must have a stop time.
-                var stop = extFiles.Where(rf => rf.StopRecord.HasValue).Select(rf => rf.StopRecord.Value).Max();
+                // Files without a stop time are ignored; if no file in the run has one, the stop
+                // stays null.
+                var stop = extFiles.Select(rf => rf.StopRecord).Max();
                 
                 
                 // A null event stop keeps the files' stop; otherwise the earlier of the two is
@@ -282,10 +282,11 @@ namespace GARVOLIX.ViewModels.Helpers
                 {
                     break;
                 }
-                // A candidate without a stop time is neither accepted nor removed, so the next
-                // search excludes it only through the rf != next check.
+                // A candidate without a stop time is not accepted; it is dropped from the copy so
+                // that later searches skip it.
                 if (!next.StopRecord.HasValue)
                 {
+                    lfiles.Remove(next);
                     continue;
                 }
                 stop = next.StopRecord.Value;
