@@ -29,7 +29,7 @@ namespace GARVOLIX.ViewModels.ListServers
         /// </summary>
         public ListServersControlVm()
         {
-            // The subscription is released in Dispose; the perimeter handler is never detached.
+            // The subscription and the perimeter handler are released in Dispose.
             _eventProducer = EventProducer.Instance.Subscribe(this);
             _systemPerimeters.OnPerimeterChanged += _systemPerimeters_OnPerimeterChanged;
         }
@@ -251,6 +251,7 @@ namespace GARVOLIX.ViewModels.ListServers
 
         public void Dispose()
         {
+            _systemPerimeters.OnPerimeterChanged -= _systemPerimeters_OnPerimeterChanged;
             _eventProducer.Dispose();
         }
 
