@@ -146,6 +146,7 @@ namespace GARVOLIX.ViewModels.Monitoring
                     {
                         var queueClientServerBizTask = task as QueueClientServerBizTask;
                         if ((queueClientServerBizTask != null &&
+                             queueClientServerBizTask.BpClientWaitData != null &&
                              queueClientServerBizTask.BpClientWaitData.ClientId == ClientParameters.GetClientId()))
                         {
                             var clientTask = clientExportTasks.FirstOrDefault(t => t.ServerTaskId == task.Id);
