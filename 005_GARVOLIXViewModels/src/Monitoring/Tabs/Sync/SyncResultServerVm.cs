@@ -342,12 +342,11 @@ namespace GARVOLIX.ViewModels.Monitoring.Tabs.Sync
         #region Implementation of IComparable<in ISyncResultServerVm>
 
         /// <summary>
-        /// Greater if either the count or the date is greater, so the order is not consistent when
-        /// one value is higher and the other lower.
+        /// Orders by the command count first, then by the last update date when the counts are equal.
         /// </summary>
         public int CompareTo(ISyncResultServerVm other)
         {
-            if (Count > other.Count || LastDateUpdate > other.LastDateUpdate)
+            if (Count > other.Count || (Count == other.Count && LastDateUpdate > other.LastDateUpdate))
                 return 1;
             
             if(Count == other.Count && LastDateUpdate == other.LastDateUpdate)
