@@ -167,10 +167,15 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Base
                                     ControlPanel.SelectedGridScheme = LayoutController.CurrentGridScheme;
                                 }
                             }
+                            else
+                            {
+                                PlaylistHolder.RemovePlaylist(playlist);
+                                playlist = null;
+                            }
                         }
                     }
-                    // Seeks in both new and existing playlists; if a new playlist could not be
-                    // placed, it is still kept and seeked.
+                    // Seeks in both new and existing playlists; a new playlist that could not be
+                    // placed is removed and not seeked.
                     if (playlist != null)
                     {
                         playlist.SetPlaybackPosition(openRecord.Start, true, false, false);
