@@ -194,7 +194,13 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Cell
 
                             // Blocks this continuation's thread until the player has opened the
                             // source. The overall task result is therefore the open result.
-                            return _player.OpenAsync(t.Result, token, forceReopen).Result;
+                            var opened = _player.OpenAsync(t.Result, token, forceReopen).Result;
+                            if(!opened)
+                            {
+                                OnErrorAction();
+                            }
+
+                            return opened;
                         }
                         else
                         {
@@ -683,11 +689,13 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Cell
         {
             _inFrameMode = false;
             _isPaused = false;
+            var opened = false;
 
             return OpenAsync(token, forceReopen)
                 .ContinueWith(
                     task =>
                     {
+                        opened = task.Result;
                         if(task.Result)
                         {
                             // OpenAsync returns true only after the source opened, so _player is
@@ -695,7 +703,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Cell
                             return _player.PlayAsync(token).Result;
                         }
 
-                        OnErrorAction();
+                        // A failed open has already been reported by OpenAsync.
                         return false;
                     },
                     token,
@@ -714,7 +722,12 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Cell
                                       }
                                       else
                                       {
-                                          OnErrorAction();
+                                          // Only a failed play is reported here. A failed open
+                                          // was reported by OpenAsync.
+                                          if(opened)
+                                          {
+                                              OnErrorAction();
+                                          }
                                           return false;
                                       }
                                       
