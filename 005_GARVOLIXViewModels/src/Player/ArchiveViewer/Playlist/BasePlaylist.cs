@@ -177,10 +177,9 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist
                     }
                     else
                     {
-                        // The path is read again from the playlist's current file, not from the
-                        // captured file, so it can differ if the current file changed while
-                        // waiting.
-                        source = MediaSourceFactory.CreateFromServerFileStream(InternalPlaylist.CurrentFile.PathToFile,
+                        // The path is taken from the captured file, so it always matches the
+                        // interval passed with it.
+                        source = MediaSourceFactory.CreateFromServerFileStream(file.PathToFile,
                                                                            Channel, Channel.Server.ServerId,
                                                                            PlaybackPosition, Channel.CoupledDevice.RtspEnabled,
                                                                            file.StartTime, file.EndTime);
