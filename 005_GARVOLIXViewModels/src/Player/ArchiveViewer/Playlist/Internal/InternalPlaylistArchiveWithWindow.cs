@@ -367,6 +367,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
                 }
 
                 var fileSize = _directoryHelper.GetFileSize(removeOldFile.PathToFile);
+                removeOldFile.Dispose();
                 Logger.Debug("File {0} of size {1} removed from playlist",
                     removeOldFile.PathToFile, fileSize);
 
@@ -421,7 +422,6 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
             if (file != null)
             {
                 _playList.Remove(file);
-                file.Dispose();
             }
 
             return file;
