@@ -241,13 +241,16 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal.QueueList
                     reader.Stop();
                 }
 
-                var fileInfo = new FileInfo(_currentDownloadedFile.PathOnClient);
-
-                // A zero-length file is removed even after a successful finish, so no empty
-                // archive file is left behind.
-                if (fileInfo.Length == 0 || isError)
+                if (File.Exists(_currentDownloadedFile.PathOnClient))
                 {
-                    _directoryHelper.RemoveFile(_currentDownloadedFile.PathOnClient);
+                    var fileInfo = new FileInfo(_currentDownloadedFile.PathOnClient);
+
+                    // A zero-length file is removed even after a successful finish, so no empty
+                    // archive file is left behind.
+                    if (fileInfo.Length == 0 || isError)
+                    {
+                        _directoryHelper.RemoveFile(_currentDownloadedFile.PathOnClient);
+                    }
                 }
 
                 if (!isCancel && !isError)
