@@ -227,11 +227,12 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.TimePanel
 			// При присоединении плейлиста проверяем
 			// интересующий интервал с присоединением
 			if (playlist.WorkingInterval != null
-				&& _initialWorkingInterval.Start != playlist.WorkingInterval.Start
-				&& _initialWorkingInterval.End != playlist.WorkingInterval.End)
+				&& (_initialWorkingInterval == null
+					|| _initialWorkingInterval.Start != playlist.WorkingInterval.Start
+					|| _initialWorkingInterval.End != playlist.WorkingInterval.End))
 			{
-				// The working interval is reset only when both start and end differ from the
-				// current one. If _initialWorkingInterval is still null, this throws.
+				// The working interval is reset when none is set yet or when its start or end
+				// differs from the current one.
 				SetWorkingInterval(playlist.WorkingInterval);
 			}
 		}
