@@ -337,6 +337,12 @@ namespace GARVOLIX.ViewModels.Ptz
                 {
                     try
                     {
+                        if (_channel == null)
+                        {
+                            IsPtzEnabled = false;
+                            return false;
+                        }
+
                         if (!Helpers.UserSecurityOperationsHelper.IsPtzAvailable || !CurrentUserHelper.IsAllowChannel(_channel.Guid))
                         {
                             IsPtzEnabled = false;
