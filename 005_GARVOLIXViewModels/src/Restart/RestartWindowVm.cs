@@ -31,7 +31,7 @@ namespace GARVOLIX.ViewModels.Restart
         #region Private
         /// <summary>
         /// Each tick shows the current count, then decrements it. At zero or below it tries the
-        /// restart. Otherwise it closes without restart once the server is active.
+        /// restart. Unless that closed the window, it closes without restart once the server is active.
         /// </summary>
         private void _timerShowSeconds_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -40,7 +40,7 @@ namespace GARVOLIX.ViewModels.Restart
             {
                 RestartInternal(); 
             }
-            else
+            if (!_isClosing)
             {
                 var serverMetadata = ServerHolder.Instance.GetServer(ClientParameters.ConfigurationServerId);
                 if (serverMetadata.IsActive)
