@@ -45,8 +45,8 @@ namespace GARVOLIX.ViewModels.Surveillance.Alarm
             else//иначе - ищем подходящую ячейку
             {
                 // When every cell holds an active alarm, the cell whose last alarm started
-                // earliest is reused, with ties going to the lowest position. At least one cell
-                // must hold an active event other than eventVm.
+                // earliest is reused, with ties going to the lowest position. If every cell holds
+                // eventVm itself, all cells are candidates.
                 var resultCells = new List<ISurveillanceAlarmCellController>(Scheme.CellListLength);//список подходящих ячеек
 
                 foreach (var pos in positions)
@@ -67,6 +67,9 @@ namespace GARVOLIX.ViewModels.Surveillance.Alarm
                     if (cell.LastEvent != eventVm)
                         resultCells.Add(cell);
                 }
+
+                if (resultCells.Count == 0)
+                    resultCells.AddRange(positions.Select(p => (ISurveillanceAlarmCellController)CellVms[p]));
 
                 //выберем из resultCells ячейку с самым старым последним событием, при равных датах событий - ячейку с самой 
                 //первой позицией среди них
