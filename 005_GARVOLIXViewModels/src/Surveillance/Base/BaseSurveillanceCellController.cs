@@ -797,7 +797,10 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
             var depencyCommandId = newStreamType == MarshalStreamTypes.MainStream
                 ? SurveillanceCellCommands.ExtraStreamType
                 : SurveillanceCellCommands.MainStreamType;
-            ResetStateDepencyMenuCommand(command, depencyCommandId);
+            if (command != null)
+            {
+                ResetStateDepencyMenuCommand(command, depencyCommandId);
+            }
         }
 
         /// <summary>
