@@ -301,7 +301,15 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
                 int count = 0;
                 foreach (ISurveillanceCellController cellController in controllers)
                 {
-                    token.ThrowIfCancellationRequested();
+                    if (token.IsCancellationRequested)
+                    {
+                        foreach (var rest in controllers.Skip(count))
+                        {
+                            rest.Dispose();
+                            _panelController.RemoveCell(rest);
+                        }
+                        token.ThrowIfCancellationRequested();
+                    }
                     count ++;
                     // Only the last controller is passed isSelect true, so after loading finishes
                     // the selection rests on the cell with the highest grid position.
@@ -317,7 +325,15 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
 
             foreach (var survCell in cellCollection.OrderBy(c => c.GridPosition).ToList())
             {
-                token.ThrowIfCancellationRequested();
+                if (token.IsCancellationRequested)
+                {
+                    foreach (var created in list)
+                    {
+                        created.Dispose();
+                        _panelController.RemoveCell(created);
+                    }
+                    token.ThrowIfCancellationRequested();
+                }
 
                 var controller = CreateController(survCell);
                 _panelController.PrepareAddCell(controller);
