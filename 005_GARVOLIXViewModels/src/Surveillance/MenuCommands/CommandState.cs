@@ -33,7 +33,7 @@ namespace GARVOLIX.ViewModels.Surveillance.MenuCommands
     /// </summary>
     public class SpinEditCommandState : CommandState
     {
-        private Guid _guid;
+        private Guid _guid = Guid.NewGuid();
 
         /// <summary>
         /// The set callback is fixed at construction and never invoked by this class; callers read
