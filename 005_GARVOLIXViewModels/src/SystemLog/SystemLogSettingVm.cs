@@ -182,13 +182,15 @@ namespace GARVOLIX.ViewModels.SystemLog
         public virtual void Initialization()
         {
             // If Load returns null, the fields keep their defaults, and a later Save will
-            // dereference the null _settings. NumberRecords is not read from the loaded settings,
-            // so it stays at its default of 1000 or its last value.
+            // dereference the null _settings. NumberRecords is read from the loaded settings
+            // along with KeepingDay; settings that hold none (0) keep the default of 1000.
             _settings = clSystemLogSettings.Load();
             if (_settings != null)
             {
                 KeepingDay = _settings.KeepingDay;
                 _initKeepingDay = KeepingDay;
+                NumberRecords = _settings.NumberRecords > 0 ? _settings.NumberRecords : NumberRecords;
+                _initNumberRecords = NumberRecords;
             }
         }
 
