@@ -266,8 +266,8 @@ namespace GARVOLIX.ViewModels.TreeSettingsDialog
             _isCurRecordGapCorrect = _curRecordsGap >= MinGapValue && !(_curRecordsGap > MaxGapValue);
             // Apply is allowed when the name format, scenario or a valid gap differs from its
             // saved value, or when RTSP playback differs. An invalid gap alone never enables it. A
-            // null current format throws here.
-            return !(_curChannelFormat.Equals(_prevChannelFormat, StringComparison.InvariantCulture)
+            // null format equals only another null format.
+            return !(string.Equals(_curChannelFormat, _prevChannelFormat, StringComparison.InvariantCulture)
             && _curTreeBuilding == _prevTreeBuilding 
                    && (_curRecordsGap == _prevRecordsGap || !_isCurRecordGapCorrect))
                    || _curRtspAcceleratedPlayback != _prevRtspAcceleratedPlayback;
