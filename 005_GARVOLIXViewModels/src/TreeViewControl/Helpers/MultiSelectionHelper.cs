@@ -281,15 +281,18 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Helpers
             }
             if (IsCtrlDown)
             {
-                if (item.IsMultiSelect && !_selectedItems.Contains(item))
+                bool isChannel = item.NodeData is INodeChannel;
+                var device = GetDeviceItem(item);
+                if ((isChannel || item.IsMultiSelect) && !_selectedItems.Contains(device))
                 {
                     // A clicked channel is stored as its device, and the channel's own flag is
                     // cleared.
-                    _selectedItems.Add(GetDeviceItem(item));
+                    _selectedItems.Add(device);
                 }
-                else if (!item.IsMultiSelect)
+                else if (isChannel || !item.IsMultiSelect)
                 {
-                    _selectedItems.Remove(GetDeviceItem(item));
+                    device.IsMultiSelect = false;
+                    _selectedItems.Remove(device);
                 }
                 _selectedItems.ForEach(selectedItem => selectedItem.IsMultiSelect = true);
             }
