@@ -22,7 +22,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Helpers
 		{
 			// Once a node's caption matches, its children get an empty filter, so the whole
 			// subtree under a match stays visible.
-			bool isChildCaption = node.NodeCaption.ToUpper().Contains(value.ToUpper());
+			bool isChildCaption = (node.NodeCaption ?? string.Empty).ToUpper().Contains(value.ToUpper());
 			string clearValue = isChildCaption ? string.Empty : value;
 			foreach (var child in node.Nodes.ToList())
 			{
