@@ -76,13 +76,13 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Helpers
                 return;
 
             // An empty or null filter counts as the first condition, so with no filter text every
-            // node stays hidden unless the row or params check also matches.
+            // node matches and is shown.
             bool isFilterDataNullOrEmpty = IsFilterDataNullOrEmpty(data, filter);
             bool isNodeParametersContainFilterParameters = IsNodeParametersContainFilterParameters(data, filter);
 
             // On a match the node and every ancestor are made visible and recursion stops here, so
             // children keep whatever visibility they had.
-            if (isFilterDataNullOrEmpty && isNodeParametersContainFilterParameters)
+            if (isFilterDataNullOrEmpty || isNodeParametersContainFilterParameters)
             {
                 SetNodeVisibility(data, true);
                 SetAnyNodeOfParentsVisible(data.Parent);
@@ -116,6 +116,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Helpers
         private static bool IsNodeParametersContainFilterParameters(NodeViewData data, string filter)
         {
             // first search in RowData and params
+            SetNodeVisibility(data, false);
             if (data.ItemData.RowData != null)
                 SetNodeRowFilteredArray(data, data.ItemData.RowData, filter);
 
