@@ -94,7 +94,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystemTime.Data
             {
                 if (string.IsNullOrWhiteSpace(_path))
                 {
-                    _path = Event.RecordFiles.Any() ? Event.RecordFiles.First().FilePath : string.Empty;
+                    _path = (Event.RecordFiles != null && Event.RecordFiles.Any()) ? Event.RecordFiles.First().FilePath : string.Empty;
                 }
                 return _path;
             }
