@@ -102,7 +102,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystemTime.Data
 				// Cached on first read; an empty result is recomputed on each read.
 				if (string.IsNullOrWhiteSpace(_path))
 				{
-					_path = Event.RecordFiles.Any() ? Event.RecordFiles.First().FilePath : string.Empty;
+					_path = Event.RecordFiles != null && Event.RecordFiles.Any() ? Event.RecordFiles.First().FilePath : string.Empty;
 				}
 				return _path;
 			}
