@@ -277,7 +277,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.SecurityOperations.User
             {
                 devices =
                     devices
-                        .Where(device => device.HasOtherChannels(channels))
+                        .Where(device => device.HasAnyChannel(channels))
                         .ToList();
                 devices.ForEach(
                     device =>
