@@ -53,8 +53,8 @@ namespace GARVOLIX.ViewModels.TreeViewControl.TreeBuilding.Commands.ReconnectCha
             INodeDropChannels nd = GetNode(data);
             if (nd != null)
             {
-                // Only the first channel is used; a node with an empty channel list throws here.
-                return nd.Channels.First();
+                // Only the first channel is used; a node with an empty channel list yields null.
+                return nd.Channels.FirstOrDefault();
             }
 
             return null;
