@@ -615,7 +615,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl
             set
             {
                 _visibilityRadioButtons = value;
-                RaisePropertyChanged("VisibilityRoundButtons");
+                RaisePropertyChanged("VisibilityRadioButtons");
             }
         }
         public Visibility VisibilityIcons
@@ -865,6 +865,10 @@ namespace GARVOLIX.ViewModels.TreeViewControl
         public void ExpandNodes(ItemData data)
         {
             var node = TreeHelper.GetNodeByData(Nodes, data);
+            if (node == null)
+            {
+                return;
+            }
             ExpandNodes(node);
         }
 
@@ -981,10 +985,10 @@ namespace GARVOLIX.ViewModels.TreeViewControl
         #region get nodes
 
         /// <summary>
-        /// The getter also writes IsChecked on every top node, recomputed from its direct children,
-        /// before it summarises the top level. Reading IsSelectAllChecked therefore changes node
-        /// state. A top node with no children counts as all-true, because All is true on an empty
-        /// sequence. An empty tree reports false, not null.
+        /// The getter also writes IsChecked on every top node that has children, recomputed from
+        /// its direct children, before it summarises the top level. Reading IsSelectAllChecked
+        /// therefore changes node state. A top node with no children keeps its own state. An empty
+        /// tree reports false, not null.
         /// </summary>
         private bool? GetAllChecked()
         {
@@ -992,6 +996,10 @@ namespace GARVOLIX.ViewModels.TreeViewControl
             {
                 foreach (var item in Nodes)
                 {
+                    if (item.Nodes.Count == 0)
+                    {
+                        continue;
+                    }
                     var some = item.Nodes.All(node => node.IsChecked == true);
                     var none = item.Nodes.All(node => node.IsChecked == false);
 
