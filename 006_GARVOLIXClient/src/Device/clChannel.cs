@@ -168,17 +168,17 @@ namespace GARVOLIX.Client.Device
             if (channel == null)
                 return false;
 
-            // Needs a coupled device on both channels, since ServerId is read through Server.
+            // Channels without a coupled device match only other channels without one.
             return
-                Server.ServerId == channel.Server.ServerId &&
+                (Server == null ? channel.Server == null : channel.Server != null && Server.ServerId == channel.Server.ServerId) &&
                 Guid == channel.Guid
                 ;
         }
 
         public override int GetHashCode()
         {
-            // Also needs a coupled device, for the same reason as Equals.
-            return Server.ServerId.GetHashCode() ^ Guid.GetHashCode() ^ GetType().GetHashCode();
+            // The server part is left out when no coupled device is set, matching Equals.
+            return (Server == null ? 0 : Server.ServerId.GetHashCode()) ^ Guid.GetHashCode() ^ GetType().GetHashCode();
         }
 
         public override void LoadProperties()
