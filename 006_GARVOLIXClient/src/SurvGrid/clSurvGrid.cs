@@ -220,7 +220,7 @@ namespace GARVOLIX.Client.SurvGrid
         {
             // The hash depends on Name, so renaming a grid used as a dictionary key or held in a
             // hash set makes it unfindable there.
-            return this.Name.GetHashCode() ^ this.Guid.GetHashCode() ^ this.GetType().GetHashCode();
+            return (this.Name == null ? 0 : this.Name.GetHashCode()) ^ this.Guid.GetHashCode() ^ this.GetType().GetHashCode();
         }
 
         public object Clone()
