@@ -79,12 +79,26 @@ namespace GARVOLIX.InstallScripts.MVVM.ViewModels
             ProccessHeader = Resource.ProccessHeaderStart;
             ProccessMessage = Resource.ProccessMessage;
             _backgroundWorker.DoWork += _backgroundWorker_DoWork;
+            _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
             _backgroundWorker.RunWorkerAsync();
         }
 
         void _backgroundWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             Initialization();
+        }
+
+        void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error == null)
+            {
+                return;
+            }
+            System.Windows.MessageBox.Show(e.Error.Message, Title);
+            if (OnClose != null)
+            {
+                OnClose(this, new EventArgs());
+            }
         }
         #region Events
         public event EventHandler OnClose;
