@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
@@ -18,6 +19,8 @@ namespace GARVOLIX.IntegrationSupport.Helpers
         /// </summary>
         readonly XmlWriterSettings _xmlWriterSettings = new XmlWriterSettings { OmitXmlDeclaration = true, Indent = true };
 
+        static readonly ConcurrentDictionary<Tuple<Type, Type>, XmlSerializer> _serializers = new ConcurrentDictionary<Tuple<Type, Type>, XmlSerializer>();
+
         #endregion Fields
 
         #region Methods
@@ -30,7 +33,7 @@ namespace GARVOLIX.IntegrationSupport.Helpers
             // Passing the runtime type as an extra type lets a derived document serialize through
             // the declared base type T. Without it, XmlSerializer throws for an unexpected
             // subtype.
-            var serializer = new XmlSerializer(typeof(T), new[] { value.GetType() });
+            var serializer = _serializers.GetOrAdd(Tuple.Create(typeof(T), value.GetType()), key => new XmlSerializer(key.Item1, new[] { key.Item2 }));
             using (var stringWriter = new StringWriter())
             {
                 // The XmlWriter is disposed before the StringWriter is read, so its buffered
