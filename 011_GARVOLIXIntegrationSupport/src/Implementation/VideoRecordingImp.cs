@@ -298,7 +298,7 @@ namespace GARVOLIX.IntegrationSupport.Implementation
             
             var export = exporter.Export(CancellationToken.None);
             // Blocks the calling thread until the export finishes; there is no cancellation.
-            export.Wait();
+            export.GetAwaiter().GetResult();
 
             var resultFiles = export.Result.OutputFiles.ToList();
 
