@@ -368,7 +368,7 @@ namespace GARVOLIX.MediaSource.MediaSources {
               _player = NullPlayer;
             }
           }
-        });
+        }, TaskContinuationOptions.ExecuteSynchronously);
       }
     }
 
