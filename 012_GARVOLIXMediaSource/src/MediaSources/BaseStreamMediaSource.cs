@@ -367,7 +367,7 @@ namespace GARVOLIX.MediaSource.MediaSources
             var info = new ZoomInfo(x, y, width, height);
             // The zoom is remembered only when the player accepts it, so PerformZoom never replays
             // a rejected rectangle.
-            if(info.IsValid)
+            if(info.IsValid && _player != null)
             {
                 var isSuccessful = _player.Zoom(x, y, width, height);
                 if(isSuccessful)
