@@ -567,7 +567,7 @@ namespace GARVOLIX.MediaSource.MediaSources.StreamSource
                 if (_player != null)
                 {
                     _player.Stop();
-                    _player = null;
+                    CloseNativePlayer();
                 }
                 _windowHandle = IntPtr.Zero;
                 DeviceStream.StreamStatusChanged -= _deviceStream_StreamStatusChanged;
@@ -811,6 +811,8 @@ namespace GARVOLIX.MediaSource.MediaSources.StreamSource
 
             public void SaveSnapshoot(string directoryPath, string fileName)
             {
+                if (context._player == null)
+                    return;
                 try
                 {
                     context._player.SaveSnapshot(directoryPath, fileName);
@@ -1662,6 +1664,8 @@ namespace GARVOLIX.MediaSource.MediaSources.StreamSource
 
             public override void Play()
             {
+                if (context._player == null)
+                    return;
                 try
                 {
                     context._player.Play();
@@ -1728,6 +1732,8 @@ namespace GARVOLIX.MediaSource.MediaSources.StreamSource
 
             public override void Refresh()
             {
+                if (context._player == null)
+                    return;
                 try
                 {
                     context._player.Refresh();
