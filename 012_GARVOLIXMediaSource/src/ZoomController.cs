@@ -189,15 +189,16 @@ namespace GARVOLIX.MediaSource
             // viewport.
             var mouseX = GetMouseCoordinate(srcWidth, scaleWidth, scaleX, size.Width);
             var mouseY = GetMouseCoordinate(srcHeight, scaleHeight, scaleY, size.Height);
+            var replayedSteps = 0;
 
             // Replays the zoom one wheel step at a time up to the old step count, pausing 25 ms
             // between steps.
-            while (_zoomStep <= oldZoomStep)
+            while (replayedSteps < oldZoomStep)
             {
                 OnWheel(1, mouseX, mouseY, size);
                 Restore();
                 System.Threading.Thread.Sleep(25);
-                _zoomStep++;
+                replayedSteps++;
             }
         }
 
