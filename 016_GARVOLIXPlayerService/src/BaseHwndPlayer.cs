@@ -162,9 +162,9 @@ namespace GARVOLIX.PlayerService
 
 			if (Player != IntPtr.Zero)
 			{
-				// Runs with true from both Dispose and the finalizer, and is skipped when Player
-				// is zero.
-				Shutdown(true); // Shutdown vendor player.
+				// Runs with the caller's disposing flag from both Dispose and the finalizer, and is
+				// skipped when Player is zero.
+				Shutdown(disposing); // Shutdown vendor player.
 			}
 
 			// Set after Shutdown, so if Shutdown throws, a later Dispose tries again.
