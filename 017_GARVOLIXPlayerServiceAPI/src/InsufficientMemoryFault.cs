@@ -10,10 +10,10 @@ namespace GARVOLIX.PlayerServiceAPI
     public class InsufficientMemoryFault
     {
         /// <summary>
-        /// Set once in a constructor; with no setter, the data contract serializer fills it
-        /// directly on the receiving side.
+        /// Set once in a constructor; the data contract serializer fills it
+        /// through the private setter on the receiving side.
         /// </summary>
-        private readonly string _message;
+        private string _message;
 
         [DataMember]
         public string Message
@@ -21,6 +21,10 @@ namespace GARVOLIX.PlayerServiceAPI
             get
             {
                 return _message;
+            }
+            private set
+            {
+                _message = value;
             }
         }
 
