@@ -74,7 +74,19 @@ namespace GARVOLIX.Plugin1.Dahua.DeviceRecords
         {
             // One-shot: each call pushes the deadline 20 seconds ahead and the timer does not
             // repeat.
-            _watchdogTimer.Change(WatchdogInterval, Timeout.Infinite);
+            var timer = Volatile.Read(ref _watchdogTimer);
+            if (timer == null)
+            {
+                return;
+            }
+
+            try
+            {
+                timer.Change(WatchdogInterval, Timeout.Infinite);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
 
         private void Watchdog(object state)
