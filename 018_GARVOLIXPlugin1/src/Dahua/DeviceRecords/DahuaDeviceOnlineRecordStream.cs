@@ -2,6 +2,7 @@ namespace GARVOLIX.Plugin1.Dahua.DeviceRecords
 {
     using System;
     using System.Diagnostics;
+    using System.Runtime.InteropServices;
     using System.Threading;
 
     using GARVOLIX.PluginCore.Base.DeviceRecords;
@@ -55,8 +56,8 @@ namespace GARVOLIX.Plugin1.Dahua.DeviceRecords
             catch (Exception ex)
             {
                 _logger.Error(ex.Message);
-                // On failure the handle is forgotten so later calls do not use it.
-                _hwndHost = IntPtr.Zero;
+                // On failure the window is destroyed so later calls do not use it.
+                DestroyHost();
                 TaskExecuteResult tr = new TaskExecuteResult(sw.Elapsed, ex.Message);
                 return new StartDeviceOnlineRecordResult(downloadedInfo, tr);
             }
@@ -90,7 +91,7 @@ namespace GARVOLIX.Plugin1.Dahua.DeviceRecords
             }
             finally
             {
-                _hwndHost = IntPtr.Zero;
+                DestroyHost();
                 sw.Stop();
             }
         }
@@ -127,7 +128,10 @@ namespace GARVOLIX.Plugin1.Dahua.DeviceRecords
             }
             finally
             {
-                _hwndHost = IntPtr.Zero;
+                if (_playbackId == 0)
+                {
+                    DestroyHost();
+                }
                 sw.Stop();
             }
         }
@@ -165,9 +169,22 @@ namespace GARVOLIX.Plugin1.Dahua.DeviceRecords
             }
 
             DhClient.StopPlayBack(_playbackId);
-            _hwndHost = IntPtr.Zero;
+            DestroyHost();
 
             _playbackId = 0;
+        }
+
+        [DllImport("user32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DestroyWindow(IntPtr hWnd);
+
+        private void DestroyHost()
+        {
+            if (_hwndHost != IntPtr.Zero)
+            {
+                DestroyWindow(_hwndHost);
+                _hwndHost = IntPtr.Zero;
+            }
         }
     }
 }
