@@ -47,8 +47,8 @@ namespace GARVOLIX.Plugin1.Dahua.Ptz
         protected override void SetPtzLineScanInternal(ISessionStartResult<int> sessionStartResult, PtzLineScanInfo ptzInfo,
             CancellationToken token)
         {
-            // Start sends the left-border command and stop sends the right-border command.
-            DhClient.DhPtzControlEx(sessionStartResult.SessionId, ptzInfo.ChannelNumber, ptzInfo.IsStart ? DhPtzCommands.DH_EXTPTZ_LEFTBORDER : DhPtzCommands.DH_EXTPTZ_RIGHTBORDER, 0, 0, 0, false);
+            // Start sends the line-scan start command and stop sends the line-scan stop command.
+            DhClient.DhPtzControlEx(sessionStartResult.SessionId, ptzInfo.ChannelNumber, ptzInfo.IsStart ? DhPtzCommands.ExtStartLineScan : DhPtzCommands.ExtCloseLineScan, 0, 0, 0, false);
         }
 
         protected override void SetMoveOperationInternal(ISessionStartResult<int> sessionStartResult, PtzMoveOperationInfo ptzInfo,
