@@ -783,7 +783,8 @@ namespace GARVOLIX.Plugin1.Dahua.Settings
 	        var keySettings = new KeySettings(typeof(NetTime), deviceGuid);
 	        var timeInfo = _settingsHolder.GetByKey<NetTime>(keySettings);
 
-	        // Convert.ToDateTime parses using the current culture. Only the hour, minute and
+	        // The time is parsed using the current culture; the date is parsed in the "dd.MM.yyyy"
+	        // form first, then the current culture. Only the hour, minute and
 	        // second are taken from the time value, and only the year, month and day from the date
 	        // value.
 	        var dateTime = Convert.ToDateTime(ExtractValue(SettingsKeys.Time, settings));
@@ -791,7 +792,9 @@ namespace GARVOLIX.Plugin1.Dahua.Settings
 	        timeInfo.Minute = (uint) dateTime.Minute;
 	        timeInfo.Second = (uint) dateTime.Second;
 
-	        dateTime = Convert.ToDateTime(ExtractValue(SettingsKeys.Date, settings));
+	        var dateValue = ExtractValue(SettingsKeys.Date, settings);
+	        if (!DateTime.TryParseExact(dateValue, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTime))
+	            dateTime = Convert.ToDateTime(dateValue);
                 timeInfo.Year = (uint)dateTime.Year;
                 timeInfo.Month = (uint)dateTime.Month;
                 timeInfo.Day = (uint)dateTime.Day;
