@@ -91,7 +91,17 @@ namespace GARVOLIX.Plugin2.HikVision.DeviceRecords
             if (_fileHandle == InitialFileHandle)
                 return;
 
-            int downloadPosition = HikClient.GetDownloadPos(_fileHandle);
+            int downloadPosition;
+            try
+            {
+                downloadPosition = HikClient.GetDownloadPos(_fileHandle);
+            }
+            catch (Exception e)
+            {
+                // The wrapper throws on the SDK's -1; it is handled below as a failed download.
+                _logger.Error(e.Message);
+                downloadPosition = -1;
+            }
             switch (downloadPosition)
             {
                 // Download completed
@@ -107,8 +117,8 @@ namespace GARVOLIX.Plugin2.HikVision.DeviceRecords
                     DownloadCompleted(false);
                     break;
                 default:
-                    // Values outside 0 to 100 and other than 200 do not re-arm the timer, so
-                    // polling ends without a completion report.
+                    // Negative values are reported as a failed download; other values outside 0 to
+                    // 100 and other than 200 do not re-arm the timer, so polling ends without a completion report.
                     if (downloadPosition >= 0 && downloadPosition < 100)
                     {
                         ProgressReceive((uint)downloadPosition);
@@ -120,6 +130,12 @@ namespace GARVOLIX.Plugin2.HikVision.DeviceRecords
                             _logger.Info(PluginResource.DownloadGoes, downloadPosition);
                             callbackCounter = 0;
                         }
+                    }
+                    else if (downloadPosition < 0)
+                    {
+                        _logger.Error(PluginResource.ErrorLoading);
+                        StopDownload();
+                        DownloadCompleted(false);
                     }
                     break;
             }
