@@ -26,8 +26,14 @@ namespace GARVOLIX.Plugin3.Sunell.SessionAutorization {
 
         if (_sessionId == 0) {
           // Init must come before RemoteSystemOpen, which takes the id Init returns.
-          _sessionId = SunellClient.RemoteNvdInit(deviceInfo.Ip, deviceInfo.Port, autorizationInfo.Login, autorizationInfo.Password);
-          SunellClient.RemoteSystemOpen(_sessionId);
+          var sessionId = SunellClient.RemoteNvdInit(deviceInfo.Ip, deviceInfo.Port, autorizationInfo.Login, autorizationInfo.Password);
+          try {
+            SunellClient.RemoteSystemOpen(sessionId);
+          } catch {
+            SunellClient.RemoteNvdUnInit(sessionId);
+            throw;
+          }
+          _sessionId = sessionId;
         }
 
         var taskExecuteResult = new TaskExecuteResult(stopwatch.Elapsed);
