@@ -29,8 +29,8 @@ namespace GARVOLIX.Plugin4.XM.DeviceRecords.Helpers
             // Copied next to the output with a .h264 extension, which the conversion requires.
             var renamingFilePath = Path.Combine(directoryPath, fileInfo.Name + ".h264"); //для работы convertFile необходим тип .h264
 
-            // Retries every 500 ms with no limit until the source is no longer held open; a file
-            // that stays locked blocks this forever.
+            // Retries every 500 ms with no limit until the source is no longer held open or the
+            // export is cancelled through the token.
             while (true)
             {
                 try
@@ -41,6 +41,7 @@ namespace GARVOLIX.Plugin4.XM.DeviceRecords.Helpers
                 }
                 catch (IOException)
                 {
+                    token.ThrowIfCancellationRequested();
                     Thread.Sleep(500);
                 }
             }
@@ -61,6 +62,7 @@ namespace GARVOLIX.Plugin4.XM.DeviceRecords.Helpers
                 }
                 catch (IOException)
                 {
+                    token.ThrowIfCancellationRequested();
                 }
             }
             //не будем удалять сырые данные так как их необходимо будет потом удалить
