@@ -90,7 +90,19 @@ namespace GARVOLIX.Plugin4.XM.DeviceRecords
 
         private void ResetWatchdog()
         {
-            _watchdogTimer.Change(WatchdogInterval, Timeout.Infinite);
+            var timer = _watchdogTimer;
+            if (timer == null)
+            {
+                return;
+            }
+
+            try
+            {
+                timer.Change(WatchdogInterval, Timeout.Infinite);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
 
         private void Watchdog(object state)
