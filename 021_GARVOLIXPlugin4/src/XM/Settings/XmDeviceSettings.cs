@@ -114,7 +114,7 @@ namespace GARVOLIX.Plugin4.XM.Settings
             { SdkCaptureSizeT.SDK_CAPTURE_SIZE_ND1, new Resolution("240;192", null) },
             { SdkCaptureSizeT.SDK_CAPTURE_SIZE_QCIF, new Resolution("176;144", "176;120") },
             { SdkCaptureSizeT.SDK_CAPTURE_SIZE_QQVGA, new Resolution("160;128", null) },
-            { SdkCaptureSizeT.SDK_CAPTURE_SIZE_QVGA, new Resolution("640;480", null) },
+            { SdkCaptureSizeT.SDK_CAPTURE_SIZE_QVGA, new Resolution("320;240", null) },
             { SdkCaptureSizeT.SDK_CAPTURE_SIZE_SVCD, new Resolution("480;480", null) },
             { SdkCaptureSizeT.SDK_CAPTURE_SIZE_UXGA, new Resolution("1600;1208", null) },
             { SdkCaptureSizeT.SDK_CAPTURE_SIZE_VGA, new Resolution("640;480", null) },
@@ -637,14 +637,19 @@ namespace GARVOLIX.Plugin4.XM.Settings
         {
             var keySettings = new KeySettings(typeof(SdkSystemTime), deviceGuid);
             var timeInfo = _settingsHolder.GetByKey<SdkSystemTime>(keySettings);
-            // Convert.ToDateTime parses with the current culture, so the accepted format depends
-            // on the machine's regional settings.
+            // The time is parsed with the current culture. The date is parsed as "dd.MM.yyyy" first
+            // and otherwise with the current culture.
             var time = Convert.ToDateTime(ExtractValue(SettingsKeys.Time, settings));
             timeInfo.hour = time.Hour;
             timeInfo.minute = time.Minute;
             timeInfo.second = time.Second;
 
-            var date = Convert.ToDateTime(ExtractValue(SettingsKeys.Date, settings));
+            var dateValue = ExtractValue(SettingsKeys.Date, settings);
+            DateTime date;
+            if (!DateTime.TryParseExact(dateValue, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+            {
+                date = Convert.ToDateTime(dateValue);
+            }
             timeInfo.year = date.Year;
             timeInfo.month = date.Month;
             timeInfo.day = date.Day;
@@ -1152,8 +1157,8 @@ namespace GARVOLIX.Plugin4.XM.Settings
         }
 
         /// <summary>
-        /// Reverse lookup by the "width;height" string for the current video standard. Several
-        /// codes share "640;480", so which code comes back depends on dictionary enumeration order.
+        /// Reverse lookup by the "width;height" string for the current video standard. The first
+        /// code whose string matches is returned.
         /// </summary>
         private SdkCaptureSizeT ConvertResolution(string resolution, bool isNtsc)
         {
