@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using GARVOLIX.Plugin5.DeviceManagement;
@@ -143,8 +144,12 @@ namespace GARVOLIX.Plugin5.Onvif.Core
             {
                 case "CLIENT":
                     //меняем время устройства по компьютеру клиента
-                    var time = Convert.ToDateTime(ExtractValue(SettingsKeys.Time, settingsCollection)).ToUniversalTime();  //конвертируем 
-                    var date = Convert.ToDateTime(ExtractValue(SettingsKeys.Date, settingsCollection));
+                    var dateValue = ExtractValue(SettingsKeys.Date, settingsCollection);
+                    System.DateTime date;
+                    if (!System.DateTime.TryParseExact(dateValue, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+                        date = Convert.ToDateTime(dateValue);
+                    var time = date.Date.Add(Convert.ToDateTime(ExtractValue(SettingsKeys.Time, settingsCollection)).TimeOfDay).ToUniversalTime();  //конвертируем 
+                    date = time;
                     // The current value is read first so the device's TimeZone is kept and only
                     // the date and time fields are overwritten.
                     var systemDateTime = deviceClient.GetSystemDateAndTime();
