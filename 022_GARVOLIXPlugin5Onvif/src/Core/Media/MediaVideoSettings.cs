@@ -90,14 +90,20 @@ namespace GARVOLIX.Plugin5.Onvif.Core.Media
 
             if (videoEncoder != null)
             {
-                // RateControl and Resolution are read without null checks, so a camera encoder
-                // missing either throws here.
+                // Resolution is read without a null check, so a camera encoder missing it throws
+                // here. Without RateControl, no framerate or bitrate key is emitted.
                 result.Add(SettingsKeys.VideoEncodeMain, videoEncoder.Encoding.ConverVideoCodec(videoEncoder.H264));
                 result.Add(SettingsKeys.ResolutionMain, videoEncoder.Resolution.ConvertResolution());
-                result.Add(SettingsKeys.FramerateMain, videoEncoder.RateControl.FrameRateLimit.ToString());
+                if (videoEncoder.RateControl != null)
+                {
+                    result.Add(SettingsKeys.FramerateMain, videoEncoder.RateControl.FrameRateLimit.ToString());
+                }
                 // The bitrate mode is not read from the profile; "unknown" is always reported.
                 result.Add(SettingsKeys.BitrateModeMain, "unknown");
-                result.Add(SettingsKeys.BitrateMain, videoEncoder.RateControl.BitrateLimit.ToString());
+                if (videoEncoder.RateControl != null)
+                {
+                    result.Add(SettingsKeys.BitrateMain, videoEncoder.RateControl.BitrateLimit.ToString());
+                }
                 // H264 wins over MPEG4 when both are present; with neither, no keyframe key is
                 // emitted.
                 if (videoEncoder.H264 != null)
@@ -136,9 +142,15 @@ namespace GARVOLIX.Plugin5.Onvif.Core.Media
             {
                 result.Add(SettingsKeys.VideoEncodeExtra, videoEncoder.Encoding.ConverVideoCodec(videoEncoder.H264));
                 result.Add(SettingsKeys.ResolutionExtra, videoEncoder.Resolution.ConvertResolution());
-                result.Add(SettingsKeys.FramerateExtra, videoEncoder.RateControl.FrameRateLimit.ToString());
+                if (videoEncoder.RateControl != null)
+                {
+                    result.Add(SettingsKeys.FramerateExtra, videoEncoder.RateControl.FrameRateLimit.ToString());
+                }
                 result.Add(SettingsKeys.BitrateModeExtra, "unknown");
-                result.Add(SettingsKeys.BitrateExtra, videoEncoder.RateControl.BitrateLimit.ToString());
+                if (videoEncoder.RateControl != null)
+                {
+                    result.Add(SettingsKeys.BitrateExtra, videoEncoder.RateControl.BitrateLimit.ToString());
+                }
                 if (videoEncoder.H264 != null)
                 {
                     result.Add(SettingsKeys.IframeExtra, videoEncoder.H264.GovLength.ToString());
