@@ -47,7 +47,8 @@ namespace GARVOLIX.Plugin5.Onvif.Core
             // Main stream uses the first profile of the channel and sub stream the second; a
             // channel with a single profile yields a null sub profile here.
             mainProfile = _mediaVideoSettings.SetSettingsInitialization(mainProfile, channelNumber, true, settingsCollection);
-            subProfile = _mediaVideoSettings.SetSettingsInitialization(subProfile, channelNumber, false, settingsCollection);
+            if (subProfile != null)
+                subProfile = _mediaVideoSettings.SetSettingsInitialization(subProfile, channelNumber, false, settingsCollection);
 
             var mediaClient = GetMediaClient(deviceInfo, autorizationInfo);
 
@@ -55,7 +56,8 @@ namespace GARVOLIX.Plugin5.Onvif.Core
             // main stream updated and the sub stream not.
             mediaClient.SetVideoEncoderConfiguration(mainProfile.VideoEncoderConfiguration, false);
             token.ThrowIfCancellationRequested();
-            mediaClient.SetVideoEncoderConfiguration(subProfile.VideoEncoderConfiguration, false);
+            if (subProfile != null)
+                mediaClient.SetVideoEncoderConfiguration(subProfile.VideoEncoderConfiguration, false);
 
             token.ThrowIfCancellationRequested();
             // Audio is written only for profiles that carry an audio encoder configuration.
@@ -63,7 +65,7 @@ namespace GARVOLIX.Plugin5.Onvif.Core
                 mediaClient.SetAudioEncoderConfiguration(mainProfile.AudioEncoderConfiguration, false);
 
             token.ThrowIfCancellationRequested();
-            if (subProfile.AudioEncoderConfiguration != null)
+            if (subProfile != null && subProfile.AudioEncoderConfiguration != null)
                 mediaClient.SetAudioEncoderConfiguration(subProfile.AudioEncoderConfiguration, false);
         }
 
