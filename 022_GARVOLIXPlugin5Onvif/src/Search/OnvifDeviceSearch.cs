@@ -47,7 +47,7 @@ namespace GARVOLIX.Plugin5.Onvif.Search
                 findCriteria.ContractTypeNames.Add(new XmlQualifiedName("NetworkVideoTransmitter", "http://www.onvif.org/ver10/network/wsdl"));
 
                 // Асинхронное выполнение поиска. Чтоб не заморачиваться, будем использовать Event BaseProgress, а не IAsyncResult
-                _discoveryClient.FindAsync(findCriteria);
+                _discoveryClient.FindAsync(findCriteria, _discoveryClient);
 
                 return true;
             }
@@ -61,7 +61,7 @@ namespace GARVOLIX.Plugin5.Onvif.Search
 
         protected override void StopInternal()
         {
-            _discoveryClient.CancelAsync(1);
+            _discoveryClient.CancelAsync(_discoveryClient);
         }
 
         void discoveryClient_FindProgressChanged(object sender, FindProgressChangedEventArgs e)
