@@ -299,6 +299,8 @@ namespace GARVOLIX.PluginCore.Base.Alarm
 		/// </summary>
 		private void FireEvent(EventDeviceAlarm args, Dictionary<Guid, Dictionary<int, EventDeviceAlarm>> dict)
 		{
+			lock (dict)
+			{
 			var key = dict.Select(pair => pair.Key).FirstOrDefault(guid => guid.Equals(args.DeviceGuid));
 			// FirstOrDefault yields Guid.Empty when the device has no entry yet, so the entry is
 			// created here.
@@ -335,6 +337,7 @@ namespace GARVOLIX.PluginCore.Base.Alarm
 			}
 
 			RaiseAlarmEvent(args);
+			}
 		}
 
 		private void RaiseAlarmEvent(EventDeviceAlarm args)
