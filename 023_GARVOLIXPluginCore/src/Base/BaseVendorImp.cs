@@ -784,6 +784,7 @@ namespace GARVOLIX.PluginCore.Base
             // The timer is static, so stopping it here stops resource clearing for every instance
             // of this vendor type.
             _recurrentTask.Stop();
+            _recurrentTask = null;
             // The vendor hook runs after all parts and the timer are shut down.
             DisposeInternal();
         }
