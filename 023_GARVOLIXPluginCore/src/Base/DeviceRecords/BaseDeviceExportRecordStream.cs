@@ -66,9 +66,13 @@ namespace GARVOLIX.PluginCore.Base.DeviceRecords
                     // Wait throws OperationCanceledException, which the catch below turns into a
                     // failed result.
                     _taskCompletionSource.Task.Wait(token);
+                    if (!_taskCompletionSource.Task.Result)
+                    {
+                        return new StartDeviceExportRecordResult(downloadedInfo, new TaskExecuteResult(taskTime.Elapsed, "Download completed with an error"));
+                    }
                     var taskExecuteResult = new TaskExecuteResult(taskTime.Elapsed);
-                    // The result counts as successful even when DownloadCompleted was called with
-                    // false; the success flag in the completion source is never read.
+                    // The result counts as successful only when DownloadCompleted was called with
+                    // true.
                     return new StartDeviceExportRecordResult(downloadedInfo, taskExecuteResult);
                 }
                 catch (Exception ex)
