@@ -216,9 +216,12 @@ namespace GARVOLIX.PluginCore.Base.DeviceRecords
                         if (startResult.ExecuteResult.IsSuccess)
                         {
                             // Add throws on a duplicate Guid; each stream creates its own Guid, so
-                            // a clash is not expected. The map is a plain Dictionary, so
-                            // concurrent starts and stops touch it without a lock.
-                            _onlineStreams.Add(startResult.GuidStream, onlineStream);
+                            // a clash is not expected. The map is a plain Dictionary, so every
+                            // access to it is made under a lock on the map itself.
+                            lock (_onlineStreams)
+                            {
+                                _onlineStreams.Add(startResult.GuidStream, onlineStream);
+                            }
                         }
                         // A failed start is returned as is and leaves nothing in the map, so a
                         // later stop or speed call for that Guid reports that the stream does not
@@ -249,7 +252,13 @@ namespace GARVOLIX.PluginCore.Base.DeviceRecords
         {
             // An unknown Guid, such as a stream never started, already stopped or failed to start,
             // gets a failed result with zero time and no task.
-            if (!_onlineStreams.ContainsKey(stopInfo.GuidStream))
+            TOnlineRecordStream stream;
+            bool streamExists;
+            lock (_onlineStreams)
+            {
+                streamExists = _onlineStreams.TryGetValue(stopInfo.GuidStream, out stream);
+            }
+            if (!streamExists)
             {
                 var message = String.Format(PluginCoreResources.BaseDeviceOnlineRecordStream_NotExist, stopInfo.DeviceInfo, stopInfo.ChannelNumber, stopInfo.Start,
                     stopInfo.Stop);
@@ -259,7 +268,6 @@ namespace GARVOLIX.PluginCore.Base.DeviceRecords
 
             // The stream is looked up on the calling thread so the task works with the instance
             // that existed at call time.
-            var stream = _onlineStreams[stopInfo.GuidStream];
             return Task<StopDeviceOnlineRecordResult>.Factory
                 .StartNew(() =>
                 {
@@ -283,7 +291,10 @@ namespace GARVOLIX.PluginCore.Base.DeviceRecords
                         // whether stopping succeeds or throws, and it cannot be stopped twice. If
                         // the token cancels the task before it runs, this block never runs and the
                         // entry stays.
-                        _onlineStreams.Remove(stopInfo.GuidStream);
+                        lock (_onlineStreams)
+                        {
+                            _onlineStreams.Remove(stopInfo.GuidStream);
+                        }
                         taskTime.Stop();
                     }
                 }, token);
@@ -296,7 +307,13 @@ namespace GARVOLIX.PluginCore.Base.DeviceRecords
         /// <param name="token">Токен отмены</param>
         public Task<SpeedDeviceOnlineRecordResult> DeviceOnlineRecordSpeedAsync(SpeedDeviceOnlineRecordInfo speedInfo, CancellationToken token)
         {
-            if (!_onlineStreams.ContainsKey(speedInfo.GuidStream))
+            TOnlineRecordStream stream;
+            bool streamExists;
+            lock (_onlineStreams)
+            {
+                streamExists = _onlineStreams.TryGetValue(speedInfo.GuidStream, out stream);
+            }
+            if (!streamExists)
             {
                 var message = String.Format(PluginCoreResources.BaseDeviceOnlineRecordStream_NotExist, speedInfo.DeviceInfo, speedInfo.ChannelNumber, speedInfo.Start,
                     speedInfo.Stop);
@@ -306,7 +323,6 @@ namespace GARVOLIX.PluginCore.Base.DeviceRecords
 
             // Unlike stop, the speed call has no try/catch or timing here, so an exception from
             // the stream faults the returned task instead of producing a failed result.
-            var stream = _onlineStreams[speedInfo.GuidStream];
             return Task<SpeedDeviceOnlineRecordResult>.Factory
                 .StartNew(() =>
                 {
