@@ -148,6 +148,12 @@ namespace GARVOLIX.PluginCore.Base.SessionAutorization
             DeviceInfo deviceInfo = sessionInfo.DeviceInfo;
             StreamInfo streamInfo = sessionInfo.StreamInfo;
             SessionKey sessionKey = new SessionKey(deviceInfo, streamInfo);
+            // The lookup, the move back from the removed list and the use count run under the key
+            // lock, so cleanup cannot close the same session at the same moment.
+            using (SessionHybridLocker locker = new SessionHybridLocker(sessionKey, token, false))
+            {
+                return locker.Enter(cancelToken =>
+                {
             TS sessionAutorization = _autorizationHolder.GetByKey(sessionKey);
             //если добавлена в сессию на удаление, то удалить из Removed и вернуться в сессионы 
             if (sessionAutorization == null)
@@ -174,6 +180,8 @@ namespace GARVOLIX.PluginCore.Base.SessionAutorization
             }
             TaskExecuteResult executeResult = new TaskExecuteResult(TimeSpan.Zero);
             return new SessionStartResult<T>(VendorId, sessionKey, sessionAutorization.SessionId, executeResult);
+                });
+            }
         }
 
         /// <summary>
