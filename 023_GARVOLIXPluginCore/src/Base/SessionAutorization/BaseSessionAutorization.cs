@@ -113,6 +113,8 @@ namespace GARVOLIX.PluginCore.Base.SessionAutorization
             // The key is stored before the ping and the start run, so it is set even if the start
             // later fails; StopAsync and Dispose rely on it.
             SessionKey = sessionKey;
+            var startState = 0;
+            ISessionStartResult<T> startedResult = null;
             return Task<ISessionStartResult<T>>.Factory.StartNew(
                 () =>
                 {
@@ -161,6 +163,16 @@ namespace GARVOLIX.PluginCore.Base.SessionAutorization
                         // _sessionId and _isSuccess as they were.
                         if (startSessionResult.ExecuteResult.IsSuccess)
                         {
+                            startedResult = startSessionResult;
+                            if (Interlocked.CompareExchange(ref startState, 1, 0) == 2)
+                            {
+                                // The start finished after the timeout result was returned, so
+                                // the session that nobody holds is closed again.
+                                _sessionId = startSessionResult.SessionId;
+                                StopInternal(sessionKey);
+                                return startSessionResult;
+                            }
+
                             _startSession = DateTime.Now;
                             _isSuccess = true;
                             _sessionId = startSessionResult.SessionId;
@@ -190,6 +202,11 @@ namespace GARVOLIX.PluginCore.Base.SessionAutorization
                     if (executedTask.IsFaulted && (executedTask.Exception != null && (executedTask.Exception.InnerExceptions != null
                                                    && executedTask.Exception.InnerExceptions.Count > 0 && executedTask.Exception.InnerExceptions[0] is TimeoutException)))
                     {
+                        if (Interlocked.CompareExchange(ref startState, 2, 0) == 1)
+                        {
+                            return startedResult;
+                        }
+
                         _sessionId = default(T);
 
                         var executeResult = new TaskExecuteResult(TimeSpan.Zero, executedTask.Exception.InnerExceptions[0].Message);
