@@ -183,7 +183,7 @@ namespace GARVOLIX.PluginCore.Base.Streams
                         return new CurrentStreamInfoResult(resultExecute);
                     }
                     return task.Result;
-                }, token);
+                });
         }
 
         public ICurrentStreamInfoResult GetCurrentStreamInformation(ISessionStartResult<TSID> session, CancellationToken token)
