@@ -151,7 +151,9 @@ namespace GARVOLIX.PluginCore.Base.Streams
         sw.Start();
         try
         {
-          return StartInternal(session.SessionId, _deviceInfo, StreamInfo, token);
+          var result = StartInternal(session.SessionId, _deviceInfo, StreamInfo, token);
+          IsStarted = true;
+          return result;
         }
         catch (Exception e)
         {
@@ -165,8 +167,7 @@ namespace GARVOLIX.PluginCore.Base.Streams
         }
         finally
         {
-          // Runs on success and on exception alike, so IsStarted becomes true either way.
-          IsStarted = true;
+          // Runs on success and on exception alike.
           sw.Stop();
         }
       }, token);
@@ -197,7 +198,9 @@ namespace GARVOLIX.PluginCore.Base.Streams
       sw.Start();
       try
       {
-        return StartInternal(session.SessionId, _deviceInfo, StreamInfo, token);
+        var result = StartInternal(session.SessionId, _deviceInfo, StreamInfo, token);
+        IsStarted = true;
+        return result;
       }
       catch (Exception e)
       {
@@ -209,7 +212,6 @@ namespace GARVOLIX.PluginCore.Base.Streams
       }
       finally
       {
-        IsStarted = true;
         sw.Stop();
       }
     }
@@ -322,9 +324,10 @@ namespace GARVOLIX.PluginCore.Base.Streams
     /// <returns></returns>
     public bool Reconnect(ISessionStartResult<TSID> session, CancellationToken token)
     {
-      // The stop result is ignored. SessionId keeps the id given at Start, even though
-      // StartInternal gets the new session's id.
+      // The stop result is ignored. SessionId takes the new session's id, which StartInternal
+      // also gets.
       StopInternal(SessionId, _deviceInfo, StreamInfo);
+      _sessionId = session.SessionId;
       var startResult = StartInternal(session.SessionId, _deviceInfo, StreamInfo, token);
       return startResult.ExecuteResult.IsSuccess;
     }
@@ -338,7 +341,7 @@ namespace GARVOLIX.PluginCore.Base.Streams
       lock (_observers)
       {
         // Observers are unique by Id; the first one added with a given Id is kept.
-        var exist = _observers.FirstOrDefault(o => o.Id == streamObserver.Id);
+        var exist = _observers.FirstOrDefault(o => o != null && o.Id == streamObserver.Id);
         if (exist == null)
         {
           _observers.Add(streamObserver);
@@ -356,7 +359,7 @@ namespace GARVOLIX.PluginCore.Base.Streams
       {
         // Rebuilt in place rather than replaced, because this readonly list is also the lock
         // object. Every observer with the Id is dropped.
-        var prepareForSave = _observers.Where(o => o.Id != streamObserver.Id).ToList();
+        var prepareForSave = _observers.Where(o => o != null && o.Id != streamObserver.Id).ToList();
         _observers.Clear();
         _observers.AddRange(prepareForSave);
       }
@@ -377,11 +380,16 @@ namespace GARVOLIX.PluginCore.Base.Streams
     /// <param name="buffer"></param>
     public void SendNewFrame(byte[] buffer)
     {
-      // Count is read on each pass. Failed observers are nulled, not removed, so the indexes stay
-      // stable during the loop.
-      for (var i = 0; i < _observers.Count; i++)
+      // The loop runs over a copy taken under the lock. Failed observers are nulled in the list,
+      // not removed.
+      List<IStreamObserver> observers;
+      lock (_observers)
       {
-        var observer = _observers[i];
+        observers = _observers.ToList();
+      }
+      for (var i = 0; i < observers.Count; i++)
+      {
+        var observer = observers[i];
         try
         {
           if (observer != null)
@@ -392,7 +400,14 @@ namespace GARVOLIX.PluginCore.Base.Streams
         catch (System.Runtime.Remoting.RemotingException)
         {
           // TearDown stream
-          _observers[i] = null;
+          lock (_observers)
+          {
+            var index = _observers.IndexOf(observer);
+            if (index >= 0)
+            {
+              _observers[index] = null;
+            }
+          }
           // The stream is stopped only once every slot is null, that is, after all observers have
           // failed remotely.
           StopOnRemotingException();
