@@ -77,9 +77,10 @@ namespace GARVOLIX.PluginCore.Base.Streams
       {
         return default(TS);
       }
-      if (_collection.ContainsKey(key))
+      TS value;
+      if (_collection.TryGetValue(key, out value))
       {
-        return _collection[key];
+        return value;
       }
       return default(TS);
     }
@@ -89,9 +90,10 @@ namespace GARVOLIX.PluginCore.Base.Streams
       // The stored marker is found by a linear search over the keys.
       var sessionKey = new PrepareForRemoveStream(key);
       var removeSessionKey = GetPrepareForRemoveStream(sessionKey);
+      TS removedStream;
       if (removeSessionKey != null
-            && _removed.ContainsKey(removeSessionKey))
-        return _removed[removeSessionKey];
+            && _removed.TryGetValue(removeSessionKey, out removedStream))
+        return removedStream;
       return default(TS);
     }
 
