@@ -39,13 +39,20 @@ namespace GARVOLIX.PluginCore.Base.VendorPartImp
         {
             Stopwatch sw = new Stopwatch();
             sw.Start();
-            // Reading Result waits for the task and rethrows a fault as AggregateException here,
-            // before the try, so errorAction is not reached in that case.
-            TExecutedTask taskResult = taskExecuted.Result;
-            TaskExecuteResult taskResultExecute = taskResult.ExecuteResult;
+            // The result is read inside the try once the task has completed, so a fault or
+            // cancellation goes through errorAction.
+            TExecutedTask taskResult = default(TExecutedTask);
+            TaskExecuteResult taskResultExecute = null;
             string error = string.Empty;
             try
             {
+                // Waits for completion without rethrowing, so the checks below see the final state.
+                taskExecuted.ContinueWith(t => { }, TaskContinuationOptions.ExecuteSynchronously).Wait();
+                if (taskExecuted.Status == TaskStatus.RanToCompletion)
+                {
+                    taskResult = taskExecuted.Result;
+                    taskResultExecute = taskResult.ExecuteResult;
+                }
                 // The token is checked as well as the task, so a cancellation requested after the
                 // task finished still reports as cancelled.
                 if (taskExecuted.IsCanceled || token.IsCancellationRequested)
@@ -90,7 +97,8 @@ namespace GARVOLIX.PluginCore.Base.VendorPartImp
             // the task was handed in.
             var errorResult = new TaskExecuteResult(sw.Elapsed, error);
             // Attaches the original step's result so the error keeps the earlier outcome.
-            errorResult.AddResult(sessionExecute);
+            if (sessionExecute != null)
+                errorResult.AddResult(sessionExecute);
             return errorAction.Invoke(sessionResult, errorResult);
         }
     }
