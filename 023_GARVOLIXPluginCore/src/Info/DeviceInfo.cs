@@ -151,7 +151,7 @@ namespace GARVOLIX.PluginCore.Info
         {
             // Ip is never null here, because both constructors reject it. SerialNumber is not part
             // of the hash.
-            return Guid.GetHashCode() ^ Ip.GetHashCode() ^ Port.GetHashCode() ^ GetType().GetHashCode();
+            return Guid.GetHashCode() ^ StringComparer.OrdinalIgnoreCase.GetHashCode(Ip) ^ Port.GetHashCode() ^ GetType().GetHashCode();
         }
 
         public override string ToString()
