@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace GARVOLIX.PluginCore.Results.DeviceRecords
 {
@@ -14,6 +15,17 @@ namespace GARVOLIX.PluginCore.Results.DeviceRecords
         {
             // The path is kept for the caller; the message is left at the base default.
             FilePath = filePath;
+        }
+
+        protected RawFileNotExistException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            FilePath = info.GetString("FilePath");
+        }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("FilePath", FilePath);
         }
     }
 }
