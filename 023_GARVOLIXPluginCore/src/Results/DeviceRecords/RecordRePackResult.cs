@@ -39,6 +39,7 @@ namespace GARVOLIX.PluginCore.Results.DeviceRecords
             Info = info;
             // Null files become an empty list so enumeration is always possible.
             Files = files ?? new List<string>();
+            TempFiles = new List<string>();
         }
 
         /// <summary>
@@ -62,7 +63,7 @@ namespace GARVOLIX.PluginCore.Results.DeviceRecords
         public RecordRePackResult(DeviceRecordExporterInfo info, IEnumerable<string> files, IEnumerable<string> tempFiles, TaskExecuteResult executeResult)
             : this(info, files, executeResult)
         {
-            // TempFiles is only set by this constructor; the other two leave it null, unlike Files
+            // TempFiles is only filled by this constructor; the other two leave it empty, like Files
             // which is never null.
             TempFiles = tempFiles ?? new List<string>();
         }
