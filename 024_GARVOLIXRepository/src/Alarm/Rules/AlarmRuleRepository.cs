@@ -106,7 +106,8 @@ namespace GARVOLIX.Repository.Alarm.Rules
         {
             using (var db = GarvolixVmsManager.Get)
             {
-                var sameNameAlarm = db.ALARM_RULE.Where(sch => sch.NAME.Equals(name, StringComparison.OrdinalIgnoreCase));
+                var upperName = name == null ? null : name.ToUpper();
+                var sameNameAlarm = db.ALARM_RULE.Where(sch => sch.NAME.ToUpper() == upperName);
                 var sGuid = guid.ToString();
 
                 var result =
