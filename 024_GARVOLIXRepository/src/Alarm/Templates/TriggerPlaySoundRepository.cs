@@ -162,7 +162,7 @@ namespace GARVOLIX.Repository.Alarm.Templates
             {
                 var sConfigClientGuidGuid = configClientGuid.ToString();
 
-                var data = context.ALARM_TRIGGER_OPEN_WINDOW.Where(ac => ac.CONFIG_CLIENT.Any(cc => cc.GUID == sConfigClientGuidGuid));
+                var data = context.ALARM_TRIGGER_SOUND.Where(ac => ac.CONFIG_CLIENT.Any(cc => cc.GUID == sConfigClientGuidGuid));
                 foreach (var item in data)
                 {
                     var cl = item.CONFIG_CLIENT.FirstOrDefault(cc => cc.GUID == sConfigClientGuidGuid);
