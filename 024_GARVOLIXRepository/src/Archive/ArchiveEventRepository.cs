@@ -429,7 +429,7 @@ namespace GARVOLIX.Repository.Archive
             return record.STOP_RECORD != null && fromTime.Date <= record.START_RECORD.Date && (
                    fromTime <= record.START_RECORD && record.START_RECORD <= toTime ||
                    fromTime <= record.STOP_RECORD.Value && record.STOP_RECORD.Value <= toTime ||
-                   fromTime >= record.START_RECORD && record.STOP_RECORD.Value <= toTime ||
+                   fromTime <= record.START_RECORD && record.STOP_RECORD.Value <= toTime ||
                    record.START_RECORD <= fromTime && toTime <= record.STOP_RECORD.Value);
         }
 
