@@ -29,15 +29,17 @@ namespace GARVOLIX.Repository.ArchiveSystemSettings
                 var recordFolder = context.RECORD_FOLDER.Where(rf => !sFolderIds.Contains(rf.GUID));
                 // Ids are read before RemoveRange so they can be returned for the removed folders.
                 var recordFolderIds = recordFolder.Select(f => f.ID).ToList();
+                var recordFolderGuids = recordFolder.Select(f => f.GUID).ToList();
                 context.RECORD_FOLDER.RemoveRange(recordFolder);
+                context.SaveChanges();
                 
                 #region remove from cache
 
-                // Cache entries are removed by the GUIDs that were kept, with the bare GUID string
+                // Cache entries are removed by the GUIDs that were deleted, with the bare GUID string
                 // as key.
-                foreach (Guid folder in guidFolders)
+                foreach (string folder in recordFolderGuids)
                 {
-                    _repositoryCache.Remove(folder.ToString());
+                    _repositoryCache.Remove(folder);
                 }
 
                 #endregion
@@ -54,8 +56,14 @@ namespace GARVOLIX.Repository.ArchiveSystemSettings
                 RECORD_FOLDER recordFolder = LinqHelper.FirstOrDefault(context.RECORD_FOLDER, rf => rf, folderId, "GUID");
                 if (recordFolder != null)
                 {
-                    // Only this folder's flag is set to 1; the flag on other folders of the same
-                    // settings is left as it is.
+                    // This folder's flag is set to 1; the flag on other folders of the same
+                    // settings is set to 0.
+                    var settingId = recordFolder.ARCHIVE_SETTING_ID;
+                    var folderDbId = recordFolder.ID;
+                    foreach (var other in context.RECORD_FOLDER.Where(rf => rf.ARCHIVE_SETTING_ID == settingId && rf.ID != folderDbId).ToList())
+                    {
+                        other.IS_DEFAULT = 0;
+                    }
                     recordFolder.IS_DEFAULT = 1;
                     context.SaveChanges();
                     #region remove from cache
