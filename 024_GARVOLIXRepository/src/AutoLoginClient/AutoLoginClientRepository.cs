@@ -12,16 +12,26 @@ namespace GARVOLIX.Repository.AutoLoginClient
 
     public MarshalAutoLoginClient GetByConfig(Guid configServerGuid, Guid configClientGuid)
     {
-      // Reuses the client-only lookup and its cache. The first row for the client is then rejected
-      // when it belongs to another server, giving null.
-      var result = GetByConfig(configClientGuid);
+      // Looks up the row matching both the server and the client, giving null when none exists.
+      var sConfigServerGuid = configServerGuid.ToString().ToUpper();
+      var sConfigClientGuid = configClientGuid.ToString().ToUpper();
 
-      if (result == null || result.ConfigServerGuid != configServerGuid)
+      using (var context = GarvolixVmsManager.Get)
       {
-        return null;
-      }
+        var dbAlc = context.AUTOLOGIN_CLIENT.FirstOrDefault(alc => alc.CONFIG_SERVER != null && alc.CONFIG_SERVER.GUID.ToUpper() == sConfigServerGuid &&
+          alc.CONFIG_CLIENT != null && alc.CONFIG_CLIENT.GUID.ToUpper() == sConfigClientGuid);
 
-      return result;
+        if (dbAlc == null)
+        {
+          return null;
+        }
+
+        var result = new MarshalAutoLoginClient();
+
+        Update(result, dbAlc, context);
+
+        return result;
+      }
     }
 
     public MarshalAutoLoginClient GetByConfig(Guid configClientGuid)
@@ -88,10 +98,17 @@ namespace GARVOLIX.Repository.AutoLoginClient
           .Where(ac => ac.CONFIG_CLIENT != null && ac.CONFIG_CLIENT.GUID == sClientGuid)
           .ToList();
 
+        var cacheKeys = dbAlcs
+          .Where(ac => ac.CONFIG_SERVER != null && ac.USERS != null)
+          .Select(ac => "AutoLoginClientRepository_Get" + "_destServerGuid_" + Guid.Parse(ac.CONFIG_SERVER.GUID) + "_clientGuid_" + clientGuid + "_userGuid_" + Guid.Parse(ac.USERS.GUID))
+          .ToList();
+
         context.AUTOLOGIN_CLIENT.RemoveRange(dbAlcs);
         context.SaveChanges();
 
         dbAlcs.ForEach(ac => _repositoryCache.Remove(ac.GUID));
+        cacheKeys.ForEach(key => _repositoryCache.Remove(key));
+        _repositoryCache.Remove(string.Format("AutoLoginClientRepository_GetByConfig_{0}", clientGuid));
       }
     }
 
