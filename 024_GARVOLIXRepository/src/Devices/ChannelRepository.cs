@@ -74,6 +74,9 @@ namespace GARVOLIX.Repository.Devices
 
 					// Nothing is saved when the channel is not found.
 					context.SaveChanges();
+					_repositoryCache.Remove(mChannel.Guid);
+					_repositoryCache.RemoveByContainsKey("ChannelRepository_GetAllWithoutRecordFolder_");
+					ClearGetAllCache();
 				}
 			}
 		}
