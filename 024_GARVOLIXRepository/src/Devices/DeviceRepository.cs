@@ -439,13 +439,13 @@ namespace GARVOLIX.Repository.Devices
 
         private void ClearRelatedCachedItems(MarshalDevice mEntity)
         {
-            DropCacheItems(mEntity.Guid.ToString(), mEntity.DomainName, mEntity.Ip, mEntity.Port, mEntity.Server.ServerId);
+            DropCacheItems(mEntity.Guid.ToString(), mEntity.DomainName, mEntity.Ip, mEntity.Port, mEntity.DeviceConfigServerGuid.ToString());
         }
 
         /// <summary>
         /// Each key here must match, character for character, the key built by the corresponding
         /// lookup. If a key format changes in one place, change it in the other. GetServersGuids
-        /// has a fixed key and is not among them.
+        /// has a fixed key and is dropped on every call.
         /// </summary>
         private void DropCacheItems(string entityGuid, string domainName, string ip, int port, string serverGuid)
         {
@@ -459,6 +459,9 @@ namespace GARVOLIX.Repository.Devices
             _repositoryCache.Remove(cacheId);
 
             cacheId = "DeviceRepository_GetDeviceByGuid_" + entityGuid;
+            _repositoryCache.Remove(cacheId);
+
+            cacheId = "DeviceRepository_GetServersGuids";
             _repositoryCache.Remove(cacheId);
 
             cacheId = "DeviceRepository_GetDevices_ip_" + ip + "_port_" + port;
