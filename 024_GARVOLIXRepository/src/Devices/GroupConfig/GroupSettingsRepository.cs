@@ -119,6 +119,11 @@ namespace GARVOLIX.Repository.Devices.GroupConfig
             dbEntity.GUID = mEntity.Guid.ToString();
             dbEntity.TITLE = mEntity.Title;
             dbEntity.ABBRV = mEntity.Abbrv;
+            GARVOLIX.Data.GR_TEMPLATE_TYPE templateType = context.GR_TEMPLATE_TYPE.FirstOrDefault(x => x, mEntity.TypeGuid, "GUID");
+            if (templateType != null)
+            {
+                dbEntity.TYPE_ID = templateType.ID;
+            }
             dbEntity.VIEW_ORDER = mEntity.ViewOrder;
         }
 
