@@ -151,7 +151,9 @@ namespace GARVOLIX.Repository.Devices.GroupConfig
                 // The rows are deleted before the sync flags are set. The entities stay in memory,
                 // so their GUIDs can still be read afterwards.
                 db.SaveChanges();
-                SetDeletedInSyncCommand(db, list);
+                SetDeletedInSyncCommand(db, list.Where(x =>
+                    (lastSuccessfulstatus == null || x.ID != lastSuccessfulstatus.ID) &&
+                    (lastUnknownStatus == null || x.ID != lastUnknownStatus.ID)).ToList());
             }
         }
 
