@@ -61,10 +61,11 @@ namespace GARVOLIX.Repository.LogTasks
                 }
                 catch (System.Exception ex)
                 {
-                    // Failures are logged and swallowed, so callers cannot tell a failed save from
+                    // Failures are logged and rethrown, so callers can tell a failed save from
                     // a successful one.
                     Logger.Error(TaskServer.Core.Resource.ExecutedTaskRepository_UnsuccessfulAttemptSave, ex.Message);
                     Logger.Error("StackTrace: {0}", ex.StackTrace);
+                    throw;
                 }
             }
         }
