@@ -94,7 +94,7 @@ namespace GARVOLIX.Repository.Schedules {
             using (GarvolixVmsManager context = GarvolixVmsManager.Get) {
                 // Not cached, so a name check before creating a schedule always reads the
                 // database.
-                SCHEDULE schedule = context.SCHEDULE.FirstOrDefault(sch => sch.NAME.Equals(name, StringComparison.OrdinalIgnoreCase));
+                SCHEDULE schedule = context.SCHEDULE.FirstOrDefault(sch => sch.NAME.ToUpper() == name.ToUpper());
                 return schedule != null;
             }
         }
