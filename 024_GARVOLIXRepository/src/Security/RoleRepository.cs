@@ -136,6 +136,8 @@ namespace GARVOLIX.Repository.Security
 
                     context.ROLES.Remove(dbRoles);
                 }
+
+                context.SaveChanges();
             }
         }
 
