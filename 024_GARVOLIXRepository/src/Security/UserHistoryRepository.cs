@@ -114,7 +114,7 @@ namespace GARVOLIX.Repository.Security
 
         public string GetLastAdminUser()
         {
-            var repositoryCacheInfo = "UserHistoryRepository_GetLastUser";
+            var repositoryCacheInfo = "UserHistoryRepository_GetLastAdminUser";
             string loginUltimoAdmin;
 
             if (_repositoryCache.Get(repositoryCacheInfo, out loginUltimoAdmin))
