@@ -32,8 +32,8 @@ namespace GARVOLIX.Repository.Sync
     {
       using (var context = GarvolixVmsManager.Get)
       {
-        // Each lookup goes to the database, so two entries with the same ObjectId in one list both
-        // become new rows, because the first is not yet saved when the second is checked.
+        // Each lookup checks staged entities before the database, so two entries with the same
+        // ObjectId in one list share one row, the later overwriting the earlier.
         foreach (var mEntity in list)
         {
           CreateOrUpdateInternal(context, mEntity);
@@ -270,7 +270,8 @@ namespace GARVOLIX.Repository.Sync
       var objectId = mEntity.ObjectId.ToString();
       // An existing row with the same object is overwritten in place, including its GUID, so a
       // newer command replaces the older one for that object.
-      var repoEntity = context.SYNC_COMMAND.FirstOrDefault(sc => sc.OBJECT_ID == objectId);
+      var repoEntity = context.SYNC_COMMAND.Local.FirstOrDefault(sc => sc.OBJECT_ID == objectId)
+        ?? context.SYNC_COMMAND.FirstOrDefault(sc => sc.OBJECT_ID == objectId);
       var isNew = false;
       if (repoEntity == null)
       {
