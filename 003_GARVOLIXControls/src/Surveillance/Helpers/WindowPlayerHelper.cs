@@ -110,7 +110,13 @@ namespace GARVOLIX.Controls.Surveillance.Helpers
                 process.EnableRaisingEvents = true;
                 process.Exited += Window_ProcessOnExited;
                 _process = process;
-                process.WaitForInputIdle();
+                try
+                {
+                    process.WaitForInputIdle();
+                }
+                catch (InvalidOperationException)
+                {
+                }
 
                 OpenedWindowsList.Instance.AddPlayerWindow();
                 RaiseChangedState();
