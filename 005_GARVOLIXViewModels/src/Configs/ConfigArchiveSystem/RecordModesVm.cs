@@ -314,7 +314,8 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
         /// </summary>
         private void StartCopyTypeRecordingStreamAllChannels()
         {
-            if (SelectedChannelViewModel == null)
+            // A channel recording an unlisted stream type has no stream type to copy.
+            if (SelectedChannelViewModel == null || SelectedChannelViewModel.RecordVm.RecordableStream == null)
                 return;
             // A destination channel is included once for every one of its streams that has the
             // same type as the selected channel's recorded stream. A channel with no such stream
@@ -337,7 +338,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
         private void StartCopyTypeRecordingStreamAllChannelsWithFilters()
         {
             if (_allChannelsFromVisibleRow == null ||
-                SelectedChannelViewModel == null)
+                SelectedChannelViewModel == null || SelectedChannelViewModel.RecordVm.RecordableStream == null)
                 return;
 
             // This uses the same per-stream matching as the all-channels variant, but only over
