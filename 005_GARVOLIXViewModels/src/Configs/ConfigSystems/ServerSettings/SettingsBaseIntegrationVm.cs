@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using GARVOLIX.Client.Configs;
 using GARVOLIX.Controls.Helpers;
 
@@ -39,9 +40,16 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSystems.ServerSettings
         /// <param name="uid">Идентификатор контрола.</param>
         public void HandleValidationError(bool hasError, string uid)
         {
-            // A single flag: the uid is ignored, so the last reported control decides the state.
-            HasValidationError = hasError;
+            // The state is kept per uid, so the flag stays set while any control still reports an
+            // error.
+            if (hasError)
+                _validationErrorUids.Add(uid);
+            else
+                _validationErrorUids.Remove(uid);
+            HasValidationError = _validationErrorUids.Count > 0;
         }
+
+        private readonly HashSet<string> _validationErrorUids = new HashSet<string>();
 
         #endregion
     }
