@@ -96,15 +96,16 @@ namespace GARVOLIX.ViewModels.FileBrowserDialog.Module.ServerBrowser.Data
       }
       public void Save(string name)
       {
-         // Save is called after SetName, which already set Folder.Name to name, so a plain SetName
-         // then Save returns here and nothing is written.
-         if (Folder.Name.Equals(name, StringComparison.OrdinalIgnoreCase))
+         // Save is called after SetName, which already set Folder.Name to name, so the staged
+         // rename is found by comparing OldPath with Path.
+         if (string.IsNullOrEmpty(Folder.OldPath) || Folder.OldPath.Equals(Folder.Path, StringComparison.OrdinalIgnoreCase))
             return;
 
          try
          {
              ((GARVOLIX.Client.clObject)Folder).SetEdited();
              Folder.Save();
+             Folder.OldPath = Folder.Path;
          }
          catch (Exception e)
          {
