@@ -352,7 +352,7 @@ namespace GARVOLIX.ViewModels.Monitoring.Tabs
                 return;
 
             // Если выгрузка была запущена на другом клиенте, то нельзя ее рестартануть
-            if (serverTask.BpClientWaitData.ClientId != ClientParameters.GetClientId())
+            if (serverTask.BpClientWaitData == null || serverTask.BpClientWaitData.ClientId != ClientParameters.GetClientId())
                 return;
 
             if (SentMessageOnClientExport(taskInfo, new ExportRestartOnClientMsg()))
