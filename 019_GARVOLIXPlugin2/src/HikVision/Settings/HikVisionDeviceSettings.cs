@@ -753,14 +753,17 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 			var keySettings = new KeySettings(typeof(NetDvrTime), deviceGuid);
 			var timeInfo = _settingsHolder.GetByKey<NetDvrTime>(keySettings);
 
-			// Convert.ToDateTime uses the current culture, so "dd.MM.yyyy" from the getter parses
-			// only where that order is the culture's.
+			// Convert.ToDateTime uses the current culture; the date is tried in the getter's
+			// "dd.MM.yyyy" first.
 			var time = Convert.ToDateTime(ExtractValue(SettingsKeys.Time, settings));
 			timeInfo.dwHour = (uint)time.Hour;
 			timeInfo.dwMinute = (uint)time.Minute;
 			timeInfo.dwSecond = (uint)time.Second;
 
-			var date = Convert.ToDateTime(ExtractValue(SettingsKeys.Date, settings));
+			var dateValue = ExtractValue(SettingsKeys.Date, settings);
+			DateTime date;
+			if (!DateTime.TryParseExact(dateValue, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+				date = Convert.ToDateTime(dateValue);
 			timeInfo.dwYear = (uint)date.Year;
 			timeInfo.dwMonth = (uint)date.Month;
 			timeInfo.dwDay = (uint)date.Day;
