@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Runtime.InteropServices;
@@ -775,10 +776,13 @@ namespace GARVOLIX.PluginCore.Base.Settings
             // user entered. For example, 10:00:00 entered with a 45 s wait is sent as 10:00:45,
             // rolling the date over past midnight.
             var timeSpan = DateTime.Now - setSettingsInfo.BegingApplyingTime;
-            // Convert.ToDateTime uses the current culture. A null value gives DateTime.MinValue,
-            // and a string it cannot parse throws FormatException.
+            // Convert.ToDateTime uses the current culture; the date is tried in "dd.MM.yyyy" first.
+            // A null value gives DateTime.MinValue, and a string it cannot parse throws FormatException.
             var becomeTime = Convert.ToDateTime(ExtractValue(SettingsKeys.Time, setSettingsInfo.SettingsCollection));
-            var becomeDate = Convert.ToDateTime(ExtractValue(SettingsKeys.Date, setSettingsInfo.SettingsCollection));
+            var dateValue = ExtractValue(SettingsKeys.Date, setSettingsInfo.SettingsCollection);
+            DateTime becomeDate;
+            if (!DateTime.TryParseExact(dateValue, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out becomeDate))
+                becomeDate = Convert.ToDateTime(dateValue);
             // Date and time are entered separately, so only the date part of one and only the time
             // of day of the other are combined.
             var newTime = becomeDate + becomeTime.TimeOfDay + timeSpan;
