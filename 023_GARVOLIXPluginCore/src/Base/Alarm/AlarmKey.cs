@@ -80,10 +80,9 @@ namespace GARVOLIX.PluginCore.Base.Alarm
         public override int GetHashCode()
         {
             // Only uses values that equal keys share, so hashing stays consistent with Equals. The
-            // IP hash is case-sensitive, though, so keys whose IPs differ only in case compare
-            // equal but can hash apart. GetType() is the same for every AlarmKey, so type and
-            // input number do not spread the hash.
-            return DeviceInfo.Ip.GetHashCode() ^ DeviceInfo.Port.GetHashCode() ^ GetType().GetHashCode();
+            // IP is hashed ignoring case, as Equals compares it. GetType() is the same for every
+            // AlarmKey, so type and input number do not spread the hash.
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(DeviceInfo.Ip) ^ DeviceInfo.Port.GetHashCode() ^ GetType().GetHashCode();
         }
     }
 }
