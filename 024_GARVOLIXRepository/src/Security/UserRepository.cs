@@ -311,6 +311,8 @@ namespace GARVOLIX.Repository.Security
                     // channel lookups stay cached.
                     _repositoryCache.Remove(u.GUID);
                 }
+
+                context.SaveChanges();
             }
         }
 
