@@ -149,7 +149,10 @@ namespace GARVOLIX.TaskClient.Perimeters
 		{
 			// Resets the loaded flag, so GetDevices blocks again until the next load.
 			_isLoaded = false;
-			Perimeter.Devices.Clear();
+			lock (_lockObject)
+			{
+				Perimeter.Devices.Clear();
+			}
 		}
 
 		#endregion Public
