@@ -1,5 +1,8 @@
 using System;
+using GARVOLIX.MarshalObjects.Marshal.Archive;
+using GARVOLIX.MarshalObjects.Marshal.Export;
 using GARVOLIX.MarshalObjects.Tasks;
+using GARVOLIX.MarshalObjects.Tasks.Export;
 using GARVOLIX.MarshalObjects.Tasks.Synchronization;
 using GARVOLIX.MarshalObjects.Validator.Security;
 using Xunit;
@@ -55,6 +58,17 @@ namespace GARVOLIX.Tests.MarshalObjects
             Assert.Equal(BpStatus.Created, task.Status);
             Assert.False(task.CompleteExecution);
             Assert.False(task.Result.IsFailed);
+        }
+
+        [Fact]
+        public void ExportOfARecordingStillRunningGetsItsCaption()
+        {
+            var running = new MarshalArchiveEvent(null) { StartTime = DateTime.Now };
+            var pack = new MarshalLocalPackInfo { ArchiveEvents = new System.Collections.Generic.List<MarshalArchiveEvent> { running } };
+
+            var task = new ExportServerTask("server-1", "client-1", "export", "Camera 1", DateTime.Now, pack);
+
+            Assert.NotNull(task.GetTaskDescription());
         }
 
         [Theory]

@@ -3,9 +3,14 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Runtime.Serialization;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
 using System.Xml;
+using GARVOLIX.Exceptions;
 using GARVOLIX.MarshalObjects.CustomSerialization;
+using GARVOLIX.MarshalObjects.WCF;
 using GARVOLIX.MarshalObjects.Tasks.Synchronization;
 using Xunit;
 
@@ -47,6 +52,23 @@ namespace GARVOLIX.Tests.MarshalObjects
             var taskCopy = Assert.IsType<SynchronizationTask>(RoundTrip(taskSerializer, task));
             Assert.Equal(task.Id, taskCopy.Id);
             Assert.Equal(new List<string> { "s2" }, taskCopy.ServerIds);
+        }
+
+        static void ReceiveFault(object detail)
+        {
+            var fault = Message.CreateMessage(MessageVersion.Soap12WSAddressing10,
+                MessageFault.CreateFault(new FaultCode("Sender"), new FaultReason("fault"), detail, new NetDataContractSerializer()), null);
+            ((IClientMessageInspector)new ExceptionMarshallingMessageInspector()).AfterReceiveReply(ref fault, null);
+        }
+
+        [Fact]
+        public void FaultDetailComesBackAsTheServersExceptionAndOtherTypesAreRefused()
+        {
+            var error = Assert.Throws<BusinessLogicAggregateException>(() =>
+                ReceiveFault(new BusinessLogicAggregateException(new List<Exception> { new BusinessLogicException("name is empty") })));
+            Assert.Equal("name is empty", Assert.Single(error.InnerExceptions).Message);
+
+            Assert.Throws<SerializationException>(() => ReceiveFault(new List<string> { "not an error" }));
         }
     }
 }

@@ -54,5 +54,22 @@ namespace GARVOLIX.Tests.MediaSource
             Assert.False(zoom.IsZoomed());
             Assert.Equal(new[] { 0, 0, 1920, 1080 }, source.Zooms[source.Zooms.Count - 1]);
         }
+
+        [Fact]
+        public void NewStreamReplaysTheSameNumberOfWheelSteps()
+        {
+            var source = new FrameSource();
+            var zoom = new ZoomController();
+            zoom.SetMediaSource(source);
+            var window = new System.Drawing.Size(400, 200);
+            for (var i = 0; i < 4; i++) zoom.OnWheel(120, 200, 100, window);
+            var zoomedWidth = source.Zooms[source.Zooms.Count - 1][2];
+
+            zoom.UpdateForNewStream(window);
+
+            Assert.Equal(zoomedWidth, source.Zooms[source.Zooms.Count - 1][2]);
+            for (var i = 0; i < 4; i++) zoom.OnWheel(-120, 200, 100, window);
+            Assert.False(zoom.IsZoomed());
+        }
     }
 }

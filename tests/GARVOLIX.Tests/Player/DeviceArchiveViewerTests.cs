@@ -70,5 +70,24 @@ namespace GARVOLIX.Tests.Player
             viewer.ResumePlayBackCommand.Execute(null);
             Assert.False(gateCell.IsPaused || yardCell.IsPaused);
         }
+
+        // Start on a playing cell with another record chosen stops the old record and plays the chosen one.
+        [Fact]
+        public void StartWhilePlayingPlaysTheChosenRecord()
+        {
+            var viewer = new DeviceArchivePlayBackViewModel();
+            var cell = new DeviceArchiveVideoControlViewModel(viewer, 1);
+            viewer.AddVideoControl(cell);
+            var gate = Channel("Gate");
+            Play(cell, Record(gate, 9));
+
+            var later = new clPlayBackDeviceRecord(new MarshalDeviceRecord { Channel = gate, StartTime = DateTime.Today.AddHours(10), EndTime = DateTime.Today.AddHours(10).AddMinutes(20) });
+            cell.SelectedRecord = later;
+            cell.StartPlayBackCommand.Execute(null);
+
+            Assert.True(cell.IsPlaybackStarted);
+            Assert.Same(later, cell.SelectedRecord);
+            Assert.Equal(20 * 60 * 1000, cell.FileLength);
+        }
     }
 }

@@ -25,5 +25,15 @@ namespace GARVOLIX.Tests.PlayerServiceAPI
         {
             Assert.False(string.IsNullOrEmpty(new InsufficientMemoryFault().Message));
         }
+
+        [Fact]
+        public void InsufficientMemoryFaultCrossesTheWire()
+        {
+            var serializer = new DataContractSerializer(typeof(InsufficientMemoryFault));
+            var stream = new MemoryStream();
+            serializer.WriteObject(stream, new InsufficientMemoryFault("no memory for the frame"));
+            stream.Position = 0;
+            Assert.Equal("no memory for the frame", ((InsufficientMemoryFault)serializer.ReadObject(stream)).Message);
+        }
     }
 }

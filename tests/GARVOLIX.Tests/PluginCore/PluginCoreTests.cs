@@ -12,6 +12,8 @@ using GARVOLIX.PluginCore.Base.SessionAutorization;
 using GARVOLIX.PluginCore.Base.SessionAutorization.Info;
 using GARVOLIX.PluginCore.Base.SessionAutorization.Results;
 using GARVOLIX.PluginCore.Base.Settings;
+using GARVOLIX.PluginCore.Base.Streams;
+using GARVOLIX.PluginCore.Base.Streams.Results;
 using GARVOLIX.PluginCore.Base.VendorPartImp;
 using GARVOLIX.PluginCore.Helpers;
 using GARVOLIX.PluginCore.Info;
@@ -154,6 +156,64 @@ namespace GARVOLIX.Tests.PluginCore
             }
         }
 
+        /// <summary>
+        /// A device login that answers only after the session start has timed out. Like the
+        /// vendor logins, it keeps the id it got and logs out the id it holds.
+        /// </summary>
+        public sealed class LateSession : BaseSessionAutorization<int>
+        {
+            public int LoggedOut;
+
+            protected override ISessionStartResult<int> StartInternal(int vendorId, ISessionKey sessionKey, CancellationToken token)
+            {
+                Thread.Sleep(TimeSpan.FromSeconds(TIMEOUT_AUTORIZATION_SESSION + 1));
+                _sessionId = 7;
+                return new SessionStartResult<int>(vendorId, sessionKey, 7, new TaskExecuteResult(TimeSpan.Zero));
+            }
+
+            protected override ISessionStopResult<int> StopInternal(ISessionKey sessionKey)
+            {
+                if (_sessionId != 0)
+                    Interlocked.Increment(ref LoggedOut);
+                _sessionId = 0;
+                return new SessionStopResult<int>(0, sessionKey, new TaskExecuteResult(TimeSpan.Zero));
+            }
+        }
+
+        /// <summary>A download that the device ends with a network error.</summary>
+        public sealed class BrokenDownload : BaseDeviceExportRecordStream<int>
+        {
+            protected override StartDeviceExportRecordResult StartInternal(int sessionId, StartDeviceExportRecordInfo downloadedInfo, CancellationToken token)
+            {
+                System.Threading.Tasks.Task.Run(() => DownloadCompleted(false));
+                return new StartDeviceExportRecordResult(downloadedInfo, new TaskExecuteResult(TimeSpan.Zero));
+            }
+        }
+
+        public sealed class CountingStream : BaseStream<int>
+        {
+            public int Stops;
+
+            protected override IStreamStartResult<int> StartInternal(int sessionId, DeviceInfo deviceInfo, StreamInfo streamInfo, CancellationToken token) =>
+                new StreamStartResult<int>(sessionId, streamInfo, new TaskExecuteResult(TimeSpan.Zero));
+
+            protected override IStreamStopResult<int> StopInternal(int sessionId, DeviceInfo deviceInfo, StreamInfo streamInfo)
+            {
+                Stops++;
+                return new StreamStopResult<int>(sessionId, streamInfo, new TaskExecuteResult(TimeSpan.Zero));
+            }
+
+            protected override ICurrentStreamInfoResult GetCurrentStreamInformation(int sessionId, DeviceInfo deviceInfo, StreamInfo streamInfo) => throw new NotSupportedException();
+        }
+
+        /// <summary>A client whose connection is gone.</summary>
+        public sealed class GoneObserver : IStreamObserver
+        {
+            public Guid Id { get; } = Guid.NewGuid();
+
+            public void ReceiveNewFrame(byte[] buffer) => throw new System.Runtime.Remoting.RemotingException("client gone");
+        }
+
         /// <summary>The device's port, open: the plug-in pings a device before asking it.</summary>
         private static readonly System.Net.Sockets.TcpListener DevicePort = StartDevicePort();
 
@@ -286,6 +346,45 @@ namespace GARVOLIX.Tests.PluginCore
             var thrown = await records.FindDeviceRecordsAsync(Session(device), find, none);
             Assert.Equal("device busy", thrown.ExecuteResult.Error);
             Assert.Empty(thrown.Files);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task LoginThatAnswersAfterTheTimeoutIsLoggedOutAgain()
+        {
+            var session = new LateSession();
+
+            var start = await session.StartAsync(1, new SessionKey(NewDevice(), null), CancellationToken.None);
+            Assert.False(start.ExecuteResult.IsSuccess);
+
+            for (var i = 0; i < 100 && session.LoggedOut == 0; i++)
+                await System.Threading.Tasks.Task.Delay(50);
+            Assert.Equal(1, session.LoggedOut);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task DownloadThatTheDeviceEndsWithAnErrorIsAFailedExport()
+        {
+            var device = NewDevice();
+            var info = new StartDeviceExportRecordInfo(device, "ch1.dav", 1, DateTime.Today, DateTime.Today.AddMinutes(10));
+
+            var result = await new BrokenDownload().StartAsync(Session(device), info, null, CancellationToken.None);
+            Assert.False(result.ExecuteResult.IsSuccess);
+        }
+
+        [Fact]
+        public void LastViewerStopsTheStreamAfterAnotherViewerWasLost()
+        {
+            var stream = new CountingStream();
+            var viewer = new LoadablePlugin();
+            var none = CancellationToken.None;
+            Assert.True(stream.Start(Session(NewDevice()), new GoneObserver(), none).ExecuteResult.IsSuccess);
+            stream.AddObserver(viewer);
+
+            stream.SendNewFrame(new byte[1]);
+            Assert.Equal(0, stream.Stops);
+
+            Assert.True(stream.Stop(viewer, none).ExecuteResult.IsSuccess);
+            Assert.Equal(1, stream.Stops);
         }
 
         [Fact]

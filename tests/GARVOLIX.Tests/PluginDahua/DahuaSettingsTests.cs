@@ -112,6 +112,29 @@ namespace GARVOLIX.Tests.PluginDahua
             Assert.NotSame(ioc.Get<IDahuaStream>(), ioc.Get<IDahuaStream>());
         }
 
+        /// <summary>
+        /// The date read as "dd.MM.yyyy" and sent back keeps its day and month when the process
+        /// runs under a month-first culture.
+        /// </summary>
+        [Fact]
+        public void TimeSetKeepsDayMonthDateUnderMonthFirstCulture()
+        {
+            var device = new DeviceInfo(new AutorizationInfo("admin", "admin"), Guid.NewGuid(), "camera.test", 37777, null, null, false);
+            var values = new Dictionary<string, string> { { SettingsKeys.Date, "25.03.2024" }, { SettingsKeys.Time, "10:00:00" } };
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            try
+            {
+                Invoke(new DahuaDeviceSettings(new DahuaSettingsHolder()), "UpdateTime", new SetSettingsInformationInfo(device, Guid.Empty, values, new[] { 0 }));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            Assert.Equal("25.03.2024", values[SettingsKeys.Date]);
+        }
+
         private static DhdevChannelCfg Channel(DhVideoencOpt main, DhVideoencOpt extra)
         {
             var cfg = new DhdevChannelCfg { MainVideoEncOpt = new DhVideoencOpt[3], AssiVideoEncOpt = new DhVideoencOpt[3] };

@@ -128,6 +128,16 @@ namespace GARVOLIX.Tests.PluginDahua
             Assert.Equal(expected, Invoke(new DahuaDeviceRecords(), "GetRecordEventType", sdkType));
         }
 
+        /// <summary>
+        /// A progress callback that the SDK delivers after the download stopped (watchdog timer
+        /// released) is taken quietly on the native thread.
+        /// </summary>
+        [Fact]
+        public void ExportProgressAfterStopDoesNotThrow()
+        {
+            Invoke(new DahuaDeviceExportRecordStream(), "TimeDownloadPosCallBack", 7, 100u, 10u, -1, new NetRecordFileInfo(), IntPtr.Zero);
+        }
+
         private static void Message(DahuaDeviceAlarm alarm, DahuaAlarmTypes type, int loginId, params byte[] state)
         {
             var buffer = Marshal.AllocHGlobal(state.Length);

@@ -92,6 +92,30 @@ namespace GARVOLIX.Tests.PluginOnvif
         }
 
         /// <summary>
+        /// An encoder without rate control gives its other settings, without framerate or bitrate.
+        /// </summary>
+        [Fact]
+        public void EncoderWithoutRateControlGivesItsOtherSettings()
+        {
+            var profile = new Profile
+            {
+                VideoEncoderConfiguration = new VideoEncoderConfiguration
+                {
+                    Encoding = VideoEncoding.H264,
+                    Resolution = new VideoResolution { Width = 704, Height = 576 },
+                    H264 = new H264Configuration { GovLength = 25, H264Profile = H264Profile.Main }
+                }
+            };
+
+            var settings = new MediaVideoSettings().GetStreamSettings(profile, profile);
+
+            Assert.Equal("704;576", settings[SettingsKeys.ResolutionMain]);
+            Assert.Equal("25", settings[SettingsKeys.IframeExtra]);
+            Assert.False(settings.ContainsKey(SettingsKeys.FramerateMain));
+            Assert.False(settings.ContainsKey(SettingsKeys.BitrateExtra));
+        }
+
+        /// <summary>
         /// Settings are written into the sub stream's encoder; keys left out keep the device's
         /// values.
         /// </summary>

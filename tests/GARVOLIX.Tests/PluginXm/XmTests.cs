@@ -7,6 +7,7 @@ using System.Threading;
 using GARVOLIX.Plugin4;
 using GARVOLIX.Plugin4.XM.Alarm;
 using GARVOLIX.Plugin4.XM.Converters;
+using GARVOLIX.Plugin4.XM.DeviceRecords;
 using GARVOLIX.Plugin4.XM.SessionAutorization;
 using GARVOLIX.Plugin4.XM.Settings;
 using GARVOLIX.Plugin4.XM.VendorPartImp;
@@ -90,6 +91,27 @@ namespace GARVOLIX.Tests.PluginXm
             Assert.Equal(device.vEncodeConfigAll[0].dstMainFmt[0].vfFormat, written.dstMainFmt[0].vfFormat);
             Assert.Equal(device.vEncodeConfigAll[0].dstExtraFmt[0].vfFormat, written.dstExtraFmt[0].vfFormat);
             Assert.Equal(1, written.dstExtraFmt[0].bVideoEnable);
+        }
+
+        [Theory]
+        [InlineData(SdkCaptureSizeT.SDK_CAPTURE_SIZE_QVGA, "320;240")]
+        [InlineData(SdkCaptureSizeT.SDK_CAPTURE_SIZE_VGA, "640;480")]
+        public void QvgaAndVgaResolutionsRoundTrip(SdkCaptureSizeT size, string resolution)
+        {
+            var settings = new XmDeviceSettings(new XmSettingsHolder());
+
+            Assert.Equal(resolution, Invoke(settings, "ConvertResolution", size, false));
+            Assert.Equal(size, Invoke(settings, "ConvertResolution", resolution, false));
+        }
+
+        /// <summary>
+        /// A progress callback that arrives after the download stopped (watchdog timer released)
+        /// is taken quietly on the native thread.
+        /// </summary>
+        [Fact]
+        public void ExportProgressAfterStopDoesNotThrow()
+        {
+            Invoke(new XmDeviceExportRecordStream(), "DownloadPosCallBack", 7, 100, 10, 0);
         }
 
         [Fact]

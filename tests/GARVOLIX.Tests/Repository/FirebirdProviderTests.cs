@@ -4,12 +4,16 @@ using System.Data.Entity;
 using System.Linq;
 using System.Threading;
 using GARVOLIX.Data;
+using GARVOLIX.MarshalObjects.Marshal.Export;
 using GARVOLIX.MarshalObjects.Marshal.Schedule;
 using GARVOLIX.MarshalObjects.Marshal.Sync;
 using GARVOLIX.Repository;
+using GARVOLIX.Repository.Archive;
+using GARVOLIX.Repository.Devices.GroupConfig;
 using GARVOLIX.Repository.Schedules;
 using GARVOLIX.Repository.Security;
 using GARVOLIX.Repository.Sync;
+using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.Trx;
 using Xunit;
 
@@ -183,6 +187,75 @@ namespace GARVOLIX.Tests.Repository
                 Assert.IsType<NotSupportedException>(error);
                 Assert.Contains("Intersect", error.Message);
             }
+        }
+
+        [Fact]
+        public void ClearOldStatuses_FlagsOnlyTheDeletedRowsSyncCommandsAsDeleted()
+        {
+            var template = Guid.NewGuid().ToString();
+            var target = Guid.NewGuid();
+            var statuses = new List<string>();
+            using (var context = GarvolixVmsManager.Get)
+            {
+                var row = new GR_TEMPLATE { GUID = template, TITLE = "stream", TYPE_ID = context.GR_TEMPLATE_TYPE.First().ID };
+                // Newest first: the last result (a failure), the last success, then two older rows.
+                foreach (var status in new short[] { 2, 1, 1, 2 })
+                {
+                    var guid = Guid.NewGuid().ToString();
+                    context.GR_TEMPLATE_APPLY_STATUS.Add(new GR_TEMPLATE_APPLY_STATUS { GUID = guid, GR_TEMPLATE = row, TARGET_GUID = target.ToString(), STATUS = status, MOMENT = DateTime.Today.AddHours(10 - statuses.Count) });
+                    context.SYNC_COMMAND.Add(new SYNC_COMMAND { GUID = Guid.NewGuid().ToString(), OBJECT_ID = guid, TABLE_NAME = "GR_TEMPLATE_APPLY_STATUS", DATE_CREATE = DateTime.Now, DATE_EXECUTED = DateTime.Now });
+                    statuses.Add(guid);
+                }
+                context.SaveChanges();
+            }
+
+            new GroupTemplateApplicationStatusRepository().ClearOldStatuses(Guid.Parse(template), target);
+
+            using (var context = GarvolixVmsManager.Get)
+            {
+                Assert.Equal(new[] { true, true, false, false }, statuses.Select(guid => context.GR_TEMPLATE_APPLY_STATUS.Any(s => s.GUID == guid)));
+                Assert.Equal(new short[] { 0, 0, 1, 1 }, statuses.Select(guid => context.SYNC_COMMAND.Single(c => c.OBJECT_ID == guid).ISDELETEINDB));
+            }
+        }
+
+        [Fact]
+        public void LastAdminUser_AfterTheLastUserLookup_IsTheAdministrator()
+        {
+            ServerNodeParameters.Instance.ServerParameters.ReadConfiguration();
+            using (var context = GarvolixVmsManager.Get)
+            {
+                var user = new USERS { GUID = Guid.NewGuid().ToString(), LOGIN = "operator", DATETIME = DateTime.Now };
+                context.USER_HISTORY.Add(new USER_HISTORY { GUID = Guid.NewGuid().ToString(), USERS = context.USERS.Single(u => u.LOGIN == "admin"), LAST_LOGGED = DateTime.Now.AddHours(-2) });
+                context.USER_HISTORY.Add(new USER_HISTORY { GUID = Guid.NewGuid().ToString(), USERS = user, LAST_LOGGED = DateTime.Now.AddHours(-1) });
+                context.SaveChanges();
+            }
+
+            var repository = new UserHistoryRepository();
+            Assert.Equal("operator", repository.GetLastUser());
+            Assert.Equal("admin", repository.GetLastAdminUser());
+        }
+
+        [Fact]
+        public void FragmentExport_LeavesOutAFileThatStoppedBeforeTheFragment()
+        {
+            var channel = Guid.NewGuid().ToString();
+            var day = new DateTime(2026, 3, 5);
+            using (var context = GarvolixVmsManager.Get)
+            {
+                var server = new CONFIG_SERVER { GUID = Guid.NewGuid().ToString(), CONFIG_SYSTEM_ID = context.CONFIG_SYSTEM.First().ID, PORT = 8000 };
+                var device = new DEVICE { GUID = Guid.NewGuid().ToString(), VENDOR_ID = 1, DEVICE_TYPE_ID = 1, CONFIG_SERVER = server, IP = "10.0.0.1", PORT = 37777 };
+                var row = new CHANNEL { GUID = channel, DEVICE = device, NAME = "1" };
+                var evt = new EVENT { GUID = Guid.NewGuid().ToString(), CHANNEL = row, EVENT_TYPE_ID = context.EVENT_TYPE.First().ID, START_TIME = day.AddHours(8), STOP_TIME = day.AddHours(11) };
+                evt.RECORD_FILE.Add(new RECORD_FILE { GUID = Guid.NewGuid().ToString(), CHANNEL = row, PATH = "08-09", START_RECORD = day.AddHours(8), STOP_RECORD = day.AddHours(9) });
+                evt.RECORD_FILE.Add(new RECORD_FILE { GUID = Guid.NewGuid().ToString(), CHANNEL = row, PATH = "10-11", START_RECORD = day.AddHours(10).AddMinutes(10), STOP_RECORD = day.AddHours(10).AddMinutes(50) });
+                context.EVENT.Add(evt);
+                context.SaveChanges();
+            }
+
+            var fragment = new MarshalPackFragment(day, TimeSpan.FromHours(10), TimeSpan.FromHours(11));
+            var events = new ArchiveEventRepository().GetByChannelAndDateInterval(Guid.Parse(channel), new List<MarshalPackFragment> { fragment });
+
+            Assert.Equal(new[] { "10-11" }, events.SelectMany(e => e.RecordFiles).Select(f => f.FilePath));
         }
 
         public class Database : IDisposable

@@ -24,6 +24,17 @@ namespace GARVOLIX.Tests.TaskServer
         }
 
         [Fact]
+        public void CommandAfterTheTailOfAnEarlierFrame_IsFoundAtItsPosition()
+        {
+            var tail = System.Text.Encoding.UTF8.GetBytes("</RetranslatorCommand>");
+            var buffer = tail.Concat(RetranslatorCommand.ArchiveLastPackage.ToBytes()).ToArray();
+
+            int position;
+            Assert.Equal(RetranslatorCommand.ArchiveLastPackage, buffer.ToRetranslatorCommand(out position));
+            Assert.Equal(tail.Length, position);
+        }
+
+        [Fact]
         public void SatelliteCleanerQueue_HandsEachDeletedPathOnOnce()
         {
             var queue = new ArchiveCleanerCashFileQueueManager();

@@ -62,6 +62,20 @@ namespace GARVOLIX.Tests.ViewModelsConfigs
             Assert.False(replacement.GetAlarmRule().IsDeleted);
         }
 
+        /// <summary>
+        /// A rule without a schedule whose mode is switched counts as edited, so the rules' Save stores it.
+        /// </summary>
+        [Fact]
+        public void ModeChangeOfARuleWithoutAScheduleCountsAsAnEdit()
+        {
+            var vm = NewRuleVm(MarshalAlarmEventType.Detection);
+            Assert.False(vm.IsEdited);
+
+            vm.AlarmRuleModeVm.Mode = MarshalAlarmRuleMode.Active;
+
+            Assert.True(vm.IsEdited);
+        }
+
         [Fact]
         public void DeepTriggerCloneGetsItsOwnClientParametersSoSplitTriggersStayApart()
         {

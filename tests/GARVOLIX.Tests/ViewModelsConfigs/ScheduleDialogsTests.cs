@@ -3,6 +3,7 @@ using System.Linq;
 using GARVOLIX.Client.Schedule;
 using GARVOLIX.MarshalObjects.Marshal.Schedule;
 using GARVOLIX.TaskClient.Tasks;
+using GARVOLIX.ViewModels.ConfigSchedules;
 using GARVOLIX.ViewModels.ConfigSchedules.CopyDialogs;
 using GARVOLIX.ViewModels.ConfigSchedules.Helpers;
 using GARVOLIX.ViewModels.ConfigSchedules.HolidaysDialogs;
@@ -78,6 +79,25 @@ namespace GARVOLIX.Tests.ViewModelsConfigs
             Assert.Equal(TimeSpan.FromHours(9), copied.StartTime);
             Assert.True(copied.IsCreated);
             Assert.Equal(monday.Guid, copied.DailyScheduleGuid);
+        }
+
+        /// <summary>
+        /// The schedule view shows the shown schedule's days only: a day the next schedule lacks is emptied.
+        /// </summary>
+        [Fact]
+        public void ADayTheNextScheduleLacksIsShownEmpty()
+        {
+            var first = new clSchedule();
+            var monday = new clDailySchedule { Guid = Guid.NewGuid(), DayType = (int)MarshalDayType.Monday };
+            monday.Add();
+            first.DailySchedules.Add(monday);
+            var vm = new ScheduleWatchControlVm();
+            vm.Initialization(first);
+            Assert.Single(vm.MondayScheduleIntervals);
+
+            vm.Initialization(new clSchedule());
+
+            Assert.Empty(vm.MondayScheduleIntervals);
         }
     }
 }

@@ -74,5 +74,21 @@ namespace GARVOLIX.Tests.ViewModelsViews
             Assert.Equal(4, vm.RtspAcceleratedPlaybackValueCurrent);
             Assert.False(apply.CanExecute(null));
         }
+
+        // Settings without a channel name format still open: Apply is offered once another setting changes.
+        [Fact]
+        public void ApplyWorksWithoutAChannelNameFormat()
+        {
+            TestConfigFile.Get();
+            var settings = new SettingsSet();
+            settings.All.Add(new RtspAcceleratedPlayback(new MarshalCustomSetting { Value = "1" }));
+            var vm = (ITreeSettingsDialogVm)Activator.CreateInstance(
+                typeof(ITreeSettingsDialogVm).Assembly.GetType("GARVOLIX.ViewModels.TreeSettingsDialog.TreeSettingsDialogVm"), settings);
+            var apply = (ICommand)vm.GetType().GetProperty("ApplyCommand").GetValue(vm);
+
+            Assert.False(apply.CanExecute(null));
+            vm.RtspAcceleratedPlaybackValueCurrent = 4;
+            Assert.True(apply.CanExecute(null));
+        }
     }
 }
