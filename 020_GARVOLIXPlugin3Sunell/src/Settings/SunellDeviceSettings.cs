@@ -19,7 +19,6 @@ using GARVOLIX.PluginCore.Results.Streams;
 using GARVOLIX.PluginCore.Results.Streams.Enums;
 using GARVOLIX.SdkWrapper.Sunell;
 using System;
-using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Threading;
@@ -661,10 +660,7 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
             timeInfo.nMinute = (ushort)dateTime.Minute;
             timeInfo.nSecond = (ushort)dateTime.Second;
 
-            var dateValue = ExtractValue(SettingsKeys.Date, settings);
-            DateTime dateTime1;
-            if (!DateTime.TryParseExact(dateValue, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTime1))
-                dateTime1 = Convert.ToDateTime(dateValue);
+            var dateTime1 = ParseDate(ExtractValue(SettingsKeys.Date, settings));
             timeInfo.nYear = (ushort)dateTime1.Year;
             timeInfo.nMonth = (ushort)dateTime1.Month;
             timeInfo.nDay = (ushort)dateTime1.Day;

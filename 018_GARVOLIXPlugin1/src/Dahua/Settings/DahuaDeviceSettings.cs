@@ -792,9 +792,7 @@ namespace GARVOLIX.Plugin1.Dahua.Settings
 	        timeInfo.Minute = (uint) dateTime.Minute;
 	        timeInfo.Second = (uint) dateTime.Second;
 
-	        var dateValue = ExtractValue(SettingsKeys.Date, settings);
-	        if (!DateTime.TryParseExact(dateValue, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTime))
-	            dateTime = Convert.ToDateTime(dateValue);
+	        dateTime = ParseDate(ExtractValue(SettingsKeys.Date, settings));
                 timeInfo.Year = (uint)dateTime.Year;
                 timeInfo.Month = (uint)dateTime.Month;
                 timeInfo.Day = (uint)dateTime.Day;

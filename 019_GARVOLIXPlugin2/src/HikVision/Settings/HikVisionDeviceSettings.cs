@@ -760,10 +760,7 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 			timeInfo.dwMinute = (uint)time.Minute;
 			timeInfo.dwSecond = (uint)time.Second;
 
-			var dateValue = ExtractValue(SettingsKeys.Date, settings);
-			DateTime date;
-			if (!DateTime.TryParseExact(dateValue, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
-				date = Convert.ToDateTime(dateValue);
+			var date = ParseDate(ExtractValue(SettingsKeys.Date, settings));
 			timeInfo.dwYear = (uint)date.Year;
 			timeInfo.dwMonth = (uint)date.Month;
 			timeInfo.dwDay = (uint)date.Day;

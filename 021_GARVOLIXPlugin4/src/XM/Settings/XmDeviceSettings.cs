@@ -644,12 +644,7 @@ namespace GARVOLIX.Plugin4.XM.Settings
             timeInfo.minute = time.Minute;
             timeInfo.second = time.Second;
 
-            var dateValue = ExtractValue(SettingsKeys.Date, settings);
-            DateTime date;
-            if (!DateTime.TryParseExact(dateValue, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
-            {
-                date = Convert.ToDateTime(dateValue);
-            }
+            var date = ParseDate(ExtractValue(SettingsKeys.Date, settings));
             timeInfo.year = date.Year;
             timeInfo.month = date.Month;
             timeInfo.day = date.Day;

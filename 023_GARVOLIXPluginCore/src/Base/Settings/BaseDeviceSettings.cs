@@ -767,6 +767,17 @@ namespace GARVOLIX.PluginCore.Base.Settings
         }
 
         /// <summary>
+        /// A settings date: "dd.MM.yyyy", as the getters write it, else in the current culture.
+        /// </summary>
+        protected static DateTime ParseDate(string value)
+        {
+            DateTime date;
+            return DateTime.TryParseExact(value, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date)
+                ? date
+                : Convert.ToDateTime(value);
+        }
+
+        /// <summary>
         /// Обновляет время в зависимости от проведенного времени на ожидание от момента начала редактирования до
         /// момента применения настроек
         /// </summary>
@@ -779,10 +790,7 @@ namespace GARVOLIX.PluginCore.Base.Settings
             // Convert.ToDateTime uses the current culture; the date is tried in "dd.MM.yyyy" first.
             // A null value gives DateTime.MinValue, and a string it cannot parse throws FormatException.
             var becomeTime = Convert.ToDateTime(ExtractValue(SettingsKeys.Time, setSettingsInfo.SettingsCollection));
-            var dateValue = ExtractValue(SettingsKeys.Date, setSettingsInfo.SettingsCollection);
-            DateTime becomeDate;
-            if (!DateTime.TryParseExact(dateValue, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out becomeDate))
-                becomeDate = Convert.ToDateTime(dateValue);
+            var becomeDate = ParseDate(ExtractValue(SettingsKeys.Date, setSettingsInfo.SettingsCollection));
             // Date and time are entered separately, so only the date part of one and only the time
             // of day of the other are combined.
             var newTime = becomeDate + becomeTime.TimeOfDay + timeSpan;
