@@ -47,15 +47,7 @@ namespace GARVOLIX.Controls.Surveillance.ContextMenus
         /// </summary>
         void OnOwnerChanged(object sender, EventArgs e)
         {
-            if (_hookedOwner != null)
-            {
-                _hookedOwner.MouseMove -= Owner_MouseMove;
-                _hookedOwner.MouseLeave -= Owner_MouseLeave;
-
-                var oldDropDown = _hookedOwner as ToolStripDropDown;
-                if (oldDropDown != null)
-                    oldDropDown.Closed -= Owner_Closed;
-            }
+            Unhook(_hookedOwner);
 
             _hookedOwner = Owner;
             if (Owner == null)
@@ -271,17 +263,22 @@ namespace GARVOLIX.Controls.Surveillance.ContextMenus
             UnsubscribeEvents(Control);
             OwnerChanged -= OnOwnerChanged;
 
-            if (Owner != null)
-            {
-                Owner.MouseMove -= Owner_MouseMove;
-                Owner.MouseLeave -= Owner_MouseLeave;
-
-                var dropDown = Owner as ToolStripDropDown;
-                if (dropDown != null)
-                    dropDown.Closed -= Owner_Closed;
-            }
+            Unhook(Owner);
 
             base.Dispose(disposing);
+        }
+
+        private void Unhook(ToolStrip owner)
+        {
+            if (owner == null)
+                return;
+
+            owner.MouseMove -= Owner_MouseMove;
+            owner.MouseLeave -= Owner_MouseLeave;
+
+            var dropDown = owner as ToolStripDropDown;
+            if (dropDown != null)
+                dropDown.Closed -= Owner_Closed;
         }
     }
 
