@@ -303,11 +303,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
                 {
                     if (token.IsCancellationRequested)
                     {
-                        foreach (var rest in controllers.Skip(count))
-                        {
-                            rest.Dispose();
-                            _panelController.RemoveCell(rest);
-                        }
+                        DiscardControllers(controllers.Skip(count));
                         token.ThrowIfCancellationRequested();
                     }
                     count ++;
@@ -327,11 +323,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
             {
                 if (token.IsCancellationRequested)
                 {
-                    foreach (var created in list)
-                    {
-                        created.Dispose();
-                        _panelController.RemoveCell(created);
-                    }
+                    DiscardControllers(list);
                     token.ThrowIfCancellationRequested();
                 }
 
@@ -340,6 +332,18 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
                 list.Add(controller);
             }
             return list;
+        }
+
+        /// <summary>
+        /// Disposes controllers of a cancelled load and takes them back out of the panel.
+        /// </summary>
+        private void DiscardControllers(IEnumerable<ISurveillanceCellController> controllers)
+        {
+            foreach (var controller in controllers)
+            {
+                controller.Dispose();
+                _panelController.RemoveCell(controller);
+            }
         }
 
         public void CheckUserRights()
