@@ -59,15 +59,19 @@ namespace GARVOLIX.Repository.SystemMaintenance
                 var windowsPropertiesDb = ctx.WINDOW_PROPERTIES.Where(wp => wp.USERS.GUID == userGuid);
                 foreach (var wpProperties in windowsPropertiesDb)
                 {
-                    // Only the per-row GUID entries are evicted here; the list keys built by
-                    // GetWindowProperties and GetAllBySurvGuid stay cached after this delete.
+                    // The per-row GUID entries are evicted here; the list keys built by
+                    // GetWindowProperties and GetAllBySurvGuid are cleared after the delete.
                     _repositoryCache.Remove(wpProperties.GUID);
                 }
+                var gridGuids = windowsPropertiesDb.Where(wp => wp.SURV_GRID != null).Select(wp => wp.SURV_GRID.GUID).Distinct().ToList();
                 
                 // The query is enumerated once for cache eviction and once more by RemoveRange, so
                 // it reaches the database twice.
                 ctx.WINDOW_PROPERTIES.RemoveRange(windowsPropertiesDb);
                 ctx.SaveChanges();
+                _repositoryCache.Remove("WindowPropertiesRepository_GetWindowProperties_" + user);
+                foreach (var gridGuid in gridGuids)
+                    _repositoryCache.Remove("WindowPropertiesRepository_GetAllBySurvGuid_" + Guid.Parse(gridGuid));
             }
         }
 
@@ -173,8 +177,10 @@ namespace GARVOLIX.Repository.SystemMaintenance
             // at the same row.
             dbEntity.ID = GetDbId(mEntity.Guid);
             dbEntity.GUID = mEntity.Guid.ToString();
-            // This writes onto the linked USERS entity itself, not onto the window row.
-            dbEntity.USERS.GUID = mEntity.UserGuid.ToString();
+            // A different marshal user GUID relinks the window row to that user.
+            var mUserGuid = mEntity.UserGuid.ToString();
+            if (dbEntity.USERS.GUID != mUserGuid)
+                dbEntity.USERS = context.USERS.First(u => u.GUID == mUserGuid);
             // Coordinates are narrowed to float for storage and can lose precision, so a value
             // read back may differ slightly from the one saved.
             dbEntity.LEFT_POSITION = (float)mEntity.Left;
