@@ -142,7 +142,11 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
         public override void Stop()
         {
             if (!_playInProgress)
+            {
+                if (_fileIsOpened)
+                    CloseFile();
                 return;
+            }
 
             DhPlay.Stop(_nPort);
             CloseFile();
