@@ -84,14 +84,16 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
             // Zeroing the id under the lock makes DownloadDataCallBack drop any late buffers from
             // the stopped session before the analyzer is destroyed below.
             lock (_playLockObject)
+            {
                 _playbackId = 0;
-            // Frames still queued in the analyzer are drained and discarded so none are left
-            // behind when the stream is destroyed.
-            FrameInfo frameInfo;
-            while (DhStreamAnalyzer.GetMediaFrame(_anaHandle, out frameInfo) != GetMediaFrameResult.GMF_NoAvalilabeData) ;
-            DhStreamAnalyzer.ClearBuffer(_anaHandle);
-            DhStreamAnalyzer.Destroy(_anaHandle);
-            _anaHandle = IntPtr.Zero;
+                // Frames still queued in the analyzer are drained and discarded so none are left
+                // behind when the stream is destroyed.
+                FrameInfo frameInfo;
+                while (DhStreamAnalyzer.GetMediaFrame(_anaHandle, out frameInfo) != GetMediaFrameResult.GMF_NoAvalilabeData) ;
+                DhStreamAnalyzer.ClearBuffer(_anaHandle);
+                DhStreamAnalyzer.Destroy(_anaHandle);
+                _anaHandle = IntPtr.Zero;
+            }
         }
 
         [Obsolete("Методами SDK не удается определить цену секунды")]
@@ -190,38 +192,43 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
 
             OnNewFrameData(new FrameDataEventArgs(buffer, bufferSize, 0));
 
-            try
+            lock (_playLockObject)
             {
-                FrameInfo frameInfo;
-                DhStreamAnalyzer.InputData(_anaHandle, buffer, (int)bufferSize);
-                FrameInfoEventArgs fia = null;
-                // One input block can yield several frames, so the analyzer is read until it
-                // reports no more data.
-                while (DhStreamAnalyzer.GetMediaFrame(_anaHandle, out frameInfo) !=
-                       GetMediaFrameResult.GMF_NoAvalilabeData)
+                if (playId != _playbackId)
+                    return;
+                try
                 {
-                    if (frameInfo.nType == MediaType.MT_Video)
+                    FrameInfo frameInfo;
+                    DhStreamAnalyzer.InputData(_anaHandle, buffer, (int)bufferSize);
+                    FrameInfoEventArgs fia = null;
+                    // One input block can yield several frames, so the analyzer is read until it
+                    // reports no more data.
+                    while (DhStreamAnalyzer.GetMediaFrame(_anaHandle, out frameInfo) !=
+                           GetMediaFrameResult.GMF_NoAvalilabeData)
                     {
-                        if (frameInfo.nSubType == FrameSubType.VF_KEYFRAME || frameInfo.nSubType == 0 ||
-                            frameInfo.nSubType == FrameSubType.VF_I ||
-                            frameInfo.nSubType == FrameSubType.VF_P || frameInfo.nSubType == FrameSubType.VF_B)
+                        if (frameInfo.nType == MediaType.MT_Video)
                         {
-                            // Frames with a zero year carry no usable time and are skipped, since
-                            // building a DateTime from them would throw.
-                            if (frameInfo.nYear != 0)
+                            if (frameInfo.nSubType == FrameSubType.VF_KEYFRAME || frameInfo.nSubType == 0 ||
+                                frameInfo.nSubType == FrameSubType.VF_I ||
+                                frameInfo.nSubType == FrameSubType.VF_P || frameInfo.nSubType == FrameSubType.VF_B)
                             {
-                                fia = new FrameInfoEventArgs(new DateTime((int) frameInfo.nYear, (int) frameInfo.nMonth,
-                                                                     (int) frameInfo.nDay, (int) frameInfo.nHour,
-                                                                     (int) frameInfo.nMinute, (int) frameInfo.nSecond,
-                                                                     (int) frameInfo.nMSecond));
-                                OnNewFrameInfo(fia);
+                                // Frames with a zero year carry no usable time and are skipped, since
+                                // building a DateTime from them would throw.
+                                if (frameInfo.nYear != 0)
+                                {
+                                    fia = new FrameInfoEventArgs(new DateTime((int) frameInfo.nYear, (int) frameInfo.nMonth,
+                                                                         (int) frameInfo.nDay, (int) frameInfo.nHour,
+                                                                         (int) frameInfo.nMinute, (int) frameInfo.nSecond,
+                                                                         (int) frameInfo.nMSecond));
+                                    OnNewFrameInfo(fia);
+                                }
                             }
                         }
                     }
                 }
-            }
-            catch
-            {
+                catch
+                {
+                }
             }
         }
 
