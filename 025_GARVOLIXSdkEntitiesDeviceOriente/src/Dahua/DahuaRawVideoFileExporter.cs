@@ -69,7 +69,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
 
             using (FileStream fs = new FileStream(_dahuaRawVideoFilePath, FileMode.Open))
             {
-                int readBytes = 0;
+                long readBytes = 0;
                 byte[] localBuffer = new byte[8192];
                 long fileLength = fs.Length;
                 while (readBytes < fileLength)
