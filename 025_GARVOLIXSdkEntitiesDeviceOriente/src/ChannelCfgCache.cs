@@ -25,9 +25,9 @@ namespace GARVOLIX.SdkEntities.DeviceOriented
 
         public void SetCache(T cfg)
         {
-            // Add does not replace an entry still held, so a newer cfg is ignored until the old
-            // one expires after holdingTime ms.
-            _cache.Add(_name, cfg, new DateTimeOffset(DateTime.Now.AddMilliseconds(_holdingTime)), null);
+            // Set replaces an entry still held, so a cfg read back after a write is what later
+            // reads get.
+            _cache.Set(_name, cfg, new DateTimeOffset(DateTime.Now.AddMilliseconds(_holdingTime)), null);
         }
 
         /// <summary>

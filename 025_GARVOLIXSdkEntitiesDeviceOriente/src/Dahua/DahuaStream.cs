@@ -25,7 +25,8 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
         private FRealDataCallBack _cbRealDataCallBack;
         /// <summary>
         /// Channel configuration is cached for 1000 (the second constructor argument) so repeated
-        /// getters do not each fetch it from the device. Setters bypass this cache.
+        /// getters do not each fetch it from the device. SetVideoencOpt puts the config read back
+        /// after a write in it, so the setters' checks see the device's values.
         /// </summary>
         private readonly ChannelCfgCache<DhdevChannelCfg> _cfgCache = new ChannelCfgCache<DhdevChannelCfg>(Guid.NewGuid(), 1000);
         /// <summary>
@@ -45,7 +46,8 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
                 return;
 
             var port = Imp.BindHwndToPort(hWnd);
-            _portDictionary.Add(hWnd, port);
+            lock (_portDictionary)
+                _portDictionary.Add(hWnd, port);
         }
 
         /// <summary>
@@ -66,7 +68,8 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
                 // The entry is removed before the port is released, so a throwing unbind still
                 // leaves the handle unbound on this side.
                 var port = _portDictionary[hWnd];
-                _portDictionary.Remove(hWnd);
+                lock (_portDictionary)
+                    _portDictionary.Remove(hWnd);
                 Imp.UnbindHwndFromPort(port);
             }
         }
@@ -184,6 +187,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
                         break;
                 }
                 ((DahuaChannel)CoupledChannel).SetChannelCfg(cfg);
+                _cfgCache.SetCache(((DahuaChannel)CoupledChannel).GetChannelCfg());
             }
             catch (Exception)
             {
@@ -600,10 +604,13 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
             //тут - kepliveDta
             OnKeepAliveData();
             //это если мы заюзали bindhwnd
-            foreach (var key in _portDictionary)
+            lock (_portDictionary)
             {
-                // Each bound window port is fed the same raw buffer as the listeners.
-                Imp.InputData(key.Value, buffer, bufferSize);
+                foreach (var key in _portDictionary)
+                {
+                    // Each bound window port is fed the same raw buffer as the listeners.
+                    Imp.InputData(key.Value, buffer, bufferSize);
+                }
             }
         }
     }
