@@ -307,7 +307,16 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
             {
                 return;
             }
-            var position = HikClient.GetDownloadPos(_fileHandle);
+            int position;
+            try
+            {
+                position = HikClient.GetDownloadPos(_fileHandle);
+            }
+            catch (Exception)
+            {
+                // The wrapper throws on the SDK's -1; it is handled below as a failed download.
+                position = -1;
+            }
             switch (position)
             {
                 case 100:
@@ -315,12 +324,17 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
                     OnDownloadCompleted();
                     break;
                 case 200:
+                    StopDownload();
                     break;
                 default:
                     if(position >= 0 && position < 100)
                     {
                         OnDownloadProgressUpdated(new DownloadProgressUpdatedEventArgs((uint) position));
                         _downloadPositionTimer.Change(FilePositionTimerDueTime, Timeout.Infinite);
+                    }
+                    else if (position < 0)
+                    {
+                        StopDownload();
                     }
                     break;
             }
