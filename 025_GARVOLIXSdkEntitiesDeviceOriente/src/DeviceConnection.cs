@@ -181,8 +181,9 @@ namespace GARVOLIX.SdkEntities.DeviceOriented
             _loginAttemptThread = new Thread(() =>
                 {
                     // Only one login runs at a time: a call that finds the flag already set
-                    // returns at once. The flag is cleared only in ConnectionIsEstablished, so a
-                    // login that never raises ConnectionEstablished blocks all later ones.
+                    // returns at once. The flag is cleared in ConnectionIsEstablished or when
+                    // StopLogin aborts this thread, so a login that never raises
+                    // ConnectionEstablished blocks all later ones until stopped.
                     if (Interlocked.Exchange(ref _isAuthorizationInProgress, 1) == 1) return;
                     // Cancels any pending retry, so the timer cannot start a second login while
                     // this one runs.
@@ -247,7 +248,10 @@ namespace GARVOLIX.SdkEntities.DeviceOriented
         internal virtual void StopLogin()
         {
             if (_loginAttemptThread != null && _loginAttemptThread.IsAlive)
+            {
                 _loginAttemptThread.Abort();
+                Interlocked.Exchange(ref _isAuthorizationInProgress, 0);
+            }
         }
 
         internal void SubscribeToAlarm()
