@@ -138,7 +138,14 @@ namespace GARVOLIX.SdkEntities.DeviceOriented {
                 if (IsActive) {
                     if (deviceStatus == DeviceStatuses.NotAvailable ||
                         deviceStatus == DeviceStatuses.Connecting) {
+                        ParentStream.KeepAliveData -= ParentStreamOnKeepAliveData;
                         DisposeTimers();
+                        try {
+                            ParentStream.RealPlayStop();
+                        }
+                        catch {
+                            ;
+                        }
                         ChangeState(StreamStatuses.DisconnectedAlreadySubscribed);
                     }
                 }
@@ -430,9 +437,10 @@ namespace GARVOLIX.SdkEntities.DeviceOriented {
 
             internal override void RestartGettingFrameData() {
                 StopTimer();
-                // A manual restart checks the selected connection rather than the device, and it
-                // would throw if no connection is selected.
-                if (ParentStream.SelectedConnection.Status == DeviceStatuses.Connected) {
+                // A manual restart checks the selected connection rather than the device; with no
+                // connection selected the timer is re-armed.
+                var connection = ParentStream.SelectedConnection;
+                if (connection != null && connection.Status == DeviceStatuses.Connected) {
                     ChangeState(StreamStatuses.AttemptingToGetVideo);
                 }
                 else {
