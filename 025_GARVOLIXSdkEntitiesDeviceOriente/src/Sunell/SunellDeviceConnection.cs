@@ -73,10 +73,12 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Sunell
             try
             {
                 Imp.Logout(NHandle);
+                _nHandle = 0;
+                _isOnline = false;
             }
             catch (Exception)
             {
-                // The handle is cleared only when logout throws, then the error is passed on.
+                // The handle is also cleared when logout throws, then the error is passed on.
                 _nHandle = 0;
                 throw;
             }
