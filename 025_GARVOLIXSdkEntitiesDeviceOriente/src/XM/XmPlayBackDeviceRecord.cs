@@ -99,7 +99,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
         /// </summary>
         private void DownloadPosCallBack(int playHandle, int totalSize, int downloadSize, int user)
         {
-            if (_isPlaying && playHandle != _playbackId)
+            if (_isPlaying && playHandle != _playbackId && playHandle != _downloadId)
             {
                 return;
             }
@@ -116,9 +116,8 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
                 StopDownload();
                 return;
             }
-            // Example: 512 of 2048 gives 25. The product is int, so sizes over about 21 MB
-            // overflow.
-            var pos = (Int32)(downloadSize * 100 / totalSize);
+            // Example: 512 of 2048 gives 25. The product is computed as long to avoid overflow.
+            var pos = (Int32)((long)downloadSize * 100 / totalSize);
 
             // Some Xm release hasn't downloadSize
 
@@ -143,8 +142,12 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
             {
                 return;
             }
+            if (File.Exists(_filePath))
+            {
+                File.Delete(_filePath);
+            }
             File.Move(fileInTmp, _filePath);
-            Directory.Delete(_filePath + ".tmp");
+            Directory.Delete(_filePath + ".tmp", true);
         }
 
         public override void StopPlayBack()
