@@ -40,6 +40,8 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
                     // The raw file can still be held open by the download that produced it, so the
                     // move is retried every 500 ms until it succeeds; the loop has no limit and
                     // blocks the caller for as long as the lock lasts.
+                    if (File.Exists(tmpL))
+                        File.Delete(tmpL);
                     File.Move(XmRawVideoFilePath, tmpL);
                 }
                 catch(IOException)
