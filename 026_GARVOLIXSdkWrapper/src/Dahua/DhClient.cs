@@ -259,10 +259,13 @@ namespace GARVOLIX.SdkWrapper.Dahua
                 var errorMessage = GetLoginErrorMessage(error);
                 switch (error)
                 {
-                    case -5:
+                    case 1:
+                    case 2:
                         throw new GarvolixVssSdkWrapperAuthenticationException(errorMessage, Vendors.Dahua, 0);
 
-                    case -3:
+                    case 3:
+                    case 8:
+                    case 9:
                         throw new GarvolixVssSdkWrapperNetworkException(errorMessage, Vendors.Dahua, 0);
 
                     default:
