@@ -48,7 +48,7 @@ namespace GARVOLIX.SdkWrapper.Hik
         private static extern bool NET_DVR_Logout_V30(int loginId);
 
         [DllImport(HikNetSdkDll)]
-        private static extern int NET_DVR_Login_V40(UserLoginInfo userLoginInfo, DeviceInfoV30 deviceInfo);
+        private static extern int NET_DVR_Login_V40(UserLoginInfo userLoginInfo, [In, Out] DeviceInfoV30 deviceInfo);
 
         [DllImport(HikNetSdkDll)]
         private static extern int NET_DVR_RealPlay_V30(int userId, ref NetDvrClientInfo clientInfo, FRealDataCallBack cbRealDataCallBackV30, IntPtr pUser, int bBlocked);
