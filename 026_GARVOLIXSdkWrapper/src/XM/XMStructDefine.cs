@@ -88,13 +88,13 @@ namespace GARVOLIX.SdkWrapper.XM
         /// Non-zero means the section is active. The start and end times are separate hour, minute
         /// and second fields, not a packed value.
         /// </summary>
-        int enable;							//功能是否开启 
-        int startHour;						//开始时间
-        int startMinute;
-        int startSecond;
-        int endHour;							//结束时间
-        int endMinute;
-        int endSecond;
+        public int enable;							//功能是否开启 
+        public int startHour;						//开始时间
+        public int startMinute;
+        public int startSecond;
+        public int endHour;							//结束时间
+        public int endMinute;
+        public int endSecond;
     }
 
     [StructLayout(LayoutKind.Sequential)]
