@@ -1238,11 +1238,11 @@ namespace GARVOLIX.SdkWrapper.XM
         /// <param name="mediaFileType">Type of the media file.</param>
         public static void ConvertFile(string sourceFile, string destinationFile, MediaFileType mediaFileType)
         {
-            // No conversion progress callback is passed, and nothing is thrown here, so a failure
-            // is not reported to the caller.
+            // No conversion progress callback is passed. A failure is reported to the caller as
+            // an exception.
             if (!H264_PLAY_ConvertFile(sourceFile, destinationFile, mediaFileType, null, 0))
             {
-                GetLastException();
+                throw GetLastException() ?? new GarvolixVssSdkWrapperException(Resources.XmClient_UnknownSDKError, Vendors.XM, 0);
             }
         }
 
@@ -1257,7 +1257,7 @@ namespace GARVOLIX.SdkWrapper.XM
             var output = new sbyte[100];
 
             // Characters outside ASCII become '?' before hashing.
-            byte[] asciiInput = Encoding.ASCII.GetBytes(input);
+            byte[] asciiInput = Encoding.ASCII.GetBytes(new string(input) + "\0");
 
             MD5Encrypt(output, asciiInput);
 
@@ -1265,14 +1265,14 @@ namespace GARVOLIX.SdkWrapper.XM
 
             foreach (var character in output)
             {
-                // The terminating zero is appended before the loop stops, so the returned string
-                // ends in '\0'. If no zero occurs, all 100 chars are kept.
-                returnValue.Append((char)character);
-                
+                // The loop stops at the terminating zero, which is not appended. If no zero
+                // occurs, all 100 chars are kept.
                 if (character == 0)
                 {
                     break;
                 }
+
+                returnValue.Append((char)character);
             }
 
             return returnValue.ToString();
