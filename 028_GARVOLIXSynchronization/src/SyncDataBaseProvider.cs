@@ -209,6 +209,12 @@ namespace GARVOLIX.Synchronization
                 return;
             }
 
+            if (_connection == null)
+            {
+                _connection = CreateConnection();
+                _connection.Open();
+            }
+
             // Runs in a new transaction, because the session transaction has already been
             // committed or rolled back by this point.
             using (var transaction = _connection.BeginTransaction(IsolationLevel.ReadUncommitted))
