@@ -265,7 +265,10 @@ namespace GARVOLIX.Synchronization.SyncStrategy
                 }
                 else
                 {
-                    primaryColumns.Remove(metadataTableChild.ChildColumn);
+                    if (primaryColumns.Remove(metadataTableChild.ChildColumn) && primaryColumns.Count == 0)
+                    {
+                        primaryColumns.Add(metadataTableChild.ChildColumn);
+                    }
                     var selectPrimaryColumnsCommaText = SelectByColumns(primaryColumns);
                     // IDs are all read first and deleted afterwards, so the nested deletes never
                     // run while this select is still being read. The Contains check keeps each ID
