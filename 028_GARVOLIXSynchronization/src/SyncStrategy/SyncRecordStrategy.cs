@@ -99,9 +99,9 @@ namespace GARVOLIX.Synchronization.SyncStrategy
                     ChangeTableRowBatch changeBatch = new ChangeTableRowBatch(foreignKeyRows.Changes, foreignKeyRows.ForeignKeyRows);
                     ApplyChanges(changeBatch);
 
-                    // The new value is read from row 0 of the parent change table, not from
-                    // dataRowParent.
-                    dataRow[relation.ChildColumn] = foreignKeyRows.Changes.Rows[0]["ID"];
+                    // The new value is the applied parent's ID in this database, found by its
+                    // GUID.
+                    dataRow[relation.ChildColumn] = FindIdByGuid(relation.ParentTable, "GUID", guidParent);
 
                     _logger.Debug(Resource.SyncRecordStrategy_UpdateValue, relation.ChildTable, dataRow["GUID"], relation.ChildColumn, dataRow[relation.ChildColumn]);
                 }
