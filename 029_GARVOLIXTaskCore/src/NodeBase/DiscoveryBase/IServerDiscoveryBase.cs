@@ -53,7 +53,12 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase {
 		}
 
 		private void FindCompleted(object sender, FindCompletedEventArgs e) {
-			FindComplete((DiscoveryClient)sender, e.Result);
+			var discoveryClient = (DiscoveryClient)sender;
+			try {
+				FindComplete(discoveryClient, e.Result);
+			} finally {
+				((IDisposable)discoveryClient).Dispose();
+			}
 		}
 
 
@@ -68,7 +73,8 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase {
 			discoveryEndpoint.Behaviors.Add(new WcfDiscoveryAddressFixEndpointBehavior());
 
 
-			using (var client = new DiscoveryClient(discoveryEndpoint)) {
+			var client = new DiscoveryClient(discoveryEndpoint);
+			{
 				var criteria = new FindCriteria(typeof(IUdpServerNetwork)) {
 					ScopeMatchBy = FindCriteria.ScopeMatchByExact,
 					Duration = TimeSpan.FromMilliseconds(duration),
@@ -80,8 +86,12 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase {
 				if (isAsync) {
 					client.FindAsync(criteria);
 				} else {
-					FindResponse findResponse = client.Find(criteria);
-					FindComplete(client, findResponse);
+					try {
+						FindResponse findResponse = client.Find(criteria);
+						FindComplete(client, findResponse);
+					} finally {
+						((IDisposable)client).Dispose();
+					}
 				}
 			}
 		}
