@@ -93,6 +93,8 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase
                     else
                     {
                         serverMetadata.IsActive = false;
+                        _holder.SetInactive(serverMetadata.ServerId);
+                        AddToNotAvailableServers(serverMetadata);
                     }
                 }
                 catch
