@@ -35,16 +35,17 @@ namespace GARVOLIX.Task.Core.NodeBase.ServerNetworkingBase
 
         private void DiscoveryServers()
         {
-            using (var discoveryClient = new DiscoveryClient(new UdpDiscoveryEndpoint()))
+            var discoveryClient = new DiscoveryClient(new UdpDiscoveryEndpoint());
             {
+                discoveryClient.FindCompleted += discoveryClient_FindCompleted;
+                discoveryClient.FindCompleted += (sender, e) => ((IDisposable)discoveryClient).Dispose();
+
                 // Searches the local network over UDP for endpoints implementing
                 // IUdpServerNetwork. Results go to the subclass's discoveryClient_FindCompleted.
                 discoveryClient.FindAsync(new FindCriteria(typeof(IUdpServerNetwork))
                     {
                         Duration = TimeSpan.FromMilliseconds(INTERVAL_DISCOVERY_SERVERS)
                     });
-
-                discoveryClient.FindCompleted += discoveryClient_FindCompleted;
             }
         }
 
