@@ -58,11 +58,27 @@ namespace GARVOLIX.Task.Core.Wcf
         /// </summary>
         public static void Close()
         {
-            // Close can throw on a faulted host, which leaves the rest open and the list
-            // uncleared.
+            // A faulted host, or one whose Close throws, is aborted so the rest still close.
             foreach (var host in _hosts)
             {
-                host.Close();
+                if (host.State == CommunicationState.Faulted)
+                {
+                    host.Abort();
+                    continue;
+                }
+
+                try
+                {
+                    host.Close();
+                }
+                catch (CommunicationException)
+                {
+                    host.Abort();
+                }
+                catch (System.TimeoutException)
+                {
+                    host.Abort();
+                }
             }
 
             _hosts.Clear();
