@@ -224,6 +224,7 @@ namespace GARVOLIX.TaskClient.Tasks.Device
                 IpAddresses = origin.IpAddresses;
                 Ports = origin.Ports;
                 UseSpecifiedLogin = origin.UseSpecifiedLogin;
+                UseRtsp = origin.UseRtsp;
                 Login = origin.Login;
                 Password = origin.Password;
                 DeviceConfigServerGuid = origin.DeviceConfigServerGuid;
