@@ -39,7 +39,7 @@ namespace GARVOLIX.TaskClient.WcfWebSettings
     /// <summary>
     /// IWebSettingsFacade client
     /// </summary>
-    public class WebSettingsFacadeContractContract : OperatorClientContract<IWebSettingsFacade>, IWebSettingsFacade
+    public class WebSettingsFacadeContractContract : WebSettingsClientContract<IWebSettingsFacade>, IWebSettingsFacade
     {
         /// <summary>
         /// Имя endpoint'а
