@@ -3,6 +3,7 @@ using GARVOLIX.Task.Core.NodeBase.DiscoveryBase;
 using GARVOLIX.Task.Core.Wcf.Holders;
 using GARVOLIX.TaskClient.Core.CustomConfigFile;
 using GARVOLIX.TaskClient.Core.CustomConfigFile.Constants;
+using System.Text.RegularExpressions;
 
 namespace GARVOLIX.TaskClient.Core.DiscoveryServers
 {
@@ -31,12 +32,15 @@ namespace GARVOLIX.TaskClient.Core.DiscoveryServers
             if (ConfigFileDispatcher.Instance.ConfigFile != null)
             {
                 var servers = ConfigFileDispatcher.Instance.ConfigFile.GetAppSetting(AppSettingConstants.SystemConfigServerList);
-                // An empty old address is skipped because string.Replace throws on an empty search
-                // value.
+                // An empty old address is skipped because an empty search value identifies no
+                // entry.
                 if (!string.IsNullOrWhiteSpace(servers) && !string.IsNullOrEmpty(oldIp))
                 {
-                    // Plain substring replacement, so every occurrence in the list is changed.
-                    servers = servers.Replace(oldIp, newIp);
+                    // Only whole entries equal to the old address (optionally with a trailing slash)
+                    // are changed; longer addresses that merely contain it are left as they are.
+                    servers = Regex.Replace(servers,
+                        "(?<![\\w.:/-])" + Regex.Escape(oldIp) + "(?=/?(?:[^\\w.:/-]|$))",
+                        newIp.Replace("$", "$$"));
                     ConfigFileDispatcher.Instance.ConfigFile.SetAppSetting(AppSettingConstants.SystemConfigServerList, servers);
                     var playerConfigFile = new PlayerConfigFile();
                     playerConfigFile.SetAppSetting(AppSettingConstants.SystemConfigServerList, servers);
