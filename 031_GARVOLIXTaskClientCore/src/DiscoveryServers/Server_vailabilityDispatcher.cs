@@ -37,7 +37,10 @@ namespace GARVOLIX.TaskClient.Core.DiscoveryServers
 				try
 				{
 					serverMetadata.IsActive = PollSatelliteInternal(serverMetadata);
-					_holder.SetActive(serverMetadata.ServerId);
+					if (serverMetadata.IsActive)
+						_holder.SetActive(serverMetadata.ServerId);
+					else
+						_holder.SetInactive(serverMetadata.ServerId);
 				}
 				catch
 				{
