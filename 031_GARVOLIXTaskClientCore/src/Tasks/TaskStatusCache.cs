@@ -215,10 +215,10 @@ namespace GARVOLIX.TaskClient.Core.Tasks
 		/// <returns>Идентификатор задачи и задача</returns>
 		public Dictionary<string, Dictionary<Guid, BizTask>> GetCache()
 		{
-			// The live dictionary is returned, so callers enumerate it after the read lock is
-			// released.
+			// A copy of the node map is returned, so callers can enumerate it after the read lock
+			// is released; each node's dictionary is replaced wholesale rather than modified.
 			using (ReaderWriterLockService.GetReader(_lock))
-				return _tasks;
+				return new Dictionary<string, Dictionary<Guid, BizTask>>(_tasks);
 		}
 
 		/// <summary>
