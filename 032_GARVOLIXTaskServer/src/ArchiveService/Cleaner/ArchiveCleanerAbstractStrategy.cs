@@ -184,7 +184,10 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner
         {
             try
             {
-                return DeleteFilesClean(recordFolder.Path, size);
+                lock (_lock)
+                {
+                    return DeleteFilesClean(recordFolder.Path, size);
+                }
             }
             catch (Exception e)
             {
