@@ -79,8 +79,10 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner
                 conection.Open();
                 using (IDbTransaction transaction = conection.BeginTransaction()) {
                     try {
-                        StartCleanerInternal(new ArchiveCleanerFile(file), conection, transaction);
+                        var cleanerFile = new ArchiveCleanerFile(file);
+                        StartCleanerInternal(cleanerFile, conection, transaction);
                         transaction.Commit();
+                        _gueue.Remove(cleanerFile);
                     }
                     catch (Exception ex) {
                         _logger.Debug("Неудачная попытка сохранения. Ошибка: {0}", ex.Message);
@@ -103,8 +105,8 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner
                     _gueue.Remove(file);
                     return;
                 }
+                // The file leaves the queue only after the caller commits the transaction.
                 _fileRepository.DeleteCommand(file.RecordFile, connection, transaction);
-                _gueue.Remove(file);
             }
             catch (Exception) {
                 // Count is raised and the file requeued before rethrowing, so the caller's
@@ -132,6 +134,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner
 
                         using (IDbTransaction transaction = conection.BeginTransaction()) {
                             try {
+                                var deleted = new List<IArchiveCleanerFile>();
                                 foreach (IArchiveCleanerFile file in collection) {
                                     try {
                                         _logger.Debug("Попытка удаления файла в БД: {0}", file.RecordFile.FilePath);
@@ -139,6 +142,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner
                                         // batch still commits. A failed file's statement may still
                                         // be part of the transaction.
                                         StartCleanerInternal(file, conection, transaction);
+                                        deleted.Add(file);
                                     }
                                     catch (Exception ex) {
                                         // The format names three placeholders but only two
@@ -147,6 +151,9 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner
                                     }
                                 }
                                 transaction.Commit();
+                                foreach (IArchiveCleanerFile file in deleted) {
+                                    _gueue.Remove(file);
+                                }
                             }
                             catch (Exception ex) {
                                 _logger.Debug("Неудачная попытка сохранения. Ошибка: {0}", ex.Message);
