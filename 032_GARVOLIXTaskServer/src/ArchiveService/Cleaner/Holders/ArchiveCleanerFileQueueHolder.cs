@@ -8,12 +8,12 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.Holders
     internal class ArchiveCleanerFileQueueHolder : IArchiveCleanerFileQueueHolder, IDisposable
     {
         /// <summary>
-        /// The list is static and shared by all instances, while each instance has its own lock
-        /// object, so instances do not exclude one another.
+        /// The list is static and shared by all instances, and so is its lock object, so
+        /// instances exclude one another.
         /// </summary>
         private static readonly LinkedList<IArchiveCleanerFile> _list = new LinkedList<IArchiveCleanerFile>();
 
-        private readonly object _lockObject = new object();
+        private static readonly object _lockObject = new object();
 
         public IEnumerable<IArchiveCleanerFile> Files
         {
