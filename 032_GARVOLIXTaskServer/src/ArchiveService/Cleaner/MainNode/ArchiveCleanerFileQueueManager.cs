@@ -68,11 +68,14 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.MainNode
 
         public void StartAsync(string file)
         {
-            // Duplicate names are kept only once. This list is read and changed here without
-            // taking _lockObj.
-            if (!_files.Contains(file))
+            // Duplicate names are kept only once. This list is read and changed here under
+            // _lockObj.
+            lock (_lockObj)
             {
-                _files.Add(file);
+                if (!_files.Contains(file))
+                {
+                    _files.Add(file);
+                }
             }
         }
 
@@ -151,13 +154,13 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.MainNode
 
             try
             {
-                // The name leaves the list only if the delete succeeds. Otherwise it stays in the
-                // list and is retried on the next run.
+                // The caller removes the name from the list only after the delete succeeds and the
+                // run commits. Otherwise it stays in the list and is retried on the next run.
                 _fileRepository.DeleteCommand(file, connection, transaction);
-                _files.Remove(file);
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -191,6 +194,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.MainNode
                         {
                             try
                             {
+                                var deletedFiles = new List<string>();
                                 foreach (var file in files)
                                 {
                                     var fileName = file;
@@ -198,7 +202,16 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.MainNode
                                     _logger.Debug(Resource.ArchiveCleanerFileQueueManager_AttemptDeleteFile,
                                         fileName);
 
-                                    StartCleanerInternal(fileName, connection, transaction);
+                                    try
+                                    {
+                                        StartCleanerInternal(fileName, connection, transaction);
+                                        deletedFiles.Add(fileName);
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        _logger.Debug(Resource.ArchiveCleanerFileQueueManager_UnsuccessfulAttemptDeleteFile,
+                                            fileName, ex.Message);
+                                    }
                                 }
 
                                 // Each entry's failure is caught here, so one bad entry does not
@@ -224,7 +237,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.MainNode
                                 // leaves them queued for the next run.
                                 transaction.Commit();
 
-                                foreach (var file in files)
+                                foreach (var file in deletedFiles)
                                 {
                                     var fileName = file;
 
@@ -235,6 +248,10 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.MainNode
                             {
                                 _logger.Debug(Resource.UnsuccessfulAttemptSaveError, ex.Message);
                                 _logger.Debug("StackTrace: {0}", ex.StackTrace);
+                                foreach (var file in filesOldApi.Where(f => !_gueue.Files.Contains(f)).ToList())
+                                {
+                                    _gueue.Enqueue(file);
+                                }
                                 transaction.Rollback();
                             }
 
