@@ -3,6 +3,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.MainNode
     using System;
     using System.IO;
     using System.Linq;
+    using System.Threading;
 
     using GARVOLIX.MarshalObjects.Marshal.ArchiveSystemSettings;
     using GARVOLIX.MarshalObjects.Marshal.Nodes.Satellite;
@@ -27,6 +28,8 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.MainNode
         /// </summary>
         private static RecurrentTask _taskQueue;
 
+        private static int _instanceCount;
+
         #endregion
 
         #region Private fields
@@ -50,6 +53,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.MainNode
             : base(archiveSettingsImp, archiveFileQueueManager, archiveDirectoryHelper)
         {
             _archiveCleanerFoldersHolder = archiveCleanerFoldersHolder;
+            Interlocked.Increment(ref _instanceCount);
 
             // Later instances keep their own holder reference but do not create another timer.
             if (_taskQueue != null)
@@ -154,11 +158,14 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.MainNode
 
         public override void Dispose()
         {
-            // Processes remaining requests before stopping; clearing the static field lets a later
-            // instance create a new timer.
+            // Processes remaining requests; the last disposed instance stops the shared timer and
+            // clears the static field so a later instance can create a new timer.
             ExecuteQueue();
-            _taskQueue.Stop();
-            _taskQueue = null;
+            if (Interlocked.Decrement(ref _instanceCount) == 0 && _taskQueue != null)
+            {
+                _taskQueue.Stop();
+                _taskQueue = null;
+            }
             _loggerImp.Dispose();
         }
     }
