@@ -272,10 +272,13 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
         return false;
       }
       // Если есть событие записи с заданными Guid'ами
-      if (_eventThreads.Any(ethr => (ethr.ArchiveEvent.ChannelGuid == archiveEvent.ChannelGuid)
-                                     && (ethr.ArchiveEvent.EventType == archiveEvent.EventType)))
+      lock (_lockObject)
       {
-        return true;
+        if (_eventThreads.Any(ethr => (ethr.ArchiveEvent.ChannelGuid == archiveEvent.ChannelGuid)
+                                       && (ethr.ArchiveEvent.EventType == archiveEvent.EventType)))
+        {
+          return true;
+        }
       }
 
       return false;
