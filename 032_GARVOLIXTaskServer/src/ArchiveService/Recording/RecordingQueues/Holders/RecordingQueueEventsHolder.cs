@@ -145,13 +145,20 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues.Holders
         /// </summary>
         public void SetFirstSave<T>(RecordingEvent<T> recordingEvent, bool isFirstSave) where T : MarshalObject
         {
-            if(_events.ContainsKey(recordingEvent.Value.Guid))
+            lock (_events)
             {
-                _events[recordingEvent.Value.Guid].IsFirstSave = isFirstSave;
+                if(_events.ContainsKey(recordingEvent.Value.Guid))
+                {
+                    _events[recordingEvent.Value.Guid].IsFirstSave = isFirstSave;
+                    return;
+                }
             }
-            else if (_files.ContainsKey(recordingEvent.Value.Guid))
+            lock (_files)
             {
-                _files[recordingEvent.Value.Guid].IsFirstSave = isFirstSave;
+                if (_files.ContainsKey(recordingEvent.Value.Guid))
+                {
+                    _files[recordingEvent.Value.Guid].IsFirstSave = isFirstSave;
+                }
             }
         }
 
@@ -218,7 +225,8 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues.Holders
                 {
                     _events.Remove(mEvent.Guid);
 
-                    // The file queue is walked here while only the events lock is held.
+                    // The file queue is walked here while both locks are held.
+                    lock (_files)
                     foreach (var recordFileFromQueue in _files.Values)
                     {
                         var file = recordFileFromQueue.Value;
@@ -239,6 +247,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues.Holders
             }
             else if (mEvent.GetType() == typeof(MarshalArchive.MarshalRecordFile))
             { 
+                lock (_events)
                 lock (_files)
                 {
                     _files.Remove(mEvent.Guid);
