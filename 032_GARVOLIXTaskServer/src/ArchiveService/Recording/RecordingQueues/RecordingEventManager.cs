@@ -308,12 +308,15 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues
                 VendorId = (int)startedParams.VendorId,
                 AudioEncodeMode = startedParams.AudioEncodeMode,
             };
-            _recordFiles.Add(recordFile);
-            // Every active event is linked to the new file, with no check of channel or start
-            // time.
-            foreach (var archiveEvent in _archiveEvents.ToList())
+            lock (_archiveEvents)
             {
-                AddToRecordFile(archiveEvent, recordFile);
+                _recordFiles.Add(recordFile);
+                // Every active event is linked to the new file, with no check of channel or start
+                // time.
+                foreach (var archiveEvent in _archiveEvents.ToList())
+                {
+                    AddToRecordFile(archiveEvent, recordFile);
+                }
             }
             // Queued again after linking, so the file is saved even when no event is active.
             _queueEventsStrategy.StartAddOrUpdateAsync(recordFile);
@@ -336,25 +339,28 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues
         // Удаление файла записи.
         private void RemoveFile(RecordingStartedParams recordParams)
         {
-            // A stop for a path with no open file does nothing.
-            var recordFile = _recordFiles
-                .FirstOrDefault(rf => rf.FilePath == recordParams.Path);
-            if (recordFile != null)
+            lock (_archiveEvents)
             {
-                // A file that passed validation gets a stop time; one that failed is marked
-                // deleted and gets no stop time.
-                if (recordParams.AfterSaveValidationPassed)
+                // A stop for a path with no open file does nothing.
+                var recordFile = _recordFiles
+                    .FirstOrDefault(rf => rf.FilePath == recordParams.Path);
+                if (recordFile != null)
                 {
-                    recordFile.StopRecord = DateTime.Now;
+                    // A file that passed validation gets a stop time; one that failed is marked
+                    // deleted and gets no stop time.
+                    if (recordParams.AfterSaveValidationPassed)
+                    {
+                        recordFile.StopRecord = DateTime.Now;
+                    }
+                    else
+                    {
+                        recordFile.IsDeleted = true;
+                    }
+                    // Queued before removal; once removed from the list, AddInQueue can no longer link
+                    // events to this file.
+                    _queueEventsStrategy.StartAddOrUpdateAsync(recordFile);
+                    _recordFiles.Remove(recordFile);
                 }
-                else
-                {
-                    recordFile.IsDeleted = true;
-                }
-                // Queued before removal; once removed from the list, AddInQueue can no longer link
-                // events to this file.
-                _queueEventsStrategy.StartAddOrUpdateAsync(recordFile);
-                _recordFiles.Remove(recordFile);
             }
         }
 
