@@ -462,10 +462,10 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues
                                 _logger.Debug("Неудачная попытка сохранения. Ошибка: {0}", ex.Message);
                                 _logger.Debug("StackTrace: {0}", ex.StackTrace);
 
-                                // A rollback here is not followed by re-queueing; the outer catch,
-                                // which re-queues the dequeued items, runs only when the error
-                                // escapes this block.
+                                // After the rollback the error is passed on, so the outer catch
+                                // re-queues the dequeued items.
                                 transaction.Rollback();
+                                throw;
                             }
                         }
                     }
