@@ -197,12 +197,11 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy.Destina
 
 			if (writeOnDisk)
 			{
-				// _isFlushing is set before CanCreate is checked, so when creation is not possible
-				// this still returns false with the flag left true, and later writes go to the
-				// file stream.
-				_isFlushing = true;
-
+				// _isFlushing is set only after CanCreate is checked, so when creation is not
+				// possible this returns false and later writes keep going to the buffer.
 				if (!_fileStream.CanCreate()) return false;
+
+				_isFlushing = true;
 
 				_fileStream.Create(dateStartFile);
 
@@ -238,9 +237,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy.Destina
 
 		private void StartFlushFromBuffer(byte[] headerBytes)
 		{
-			// With buffering off, even the header is not written here.
-			if (!IsUseBuffer) return;
-
+			// With buffering off, only the header is written here.
 			try
 			{
 				_isFlushingEvent = true;
@@ -250,6 +247,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy.Destina
 					_fileStream.Write(headerBytes);
 				}
 
+				if (IsUseBuffer)
 				foreach (var bytes in _cycleBuffer.GetBuffer())
 				{
 					if (bytes != null)
