@@ -78,13 +78,13 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy.Destina
             {
                 // Create is idempotent while started: a second call returns true without opening
                 // another file, so the first path stays in use until Close.
-                if (_isStarted)
+                if (_isStarted && _fileStream != null)
                 {
                     return true;
                 }
                 // The started flag is set before the directory check and file open, so if either
-                // fails the stream still counts as started and Close must run before Create can
-                // try again.
+                // fails the stream still counts as started for Close, but no file is open and a
+                // later Create tries again.
                 _isStarted = true;
 
                 _currentSize = 0;
