@@ -267,6 +267,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
             _channel = mChannel;
 
             // запуск предзаписи.
+            lock (_lockStrategy)
             if (IsUseBuffer)
             {
                 _recordingStrategy.EnableBuffer(MaxBufferSize);
@@ -280,9 +281,8 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
                     if (_recordingStrategy == null)
                     {
                         // A strategy created only for pre-recording is built with the buffer flag
-                        // false and constant writing true. The buffer is then set up through
-                        // EnableBuffer on later calls.
-                        _recordingStrategy = CreateRecordingStrategy(_recordParams, _channel, _loggerImp, false, true);
+                        // from the channel settings and constant writing from the queued events.
+                        _recordingStrategy = CreateRecordingStrategy(_recordParams, _channel, _loggerImp, NeedUseBuffer, IsWriteConstantly());
                         _recordingStrategy.StartAsync();
                     }
                     else
@@ -426,6 +426,11 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
                         }
                     }
                     _recordingEventManager.RemoveFromQueueSetStop(archiveEvent);
+
+                    if (_recordingStrategy == null)
+                    {
+                        return CanStopStrategy();
+                    }
 
                     // Просигналим стратегии, что в ней изменились события(записывать или нет конкретные виды потока)
                     _recordingStrategy.IsWriteConstantly = IsWriteConstantly();
