@@ -139,8 +139,10 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
                 {
                     // Drops the callbacks so the shared recorder no longer calls into this
                     // instance after the failure.
-                    Unsubscribe();
-                    throw new Exception(string.Format(Resource.RecordingPackageRtsp_FailedCreateInstanceRecord, _rtsp));
+                    var rtsp = _rtsp;
+                    StopCurrentStream(mChannel);
+                    _rtsp = null;
+                    throw new Exception(string.Format(Resource.RecordingPackageRtsp_FailedCreateInstanceRecord, rtsp));
                 }
 
                 WriteMessage(Resource.RecordingPackageRtsp_StartFunctionCallbackRecord, _rtsp);
@@ -242,7 +244,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
                     }
                     catch (HeaderRequestException e)
                     {
-                        Unsubscribe();
+                        StopCurrentStream(_channel);
                         WriteMessage(e.Message);
                     }
                 }
@@ -301,7 +303,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
                 }
                 catch (HeaderRequestException e)
                 {
-                    Unsubscribe();
+                    StopCurrentStream(mChannel);
                     WriteMessage(e.Message);
                 }
             }
@@ -329,15 +331,15 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
 
                     WriteMessage(Resource.RecordingPackageRtsp_HeaderData, headerBufSize);
 
+                    _packetBuffer.Clear();
                     StopNewPackage();
                     StartNewPackage(_channel);
                     // Cleared after the switch so later header packets do not roll the file again.
                     _isNeedWriteNewStream = false;
 
-                    // With a buffered output the header went into the file through
-                    // StartNewPackage, so it is not written a second time.
-                    if (_outputStream.IsUseBuffer)
-                        return;
+                    // The header went into the file through StartNewPackage, buffered output or
+                    // not, so it is not written a second time.
+                    return;
                 }
 
                 byte[] bytesToWrite;
