@@ -34,6 +34,8 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
         private ThreadedTask _threadRecordingStrategy;
         private CancellationTokenSource _cancellationTokenSource;
         private IRecordingPackageStrategy _currentRecordingStrategy;
+        private readonly IArchiveCleanerQueueManager _cleanerQueueManager;
+        private readonly IRecordingQueueEventsManagment _queueEventsManagment;
 
         /// <summary>
         /// If a lock is not obtained within 500 ms, Start, Stop and RestartAsync only log and
@@ -70,11 +72,13 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
             _systemLogImp = recordParams.SystemLogImp;
             _channel = recordParams.SystemPerimeter.GetChannel(recordParams.ChannelGuid);
             _loggerImp = loggerImp;
+            _cleanerQueueManager = recordParams.CleanerQueueManager;
+            _queueEventsManagment = recordParams.QueueEventsManagment;
 
             _cancellationTokenSource = new CancellationTokenSource();
 
-            // The strategy is built once, and it shares this object's token source. Cancelling the
-            // source in Stop or DisposeObject signals the strategy too.
+            // The strategy shares this object's token source, and Start builds a new pair after
+            // Stop. Cancelling the source in Stop or DisposeObject signals the strategy too.
             _currentRecordingStrategy = CreateRecordingStrategy(recordParams.CleanerQueueManager, recordParams.QueueEventsManagment, _cancellationTokenSource);
             _currentRecordingStrategy.OnRecordThreadStateChanged += RecordingStrategy_OnRecordThreadStateChanged;
         }
@@ -141,6 +145,14 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
                         // The flag is set before the thread exists so a second Start returns
                         // early. The catch below resets it, so a failed launch can be retried.
                         _isStarted = true;
+                    if (_cancellationTokenSource == null && _currentRecordingStrategy != null)
+                    {
+                        // Stop disposed the previous strategy and its token source, so a new pair is built.
+                        _currentRecordingStrategy.OnRecordThreadStateChanged -= RecordingStrategy_OnRecordThreadStateChanged;
+                        _cancellationTokenSource = new CancellationTokenSource();
+                        _currentRecordingStrategy = CreateRecordingStrategy(_cleanerQueueManager, _queueEventsManagment, _cancellationTokenSource);
+                        _currentRecordingStrategy.OnRecordThreadStateChanged += RecordingStrategy_OnRecordThreadStateChanged;
+                    }
                     _threadRecordingStrategy = CreateThreadRecording(_currentRecordingStrategy);
                     _threadRecordingStrategy.Start();
                 }
@@ -167,9 +179,8 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
         /// </summary>
         public void Stop()
         {
-            // Stop uses a separate lock from Start, so the two can run at the same time on
-            // different threads.
-            if (Monitor.TryEnter(_lockObjectStop, _lockMilliseconds))
+            // Stop uses the same lock as Start, so the two cannot run at the same time.
+            if (Monitor.TryEnter(_lockObjectStart, _lockMilliseconds))
             {
                 try
         {
@@ -198,7 +209,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
                     }
                     finally
                     {
-                        Monitor.Exit(_lockObjectStop);
+                        Monitor.Exit(_lockObjectStart);
                     }
                 }
                 else
@@ -352,9 +363,12 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
                 this._loggerImp.Debug("Ошибка в потоке {0}:", ex.Message);
                 this._loggerImp.Debug("Stak Trace {0}:", ex.StackTrace);
 
-                // A cancelled token ends the run as a normal stop, so the object disposes itself
-                // here rather than reporting an error.
-                DisposeObject();
+                // A cancelled token that did not come from Stop ends the run, so the object
+                // disposes itself here rather than reporting an error.
+                if (_isStarted && recordStrategy == _currentRecordingStrategy)
+                {
+                    DisposeObject();
+                }
             }
             catch (Exception ex)
             {
