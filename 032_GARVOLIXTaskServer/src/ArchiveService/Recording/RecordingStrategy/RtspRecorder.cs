@@ -190,9 +190,14 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
 
                     // _isError can be set by the error callback during StartCallbackRecord, so a
                     // non-zero handle with an early error still reports a failed start; the handle
-                    // stays in _recorder and Stop will not release it because _isStarted is false.
+                    // is released here and cleared so a later Start creates a new recorder.
                     if (_recorder == IntPtr.Zero || _isError)
                     {
+                        if (_recorder != IntPtr.Zero)
+                        {
+                            GARVOLIX.RtspRecorderWrap.RtspRecorder.Stop(_recorder);
+                            _recorder = IntPtr.Zero;
+                        }
                         _isStarted = false;
                     }
                 }
@@ -271,13 +276,15 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
         /// </summary>
         private void InternalReceiveDataCallback(byte[] buf, int bufSize, bool isHeaderData)
         {
-            if (_externalReceiveDataCallback != null) _externalReceiveDataCallback(buf, bufSize, isHeaderData);
+            var handler = _externalReceiveDataCallback;
+            if (handler != null) handler(buf, bufSize, isHeaderData);
         }
 
         private void InternalReceiveHeaderCallback(byte[] buf, int bufSize)
         {
             WriteCallback("RtspRecoder Got ReceiveHeaderCallback");
-            if (_externalReceiveHeaderCallback != null) _externalReceiveHeaderCallback(buf, bufSize);
+            var handler = _externalReceiveHeaderCallback;
+            if (handler != null) handler(buf, bufSize);
         }
 
         /// <summary>
