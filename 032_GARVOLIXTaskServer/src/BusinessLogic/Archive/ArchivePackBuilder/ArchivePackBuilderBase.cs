@@ -136,10 +136,10 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
 				}
 				int tryCount = 1;
 				string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(fileName);
-				// Existence is checked in OutputDirectory, yet the result keeps the directory of
-				// path. Retries give "name (1)", "name (2)" and so on, always followed by
+				// Existence is checked in the directory of path, which the result keeps.
+				// Retries give "name (1)", "name (2)" and so on, always followed by
 				// ExportFileMask.
-				while (File.Exists(Path.Combine(OutputDirectory, fileName)))
+				while (File.Exists(Path.Combine(Path.GetDirectoryName(path), fileName)))
 				{
 					fileName = string.Format("{0} ({1}){2}", fileNameWithoutExtension, tryCount, ApplicationSettings.ExportFileMask);
 					++tryCount;
@@ -212,7 +212,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
 			outputPaths.Remove(outputPaths.Length - 1, 1);
 
 			// -codec copy joins the streams without re-encoding them.
-			string args = string.Format(@"-i concat:""{0}"" -codec copy {1}", outputPaths, pathResult);
+			string args = string.Format(@"-i concat:""{0}"" -codec copy ""{1}""", outputPaths, pathResult);
 
 			return new FFmpegArgument(args, paths, pathResult, null);
 		}
