@@ -188,9 +188,9 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
                         continue;
                     }
 
-                    // The result overwrites hasErrors, so OnFinish reflects only the last exported
-                    // argument, not earlier ones.
-                    hasErrors = StartExport(args, files, hasErrors, countFiles, cancellationTokenSource,
+                    // The result accumulates into hasErrors, so OnFinish reflects every exported
+                    // argument, including earlier ones.
+                    hasErrors |= StartExport(args, files, hasErrors, countFiles, cancellationTokenSource,
                                             ref downloadedFileIndex);
                 }
 
