@@ -86,6 +86,11 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
                     foreach (var aviFilename in aviFiles) TempFiles.Add(aviFilename);
                 }
 
+                if (!packedMpegs.Any())
+                {
+                    continue;
+                }
+
                 //добавляем в базовую команду файлы, инициирующие построение отчета
                 var inputFileArguments = this.GenerateInputFileArguments(packedMpegs);
                 var posArguments = this.GenerateStartPosArguments(archiveEvent);
