@@ -166,14 +166,14 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
                 var filesChannel = files[channel.Guid];
                 var fragsChannel = frags[channel.Guid];
 
-                // Declared outside the fragment loop, so once one fragment hits a missing raw
-                // file, that fragment and every later fragment of this channel yield only the
-                // FFmpegArgument(true) marker.
+                // Reset for each fragment, so only a fragment that hits a missing raw file
+                // yields the FFmpegArgument(true) marker.
                 var packaedFragesNames = false;
 
                 foreach (var fragment in fragsChannel)
                 {
                     cancellationTokenSource.Token.ThrowIfCancellationRequested();
+                    packaedFragesNames = false;
 
                     // Chain state resets per fragment, so each fragment yields its own output
                     // file.
