@@ -66,7 +66,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
                                              : " -y -f concat -i " + string.Join("|", _tempFiles);
 
                     string outputMpeg = fileName;
-                    string packArgument = Pack(tempFileMpeg, outputMpeg + packAddition, fragmentRecord.Channel.CoupledDevice.Vendor);
+                    string packArgument = Pack(tempFileMpeg, outputMpeg, fragmentRecord.Channel.CoupledDevice.Vendor) + packAddition;
                     FFmpegArgument ffmpgArg = new FFmpegArgument(packArgument, outputMpeg, "", null);
 
                     yield return ffmpgArg;
