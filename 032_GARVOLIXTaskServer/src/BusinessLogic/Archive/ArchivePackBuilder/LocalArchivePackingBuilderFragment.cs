@@ -333,8 +333,9 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
             if (record.Vendor == MarshalVendor.Xm)
             {
                 var exportHelper = new ExportHelper();
-                // The export tool converts the XM file to AVI. The record's path is then replaced
-                // with the converted file, so the rest of this call works on the AVI.
+                // The export tool converts the XM file to AVI. The record's path points at the
+                // converted file while the pack argument is built, then is set back to the XM file.
+                var sourcePath = record.FilePath;
                 var result = exportHelper.Export(record.ChannelGuid, record.FilePath, GetTempFileName(".avi"));
                 record.FilePath = result.Files.FirstOrDefault();
                
@@ -356,6 +357,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
                 var generateArguments = GenerateArgumentsFragmentsFromFile(record, fragment, tempPackFile);
                 childs.Add(generateArguments);
                 _tempFiles.Add(record.FilePath);
+                record.FilePath = sourcePath;
                 var tempCutFile = GetTempFileName(".mpeg");
                 _tempFiles.Add(tempCutFile);
                 var arg = GenerateArgumentsCutFragmentsFromFile(record, fragment, tempPackFile, tempCutFile);
@@ -380,9 +382,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
             TimeSpan start;
             TimeSpan stop;
             GetPeriodForRecord(record, fragment, out start, out stop);
-            // Only the source and destination are placed in the string. The start and stop values
-            // are passed but not used, so this step copies the whole file.
-            string gen = string.Format("-i \"{0}\" -codec copy \"{3}\"", fileSource, start, stop, fileDestionation);
+            // -ss takes the offset into the file and -t takes the duration of the period.
+            string gen = string.Format("-i \"{0}\" -ss {1} -t {2} -codec copy \"{3}\"", fileSource, start, stop, fileDestionation);
             if (isSourceTemp)
                 return new FFmpegArgument(gen, fileSource, fileDestionation, false);
             else
@@ -562,10 +563,10 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
 
         private void GetPeriodForRecord(MarshalRecordFile record, MarshalPackFragment fragment, out TimeSpan startPosition, out TimeSpan endPosition)
         {
-            // Offsets are computed from time of day only, so a record that crosses midnight gives
-            // a negative total. Example: record 10:00–10:30 and fragment 10:10–10:20 give start
+            // The record length uses the full dates; offsets are computed from time of day.
+            // Example: record 10:00–10:30 and fragment 10:10–10:20 give start
             // 00:10:00 and length 00:10:00.
-            var timeRecordTotal = record.StopRecord.Value.TimeOfDay - record.StartRecord.TimeOfDay;
+            var timeRecordTotal = record.StopRecord.Value - record.StartRecord;
             startPosition = TimeSpan.Zero;
             endPosition = (timeRecordTotal);
             if (fragment.Start > record.StartRecord.TimeOfDay)
