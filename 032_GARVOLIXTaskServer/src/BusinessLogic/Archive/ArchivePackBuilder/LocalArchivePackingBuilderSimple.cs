@@ -537,9 +537,9 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
             // within STOP_DIFF_THRESHOLD of the first file's start plus the computed span.
             // Example: event 10:00:10–10:01:00 with the first file starting at 10:00:08 gives 50
             // s. 10:00:08 + 50 s = 10:00:58, which is 2 s off, so "-t" is omitted. When the first
-            // file starts after the event, the sum always equals the stop exactly. Note that
-            // TimeSpan.Seconds is only the seconds component (0–59), not the total span.
-            if (archiveEvent.RecordFiles.Count > 1 && Math.Abs(((DateTime)archiveEvent.StopTime).Subtract(reFilRecordTime.Add(timestamp)).Seconds) <= STOP_DIFF_THRESHOLD)
+            // file starts after the event, the sum always equals the stop exactly. The whole
+            // difference is compared, not only its seconds component.
+            if (archiveEvent.RecordFiles.Count > 1 && Math.Abs(((DateTime)archiveEvent.StopTime).Subtract(reFilRecordTime.Add(timestamp)).TotalSeconds) <= STOP_DIFF_THRESHOLD)
             {
                 return string.Empty;
             }
