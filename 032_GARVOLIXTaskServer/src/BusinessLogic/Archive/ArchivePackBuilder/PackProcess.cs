@@ -69,7 +69,15 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
                 EnableRaisingEvents = true
             };
             _exeProcess.Exited += exeProcess_Exited;
-            _exeProcess.Start();
+            try
+            {
+                _exeProcess.Start();
+            }
+            catch (Exception)
+            {
+                _taskCompletionSource.TrySetResult(false);
+                return;
+            }
 
             // The loop polls both tokens without a pause until the program exits, so it keeps one
             // long-running thread busy for the whole run.
