@@ -224,6 +224,13 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export
                             nextStep.Value.InputData.Push(tempElement);
                         }
                     }
+                    else
+                    {
+                        foreach (IExportElement element in stepResult.OutputData)
+                        {
+                            finalResult.OutputData.Add(element);
+                        }
+                    }
 
                     return step;
                 }
