@@ -119,10 +119,10 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.FFmpeg
             _processName = PathToFFmpeg;
             _args = args;
             _cancellationToken = token;
-            // Cancelling the token kills the process through Stop.
-            _cancellationToken.Register(CancelProcessExecution);
             _taskCompletionSource = new TaskCompletionSource<bool>();
             _isStop = false;
+            // Cancelling the token kills the process through Stop.
+            _cancellationToken.Register(CancelProcessExecution);
         }
 
         private void CancelProcessExecution()
@@ -148,7 +148,15 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.FFmpeg
             };
             
             _exeProcess.Exited += exeProcess_Exited;
-            _exeProcess.Start();
+            try
+            {
+                _exeProcess.Start();
+            }
+            catch (Exception ex)
+            {
+                _exeProcess = null;
+                _taskCompletionSource.TrySetException(ex);
+            }
         }
 
         public void Stop()
@@ -156,10 +164,16 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.FFmpeg
             // Set before Kill so that Exited reports false rather than the killed process's exit
             // code.
             _isStop = true;
-            if (!_exeProcess.HasExited)
+            var process = _exeProcess;
+            if (process == null)
             {
-                _exeProcess.Kill();
-                _exeProcess.WaitForExit();
+                _taskCompletionSource.TrySetResult(false);
+                return;
+            }
+            if (!process.HasExited)
+            {
+                process.Kill();
+                process.WaitForExit();
             }
         }
 
@@ -193,9 +207,9 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.FFmpeg
         private void exeProcess_Exited(object sender, EventArgs e)
         {
             if (_isStop)
-                _taskCompletionSource.SetResult(false);
+                _taskCompletionSource.TrySetResult(false);
             else
-                _taskCompletionSource.SetResult(_exeProcess.ExitCode == 0);
+                _taskCompletionSource.TrySetResult(((Process)sender).ExitCode == 0);
         }
     }
 }
