@@ -35,6 +35,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Steps.Base
                 // The reused first input is removed from the list before cleanup so its file is
                 // not deleted.
                 CurrentInput.RemoveAt(0);
+                NeedReuseFirstInput = false;
             }
 
             base.DeleteUselessInput();
