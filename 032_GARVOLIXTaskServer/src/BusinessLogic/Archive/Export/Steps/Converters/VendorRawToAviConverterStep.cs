@@ -66,10 +66,11 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Steps.Converters
                         foreach (var item in result.Files)
                         {
                             isfillok = true;
-                            // Retries every 100 ms for as long as the file cannot be accessed;
-                            // IOException is swallowed and there is no retry limit.
+                            // Retries every 100 ms for as long as the file cannot be accessed,
+                            // until the step is cancelled; a missing file is left out of the output.
                             while (true)
                             {
+                                token.ThrowIfCancellationRequested();
                                 try
                                 {
                                     Thread.Sleep(100);
@@ -80,6 +81,16 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Steps.Converters
                                         File.Delete(item);
                                         isfillok = false;
                                     }
+                                    break;
+                                }
+                                catch (FileNotFoundException)
+                                {
+                                    isfillok = false;
+                                    break;
+                                }
+                                catch (DirectoryNotFoundException)
+                                {
+                                    isfillok = false;
                                     break;
                                 }
                                 catch (IOException)
