@@ -108,7 +108,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive
 
 
             readonly IArchiveManager _archiveManager;
-            readonly object _lockObj = new object();
+            static readonly object _lockObj = new object();
 
             public ManualRecordControllerManager(IArchiveManager archiveManager)
             {
@@ -121,21 +121,25 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive
             /// </summary>
             public void StopAll(Guid userGuid)
             {
-                // This method and Stop do not take _lockObj, although GetManualRecordController
-                // changes the same static dictionary under it.
-                if (ControllerCollection.ContainsKey(userGuid))
+                // This method, Stop and GetManualRecordController all change the same static
+                // dictionary under _lockObj.
+                lock (_lockObj)
                 {
-                    foreach (var contrl in ControllerCollection[userGuid])
+                    if (ControllerCollection.ContainsKey(userGuid))
                     {
-                        contrl.Value.StopRecord(userGuid);
-                    }
+                        foreach (var contrl in ControllerCollection[userGuid])
+                        {
+                            contrl.Value.StopRecord(userGuid);
+                        }
 
-                    ControllerCollection.Remove(userGuid);
+                        ControllerCollection.Remove(userGuid);
+                    }
                 }
             }
 
             public void Stop(MarshalChannel channel, Guid userGuid)
             {
+                lock (_lockObj)
                 if (ControllerCollection.ContainsKey(userGuid))
                 {
                     if (ControllerCollection[userGuid].ContainsKey(channel.Guid))
