@@ -511,9 +511,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
                     }
                     catch
                     {
-                        // A failed batch counts as one deleted row so the loop tries again; if the
-                        // repository keeps failing, this loop never ends.
-                        deletedRowsCount = 1;
+                        // A failed batch ends the loop; remaining file entries are left in place.
+                        deletedRowsCount = 0;
                     }
                 } while (deletedRowsCount > 0);
             });
