@@ -182,7 +182,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
                 mConfigServer.ConfigSystemGuid = mEntity.Guid;
             }
 
-            foreach (var mConfigClient in mEntity.ConfigClients)
+            foreach (var mConfigClient in mEntity.ConfigClients ?? new List<MarshalConfigClient>())
             {
                 mConfigClient.ConfigSystemGuid = mEntity.Guid;
             }
@@ -221,8 +221,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
                 }
             }
 
-            // ConfigClients may be null here, so a fresh list is used, but the loop above has
-            // already enumerated ConfigClients.
+            // ConfigClients may be null here, so a fresh list is used, and the loop above skips
+            // ConfigClients when it is null.
             var listConfigClient = mEntity.ConfigClients ?? new List<MarshalConfigClient>();
             foreach (var mConfigClient in currentMConfigSystem.ConfigClients)
             {
