@@ -54,9 +54,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
             if (paramsCollection != null)
                 foreach (var param in paramsCollection)
                 {
-                    // Add throws on a duplicate key, so caller parameters are copied first and a
-                    // template value with the same abbreviation raises ArgumentException. That
-                    // lands in the catch below and returns an empty result.
+                    // Caller parameters are copied first; a template value with the same
+                    // abbreviation is skipped below, so the caller's value is kept.
                     settings.Add(param.Key, param.Value);
                 }
             try
@@ -67,7 +66,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                     {
                         // Template entries holding an empty string are skipped, so they never
                         // overwrite the device's current value.
-                        if (value.Value != String.Empty)
+                        if (value.Value != String.Empty && !settings.ContainsKey(value.Setting.Abbrv))
                             settings.Add(value.Setting.Abbrv, value.Value);
                     }
 
