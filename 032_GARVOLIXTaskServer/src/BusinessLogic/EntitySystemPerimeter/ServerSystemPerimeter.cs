@@ -126,10 +126,10 @@ namespace GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter
                     if (!conRes.ExecuteResult.IsSuccess)
                     {
                         Logger.Error(conRes.ExecuteResult.Error);
-                        // Starts the asynchronous retry, but execution does not stop here. The
-                        // lines below still mark the device Available at once, and the retry later
-                        // sets the final status.
+                        // Starts the asynchronous retry, which later sets the final status; the
+                        // device stays Fail until then.
                         CheckAvailableDevice(device);
+                        continue;
                     }
                     device.Status = MarshalDeviceStatuses.Connected;
                     UpdateStatus(device);
@@ -197,8 +197,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter
                     }
                 }
 
-                // The final status is written even when the first attempt succeeded, so the
-                // Available status set by the caller is confirmed.
+                // The final status is written even when the first attempt succeeded; the caller
+                // leaves the device Fail until then.
                 mDevice.Status = executeResult.IsSuccess ? MarshalDeviceStatuses.Connected : MarshalDeviceStatuses.NotAvailable;
                 UpdateStatus(mDevice);
             });
