@@ -600,10 +600,10 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Settings.Converter.Dahua
             // Otherwise the existing value stays.
             var autoDeleteFilesTime =
                 collection.Get(DeviceSettingsType.Maintainance, MaintenanceFieldType.AutoDeleteFilesTime) as
-                MarshalDeviceSettingSingleWithAllowedRange<AutoDeleteFilesType>;
+                MarshalDeviceSettingSingle<AutoDeleteFilesType>;
             if (autoDeleteFilesTime != null)
             {
-                dhdevAutomtCfg.AutoDeleteFilesTime = autoDeleteFilesTime.SelectedValue;
+                dhdevAutomtCfg.AutoDeleteFilesTime = autoDeleteFilesTime.Value;
             }
 
             // The reboot day is read from a plain single-value record, which matches the type
