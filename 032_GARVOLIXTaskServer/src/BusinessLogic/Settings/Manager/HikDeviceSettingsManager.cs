@@ -79,6 +79,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Settings.Manager
                             break;
                         case DeviceSettingsType.DateTimeDstNtp:
                             break;
+                        case DeviceSettingsType.Maintainance:
+                            break;
                         default:
                             throw new ArgumentOutOfRangeException();
                     }
