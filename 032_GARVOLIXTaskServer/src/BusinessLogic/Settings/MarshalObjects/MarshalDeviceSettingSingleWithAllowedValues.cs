@@ -9,7 +9,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Settings.MarshalObjects
     {
         #region Fields
 
-        private IEnumerable<T> _values;
+        private IEnumerable<T> _values = new List<T>();
         private T _selectedValue;
 
         #endregion
