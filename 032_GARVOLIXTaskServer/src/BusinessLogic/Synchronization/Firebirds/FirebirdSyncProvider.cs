@@ -107,6 +107,7 @@ FROM RDB$INDICES source_index
     JOIN RDB$INDICES target_index ON source_index.RDB$FOREIGN_KEY=target_index.RDB$INDEX_NAME
     JOIN RDB$INDEX_SEGMENTS source_segments ON source_index.RDB$INDEX_NAME=source_segments.RDB$iNDEX_NAME
     JOIN RDB$INDEX_SEGMENTS target_segments ON target_index.RDB$INDEX_NAME=target_segments.RDB$iNDEX_NAME
+        AND source_segments.RDB$FIELD_POSITION=target_segments.RDB$FIELD_POSITION
 WHERE
     target_index.RDB$RELATION_NAME = @table";
 
@@ -155,6 +156,7 @@ FROM
     JOIN rdb$ref_constraints ON detail_relation_constraints.rdb$constraint_name = rdb$ref_constraints.rdb$constraint_name -- Master indeksas
     JOIN rdb$relation_constraints master_relation_constraints ON rdb$ref_constraints.rdb$const_name_uq = master_relation_constraints.rdb$constraint_name
     JOIN rdb$index_segments master_index_segments ON master_relation_constraints.rdb$index_name = master_index_segments.rdb$index_name 
+        AND master_index_segments.rdb$field_position = detail_index_segments.rdb$field_position
 
 WHERE
     detail_relation_constraints.rdb$constraint_type = 'FOREIGN KEY'
