@@ -225,6 +225,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization.Objects
 
             foreach (var foreignKeyRow in foreignKeyRows)
             {
+                SaveParentRecords(statistics, foreignKeyRow.ForeignKeyRows);
                 foreach (var change in foreignKeyRow.Changes)
                 {
                     _logger.Debug(SyncObjectRecordStrategy_FindParentRecordTable, foreignKeyRow.TableName, change.Guid);
