@@ -12,14 +12,24 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization
     {
         public static ConcurrentQueue<Action> QueuedActions = new ConcurrentQueue<Action>();
         public static ManualResetEventSlim _unlocked = new ManualResetEventSlim(true);
+        private static readonly object _lockGate = new object();
 
         /// <summary>
         /// Blocks until no locker is held, then takes the lock.
         /// </summary>
         public static SyncGlobalLocker Lock()
         {
-            _unlocked.Wait();
-            return new SyncGlobalLocker();
+            while (true)
+            {
+                _unlocked.Wait();
+                lock (_lockGate)
+                {
+                    if (_unlocked.IsSet)
+                    {
+                        return new SyncGlobalLocker();
+                    }
+                }
+            }
         }
 
         public static void ExecuteOrQueue(Action action)
@@ -31,6 +41,14 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization
             else
             {
                 QueuedActions.Enqueue(action);
+                Action queued;
+                while (_unlocked.IsSet && QueuedActions.TryDequeue(out queued))
+                {
+                    if (queued != null)
+                    {
+                        queued();
+                    }
+                }
             }
         }
 
