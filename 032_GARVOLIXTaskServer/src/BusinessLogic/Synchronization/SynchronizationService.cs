@@ -52,12 +52,14 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization
             {
                 var objectSyncProvider = new ObjectSyncProvider(_storageManager, provider, _syncManager.SyncSchema, _syncManager.Logger);
                 objectSyncProvider.BeginSession(syncSessionContext);
-                _syncProviders.Add(objectSyncProvider.ProviderGuid, objectSyncProvider);
+                lock (_syncProviders)
+                    _syncProviders.Add(objectSyncProvider.ProviderGuid, objectSyncProvider);
                 return objectSyncProvider.ProviderGuid;
             }
 
             provider.BeginSession(syncSessionContext);
-            _syncProviders.Add(provider.ProviderGuid, provider);
+            lock (_syncProviders)
+                _syncProviders.Add(provider.ProviderGuid, provider);
             return provider.ProviderGuid;
         }
 
@@ -66,23 +68,31 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Synchronization
         /// </summary>
         public ChangeBatch GetChanges(Guid syncGuid, RequestChangeBatch requestChangeBatch)
         {
-            var provider = _syncProviders[syncGuid];
+            SyncProvider provider;
+            lock (_syncProviders)
+                provider = _syncProviders[syncGuid];
             ExceptionHelper.ThrowIfArgumentIsNull(provider, string.Format("provider with ID='{0}' not exists", syncGuid));
             return provider.GetChanges(requestChangeBatch.TableName, requestChangeBatch.ObjectGuid);
         }
 
         public ApplyChangesStatistics ApplyChanges(Guid syncGuid, ChangeBatch changeBatch)
         {
-            var provider = _syncProviders[syncGuid];
+            SyncProvider provider;
+            lock (_syncProviders)
+                provider = _syncProviders[syncGuid];
             ExceptionHelper.ThrowIfArgumentIsNull(provider, string.Format("provider with ID='{0}' not exists", syncGuid));
             return provider.ApplyChanges(changeBatch);
         }
 
         public void EndSession(Guid syncGuid, bool isRollback, bool isRestart)
         {
-            var provider = _syncProviders[syncGuid];
+            SyncProvider provider;
+            lock (_syncProviders)
+                provider = _syncProviders[syncGuid];
             ExceptionHelper.ThrowIfArgumentIsNull(provider, string.Format("provider with ID='{0}' not exists", syncGuid));
             provider.EndSession(isRollback);
+            lock (_syncProviders)
+                _syncProviders.Remove(syncGuid);
             // The restart happens only after the provider has ended its session, so the commit or
             // rollback is finished first.
             if (isRestart)
