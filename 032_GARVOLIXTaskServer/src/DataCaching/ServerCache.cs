@@ -21,7 +21,10 @@ namespace GARVOLIX.TaskServer.DataCaching
             }
 
             result = func(key);
-            SetCacheValue(key, result, timeSpan);
+            if (result != null)
+            {
+                SetCacheValue(key, result, timeSpan);
+            }
             return result;
         }
 
