@@ -213,12 +213,14 @@ namespace GARVOLIX.TaskServer.Domains
                 // Each remote call then keeps at least 5 more minutes left on the lease.
                 if (lease.CurrentState == LeaseState.Initial)
                 {
-                    lease.InitialLeaseTime = this._lifeTime;
                     lease.RenewOnCallTime = TimeSpan.FromMinutes(5);
                     // A zero sponsorship timeout means no sponsor is asked when the lease runs
                     // out, so the object is collected as soon as the lease time passes without
                     // calls.
                     lease.SponsorshipTimeout = TimeSpan.Zero;
+                    // Set last: a zero lifetime makes the lease infinite and leaves the Initial
+                    // state, after which the times above can no longer be set.
+                    lease.InitialLeaseTime = this._lifeTime;
                 }
                 return lease;
             }
@@ -298,10 +300,13 @@ namespace GARVOLIX.TaskServer.Domains
             {
                 return function(alarmAction, alarmError, token);
             }
-            var source = new MarshalCompletionSource<T>();
+            // Alarm listening has no set end, so the source gets a lease with no expiry and is
+            // disconnected once the job ends.
+            var source = new MarshalCompletionSource<T>(TimeSpan.Zero);
             var remoteWorkerType = typeof(RemoteWorker<T>);
             var runner = (RemoteWorker<T>)domain.CreateInstanceAndUnwrap(remoteWorkerType.Assembly.FullName, remoteWorkerType.FullName);
             runner.Run(function, source, alarmAction, alarmError, token);
+            source.Task.ContinueWith(t => RemotingServices.Disconnect(source));
             return source.Task;
         }
 
@@ -325,8 +330,8 @@ namespace GARVOLIX.TaskServer.Domains
                 return function(param, observer, token);
             }
             // Export jobs get the same 12-hour lease and the same token release as RunLongTask.
-            // Online record and stream jobs use the default lease and leave the token to the
-            // caller.
+            // Stream jobs use the default lease, online record jobs a lease with no expiry; both
+            // leave the token to the caller.
             var source = new MarshalCompletionSource<T>(TimeSpan.FromHours(12));
             var remoteWorkerType = typeof(RemoteWorker<T, TInput>);
             var runner = (RemoteWorker<T, TInput>)domain.CreateInstanceAndUnwrap(remoteWorkerType.Assembly.FullName, remoteWorkerType.FullName);
@@ -354,10 +359,13 @@ namespace GARVOLIX.TaskServer.Domains
             {
                 return function(param, observer, token);
             }
-            var source = new MarshalCompletionSource<T>();
+            // Online record streams run until canceled, so the source gets a lease with no expiry
+            // and is disconnected once the job ends.
+            var source = new MarshalCompletionSource<T>(TimeSpan.Zero);
             var remoteWorkerType = typeof(RemoteWorker<T, TInput>);
             var runner = (RemoteWorker<T, TInput>)domain.CreateInstanceAndUnwrap(remoteWorkerType.Assembly.FullName, remoteWorkerType.FullName);
             runner.Run(function, source, param, observer, token);
+            source.Task.ContinueWith(t => RemotingServices.Disconnect(source));
             return source.Task;
         }
 
