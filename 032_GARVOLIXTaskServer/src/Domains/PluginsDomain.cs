@@ -54,9 +54,8 @@ namespace GARVOLIX.TaskServer.Domains
         {
             get
             {
-                // This getter takes no lock; LoadPlugin returns the manager without storing it, so
-                // the field is set only here and concurrent first calls can each load a separate
-                // manager.
+                // This getter takes no lock; LoadPlugin stores the manager under its own lock, so
+                // concurrent first calls receive the same manager.
                 return _pluginManager ?? (_pluginManager = LoadPlugin());
             }
         }
@@ -132,6 +131,7 @@ namespace GARVOLIX.TaskServer.Domains
                     // returned.
                     pluginManager.Initialization();
 
+                    _pluginManager = pluginManager;
                     return pluginManager;
                 }
                 catch (Exception exception)
@@ -153,14 +153,15 @@ namespace GARVOLIX.TaskServer.Domains
             {
                 try
                 {
+                    // The plugin is disposed before its domain is unloaded, while its objects can
+                    // still be reached.
+                    if (_pluginManager != null)
+                        _pluginManager.Dispose();
+
                     // Nothing to unload when no separate domain was created or the domain is the
                     // current one.
                     if (_domain == null || _domain == AppDomain.CurrentDomain)
                         return;
-
-                    // The plugin is disposed before its domain is unloaded, while its objects can
-                    // still be reached.
-                    _pluginManager.Dispose();
 
                     //Выгрузка домена
                     AppDomain.Unload(_domain);
