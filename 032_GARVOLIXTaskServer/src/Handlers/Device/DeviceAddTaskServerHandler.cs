@@ -104,10 +104,13 @@ namespace GARVOLIX.TaskServer.Handlers.Device
                 CancelToken();
                 // On abort, the cameras still in flight are aborted and given up to 3 seconds to
                 // finish.
-                if (bizTasks.Count > 0)
+                List<BpExecuteState> inFlight;
+                lock (bizTasks)
+                    inFlight = bizTasks.ToList();
+                if (inFlight.Count > 0)
                 {
-                    bizTasks.ForEach(bTask => bTask.Abort());
-                    BpExecuteState.WaitAll(bizTasks, 3000);
+                    inFlight.ForEach(bTask => bTask.Abort());
+                    BpExecuteState.WaitAll(inFlight, 3000);
                 }
             }
             finally
