@@ -76,6 +76,7 @@ namespace GARVOLIX.TaskServer.Handlers.Export
                 // A fresh token source per run, because the previous one is disposed in finally
                 // and cannot be reused.
                 _tokenSource = new CancellationTokenSource();
+                _resetEventSlim.Reset();
                 if (Cts != null)
                 {
                     // Cancelling the base token also cancels the exporter's token, so an outside
@@ -117,9 +118,9 @@ namespace GARVOLIX.TaskServer.Handlers.Export
 
                 _resetEventSlim.Wait();
 
-                // A client error has already been recorded as the task's progress, so it must not
-                // be overwritten with a finish.
-                if (!_gotClientError)
+                // A client error, stop or timeout ends the run without success, so it must not
+                // be reported as a finish.
+                if (!_gotClientError && !_tokenSource.IsCancellationRequested)
                     task.SetProgressFinishProcess(_stopwatch.Elapsed);
             }
             catch (OperationCanceledException)
