@@ -98,7 +98,7 @@ namespace GARVOLIX.TaskServer.Handlers.Nodes.Retranslator
             {
                 Logger.Error(e.Message);
             }
-            base.OnError(task);
+            base.OnFinish(task);
         }
 
         public override bool HandleMessage(NodeServerStartOnlineTask task, GARVOLIX.MarshalObjects.Tasks.TaskMsg.BpMsg msg)
