@@ -22,6 +22,7 @@ namespace GARVOLIX.TaskServer.Retranslator.Factory.Online
 
 		private bool _isStart;
 		private bool _streamerReleased;
+		private int _clientCount;
 
 		private bool _disposed;
 
@@ -31,6 +32,8 @@ namespace GARVOLIX.TaskServer.Retranslator.Factory.Online
 			: base(startOnlineInfo, retranslatorId, isTcp)
 		{
 			_streamer = RtspStreamingServerSinglenton.GetInstance(startOnlineInfo.UseTcpBackendRtspStreaming);
+			// The client that starts the relay is its first client, as in the SDK streamer.
+			_clientCount = 1;
 			_streamerReleased = false;
 		}
 
@@ -76,13 +79,15 @@ namespace GARVOLIX.TaskServer.Retranslator.Factory.Online
 		public override void AddClient(RetranslatorId retranslatorId)
 		{
 			// Any added client clears the released flag; the client id itself is not tracked.
+			_clientCount++;
 			_streamerReleased = false;
 		}
 
 		public override void RemoveClient(RetranslatorId retranslatorId)
 		{
-			// One removal marks the relay as released, even if other clients were added before.
-			_streamerReleased = true;
+			// The relay is marked released once every added client has been removed.
+			_clientCount--;
+			_streamerReleased = _clientCount <= 0;
 		}
 
 		public override bool CanStop()
