@@ -34,9 +34,9 @@ namespace GARVOLIX.TaskServer.Retranslator.Helpers
             if (createNew)
             {
                 var cancelSource = new CancellationTokenSource();
-                // The update delegate returns the new source, so a source added by another thread
-                // between Cancel and here gets replaced without being cancelled.
-                _startingTasks.AddOrUpdate(retranslatorId, cancelSource, (id, source) => cancelSource);
+                // The update delegate cancels a source added by another thread between Cancel and
+                // here before replacing it with the new source.
+                _startingTasks.AddOrUpdate(retranslatorId, cancelSource, (id, source) => { source.Cancel(); return cancelSource; });
                 return cancelSource.Token;
             }
 
