@@ -19,6 +19,7 @@ namespace GARVOLIX.TaskServer.Retranslator.Listeners.Tcp
 		public NetworkStream _networkStream;
 		private readonly bool _syncSend;
 		private readonly byte[] _command = new byte[10 * 1024];
+		private int _readPending;
 
 		public TcpServerListener(string ip, int port, CancellationTokenSource cancellationSource, bool syncSend = false) : base(cancellationSource)
 		{			
@@ -78,9 +79,17 @@ namespace GARVOLIX.TaskServer.Retranslator.Listeners.Tcp
 
 				// Incoming commands are only polled while frames are being sent, so none are read
 				// when there is no outgoing data.
-				if (_networkStream.DataAvailable)
+				if (_networkStream.DataAvailable && Interlocked.CompareExchange(ref _readPending, 1, 0) == 0)
 				{
-					_networkStream.BeginRead(_command, 0, _command.Length, ReadCallBack, _networkStream);
+					try
+					{
+						_networkStream.BeginRead(_command, 0, _command.Length, ReadCallBack, _networkStream);
+					}
+					catch
+					{
+						Interlocked.Exchange(ref _readPending, 0);
+						throw;
+					}
 				}
 			}			
 		}
@@ -107,6 +116,10 @@ namespace GARVOLIX.TaskServer.Retranslator.Listeners.Tcp
 			catch
 			{
 				
+			}
+			finally
+			{
+				Interlocked.Exchange(ref _readPending, 0);
 			}
 		}
 
@@ -138,7 +151,6 @@ namespace GARVOLIX.TaskServer.Retranslator.Listeners.Tcp
 				_isStarted = false;
 				Logger.Error(ex.Message);
 				Logger.Error(ex.StackTrace);
-				throw;
 			}
 		}
 
