@@ -14,10 +14,10 @@ namespace GARVOLIX.TaskServer.Retranslator.Listeners.Udp.Helpers
         #region fields
 
         /// <summary>
-        /// The lock is per instance while the used-address list is static, so instances share the
-        /// list but not the lock.
+        /// The lock is static like the used-address list, so instances share both the
+        /// list and the lock.
         /// </summary>
-        private readonly object _lockObject = new object();
+        private static readonly object _lockObject = new object();
 
         /// <summary>
         /// collection of adresses that are used by listeners
