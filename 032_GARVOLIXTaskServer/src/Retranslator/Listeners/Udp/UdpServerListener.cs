@@ -78,6 +78,10 @@ namespace GARVOLIX.TaskServer.Retranslator.Listeners.Udp
 
                     System.Array.Copy(buffer, p, tmp, 0, size);
                     _udpClient.Send(tmp, tmp.Length, _ipEndPoint);
+
+                    // A datagram shorter than the full size is the last one of the frame.
+                    if (tmp.Length < 65000)
+                        break;
                 }
             }
         }
