@@ -569,7 +569,7 @@ namespace GARVOLIX.TaskServer.Retranslator
             // run as separate tasks.
             return GetAllTasks()
                 .OfType<NodeServerStartOnlineTask>()
-                .FirstOrDefault(t => t.ProgressData.Channel == channelGuid && t.ProgressData.StreamType == (uint)streamType);
+                .FirstOrDefault(t => t.ProgressData != null && t.ProgressData.Channel == channelGuid && t.ProgressData.StreamType == (uint)streamType);
         }
 
         #endregion
@@ -587,7 +587,7 @@ namespace GARVOLIX.TaskServer.Retranslator
                     if (!GetMulticastRetranslatorTasks(IPAddress.Parse(ip)).Any())
                         break;
                     
-                    ip = GetIp(true);
+                    ip = _multicastGroupResolver.ResolveGroup().ToString();
                 }
 
                 return ip;
