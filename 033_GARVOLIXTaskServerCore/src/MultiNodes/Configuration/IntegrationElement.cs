@@ -22,11 +22,15 @@ namespace GARVOLIX.TaskServer.Core.MultiNodes.Configuration
         }
 
         /// <summary>
-        /// Overridden as an auto-property, so this value is kept in a field and not in the
+        /// Overridden to read and write this value in the
         /// configuration property collection.
         /// </summary>
         [ConfigurationProperty("ip", DefaultValue = "")]
-        public override string Ip { get; set; }
+        public override string Ip
+        {
+            get { return (string)this["ip"]; }
+            set { this["ip"] = value; }
+        }
         
         protected override ConfigurationPropertyCollection GetProperties()
         {
