@@ -336,6 +336,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks
 			if (pm.Handler == null)
 				return;
 
+			bool queued = false;
 			try
 			{
 				AddCurrentTask(pm.Task);
@@ -347,6 +348,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks
 				if (IsUseQueue(pm.Task))
 				{
 					ExecuteInQueueStagesInternal(pm);
+					queued = true;
 				}
 				else
 				{
@@ -382,10 +384,14 @@ namespace GARVOLIX.TaskServer.Core.Tasks
 			}
 			finally
 			{
-				// Queued tasks skip OnFinish, the current-task pop and root completion here;
-				// FinishExecutedTaskInQueue does them when the queue pool reports the task
-				// finished or failed.
-				if (!IsUseQueue(pm.Task))
+				// Queued tasks skip OnFinish and root completion here; FinishExecutedTaskInQueue
+				// does them when the queue pool reports the task finished or failed. The
+				// current-task pop happens here for every task, on the thread that pushed it.
+				if (queued)
+				{
+					PopCurrentTask();
+				}
+				else
 				{
 					try
 					{
@@ -397,6 +403,10 @@ namespace GARVOLIX.TaskServer.Core.Tasks
 						if (pm.Task.IsRoot)
 						{
 							CompleteRootTaskExecution(pm.Task);
+						}
+						if (IsUseQueue(pm.Task))
+						{
+							_taskHolder.RemoveTask(pm.Task.Id);
 						}
 					}
 				}
@@ -673,7 +683,6 @@ namespace GARVOLIX.TaskServer.Core.Tasks
 				// This is the queued-task version of the finally block in ExecuteTaskInternal.
 				// When isComplete is false, the root task is only dropped from the root collection
 				// and is not tracked as completed.
-				PopCurrentTask();
 				if (pm.Task.IsRoot)
 				{
 					if (isComplete)
