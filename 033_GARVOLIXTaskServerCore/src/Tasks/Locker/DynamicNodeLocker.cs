@@ -19,6 +19,8 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Locker
 
         private readonly SemaphoreSlim _waiterLock;
 
+        private bool _entered;
+
         public DynamicNodeLocker(int vendorId)
         {
             _waiterLock = SemaphoreCollection.GetOrAdd(vendorId, k => new SemaphoreSlim(1, 1));                
@@ -52,12 +54,19 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Locker
             {
                 throw new Exception(string.Format("Thread wait timeout {0}  seconds exception.", Timeout));
             }
+
+            _entered = true;
         }
 
         private void Leave()
         {
             // Exceptions from Release are swallowed, for example releasing a semaphore that is not
             // held, which throws SemaphoreFullException.
+            if (!_entered)
+            {
+                return;
+            }
+            _entered = false;
             try
             {
                 _waiterLock.Release();
