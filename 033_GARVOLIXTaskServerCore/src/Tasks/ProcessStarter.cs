@@ -92,6 +92,9 @@ namespace GARVOLIX.TaskServer.Core.Tasks
 			ref STARTUPINFO lpStartupInfo,
 			out PROCESS_INFORMATION lpProcessInformation);
 
+		[DllImport("kernel32.dll", SetLastError = true)]
+		private static extern bool CloseHandle(IntPtr hObject);
+
 		/// <summary>
 		/// Starts the program without a window and returns its process id.
 		/// </summary>
@@ -115,7 +118,11 @@ namespace GARVOLIX.TaskServer.Core.Tasks
 			// process.
 			var res = CreateProcess(null, cmd, IntPtr.Zero, IntPtr.Zero, false, (uint)ProcessCreationFlags.CREATE_NO_WINDOW, IntPtr.Zero, null, ref si, out pi);
 			if (res)
+			{
+				CloseHandle(pi.hThread);
+				CloseHandle(pi.hProcess);
 				return (int)pi.dwProcessId;
+			}
 			// When CreateProcess returns false, a generic Exception with a localized message is
 			// thrown.
 			throw new Exception(Resource.ProcessStarter_ProcessDidNotStart);
