@@ -14,6 +14,8 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
 		/// </summary>
 		private readonly CancellationTokenSource _tokenSource = new CancellationTokenSource();
 
+		private readonly object _stateLock = new object();
+
 		private readonly ServerTaskMetadata _sm;
 		private readonly Action<CancellationToken> _action;
 		public TaskPriority Priority;
@@ -69,17 +71,26 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
 			{
 				// The state is not checked here. The action runs on the calling thread, so this
 				// call blocks until the action returns.
-				State = TaskState.Started;
+				lock (_stateLock)
+					State = TaskState.Started;
 				//блокирующий поток выполнения
 				_action(_tokenSource.Token);
-				State = TaskState.Executed;
+				lock (_stateLock)
+				{
+					if (State != TaskState.Aborted)
+						State = TaskState.Executed;
+				}
 
 			}
 			catch (Exception)
 			{
-				// Any exception from the action marks the task ExecutedWithError and is rethrown
-				// to the caller.
-				State = TaskState.ExecutedWithError;
+				// Any exception from the action marks the task ExecutedWithError, unless it was aborted,
+				// and is rethrown to the caller.
+				lock (_stateLock)
+				{
+					if (State != TaskState.Aborted)
+						State = TaskState.ExecutedWithError;
+				}
 				throw;
 			}
 		}
@@ -88,10 +99,13 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
 		{
 			// Only a running task is stopped. Stopping only signals the token, so the action must
 			// watch it to end early.
-			if (State != TaskState.Started)
-				return;
+			lock (_stateLock)
+			{
+				if (State != TaskState.Started)
+					return;
 
-			State = TaskState.Aborted;
+				State = TaskState.Aborted;
+			}
 			if (!_tokenSource.IsCancellationRequested)
 			{
 				_tokenSource.Cancel();
