@@ -515,7 +515,10 @@ namespace GARVOLIX.TaskServer.Core.Tasks
             // The whole removed-task dictionary goes back on every call, so each client learns
             // about deletions made in the last RemovedTaskLiveIntervalSeconds whatever its own
             // limit is.
-            return new Result(nextRequestLimit, new List<byte[]>(result.Values), _removedTasks);
+            lock (_updateDataLock)
+            {
+                return new Result(nextRequestLimit, new List<byte[]>(result.Values), _removedTasks);
+            }
         }
 
         private DateTime GetLatestTasksFromCollection(Request request, Dictionary<Guid, byte[]> resultDict,
