@@ -323,14 +323,19 @@ namespace GARVOLIX.UpdateArchiveToV2._4.Controls
 			{
 				// A remote address of all zeros is not usable, so the first known server IP is
 				// written to IP before the check.
+				var checkIp = configServer.IPRemote;
 				if (configServer.IPRemote == "0.0.0.0")
 				{
 					var firstIp = configServer.ServerIps.FirstOrDefault();
-					if (firstIp != null) configServer.IP = firstIp.Ip;
+					if (firstIp != null)
+					{
+						configServer.IP = firstIp.Ip;
+						checkIp = firstIp.Ip;
+					}
 				}
 				// IsActive is set on every server of the system; the sync state depends on this
 				// flag.
-				configServer.IsActive = clConfigServer.IsCheckEnabled(configServer.Protocol, configServer.IPRemote, configServer.Port, null);
+				configServer.IsActive = clConfigServer.IsCheckEnabled(configServer.Protocol, checkIp, configServer.Port, null);
 			}
 		}
 
