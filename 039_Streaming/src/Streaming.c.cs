@@ -168,7 +168,10 @@ namespace Streaming
 				if (!disposed)
 				{
 					disposed = true;
-					_afterStartTimer.Dispose();
+					if (_afterStartTimer != null)
+					{
+						_afterStartTimer.Dispose();
+					}
 					Stop();
 					ReleaseUsedPort(Port);
 				}
