@@ -243,9 +243,8 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
                 return;
             }
 
-            // Percent is computed in uint: 300 of 1200 gives 25. A zero total throws, and
-            // downloadedSize above about 42.9 million overflows the multiplication.
-            OnDownloadProgressUpdated(new DownloadProgressUpdatedEventArgs(downloadedSize*100/totalSize));
+            // Percent is computed in ulong: 300 of 1200 gives 25. A zero total throws.
+            OnDownloadProgressUpdated(new DownloadProgressUpdatedEventArgs((uint)((ulong)downloadedSize*100/totalSize)));
         }
     }
 }
