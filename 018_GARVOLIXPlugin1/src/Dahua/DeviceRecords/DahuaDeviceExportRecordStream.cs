@@ -123,9 +123,9 @@ namespace GARVOLIX.Plugin1.Dahua.DeviceRecords
                 return;
             }
 
-            // Multiplies in uint before dividing; a downloaded size above about 42.9 million wraps
-            // the product.
-            ProgressReceive(downloadedsize * 100 / totalsize);
+            // Multiplies in ulong before dividing, so a large downloaded size does not wrap the
+            // product.
+            ProgressReceive((uint)((ulong)downloadedsize * 100 / totalsize));
         }
 
         private void StopDownload()
