@@ -142,7 +142,7 @@ namespace GARVOLIX.Plugin4.XM.DeviceRecords
 
             // For example, 512 of 2048 gives 25. Values above 100 are divided by 1024, which
             // handles sizes reported in different units.
-            var downloadPercent = downloadSize*100/totalSize;
+            var downloadPercent = (int)((long)downloadSize*100/totalSize);
             if (downloadPercent > 100)
             {
                 downloadPercent = downloadPercent/1024;

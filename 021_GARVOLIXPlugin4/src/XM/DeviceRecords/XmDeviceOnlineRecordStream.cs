@@ -175,7 +175,7 @@ namespace GARVOLIX.Plugin4.XM.DeviceRecords
 
             // Example: 512 of 2048 gives 25. The value over 100 is scaled down by 1024, so 1048576
             // of 1024 gives 102400, then 100.
-            var progress = (downloadSize * 100) / totalSize;
+            var progress = (int)((long)downloadSize * 100 / totalSize);
 
             if (progress > 100)
             {
