@@ -96,13 +96,16 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.HikVision
 
         /// <summary>
         /// If Logout throws, the login id is reset before the exception is rethrown, so later calls
-        /// do not reuse a handle that may already be gone. On success the id is left as it was.
+        /// do not reuse a handle that may already be gone. On success the id is reset too and the
+        /// connection is offline.
         /// </summary>
         protected override void LogoutAttempt()
         {
             try
             {
                 Imp.Logout(LoginId);
+                _loginId = InvalidLoginId;
+                _isOnline = false;
             }
             catch (Exception)
             {
