@@ -13,6 +13,7 @@ using GARVOLIX.Repository.Devices.GroupConfig;
 using GARVOLIX.Repository.Schedules;
 using GARVOLIX.Repository.Security;
 using GARVOLIX.Repository.Sync;
+using GARVOLIX.Repository.SystemMaintenance;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.Trx;
 using Xunit;
@@ -256,6 +257,55 @@ namespace GARVOLIX.Tests.Repository
             var events = new ArchiveEventRepository().GetByChannelAndDateInterval(Guid.Parse(channel), new List<MarshalPackFragment> { fragment });
 
             Assert.Equal(new[] { "10-11" }, events.SelectMany(e => e.RecordFiles).Select(f => f.FilePath));
+        }
+
+        [Fact]
+        public void WindowLayouts_DeletedForAUser_AreGoneFromTheUsersAndTheGridsLists()
+        {
+            var user = Guid.NewGuid();
+            var grid = Guid.NewGuid();
+            using (var context = GarvolixVmsManager.Get)
+            {
+                var row = new USERS { GUID = user.ToString(), LOGIN = "layouts", DATETIME = DateTime.Now };
+                var surv = new SURV_GRID { GUID = grid.ToString(), NAME = "grid", SCHEME_ID = context.GRID_SCHEME.First().ID };
+                context.WINDOW_PROPERTIES.Add(new WINDOW_PROPERTIES { GUID = Guid.NewGuid().ToString(), USERS = row, SURV_GRID = surv, WIDTH_POSITION = 800, HEIGHT_POSITION = 600 });
+                context.SaveChanges();
+            }
+            var repository = new WindowPropertiesRepository();
+            Assert.Single(repository.GetWindowProperties(user));
+            Assert.Single(repository.GetAllBySurvGuid(grid));
+
+            repository.DeleteAll(user);
+
+            Assert.Empty(repository.GetWindowProperties(user));
+            Assert.Empty(repository.GetAllBySurvGuid(grid));
+        }
+
+        [Fact]
+        public void WindowLayout_SavedForAnotherUser_MovesToThatUser_AndLeavesTheFirstUserAsItWas()
+        {
+            var first = Guid.NewGuid();
+            var second = Guid.NewGuid();
+            var window = Guid.NewGuid();
+            using (var context = GarvolixVmsManager.Get)
+            {
+                context.USERS.Add(new USERS { GUID = second.ToString(), LOGIN = "second", DATETIME = DateTime.Now });
+                var row = new USERS { GUID = first.ToString(), LOGIN = "first", DATETIME = DateTime.Now };
+                var surv = new SURV_GRID { GUID = Guid.NewGuid().ToString(), NAME = "grid", SCHEME_ID = context.GRID_SCHEME.First().ID };
+                context.WINDOW_PROPERTIES.Add(new WINDOW_PROPERTIES { GUID = window.ToString(), USERS = row, SURV_GRID = surv, WIDTH_POSITION = 800, HEIGHT_POSITION = 600 });
+                context.SaveChanges();
+            }
+            var repository = new WindowPropertiesRepository();
+            var layout = repository.GetByGuid(window);
+            layout.UserGuid = second;
+
+            repository.Update(layout);
+
+            using (var context = GarvolixVmsManager.Get)
+            {
+                Assert.Equal("first", context.USERS.Single(u => u.GUID == first.ToString()).LOGIN);
+                Assert.Equal("second", context.WINDOW_PROPERTIES.Where(w => w.GUID == window.ToString()).Select(w => w.USERS.LOGIN).Single());
+            }
         }
 
         public class Database : IDisposable

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.MarshalObjects.Marshal.Device;
@@ -97,6 +99,37 @@ namespace GARVOLIX.Tests.SdkEntities
         public void HikDeviceTypeCodeMapsToKind(ushort devType, DeviceTypes deviceType)
         {
             Assert.Equal(deviceType, HikSdkImplementor.ConvertDeviceType(devType));
+        }
+
+        // The end of an XM download (size -1): the file the SDK wrote into "<target>.tmp" takes
+        // the target's place, over a file of that name from an earlier download, and the
+        // download is reported complete.
+        [Fact]
+        public void XmDownloadEnd_MovesTheFileOverAnEarlierOne()
+        {
+            var target = Path.Combine(Path.GetTempPath(), "garvolix-" + Guid.NewGuid().ToString("N") + ".h264");
+            Directory.CreateDirectory(target + ".tmp");
+            File.WriteAllText(Path.Combine(target + ".tmp", "part.h264"), "new");
+            File.WriteAllText(target, "old");
+            var type = typeof(XmNetRecordFileInfo).Assembly.GetType("GARVOLIX.SdkEntities.DeviceOriented.XM.XmPlayBackDeviceRecord");
+            var record = (PlayBackDeviceRecord)Activator.CreateInstance(type, new object[] { null, null });
+            type.GetField("_filePath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(record, target);
+            var completed = false;
+            record.DownloadCompleted += (sender, e) => completed = true;
+            try
+            {
+                type.GetMethod("DownloadPosCallBack", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(record, new object[] { 7, 100, -1, 0 });
+
+                Assert.True(completed);
+                Assert.Equal("new", File.ReadAllText(target));
+                Assert.False(Directory.Exists(target + ".tmp"));
+            }
+            finally
+            {
+                File.Delete(target);
+                if (Directory.Exists(target + ".tmp"))
+                    Directory.Delete(target + ".tmp", true);
+            }
         }
 
         [StructLayout(LayoutKind.Sequential)]
