@@ -158,9 +158,21 @@ namespace GARVOLIX.TaskServer.Core.Wcf
         /// </summary>
         public static void Close()
         {
+            // A faulted host, or one whose Close throws, is aborted so the rest still close.
             foreach (var host in _hosts)
             {
-                host.Close();
+                try
+                {
+                    host.Close();
+                }
+                catch (CommunicationException)
+                {
+                    host.Abort();
+                }
+                catch (TimeoutException)
+                {
+                    host.Abort();
+                }
             }
             _hosts.Clear();
         }
