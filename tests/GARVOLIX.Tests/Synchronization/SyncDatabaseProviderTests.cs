@@ -64,6 +64,34 @@ namespace GARVOLIX.Tests.Synchronization
             Assert.Equal(0L, Scalar("select count(*) from CHANNEL"));
         }
 
+        [Fact]
+        public void RowWhoseParentIsMissingLinksToTheParentsIdHere()
+        {
+            // The tables are made outside the open session; the ID of an inserted row is given
+            // here, as Firebird's generator trigger gives it.
+            _provider.EndSession(false);
+            Execute("create table SITE (ID int primary key, GUID char(38))",
+                    "create trigger SITE_ID after insert on SITE when new.ID is null begin update SITE set ID = (select max(ID) + 1 from SITE) where rowid = new.rowid; end",
+                    "create table ROOM (ID int, GUID char(38), SITE_ID int)",
+                    "insert into SITE values (1, 's-1')");
+            _provider.BeginSession(new SyncSessionContext(true));
+            var site = new DataTable("SITE");
+            site.Columns.Add("ID", typeof(int));
+            site.Columns.Add("GUID", typeof(string));
+            site.Rows.Add(9, "s-9");
+            var room = new DataTable("ROOM");
+            room.Columns.Add("ID", typeof(int));
+            room.Columns.Add("GUID", typeof(string));
+            room.Columns.Add("SITE_ID", typeof(int));
+            room.Rows.Add(5, "r-5", 9);
+
+            _provider.ApplyChanges(new ChangeTableRowBatch(room, new[] { new ChangeTableRowBatch(site, new ChangeTableRowBatch[0]) }));
+            _provider.EndSession(false);
+
+            Assert.Equal(2, Convert.ToInt32(Scalar("select ID from SITE where GUID = 's-9'")));
+            Assert.Equal(2, Convert.ToInt32(Scalar("select SITE_ID from ROOM where GUID = 'r-5'")));
+        }
+
         public void Dispose()
         {
             _provider.Dispose();
@@ -123,6 +151,15 @@ namespace GARVOLIX.Tests.Synchronization
                 device.SyncSchemaColumnCollection.Add("ID", typeof(int), false);
                 device.SyncSchemaColumnCollection.Add("GUID", typeof(string));
                 schema.SyncSchemaTableCollection.Add(device);
+                var site = new SyncSchemaTable("SITE", "ID");
+                site.SyncSchemaColumnCollection.Add("ID", typeof(int), false);
+                site.SyncSchemaColumnCollection.Add("GUID", typeof(string));
+                schema.SyncSchemaTableCollection.Add(site);
+                var room = new SyncSchemaTable("ROOM", "ID");
+                room.SyncSchemaColumnCollection.Add("ID", typeof(int), false);
+                room.SyncSchemaColumnCollection.Add("GUID", typeof(string));
+                room.SyncSchemaColumnCollection.Add("SITE_ID", typeof(int));
+                schema.SyncSchemaTableCollection.Add(room);
                 return schema;
             }
 
@@ -160,7 +197,9 @@ namespace GARVOLIX.Tests.Synchronization
 
             public override IEnumerable<SyncSchemeDataRelation> GetParentSyncSchemeDataRelation(string table)
             {
-                return new SyncSchemeDataRelation[0];
+                return table == "ROOM"
+                    ? new[] { new SyncSchemeDataRelation { ParentTable = "SITE", ParentColumn = "ID", ChildTable = "ROOM", ChildColumn = "SITE_ID" } }
+                    : new SyncSchemeDataRelation[0];
             }
         }
 

@@ -61,5 +61,24 @@ namespace GARVOLIX.Tests.TaskClient
             File.Delete(new PlayerConfigFile().FilePath);
             File.Delete(new WebSettingsConfigFile().FilePath);
         }
+
+        [Fact]
+        public void AnotherStoredServerWhoseAddressBeginsWithTheOldOneIsLeftAsItIs()
+        {
+            var configFile = TestConfigFile.Get();
+            configFile.SetAppSetting(AppSettingConstants.SystemConfigServerList, "net.tcp://127.0.0.1:800;net.tcp://127.0.0.1:8000");
+            var context = new NetworkContext(
+                new MarshalConfigServer { ConfigSystemGuid = Guid.NewGuid(), ServerId = "srv-1", Port = 8002, Protocol = "net.tcp" },
+                new MarshalServerIp("127.0.0.2", "255.0.0.0"), new[] { new MarshalServerIp("127.0.0.2", "255.0.0.0") }, "System");
+            var sm = new ServerMetadata("net.tcp://127.0.0.1:800", "srv-1");
+
+            NetworkContext result;
+            var updater = new ClientUpdaterServerIp(new AnsweringDiscovery(new DiscoveryServerFind("net.tcp://127.0.0.2:8002/Udp", context)));
+            Assert.True(updater.FindAndUpdateUrl(sm, out result, 100));
+
+            Assert.Equal("net.tcp://127.0.0.2:8002;net.tcp://127.0.0.1:8000", configFile.GetAppSetting(AppSettingConstants.SystemConfigServerList));
+            File.Delete(new PlayerConfigFile().FilePath);
+            File.Delete(new WebSettingsConfigFile().FilePath);
+        }
     }
 }
