@@ -112,8 +112,11 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues.Holders
 	    /// </summary>
 	    public MarshalArchive.MarshalArchiveEvent GetExternalEventFromQueue(Guid externalEventGuid)
 	    {
-	        var archiveEvent =
-	            _events.Values.ToList().FirstOrDefault(v => v.Value.ExternalEvent == externalEventGuid);
+	        RecordingEvent<MarshalArchive.MarshalArchiveEvent> archiveEvent;
+	        lock (_events)
+	        {
+	            archiveEvent = _events.Values.ToList().FirstOrDefault(v => v.Value.ExternalEvent == externalEventGuid);
+	        }
 	        if (archiveEvent != null)
 	        {
 	            return archiveEvent.Value;
@@ -128,6 +131,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues.Holders
         public List<MarshalArchive.MarshalRecordFile> GetRecordFileFromQueue(Guid eventGuid)
         {
             var recordFiles = new List<MarshalArchive.MarshalRecordFile>();
+            lock (_files)
             foreach (var recordingEvent in _files.Values.ToList())
             {
                 var currentFile = recordingEvent.Value;
