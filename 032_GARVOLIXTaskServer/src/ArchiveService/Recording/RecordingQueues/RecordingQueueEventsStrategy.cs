@@ -232,8 +232,16 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues
 							{
 								_logger.Debug(Resource.UnsuccessfulAttemptSaveError, ex.Message);
 								_logger.Debug(@"StackTrace: {0}", ex.StackTrace);
-								// On rollback, items already dequeued are not put back here; only
-								// per-item failures caught in SaveInDatabase are re-queued.
+								// On rollback, the dequeued items are put back with their attempt
+								// counts, so the next timer tick saves them again.
+								foreach (var recordEvent in events)
+								{
+									_gueue.Equeue(recordEvent.Value, recordEvent.State, recordEvent.Count);
+								}
+								foreach (var recordEvent in files)
+								{
+									_gueue.Equeue(recordEvent.Value, recordEvent.State, recordEvent.Count);
+								}
 								transaction.Rollback();
 							}
 						}
