@@ -341,10 +341,10 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
 
             // Raised even for errors reported after a successful start; _isStarted is left
             // unchanged, so callers must call Stop themselves.
-            var useCallback = OnErrorOccured != null;
-            if (useCallback)
+            var useCallback = OnErrorOccured;
+            if (useCallback != null)
             {
-                OnErrorOccured(Rtsp, _errorMessage);
+                useCallback(Rtsp, _errorMessage);
             }
         }
 
