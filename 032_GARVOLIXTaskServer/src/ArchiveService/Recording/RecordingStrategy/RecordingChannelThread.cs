@@ -50,7 +50,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
 
         private bool IsUseBuffer
         {
-            get { return _recordingStrategy != null && _recordingStrategy.IsUseBuffer; }
+            get { var strategy = _recordingStrategy; return strategy != null && strategy.IsUseBuffer; }
         }
 
         public  bool NeedUseBuffer
@@ -102,10 +102,11 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
         {
             get
             {
-                if (_recordingStrategy == null)
+                var strategy = _recordingStrategy;
+                if (strategy == null)
                     return String.Empty;
 
-                return _recordingStrategy.Path;
+                return strategy.Path;
             }
         }
 
@@ -122,7 +123,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
         /// </summary>
         public bool IsRecording
         {
-            get { return _recordingStrategy != null && _recordingStrategy.IsRecording; }
+            get { var strategy = _recordingStrategy; return strategy != null && strategy.IsRecording; }
         }
 
         /// <summary>
@@ -130,7 +131,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
         /// </summary>
         public bool IsError
         {
-            get { return _recordingStrategy != null && _recordingStrategy.IsError && _tokenSource != null && !_tokenSource.IsCancellationRequested; }
+            get { var strategy = _recordingStrategy; return strategy != null && strategy.IsError && _tokenSource != null && !_tokenSource.IsCancellationRequested; }
         }
         
         public void Start(MarshalRecordEventType recordEventType)
@@ -186,8 +187,9 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
         /// <param name="streamType">Тип потока.</param>
         public void SetStreamType(MarshalStreamTypes streamType)
         {
-            if (_recordingStrategy != null)
-                _recordingStrategy.SetStreamType(streamType);
+            var strategy = _recordingStrategy;
+            if (strategy != null)
+                strategy.SetStreamType(streamType);
         }
 
         /// <summary>
