@@ -96,6 +96,27 @@ namespace GARVOLIX.Tests.TaskServer
             }
         }
 
+        /// <summary>
+        /// Without the pre-record buffer a package begins with the header once, whether the header packet
+        /// among the data opened it or the header the recorder hands on request (as when an event starts one).
+        /// </summary>
+        [Fact]
+        public void RtspPackage_WithoutPreRecordBuffer_BeginsWithTheHeaderOnce()
+        {
+            using (var byPacket = new OpenRtspStrategy(MakeParams(true), "rtsp://127.0.0.1/cam") { IsWriteConstantly = true })
+            using (var byRequest = new OpenRtspStrategy(MakeParams(true)) { IsWriteConstantly = true })
+            {
+                Assert.True(byPacket.OpenPackage(4096));
+                Assert.True(byRequest.OpenPackageByRequest(4096));
+                var paths = new[] { byPacket.Path, byRequest.Path };
+                byPacket.ClosePackage();
+                byRequest.ClosePackage();
+
+                Assert.Equal(Header(4096), File.ReadAllBytes(paths[0]));
+                Assert.Equal(Header(4096), File.ReadAllBytes(paths[1]));
+            }
+        }
+
         private static byte[] Header(int size)
         {
             var header = new byte[size];
@@ -208,6 +229,16 @@ namespace GARVOLIX.Tests.TaskServer
             }
 
             /// <summary>
+            /// With a recorder (not started), a packet handed to RealDataCallBack goes on to the output
+            /// as the recorder's data does.
+            /// </summary>
+            public OpenRtspStrategy(RecordingPackageStrategyParams strategyParams, string rtsp) : base(strategyParams)
+            {
+                typeof(RecordingPackageRtsp).GetField("_recorder", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(this, new RtspRecorder(rtsp, (message, args) => { }));
+            }
+
+            /// <summary>
             /// Opens a package as the recorder does: a new package is asked for, and the header
             /// packet the recorder sends next rolls the output over to it.
             /// </summary>
@@ -216,6 +247,16 @@ namespace GARVOLIX.Tests.TaskServer
                 ContinueWriteNewPackage(_channel);
                 typeof(RecordingPackageRtsp).GetMethod("RealDataCallBack", BindingFlags.Instance | BindingFlags.NonPublic)
                     .Invoke(this, new object[] { Header(headerSize), headerSize, true });
+                return IsRecording;
+            }
+
+            /// <summary>
+            /// Opens a package as the header the recorder hands on request does.
+            /// </summary>
+            public bool OpenPackageByRequest(int headerSize)
+            {
+                typeof(RecordingPackageRtsp).GetMethod("ReceiveHeaderCallback", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(this, new object[] { Header(headerSize), headerSize });
                 return IsRecording;
             }
 
