@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using GARVOLIX.MarshalObjects.Marshal.Export;
@@ -14,9 +15,21 @@ namespace GARVOLIX.Tests.TaskServerBusinessLogic
     {
         private class Builder : ArchivePackBuilderBase
         {
+            private readonly string _outputDirectory = "pack";
+
             public Builder() : base(null) { }
 
-            public override string OutputDirectory { get { return "pack"; } }
+            public Builder(MarshalPackInfoBase packInfo, string outputDirectory) : base(packInfo)
+            {
+                _outputDirectory = outputDirectory;
+            }
+
+            public override string OutputDirectory { get { return _outputDirectory; } }
+
+            public string FileIn(string subPath)
+            {
+                return GetFileName(subPath, null, DateTime.MinValue, DateTime.MinValue);
+            }
 
             public List<FFmpegArgument> Chain(params string[] files)
             {
@@ -40,7 +53,27 @@ namespace GARVOLIX.Tests.TaskServerBusinessLogic
             Assert.StartsWith(@"pack\", chain[0].File);
             Assert.Equal(new[] { chain[0].File, "c" }, chain[1].TempFiles);
             Assert.Equal("final.mpeg", chain[1].File);
-            Assert.Equal("-i concat:\"\"a\"|\"b\"\" -codec copy " + chain[0].File, chain[0].Args);
+            Assert.Equal("-i concat:\"\"a\"|\"b\"\" -codec copy \"" + chain[0].File + "\"", chain[0].Args);
+        }
+
+        // With "create a new file if it exists" on, a name already taken in the target sub-folder gets a number.
+        [Fact]
+        public void FileName_TakenInTheSubFolder_GetsANewName()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "garvolix-pack-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "sub"));
+            try
+            {
+                var builder = new Builder(new MarshalLocalPackInfo { FileName = "clip.mkv", CreateNewFileIfExist = true }, folder);
+                var first = builder.FileIn("sub");
+                File.WriteAllText(first, "");
+
+                Assert.NotEqual(first, builder.FileIn("sub"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]
