@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using GARVOLIX.MarshalObjects.Tasks.Retranslator;
 using GARVOLIX.TaskServer.Retranslator.Helpers;
+using GARVOLIX.TaskServer.Retranslator.Listeners.Udp;
 using Xunit;
 
 namespace GARVOLIX.Tests.TaskServer
@@ -37,6 +42,42 @@ namespace GARVOLIX.Tests.TaskServer
 
             Assert.True(first.IsCancellationRequested);
             Assert.False(none.CanBeCanceled);
+        }
+
+        /// <summary>
+        /// A UDP relay sends a frame to its multicast group in datagrams of at most 65000 bytes and
+        /// returns for the next frame.
+        /// </summary>
+        [Fact]
+        public void UdpListener_SendsAFrameInDatagramsOfAtMost65000Bytes()
+        {
+            var group = IPAddress.Parse("239.255.68.1");
+            using (var receiver = new UdpClient(new IPEndPoint(IPAddress.Any, 0)))
+            {
+                receiver.JoinMulticastGroup(group);
+                receiver.Client.ReceiveTimeout = 5000;
+                receiver.Client.ReceiveBufferSize = 1024 * 1024;
+                var listener = new UdpServerListener(group.ToString(), ((IPEndPoint)receiver.Client.LocalEndPoint).Port, new CancellationTokenSource());
+                listener.Start();
+                try
+                {
+                    var send = System.Threading.Tasks.Task.Factory.StartNew(() => listener.NewFrameData(new byte[140000]));
+                    Assert.True(send.Wait(TimeSpan.FromSeconds(5)), "the frame is still being sent");
+
+                    var sizes = new List<int>();
+                    var from = new IPEndPoint(IPAddress.Any, 0);
+                    for (var i = 0; i < 3; i++)
+                    {
+                        sizes.Add(receiver.Receive(ref from).Length);
+                    }
+                    Assert.Equal(new[] { 65000, 65000, 10000 }, sizes);
+                }
+                finally
+                {
+                    listener.Stop();
+                    listener.Dispose();
+                }
+            }
         }
     }
 }

@@ -57,6 +57,23 @@ namespace GARVOLIX.Tests.TaskServer
         }
 
         /// <summary>
+        /// A plug-in whose assembly is missing fails to load in the domain made for it; unloading it
+        /// then still unloads that domain.
+        /// </summary>
+        [Fact]
+        public void PluginThatFailedToLoad_IsUnloadedWithItsDomain()
+        {
+            ServerNodeParameters.Instance.InitializeFromConfigFile(false);
+            var plugin = new PluginsDomain("MissingPluginDomain", AppDomain.CurrentDomain.BaseDirectory, "GARVOLIX.Plugin.Missing", "GARVOLIX.Plugin.Missing.PluginManager");
+            var domain = plugin.Domain;
+            Assert.ThrowsAny<Exception>(() => plugin.LoadPlugin());
+
+            plugin.UnloadDomain();
+
+            Assert.Throws<AppDomainUnloadedException>(() => domain.FriendlyName);
+        }
+
+        /// <summary>
         /// The ONVIF plug-in in its domain: it reads the token's CancellationToken there, as each
         /// plug-in's BasePluginManager does.
         /// </summary>
