@@ -27,6 +27,10 @@ namespace GARVOLIX.Tests.TaskServerCore
             }
         }
 
+        private class QueuedTaskHandler : ServerTaskHandlerBase<QueuedTask>
+        {
+        }
+
         private static TaskInQueueMetadata Queued(DateTime created, Action<CancellationToken> action)
         {
             var task = new QueuedTask(created);
@@ -106,6 +110,44 @@ namespace GARVOLIX.Tests.TaskServerCore
 
             Assert.False(ran);
             Assert.Equal(new[] { true, false }, aborted);
+        }
+
+        [Fact]
+        public void ATaskStoppedWhileItRunsStaysAborted()
+        {
+            var running = new ManualResetEventSlim();
+            var task = Queued(DateTime.Now, token => { running.Set(); token.WaitHandle.WaitOne(TimeSpan.FromSeconds(10)); });
+            var worker = new Thread(task.Start);
+            worker.Start();
+            Assert.True(running.Wait(TimeSpan.FromSeconds(10)));
+
+            task.Stop();
+
+            Assert.True(worker.Join(TimeSpan.FromSeconds(10)));
+            Assert.Equal(TaskState.Aborted, task.State);
+        }
+
+        /// <summary>A run that only puts the task in the queue gives the calling thread back the current task it had.</summary>
+        [Fact]
+        public void QueuingATaskLeavesTheCallersCurrentTaskAsItWas()
+        {
+            var saved = TaskDispatcher.Instance;
+            var dispatcher = new MainServerTaskDispatcher(null);
+            TaskDispatcher.Instance = dispatcher;
+            ServerTaskHandlerHolder.Instance.RegisterHandlerType("QueuedTask", typeof(QueuedTaskHandler));
+            try
+            {
+                var before = ServerTaskDispatcher.GetCurrentTask();
+
+                var task = dispatcher.RunTask(new QueuedTask(DateTime.Now));
+
+                Assert.Equal(BpStatus.WaitInQueue, task.Status);
+                Assert.Same(before, ServerTaskDispatcher.GetCurrentTask());
+            }
+            finally
+            {
+                TaskDispatcher.Instance = saved;
+            }
         }
     }
 }
