@@ -50,7 +50,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
 
         private bool IsUseBuffer
         {
-            get { return _recordingStrategy != null && _recordingStrategy.IsUseBuffer; }
+            get { var strategy = _recordingStrategy; return strategy != null && strategy.IsUseBuffer; }
         }
 
         public  bool NeedUseBuffer
@@ -102,10 +102,11 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
         {
             get
             {
-                if (_recordingStrategy == null)
+                var strategy = _recordingStrategy;
+                if (strategy == null)
                     return String.Empty;
 
-                return _recordingStrategy.Path;
+                return strategy.Path;
             }
         }
 
@@ -122,7 +123,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
         /// </summary>
         public bool IsRecording
         {
-            get { return _recordingStrategy != null && _recordingStrategy.IsRecording; }
+            get { var strategy = _recordingStrategy; return strategy != null && strategy.IsRecording; }
         }
 
         /// <summary>
@@ -130,7 +131,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
         /// </summary>
         public bool IsError
         {
-            get { return _recordingStrategy != null && _recordingStrategy.IsError && _tokenSource != null && !_tokenSource.IsCancellationRequested; }
+            get { var strategy = _recordingStrategy; return strategy != null && strategy.IsError && _tokenSource != null && !_tokenSource.IsCancellationRequested; }
         }
         
         public void Start(MarshalRecordEventType recordEventType)
@@ -186,8 +187,9 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
         /// <param name="streamType">Тип потока.</param>
         public void SetStreamType(MarshalStreamTypes streamType)
         {
-            if (_recordingStrategy != null)
-                _recordingStrategy.SetStreamType(streamType);
+            var strategy = _recordingStrategy;
+            if (strategy != null)
+                strategy.SetStreamType(streamType);
         }
 
         /// <summary>
@@ -267,6 +269,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
             _channel = mChannel;
 
             // запуск предзаписи.
+            lock (_lockStrategy)
             if (IsUseBuffer)
             {
                 _recordingStrategy.EnableBuffer(MaxBufferSize);
@@ -280,9 +283,8 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
                     if (_recordingStrategy == null)
                     {
                         // A strategy created only for pre-recording is built with the buffer flag
-                        // false and constant writing true. The buffer is then set up through
-                        // EnableBuffer on later calls.
-                        _recordingStrategy = CreateRecordingStrategy(_recordParams, _channel, _loggerImp, false, true);
+                        // from the channel settings and constant writing from the queued events.
+                        _recordingStrategy = CreateRecordingStrategy(_recordParams, _channel, _loggerImp, NeedUseBuffer, IsWriteConstantly());
                         _recordingStrategy.StartAsync();
                     }
                     else
@@ -426,6 +428,11 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
                         }
                     }
                     _recordingEventManager.RemoveFromQueueSetStop(archiveEvent);
+
+                    if (_recordingStrategy == null)
+                    {
+                        return CanStopStrategy();
+                    }
 
                     // Просигналим стратегии, что в ней изменились события(записывать или нет конкретные виды потока)
                     _recordingStrategy.IsWriteConstantly = IsWriteConstantly();

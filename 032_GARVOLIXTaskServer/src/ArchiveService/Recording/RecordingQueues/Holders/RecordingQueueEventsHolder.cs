@@ -112,8 +112,11 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues.Holders
 	    /// </summary>
 	    public MarshalArchive.MarshalArchiveEvent GetExternalEventFromQueue(Guid externalEventGuid)
 	    {
-	        var archiveEvent =
-	            _events.Values.ToList().FirstOrDefault(v => v.Value.ExternalEvent == externalEventGuid);
+	        RecordingEvent<MarshalArchive.MarshalArchiveEvent> archiveEvent;
+	        lock (_events)
+	        {
+	            archiveEvent = _events.Values.ToList().FirstOrDefault(v => v.Value.ExternalEvent == externalEventGuid);
+	        }
 	        if (archiveEvent != null)
 	        {
 	            return archiveEvent.Value;
@@ -128,6 +131,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues.Holders
         public List<MarshalArchive.MarshalRecordFile> GetRecordFileFromQueue(Guid eventGuid)
         {
             var recordFiles = new List<MarshalArchive.MarshalRecordFile>();
+            lock (_files)
             foreach (var recordingEvent in _files.Values.ToList())
             {
                 var currentFile = recordingEvent.Value;
@@ -145,13 +149,20 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues.Holders
         /// </summary>
         public void SetFirstSave<T>(RecordingEvent<T> recordingEvent, bool isFirstSave) where T : MarshalObject
         {
-            if(_events.ContainsKey(recordingEvent.Value.Guid))
+            lock (_events)
             {
-                _events[recordingEvent.Value.Guid].IsFirstSave = isFirstSave;
+                if(_events.ContainsKey(recordingEvent.Value.Guid))
+                {
+                    _events[recordingEvent.Value.Guid].IsFirstSave = isFirstSave;
+                    return;
+                }
             }
-            else if (_files.ContainsKey(recordingEvent.Value.Guid))
+            lock (_files)
             {
-                _files[recordingEvent.Value.Guid].IsFirstSave = isFirstSave;
+                if (_files.ContainsKey(recordingEvent.Value.Guid))
+                {
+                    _files[recordingEvent.Value.Guid].IsFirstSave = isFirstSave;
+                }
             }
         }
 
@@ -218,7 +229,8 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues.Holders
                 {
                     _events.Remove(mEvent.Guid);
 
-                    // The file queue is walked here while only the events lock is held.
+                    // The file queue is walked here while both locks are held.
+                    lock (_files)
                     foreach (var recordFileFromQueue in _files.Values)
                     {
                         var file = recordFileFromQueue.Value;
@@ -239,6 +251,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues.Holders
             }
             else if (mEvent.GetType() == typeof(MarshalArchive.MarshalRecordFile))
             { 
+                lock (_events)
                 lock (_files)
                 {
                     _files.Remove(mEvent.Guid);
