@@ -152,16 +152,9 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.MainNode
                 return;
             }
 
-            try
-            {
-                // The caller removes the name from the list only after the delete succeeds and the
-                // run commits. Otherwise it stays in the list and is retried on the next run.
-                _fileRepository.DeleteCommand(file, connection, transaction);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            // The caller removes the name from the list only after the delete succeeds and the
+            // run commits. Otherwise it stays in the list and is retried on the next run.
+            _fileRepository.DeleteCommand(file, connection, transaction);
         }
 
         private void ExecuteClearQueue()
