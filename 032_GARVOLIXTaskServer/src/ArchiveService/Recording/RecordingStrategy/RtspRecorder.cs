@@ -341,10 +341,10 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
 
             // Raised even for errors reported after a successful start; _isStarted is left
             // unchanged, so callers must call Stop themselves.
-            var useCallback = OnErrorOccured;
-            if (useCallback != null)
+            var handler = OnErrorOccured;
+            if (handler != null)
             {
-                useCallback(Rtsp, _errorMessage);
+                handler(Rtsp, _errorMessage);
             }
         }
 
