@@ -75,12 +75,9 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
             _cleanerQueueManager = recordParams.CleanerQueueManager;
             _queueEventsManagment = recordParams.QueueEventsManagment;
 
-            _cancellationTokenSource = new CancellationTokenSource();
-
             // The strategy shares this object's token source, and Start builds a new pair after
             // Stop. Cancelling the source in Stop or DisposeObject signals the strategy too.
-            _currentRecordingStrategy = CreateRecordingStrategy(recordParams.CleanerQueueManager, recordParams.QueueEventsManagment, _cancellationTokenSource);
-            _currentRecordingStrategy.OnRecordThreadStateChanged += RecordingStrategy_OnRecordThreadStateChanged;
+            BuildRecordingStrategy();
         }
 
         /// <summary>
@@ -149,9 +146,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
                     {
                         // Stop disposed the previous strategy and its token source, so a new pair is built.
                         _currentRecordingStrategy.OnRecordThreadStateChanged -= RecordingStrategy_OnRecordThreadStateChanged;
-                        _cancellationTokenSource = new CancellationTokenSource();
-                        _currentRecordingStrategy = CreateRecordingStrategy(_cleanerQueueManager, _queueEventsManagment, _cancellationTokenSource);
-                        _currentRecordingStrategy.OnRecordThreadStateChanged += RecordingStrategy_OnRecordThreadStateChanged;
+                        BuildRecordingStrategy();
                     }
                     _threadRecordingStrategy = CreateThreadRecording(_currentRecordingStrategy);
                     _threadRecordingStrategy.Start();
@@ -291,6 +286,17 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
             {
                 OnRecordThreadStateChanged(sender, e);
             }
+        }
+
+        /// <summary>
+        /// A new token source and a strategy that shares it, reporting its state changes through
+        /// this object.
+        /// </summary>
+        private void BuildRecordingStrategy()
+        {
+            _cancellationTokenSource = new CancellationTokenSource();
+            _currentRecordingStrategy = CreateRecordingStrategy(_cleanerQueueManager, _queueEventsManagment, _cancellationTokenSource);
+            _currentRecordingStrategy.OnRecordThreadStateChanged += RecordingStrategy_OnRecordThreadStateChanged;
         }
 
         /// <summary>
