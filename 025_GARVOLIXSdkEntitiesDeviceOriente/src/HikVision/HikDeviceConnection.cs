@@ -104,13 +104,11 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.HikVision
             try
             {
                 Imp.Logout(LoginId);
-                _loginId = InvalidLoginId;
                 _isOnline = false;
             }
-            catch (Exception)
+            finally
             {
                 _loginId = InvalidLoginId;
-                throw;
             }
         }
 

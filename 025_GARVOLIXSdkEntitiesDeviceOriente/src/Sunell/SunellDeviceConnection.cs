@@ -73,14 +73,12 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Sunell
             try
             {
                 Imp.Logout(NHandle);
-                _nHandle = 0;
                 _isOnline = false;
             }
-            catch (Exception)
+            finally
             {
-                // The handle is also cleared when logout throws, then the error is passed on.
+                // The handle is cleared whether or not logout throws; an error is passed on.
                 _nHandle = 0;
-                throw;
             }
         }
 
