@@ -51,7 +51,7 @@ namespace GARVOLIX.Tests.TaskCore
             }
         }
 
-        private class Dispatcher : GARVOLIX.Task.Core.NodeBase.DiscoveryBase.ServerАvailabilityDispatcher
+        private class Dispatcher : GARVOLIX.Task.Core.NodeBase.DiscoveryBase.ServerAvailabilityDispatcher
         {
         }
 

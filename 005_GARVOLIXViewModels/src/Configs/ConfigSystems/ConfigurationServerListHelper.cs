@@ -54,7 +54,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSystems
 				ServerHolder.Instance.RegisterOrUpdate(serverMeta);
 			}
 
-		    GARVOLIX.Task.Core.NodeBase.DiscoveryBase.ServerАvailabilityDispatcher.Instance.Start(
+		    GARVOLIX.Task.Core.NodeBase.DiscoveryBase.ServerAvailabilityDispatcher.Instance.Start(
 					sm => ProcessManager.GetServerNetwork(sm).Poll(sm.ServerId),
                     ServerHolder.Instance
 					, IoCServiceViewModels.Instance.Get<IUpdaterServerIp>()

@@ -644,7 +644,7 @@ namespace GARVOLIX.TaskServer.Starters.MainNode
 			WcfStarter.StartHosts(ServiceHolder.Instance, serverConfig.ServerEndpoint, serverConfig.ServiceThrottlingBehavior,
 			                      serverConfig.NetTcpBinding);
             // Процесс опрашивания серверов
-			ServerАvailabilityDispatcher.Instance.Start(sm => ServerNodeManager.GetServerNetwork(sm).Poll(sm.ServerId),
+			ServerAvailabilityDispatcher.Instance.Start(sm => ServerNodeManager.GetServerNetwork(sm).Poll(sm.ServerId),
 			                                            ServerHolder.Instance, IoCServiceServer.Instance.Get<IUpdaterServerIp>());
 		}
 	}

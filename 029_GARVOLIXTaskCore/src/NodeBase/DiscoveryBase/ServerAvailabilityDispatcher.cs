@@ -17,7 +17,7 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase
     /// ServerAvailabilityDispatcher - класс, который периодически (каждую секунду) проверяет доступность сервера
     /// и если он недоступен, то начинает его поиск по UDP
     /// </summary>
-    public class ServerАvailabilityDispatcher
+    public class ServerAvailabilityDispatcher
     {
         //interval - интервал работы
         private int _interval = 1000;
@@ -38,12 +38,12 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase
         //Начата ли проверка серверов по UDP
         private bool _isStartedFindServer = false;
 
-        protected ServerАvailabilityDispatcher()
+        protected ServerAvailabilityDispatcher()
         {
             
         }
 
-        public static readonly ServerАvailabilityDispatcher Instance = new ServerАvailabilityDispatcher();
+        public static readonly ServerAvailabilityDispatcher Instance = new ServerAvailabilityDispatcher();
 
         /// <summary>
         /// Запуск RecurrantTask для проверки доступности серверов
