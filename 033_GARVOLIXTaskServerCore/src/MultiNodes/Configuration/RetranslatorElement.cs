@@ -18,7 +18,7 @@ namespace GARVOLIX.TaskServer.Core.MultiNodes.Configuration
         public string LowestUdpMulticastAddress
         {
             // Throws if the property holds null.
-            get { return (string)this[lowestUdpMulticastAddress].ToString(); }
+            get { return this[lowestUdpMulticastAddress].ToString(); }
             set { this[lowestUdpMulticastAddress] = value; }
         }
 
@@ -28,7 +28,7 @@ namespace GARVOLIX.TaskServer.Core.MultiNodes.Configuration
         [ConfigurationProperty(highestUdpMulticastAddress, DefaultValue = "239.0.0.255")]
         public string HighestUdpMulticastAddress
         {
-            get { return (string)this[highestUdpMulticastAddress].ToString(); }
+            get { return this[highestUdpMulticastAddress].ToString(); }
             set { this[highestUdpMulticastAddress] = value; }
         }
 
