@@ -183,10 +183,10 @@ namespace GARVOLIX.Repository.SystemMaintenance
                 dbEntity.USERS = context.USERS.First(u => u.GUID == mUserGuid);
             // Coordinates are narrowed to float for storage and can lose precision, so a value
             // read back may differ slightly from the one saved.
-            dbEntity.LEFT_POSITION = (float)mEntity.Left;
-            dbEntity.TOP_POSITION = (float)mEntity.Top;
-            dbEntity.HEIGHT_POSITION = (float)mEntity.Height;
-            dbEntity.WIDTH_POSITION = (float)mEntity.Width;
+            dbEntity.LEFT_POSITION = mEntity.Left;
+            dbEntity.TOP_POSITION = mEntity.Top;
+            dbEntity.HEIGHT_POSITION = mEntity.Height;
+            dbEntity.WIDTH_POSITION = mEntity.Width;
             dbEntity.WINDOW_TYPE_ID = (int)mEntity.WindowType;
             // A grid GUID with no match stores a null SURV_GRID_ID, which leaves the window
             // without a grid.
