@@ -147,7 +147,7 @@ namespace GARVOLIX.Repository.Alarm.Templates
 
         protected override void Update(MarshalTemplate mEntity, ALARM_TEMPLATE dbEntity, GarvolixVmsManager context)
         {
-            ((MarshalObject)mEntity).Guid = System.Guid.Parse(dbEntity.GUID);
+            mEntity.Guid = System.Guid.Parse(dbEntity.GUID);
             mEntity.Name = dbEntity.NAME;
         }
 
@@ -155,8 +155,8 @@ namespace GARVOLIX.Repository.Alarm.Templates
         {
             // The id is resolved through the Guid. A new Guid resolves to 0, and that 0 is then
             // cached for it.
-            dbEntity.ID = GetDbId(((MarshalObject)mEntity).Guid);
-            dbEntity.GUID = ((MarshalObject)mEntity).Guid.ToString();
+            dbEntity.ID = GetDbId(mEntity.Guid);
+            dbEntity.GUID = mEntity.Guid.ToString();
             dbEntity.NAME = mEntity.Name;
         }
 
