@@ -392,8 +392,7 @@ namespace GARVOLIX.Repository
         {
             lock (_lockConnectionObject)
             {
-                var conn = new FbConnection(ServerNodeParameters.Instance.ConnectionString);
-                return conn;
+                return new FbConnection(ServerNodeParameters.Instance.ConnectionString);
             }
         }
 

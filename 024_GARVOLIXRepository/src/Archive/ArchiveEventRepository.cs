@@ -121,8 +121,7 @@ namespace GARVOLIX.Repository.Archive
                 using (var context = GarvolixVmsManager.Get)
                 {
                     var dbList = EventsBelogningToInterval(channelGuid, fromDt, toDt, recordEventType, context);
-                    var result = dbList.Count();
-                    return result;
+                    return dbList.Count();
                 }
             }
         }

@@ -496,8 +496,7 @@ namespace GARVOLIX.Repository.Archive
 
         protected override MarshalRecordFile CreateMarshalEntity()
         {
-            var mArchiveServer = new MarshalRecordFile(ServerNodeParameters.Instance.CurrentServer);
-            return mArchiveServer;
+            return new MarshalRecordFile(ServerNodeParameters.Instance.CurrentServer);
         }
 
         protected override int GetId(RECORD_FILE dbEntity)

@@ -32,8 +32,7 @@ namespace GARVOLIX.Repository.Configs
                 // database again.
                 if (dbEntity == null)
                 {
-                    E result = default(E);
-                    return result;
+                    return default(E);
                 }
 
                 var mEntity = CreateMarshalEntity();
