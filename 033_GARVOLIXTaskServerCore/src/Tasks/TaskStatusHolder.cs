@@ -654,8 +654,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks
                     {
                         // The stored object is preferred; the serialized bytes are read only when
                         // no object is kept.
-                        var task = taskInfo.Task ?? TaskSerializer.GetTaskFromByteArray(taskInfo.SerializedTask);
-                        return task;
+                        return taskInfo.Task ?? TaskSerializer.GetTaskFromByteArray(taskInfo.SerializedTask);
                     }
                 }
 
@@ -667,8 +666,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks
                     var tinfo = current.Value;
                     if (tinfo.TaskId == taskId)
                     {
-                        var task = tinfo.Task ?? TaskSerializer.GetTaskFromByteArray(tinfo.SerializedTask);
-                        return task;
+                        return tinfo.Task ?? TaskSerializer.GetTaskFromByteArray(tinfo.SerializedTask);
                     }
 
                     current = current.Next;

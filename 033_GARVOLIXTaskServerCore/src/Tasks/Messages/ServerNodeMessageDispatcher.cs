@@ -52,8 +52,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Messages
             SatelliteMetadata satelliteMetadata = SatelliteHolder.Instance.GetByServerId(sm.ServerId);
             if (satelliteMetadata != null)
             {
-                var response = ServerNodeManager.GetProcessDispatcher(satelliteMetadata).ProcessMessages(serverRequest);
-                return response;
+                return ServerNodeManager.GetProcessDispatcher(satelliteMetadata).ProcessMessages(serverRequest);
             }
             // Returns null when the satellite is no longer registered.
             return null;
@@ -100,8 +99,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Messages
             ServerMetadata serverMetadata = ServerHolder.Instance.Get(sm.ServerId);
             if (serverMetadata != null)
             {
-                var response = ServerNodeManager.GetServerNetwork(serverMetadata).ProcessMessages(serverRequest);
-                return response;
+                return ServerNodeManager.GetServerNetwork(serverMetadata).ProcessMessages(serverRequest);
             }
             return null;
         }
