@@ -144,7 +144,7 @@ namespace GARVOLIX.TaskServer.Core.MultiNodes
             _commonParameters.RecordMode_Channel_MinPackageSize = 10;
             _commonParameters.RecordMode_Channel_DefaultPackageSize = 100;
             _commonParameters.RecordMode_Channel_MaxPackageSize = 1024;
-            _commonParameters.Megabyte = 1048576;
+            _commonParameters.Megabyte = Megabyte;
             _commonParameters.DefaultConfigSystem = new Guid("b6f4729f-1958-4253-8938-9eed2ae099a2");
             _commonParameters.DefaultConfigLastWindow = new Guid("3B653697-7AFD-4DC9-AB7F-73FB624DA568");
             _commonParameters.DefaultConfigWindow = new Guid("ed04e748-6f4b-440b-82b4-606c9e17baab");
