@@ -30,7 +30,7 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase
         //_intervalLost - интервал, при котором сервер еще не считается потерянным
         private int _intervalLost = 30000;
         //Обработчик проверки
-        private Func<ServerMetadata, bool> _poolAction;
+        private Func<ServerMetadata, bool> _pollAction;
         //Список серверов
         private ServerHolder _holder;
         //Обновлятор Ip
@@ -48,20 +48,20 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase
         /// <summary>
         /// Запуск RecurrantTask для проверки доступности серверов
         /// </summary>
-        /// <param name="poolAction">Обработчик доступности</param>
+        /// <param name="pollAction">Обработчик доступности</param>
         /// <param name="interval">Интервал Task, по умолчанию 1секунда</param>
         /// <param name="countTry">Кол-во попыток</param>
         /// <param name="intervalLost">Интервал обнаружения серверов по UDP</param>
         /// <param name="holder">Список серверов</param>
         /// <param name="updaterServerIp">Обновлятор ip</param>
-        public void Start(Func<ServerMetadata, bool> poolAction, ServerHolder holder, IUpdaterServerIp updaterServerIp,  int interval = 1000, int intervalLost = 30000, int countTry = 1 )
+        public void Start(Func<ServerMetadata, bool> pollAction, ServerHolder holder, IUpdaterServerIp updaterServerIp,  int interval = 1000, int intervalLost = 30000, int countTry = 1 )
         {
             if (_availabilityServerTask != null)
             {
                 return;
             }
             
-            _poolAction = poolAction;
+            _pollAction = pollAction;
             _holder = holder;
             _updaterServerIp = updaterServerIp;
             _interval = interval;
@@ -255,7 +255,7 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase
         /// </summary>
         protected bool PollSatelliteInternal(ServerMetadata serverMetadata)
         {
-            return _poolAction != null && _poolAction(serverMetadata);
+            return _pollAction != null && _pollAction(serverMetadata);
         }
     }
 }
