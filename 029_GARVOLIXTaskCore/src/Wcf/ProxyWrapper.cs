@@ -163,7 +163,7 @@ namespace GARVOLIX.Task.Core.Wcf
                 // Do asynchronous open
                 // должно устранить проблему total failure при оборыве по inactive (channel hangs until the channel factory reaches the Faulted state)
 
-                var o = ((ICommunicationObject)channel).BeginOpen(null, null);
+                var o = channel.BeginOpen(null, null);
 
                 // A fixed 1000 ms limit. On timeout the thrown exception reaches the catch, which
                 // aborts the pending open.
