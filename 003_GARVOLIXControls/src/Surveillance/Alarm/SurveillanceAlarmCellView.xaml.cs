@@ -24,17 +24,17 @@ namespace GARVOLIX.Controls.Surveillance.Alarm
                 Width = 0
             };
 
-            var onlineTopView = (Control) (object) _onlineTopView;
+            var onlineTopView = (Control) _onlineTopView;
             onlineTopView.Controls.Add(numberLabel);
             // Index 0 puts the badge at the front of the top panel's z-order, so it draws over the
             // other children.
             onlineTopView.Controls.SetChildIndex(numberLabel, 0);
 
-            var operationButtons = (Control) (object) _onlineTopView.StreamInfoView;
+            var streamInfoView = (Control) _onlineTopView.StreamInfoView;
             // The stream info panel starts 20 pixels right of the badge; with the badge width at 0
             // here, that is x = 20.
-            operationButtons.Location = new Point(numberLabel.Width + 20, 0);
-            operationButtons.SendToBack();
+            streamInfoView.Location = new Point(numberLabel.Width + 20, 0);
+            streamInfoView.SendToBack();
         }
 
         public override bool Equals(object obj)
