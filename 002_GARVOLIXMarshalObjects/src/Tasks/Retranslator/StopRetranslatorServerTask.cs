@@ -92,8 +92,7 @@ namespace GARVOLIX.MarshalObjects.Tasks.Retranslator
         {
             var task = new StopRetranslatorServerTask(serverId, clientIp, threadId);
             task.SetNetworkAsync();
-            var bpExecState = task.RunAsync();
-            return bpExecState;
+            return task.RunAsync();
         }
        
         /// <summary>

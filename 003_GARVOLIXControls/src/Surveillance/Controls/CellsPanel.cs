@@ -70,24 +70,23 @@ namespace GARVOLIX.Controls.Surveillance.Controls
         {
             foreach (UIElement childUiElement in Children)
             {
-                clSchemeCell c;
+                clSchemeCell cell;
                 var pos = GetCell(childUiElement);
                 if (Scheme == null) continue;
                 // First throws when no scheme cell has this position. That child then keeps its
                 // current row and column.
                 try
                 {
-                    c = Scheme.CellList.First(p => p.Position == pos);
-                    SetRow(childUiElement, c.Row);
-                    SetColumn(childUiElement, c.Col);
-                    SetRowSpan(childUiElement, c.RowSpan);
-                    SetColumnSpan(childUiElement, c.ColSpan);
+                    cell = Scheme.CellList.First(p => p.Position == pos);
+                    SetRow(childUiElement, cell.Row);
+                    SetColumn(childUiElement, cell.Col);
+                    SetRowSpan(childUiElement, cell.RowSpan);
+                    SetColumnSpan(childUiElement, cell.ColSpan);
                 }
                 catch (InvalidOperationException)
                 {}
             }
-            var result = base.ArrangeOverride(finalSize);
-            return result;
+            return base.ArrangeOverride(finalSize);
         }
         protected override void OnRender(DrawingContext dc)
         {
