@@ -46,8 +46,8 @@ namespace GARVOLIX.Controls.Player.MainWindowMediator
             {
                 if (control is IVideoPanel)
                 {
-                    IVideoPanel tmp = (IVideoPanel)control;
-                    tmp.DropNodes(nodes, cellNumber);
+                    IVideoPanel videoPanel = (IVideoPanel)control;
+                    videoPanel.DropNodes(nodes, cellNumber);
                 }
             }
         }
@@ -163,8 +163,8 @@ namespace GARVOLIX.Controls.Player.MainWindowMediator
             {
                 if (control is ITimeControl)
                 {
-                    ITimeControl tmp = (ITimeControl)control;
-                    tmp.ClearTimeLine(cellNumber);
+                    ITimeControl timePanel = (ITimeControl)control;
+                    timePanel.ClearTimeLine(cellNumber);
                 }
             }
         }

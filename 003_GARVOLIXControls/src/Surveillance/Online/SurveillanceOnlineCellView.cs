@@ -18,13 +18,13 @@ namespace GARVOLIX.Controls.Surveillance.Online
         /// </summary>
         public override bool Equals(object obj)
         {
-            var tmp = obj as ISurveillanceOnlineCellController;
-            if (tmp != null)
+            var otherController = obj as ISurveillanceOnlineCellController;
+            if (otherController != null)
             {
-                return Controller.Equals(tmp);
+                return Controller.Equals(otherController);
             }
-            var tmp2 = obj as SurveillanceOnlineCellView;
-            return tmp2 != null && Controller.Equals(tmp2.Controller);
+            var otherView = obj as SurveillanceOnlineCellView;
+            return otherView != null && Controller.Equals(otherView.Controller);
         }
         public override int GetHashCode()
         {

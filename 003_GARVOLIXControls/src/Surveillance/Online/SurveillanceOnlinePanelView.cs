@@ -159,8 +159,7 @@ namespace GARVOLIX.Controls.Surveillance.Online
             {
                 // The empty panel takes over the source position, keeping positions unique across
                 // the two slots.
-                int tmp = sourceViewModel.Position;
-                destEmptyPanel.Position = tmp;
+                destEmptyPanel.Position = sourceViewModel.Position;
                 sourceViewModel.Position = offset;
             }
 
@@ -279,16 +278,16 @@ namespace GARVOLIX.Controls.Surveillance.Online
 
         public DialogResultForm? SaveDuplicateShowDialog()
         {
-            var d = new SaveAsDuplicateNameDialogView
+            var dialog = new SaveAsDuplicateNameDialogView
             {
                 DataContext = Controller.SaveAsDuplicateNameDialogVm,
                 Owner = Window
             };
 
-            d.ShowDialog();
+            dialog.ShowDialog();
             // Null means the user went back rather than choosing Yes or No.
-            if (d.IsBackButtonPressed) return null;
-            return d.DialogResult.Value ? DialogResultForm.Ok : DialogResultForm.Cancel;
+            if (dialog.IsBackButtonPressed) return null;
+            return dialog.DialogResult.Value ? DialogResultForm.Ok : DialogResultForm.Cancel;
         }
 
         #endregion

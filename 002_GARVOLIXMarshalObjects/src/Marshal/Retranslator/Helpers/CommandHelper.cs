@@ -164,16 +164,16 @@ namespace GARVOLIX.MarshalObjects.Marshal.Retranslator.Helpers
             // case-sensitive and also accepts numeric text; anything it rejects becomes Unknown.
             var array = command.Where(b => b != 0).ToArray();
             var str = Encoding.GetString(array);
-            RetranslatorCommand c;
+            RetranslatorCommand result;
             try
             {
-                c = ((RetranslatorCommand)Enum.Parse(typeof(RetranslatorCommand), str));
+                result = ((RetranslatorCommand)Enum.Parse(typeof(RetranslatorCommand), str));
             }
             catch (Exception)
             {
-                c = RetranslatorCommand.Unknown;
+                result = RetranslatorCommand.Unknown;
             }
-            return c;
+            return result;
         }
     }
 }

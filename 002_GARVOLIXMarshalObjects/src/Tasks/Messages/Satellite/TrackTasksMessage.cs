@@ -127,9 +127,9 @@ namespace GARVOLIX.MarshalObjects.Tasks.Messages.Satellite
                 TrackedTasks.Add(array);
             }
             IsFirstMessage = br.ReadBoolean();
-            bool b = br.ReadBoolean();
+            bool hasRequestedTasks = br.ReadBoolean();
             RequestedTasks = new BpRequestDataBag();
-            if (b)
+            if (hasRequestedTasks)
             {
                 RequestedTasks.DeserializeInternal(br);
             }
