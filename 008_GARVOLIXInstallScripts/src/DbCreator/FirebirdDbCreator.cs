@@ -151,11 +151,11 @@ namespace GARVOLIX.InstallScripts.DbCreator
             command.Parameters.Clear();
             command.CommandText = "SELECT id FROM marker WHERE (version = @version)";
             AddParameter(command, "@version", version);
-            object executoObj = command.ExecuteScalar();
+            object scalarResult = command.ExecuteScalar();
             command.Parameters.Clear();
-            if (executoObj != null)
+            if (scalarResult != null)
             {
-                result = (int)executoObj;
+                result = (int)scalarResult;
             }
             return result;
         }
