@@ -60,8 +60,8 @@ namespace GARVOLIX.TaskClient.Core.Wcf.Poll
 					}
 
 
-					var newContractserializerBehavior = od.Behaviors.Find<CallContextInitializerBehavior>();
-					if (newContractserializerBehavior == null)
+					var callContextInitializerBehavior = od.Behaviors.Find<CallContextInitializerBehavior>();
+					if (callContextInitializerBehavior == null)
 					{
 						od.Behaviors.Add(new CallContextInitializerBehavior());
 					}
