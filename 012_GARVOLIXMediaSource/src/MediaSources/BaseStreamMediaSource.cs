@@ -205,7 +205,7 @@ namespace GARVOLIX.MediaSource.MediaSources
             get { return _isSoundEnabled; }
             set
             {
-                var temp = _isSoundEnabled;
+                var wasSoundEnabled = _isSoundEnabled;
                 _isSoundEnabled = value;
 
                 if (_player != null)
@@ -224,7 +224,7 @@ namespace GARVOLIX.MediaSource.MediaSources
                         // then reverts to its previous value.
                         if (tryNumber < 0)
                         {
-                            _isSoundEnabled = temp;
+                            _isSoundEnabled = wasSoundEnabled;
                         }
                     }
                     catch (PlayerException)
