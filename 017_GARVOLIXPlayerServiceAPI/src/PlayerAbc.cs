@@ -42,7 +42,7 @@ namespace GARVOLIX.PlayerServiceAPI
                 return _adress;
             }
 
-            // Private setter is never called in the shown code, so the address is fixed after
+            // Private setter is never called, so the address is fixed after
             // construction.
             private set
             {
