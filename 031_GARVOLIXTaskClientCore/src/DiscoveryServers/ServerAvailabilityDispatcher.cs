@@ -8,15 +8,15 @@ using GARVOLIX.TaskServer.Interface;
 
 namespace GARVOLIX.TaskClient.Core.DiscoveryServers
 {
-	public class ServerАvailabilityDispatcher
+	public class ServerAvailabilityDispatcher
 	{
 		private const int INTERVAL = 1000;
 		private readonly RecurrentTask _availabilityServers;
 		private ServerHolder _holder;
 
-		public static readonly ServerАvailabilityDispatcher Instance = new ServerАvailabilityDispatcher();
+		public static readonly ServerAvailabilityDispatcher Instance = new ServerAvailabilityDispatcher();
 
-		protected ServerАvailabilityDispatcher()
+		protected ServerAvailabilityDispatcher()
 		{
 			_availabilityServers = new RecurrentTask(INTERVAL, PollInternal, "availability network servers for client", false);
 		}
