@@ -55,18 +55,18 @@ namespace GARVOLIX.TaskClient.RecordingChannels
         {
             // Matches by ServerId only and takes the first entry, so if two server keys share an
             // id only one is consulted.
-            var recordingСhannel = _recordingChannels.Where(rc => rc.Key.ServerId == serverId).Select(p => new {p.Key, p.Value}).FirstOrDefault();
-            if (recordingСhannel != null && recordingСhannel.Value.Count > 0)
-                return recordingСhannel.Value.Any(rc => rc.Channel == guid && rc.RecordingTypes.Any());
+            var recordingChannel = _recordingChannels.Where(rc => rc.Key.ServerId == serverId).Select(p => new {p.Key, p.Value}).FirstOrDefault();
+            if (recordingChannel != null && recordingChannel.Value.Count > 0)
+                return recordingChannel.Value.Any(rc => rc.Channel == guid && rc.RecordingTypes.Any());
 
             return false;
         }
 
         public bool IsPreRecording(string serverId, Guid guid)
         {
-            var recordingСhannel = _preRecordingChannels.Where(rc => rc.Key.ServerId == serverId).Select(p => new { p.Key, p.Value }).FirstOrDefault();
-            if (recordingСhannel != null && recordingСhannel.Value.Count > 0)
-                return recordingСhannel.Value.Any(rc => rc.Channel == guid && rc.RecordingTypes.Any());
+            var recordingChannel = _preRecordingChannels.Where(rc => rc.Key.ServerId == serverId).Select(p => new { p.Key, p.Value }).FirstOrDefault();
+            if (recordingChannel != null && recordingChannel.Value.Count > 0)
+                return recordingChannel.Value.Any(rc => rc.Channel == guid && rc.RecordingTypes.Any());
 
             return false;
         }
@@ -77,10 +77,10 @@ namespace GARVOLIX.TaskClient.RecordingChannels
         /// </summary>
         public List<MarshalRecordEventType> GetTypes(string serverId, Guid guid)
         {
-            var recordingСhannel = _recordingChannels.Where(rc => rc.Key.ServerId == serverId).Select(p => new {p.Key, p.Value}).FirstOrDefault();
-            if (recordingСhannel != null && recordingСhannel.Value.Count > 0)
+            var recordingChannel = _recordingChannels.Where(rc => rc.Key.ServerId == serverId).Select(p => new {p.Key, p.Value}).FirstOrDefault();
+            if (recordingChannel != null && recordingChannel.Value.Count > 0)
             {
-                var rec = recordingСhannel.Value.FirstOrDefault(cr => cr.Channel == guid);
+                var rec = recordingChannel.Value.FirstOrDefault(cr => cr.Channel == guid);
                 if (rec != null)
                 {
                     return new List<MarshalRecordEventType>(rec.RecordingTypes);
@@ -108,9 +108,9 @@ namespace GARVOLIX.TaskClient.RecordingChannels
             // Lookup uses the key's Equals rather than a dictionary index, so it matches whatever
             // Equals defines for MarshalConfigServer; when no entry exists the diff runs against
             // an empty list and every server channel is reported as started.
-            var recordingСhannels = recordingChannels.Where(rc => rc.Key.Equals(recordingChannel.Server)).Select(p => new { p.Key, p.Value }).FirstOrDefault();
+            var clientEntry = recordingChannels.Where(rc => rc.Key.Equals(recordingChannel.Server)).Select(p => new { p.Key, p.Value }).FirstOrDefault();
             var server = recordingChannel.Server;
-            var clientRecordingChannels = recordingСhannels != null ? recordingСhannels.Value : new List<RecordingChannel>();
+            var clientRecordingChannels = clientEntry != null ? clientEntry.Value : new List<RecordingChannel>();
             var serverRecordingChannels = recordingChannel.Channels;
             // Stops are checked before starts so a channel whose types changed first emits its
             // stop events and then its start events, e.g. Alarm replaced by Motion gives Alarm
@@ -118,11 +118,11 @@ namespace GARVOLIX.TaskClient.RecordingChannels
             CheckStoppedOnServer(server, clientRecordingChannels, serverRecordingChannels, isPreRecord);
             CheckStartedOnServer(server, clientRecordingChannels, serverRecordingChannels, isPreRecord);
             
-            if (recordingСhannels != null)
+            if (clientEntry != null)
             {
                 // The old key is removed before Add because Add throws on a duplicate key; the new
                 // key is the incoming Server instance.
-                recordingChannels.Remove(recordingСhannels.Key);
+                recordingChannels.Remove(clientEntry.Key);
             }
              
              // The server's list object itself becomes the stored client state, so the next update
@@ -226,23 +226,23 @@ namespace GARVOLIX.TaskClient.RecordingChannels
             }
         }
 
-        void RaiseOnRecordingChannelChanged(MarshalConfigServer server, Guid сhannelGuid, MarshalRecordEventType recordEventType, bool isRecord)
+        void RaiseOnRecordingChannelChanged(MarshalConfigServer server, Guid channelGuid, MarshalRecordEventType recordEventType, bool isRecord)
         {
             // The null check skips building event arguments when nothing is subscribed; handlers
             // run synchronously on the updating thread.
             if (_onRecordingChannelChanged != null)
             {
-                var channelRecordEvent = new ChannelRecordEvent(server, сhannelGuid, recordEventType, isRecord);
+                var channelRecordEvent = new ChannelRecordEvent(server, channelGuid, recordEventType, isRecord);
                 _onRecordingChannelChanged(this, new RecordingChannelChangedEventArgs(channelRecordEvent));
             }
         }
 
-        void RaiseOnPreRecordingChannelChanged(MarshalConfigServer server, Guid сhannelGuid, bool isRecord)
+        void RaiseOnPreRecordingChannelChanged(MarshalConfigServer server, Guid channelGuid, bool isRecord)
         {
             if (_onPreRecordingChannelChanged != null)
             {
                 // Pre-recording has no per-type events, so the type is always the empty default.
-                var channelRecordEvent = new ChannelRecordEvent(server, сhannelGuid, default(MarshalRecordEventType), isRecord);
+                var channelRecordEvent = new ChannelRecordEvent(server, channelGuid, default(MarshalRecordEventType), isRecord);
                 _onPreRecordingChannelChanged(this, new RecordingChannelChangedEventArgs(channelRecordEvent));
             }
         }
