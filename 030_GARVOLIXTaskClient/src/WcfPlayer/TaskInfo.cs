@@ -20,7 +20,7 @@ namespace GARVOLIX.TaskClient.WcfPlayer
 		string _status;
 		string _statusBizTask; 
 		BizTask _bizTask;
-		string _сlient;
+		string _client;
 
 		/// <summary>
 		/// These auto-properties raise no notification, so set them before binding.
@@ -174,12 +174,12 @@ namespace GARVOLIX.TaskClient.WcfPlayer
 
 		public string Client
 		{
-			get { return _сlient; }
+			get { return _client; }
 			set
 			{
-				if (!string.Equals(_сlient, value))
+				if (!string.Equals(_client, value))
 				{
-					_сlient = value;
+					_client = value;
 					RaisePropertyChanged("Client");
 				}
 			}
