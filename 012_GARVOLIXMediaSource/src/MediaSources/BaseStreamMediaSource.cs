@@ -85,7 +85,7 @@ namespace GARVOLIX.MediaSource.MediaSources
 
         protected Task _createPlayerTask;
 
-        protected CancellationTokenSource _createPlayerTaskСancellationTokenSource;
+        protected CancellationTokenSource _createPlayerTaskCancellationTokenSource;
 
         private IRetranslatorStream _deviceStream;
 
@@ -437,9 +437,9 @@ namespace GARVOLIX.MediaSource.MediaSources
         /// </summary>
         public void CancelPlayerCreation()
         {
-            if (_createPlayerTaskСancellationTokenSource != null)
+            if (_createPlayerTaskCancellationTokenSource != null)
             {
-                _createPlayerTaskСancellationTokenSource.Cancel();
+                _createPlayerTaskCancellationTokenSource.Cancel();
             }
         }
 

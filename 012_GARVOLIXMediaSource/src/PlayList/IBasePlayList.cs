@@ -27,7 +27,7 @@ namespace GARVOLIX.MediaSource.PlayList
         /// <summary>
         /// Loads files around the given position and may also make one of them the current file.
         /// </summary>
-        void BufferingFiles(DateTime сurrentPlayPosition, bool setCurrentFile = false, bool writeLog = false, bool outOfWindow = false);
+        void BufferingFiles(DateTime currentPlayPosition, bool setCurrentFile = false, bool writeLog = false, bool outOfWindow = false);
 
         void RefreshEvents();
 
@@ -36,7 +36,7 @@ namespace GARVOLIX.MediaSource.PlayList
         /// <summary>
         /// Converts an absolute time into an offset.
         /// </summary>
-        TimeSpan FindTimePosition(DateTime сurrentPlayPosition);
+        TimeSpan FindTimePosition(DateTime currentPlayPosition);
 
         event EventHandler<FileChangedEventArgs> CurrentFileChanged;
 

@@ -68,8 +68,8 @@ namespace GARVOLIX.MediaSource.MediaSources.Rtsp
         /// <returns></returns>
         private Task CreateNativePlayer()
         {
-            _createPlayerTaskСancellationTokenSource = new CancellationTokenSource();
-            var token = _createPlayerTaskСancellationTokenSource.Token;
+            _createPlayerTaskCancellationTokenSource = new CancellationTokenSource();
+            var token = _createPlayerTaskCancellationTokenSource.Token;
 
             Logger.Debug("{0} CreateNativePlayer freeToCreate={1}, current player {2}", _userData, _freeToCreate.IsSet, _player != null ? _player.PlayerId : "is null");
             // Blocks the caller until the previous player has been released. A cancelled token
@@ -98,7 +98,7 @@ namespace GARVOLIX.MediaSource.MediaSources.Rtsp
                 }
                 // A close requested while the player was being fetched skips Open. The player is
                 // still kept in the field so the close continuation releases it.
-                if (_createPlayerTaskСancellationTokenSource.IsCancellationRequested)
+                if (_createPlayerTaskCancellationTokenSource.IsCancellationRequested)
                     return;
 
                 int probeSize = ClientParameters.FFmpegProbeSize;
@@ -121,9 +121,9 @@ namespace GARVOLIX.MediaSource.MediaSources.Rtsp
         {
             // Returns null when no creation was ever started, so callers must check the result
             // before continuing on it.
-            if (_createPlayerTaskСancellationTokenSource != null)
+            if (_createPlayerTaskCancellationTokenSource != null)
             {
-                _createPlayerTaskСancellationTokenSource.Cancel();
+                _createPlayerTaskCancellationTokenSource.Cancel();
 
                 Logger.Debug("{2} CloseNativePlayer before task continuation {0}. createPlayerTask status is {1}", _player != null ? _player.PlayerId : "Player is null", _createPlayerTask.Status, _userData);
                 // The release runs only after the creation task ends, whether it completed,

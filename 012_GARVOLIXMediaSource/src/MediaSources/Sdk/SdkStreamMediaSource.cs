@@ -59,8 +59,8 @@ namespace GARVOLIX.MediaSource.MediaSources.Sdk
         /// <returns></returns>
         private Task CreateNativePlayer()
         {
-            _createPlayerTaskСancellationTokenSource = new CancellationTokenSource();
-            var token = _createPlayerTaskСancellationTokenSource.Token;
+            _createPlayerTaskCancellationTokenSource = new CancellationTokenSource();
+            var token = _createPlayerTaskCancellationTokenSource.Token;
 
             Logger.Debug("{0} CreateNativePlayer freeToCreate={1}, current player {2}", _userData, _freeToCreate.IsSet, _player != null ? _player.PlayerId : "is null");
             _freeToCreate.Wait(token);
@@ -78,7 +78,7 @@ namespace GARVOLIX.MediaSource.MediaSources.Sdk
                     _freeToCreate.Set();
                     throw new PlayerException(Resource.ErrorCreatingPlayer);
                 }
-                if (_createPlayerTaskСancellationTokenSource.IsCancellationRequested)
+                if (_createPlayerTaskCancellationTokenSource.IsCancellationRequested)
                     return;
 
                 // The checked cast throws OverflowException when the vendor type does not fit in a
@@ -92,7 +92,7 @@ namespace GARVOLIX.MediaSource.MediaSources.Sdk
         {
             // Unlike the RTSP source, this method assumes CreatePlayer has run at least once. Both
             // the token source and the task are used without a null check.
-            _createPlayerTaskСancellationTokenSource.Cancel();
+            _createPlayerTaskCancellationTokenSource.Cancel();
 
             Logger.Debug("{2} CloseNativePlayer before task continuation {0}. createPlayerTask status is {1}", _player != null ? _player.PlayerId : "Player is null", _createPlayerTask.Status, _userData);
             return _createPlayerTask.ContinueWith((task) =>
