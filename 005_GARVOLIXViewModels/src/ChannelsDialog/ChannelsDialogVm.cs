@@ -343,7 +343,7 @@ namespace GARVOLIX.ViewModels.ChannelsDialog
         /// </summary>
         private void PlayerFilterChannelExecute(PlayerFilterChannel eventData)
         {
-            _channels = eventData.Сhannels;
+            _channels = eventData.Channels;
 
             if (_isInitialization)
             {

@@ -51,7 +51,7 @@ namespace GARVOLIX.Tests.Player
 
             EventDataBase received;
             Assert.True(consumer.Received.TryDequeue(out received));
-            Assert.Equal(channels, ((PlayerFilterChannel)received).Сhannels);
+            Assert.Equal(channels, ((PlayerFilterChannel)received).Channels);
         }
     }
 }

@@ -115,7 +115,7 @@ namespace GARVOLIX.TaskClient.Tasks.Events
         /// <summary>
         /// Фильтр каналов
         /// </summary>
-        public List<Guid> Сhannels;
+        public List<Guid> Channels;
 
         /// <summary>
         /// Инициализация
@@ -124,16 +124,16 @@ namespace GARVOLIX.TaskClient.Tasks.Events
         public PlayerFilterChannel(List<Guid> channels)
             : base(ID)
         {
-            Сhannels = channels;
+            Channels = channels;
         }
 
         #region Сериализация
         protected override void SerializeInternal(CustomBinaryWriter bw)
         {
-            // Сhannels must not be null here, because Count is read directly. An empty list writes
+            // Channels must not be null here, because Count is read directly. An empty list writes
             // only a count of 0.
-            bw.Write(Сhannels.Count);
-            foreach (var id in Сhannels)
+            bw.Write(Channels.Count);
+            foreach (var id in Channels)
             {
                 // The Guids follow the count one by one. For example, three channels give a count
                 // of 3 and then three Guids.
@@ -153,12 +153,12 @@ namespace GARVOLIX.TaskClient.Tasks.Events
         {
             // The count tells how many Guids to read. A count of 0 reads none.
             var count = br.ReadInt32();
-            // A new list is always created, so after deserialization Сhannels is never null, even
+            // A new list is always created, so after deserialization Channels is never null, even
             // when it is empty.
-            Сhannels = new List<Guid>();
+            Channels = new List<Guid>();
             for (int i = 0; i < count; i++)
             {
-                Сhannels.Add(br.ReadGuid());
+                Channels.Add(br.ReadGuid());
             }
             base.DeserializeInternal(br);
         }
