@@ -128,8 +128,7 @@ namespace GARVOLIX.IntegrationSupport.Implementation
             var streamType = 
                 streamNumber == 0 ? MarshalStreamTypes.MainStream : MarshalStreamTypes.ExtraStream1;
 			// If the channel lists several streams of the same type, the first one wins.
-			var stream = deviceChannel.Streams.FirstOrDefault(st => st.Type == streamType);
-			return stream;
+			return deviceChannel.Streams.FirstOrDefault(st => st.Type == streamType);
 		}
 	}
 }
