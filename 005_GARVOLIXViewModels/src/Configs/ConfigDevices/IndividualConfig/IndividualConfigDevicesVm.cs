@@ -355,10 +355,10 @@ namespace GARVOLIX.ViewModels.Configs.ConfigDevices.IndividualConfig
         /// <param name="data">Искомые данные</param>
         private void DoSelectNode(ItemData data)
         {
-            var tmp = data as DeviceNodeDataBase;
-            if (tmp != null)
+            var deviceNode = data as DeviceNodeDataBase;
+            if (deviceNode != null)
             {
-                data = new DeviceNodeData(tmp.Server, tmp.Device, tmp.IsEnabled);
+                data = new DeviceNodeData(deviceNode.Server, deviceNode.Device, deviceNode.IsEnabled);
             }
 
             // A channel node that is not a ChannelNodeData is mapped to its device node. The

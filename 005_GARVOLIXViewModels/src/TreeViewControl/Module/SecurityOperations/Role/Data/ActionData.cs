@@ -46,9 +46,9 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.SecurityOperations.Role.Dat
         /// </summary>
         public override bool EqualsTo(ItemData obj)
         {
-            var tmp = (ActionData)obj;
-            return NodeCaption == tmp.NodeCaption &&
-                   Operation == tmp.Operation;
+            var nodeData = (ActionData)obj;
+            return NodeCaption == nodeData.NodeCaption &&
+                   Operation == nodeData.Operation;
         }
 
         /// <summary>

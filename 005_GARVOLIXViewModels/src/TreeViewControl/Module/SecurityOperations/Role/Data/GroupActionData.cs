@@ -31,9 +31,9 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.SecurityOperations.Role.Dat
         {
             // The cast throws for other node types. GropAction is compared by reference unless
             // RootDescription overloads ==.
-            var tmp = (GroupActionData)obj;
-            return NodeCaption == tmp.NodeCaption &&
-                   GropAction == tmp.GropAction;
+            var nodeData = (GroupActionData)obj;
+            return NodeCaption == nodeData.NodeCaption &&
+                   GropAction == nodeData.GropAction;
         }
 
         public override int GetHashCodeDict()

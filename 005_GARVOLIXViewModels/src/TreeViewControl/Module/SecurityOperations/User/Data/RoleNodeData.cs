@@ -40,10 +40,10 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.SecurityOperations.User.Dat
         /// <returns></returns>
         public override bool EqualsTo(ItemData obj)
         {
-            var n = ((RoleNodeData)obj);
+            var nodeData = ((RoleNodeData)obj);
 
-            return NodeCaption == n.NodeCaption &&
-                   Guid == n.Guid;
+            return NodeCaption == nodeData.NodeCaption &&
+                   Guid == nodeData.Guid;
         }
 
         /// <summary>
