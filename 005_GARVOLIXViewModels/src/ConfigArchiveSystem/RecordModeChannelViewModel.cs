@@ -240,8 +240,7 @@ namespace GARVOLIX.ViewModels.ConfigArchiveSystem
 		private long ValidateRecordingPacketSize(long value)
 		{
 			value = CorrectRecordingPacketSize(value*ClientParameters.Megabyte);
-			var newVal = value/ClientParameters.Megabyte;
-			return newVal;
+			return value/ClientParameters.Megabyte;
 		}
 
 		private long CorrectRecordingPacketSize(long recordingPacketSize)

@@ -185,8 +185,7 @@ namespace GARVOLIX.ViewModels.FilterControl
             {
                 // An even number of event types is laid out in 2 columns and an odd number in 3,
                 // for example 4 types give 2 columns and 5 types give 3 columns.
-                var count = _videoTypes.Count % 2 == 0 ? 2 : 3;
-                return count;
+                return _videoTypes.Count % 2 == 0 ? 2 : 3;
             }
         }
 

@@ -61,8 +61,7 @@ namespace GARVOLIX.ViewModels.Helpers
         {
             IEnumerable<FileInfo> fileInfos = EnumerateFiles(pathToDirectory);
             // The sum is taken as long and then cast, so it can never be negative here.
-            ulong size = (ulong)fileInfos.Sum(fileInfo => fileInfo.Length);
-            return size;
+            return (ulong)fileInfos.Sum(fileInfo => fileInfo.Length);
         }
 
         /// <summary>

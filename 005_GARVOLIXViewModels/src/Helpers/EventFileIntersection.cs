@@ -308,8 +308,7 @@ namespace GARVOLIX.ViewModels.Helpers
                           Where(c => c.ev.RecordFiles != null && c.ev.RecordFiles.Count == 1 && c.ev.RecordFiles.Count == c.recordindFiles.Count).
                           Select(c => c.ev);
 
-            var result = events.Except(removeList).ToList();
-            return result;
+            return events.Except(removeList).ToList();
         }
 
         private static List<clArchiveEvent> RemoveRecordingFiles(IList<clArchiveEvent> events)
@@ -322,8 +321,7 @@ namespace GARVOLIX.ViewModels.Helpers
                     clArchiveEvent.RecordFiles.Remove(recordingFile);
                 }
             }
-            var result = events.ToList();
-            return result;
+            return events.ToList();
         }
 
         private static List<clArchiveEvent> RemoveNotExistFiles(IList<clArchiveEvent> events)
@@ -336,8 +334,7 @@ namespace GARVOLIX.ViewModels.Helpers
                     clArchiveEvent.RecordFiles.Remove(file);
                 }
             }
-            var result = events.ToList();
-            return result;
+            return events.ToList();
         }
 
 
@@ -355,8 +352,7 @@ namespace GARVOLIX.ViewModels.Helpers
                     events.Remove(clArchiveEvent);
                 }
             }
-            var result = events.ToList();
-            return result;
+            return events.ToList();
         }
     }
 }

@@ -18,8 +18,7 @@ namespace GARVOLIX.ViewModels.Helpers
         /// </summary>
         public static bool ListsEquals<T>(this IEnumerable<T> list1, IEnumerable<T> list2)
         {
-            var res = new HashSet<T>(list1 ?? new List<T>()).SetEquals(list2 ?? new List<T>());
-            return res;
+            return new HashSet<T>(list1 ?? new List<T>()).SetEquals(list2 ?? new List<T>());
         }
 
         /// <summary>

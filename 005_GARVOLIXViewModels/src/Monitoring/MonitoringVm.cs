@@ -168,8 +168,7 @@ namespace GARVOLIX.ViewModels.Monitoring
             }
 
             // The oldest CreateDate comes first.
-            var result = taskInfos.OrderBy(r => r.CreateDate).ToObservableCollection();
-            return result;
+            return taskInfos.OrderBy(r => r.CreateDate).ToObservableCollection();
         }
 
         /// <summary>

@@ -401,8 +401,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
             var schemes = clGridScheme.GetSchemes()
                                         .OrderBy(gridScheme => gridScheme.CellListLength);
 
-            var nextScheme = schemes.FirstOrDefault(s => s.CellListLength > scheme.CellListLength);
-            return nextScheme;
+            return schemes.FirstOrDefault(s => s.CellListLength > scheme.CellListLength);
         }
 
         /// <summary>

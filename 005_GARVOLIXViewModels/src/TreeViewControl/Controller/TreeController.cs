@@ -283,8 +283,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Controller
             if (node == null) return false;
             // A node loads its children only once: not while a load is in progress and not after
             // one has completed.
-            bool b = !node.IsLoading && !node.IsLoaded;
-            return b;
+            return !node.IsLoading && !node.IsLoaded;
         }
         
         /// <summary>
@@ -327,14 +326,12 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Controller
         /// </summary>
         public Task RefreshAsync()
         {
-            Task t = Task.Factory.StartNew(() => RefreshSync());
-            return t;
+            return Task.Factory.StartNew(() => RefreshSync());
         }
 
         public Task RefreshAsync(TreeCreateParameters tcp)
         {
-            Task t = Task.Factory.StartNew(() => RefreshSync(tcp));
-            return t;
+            return Task.Factory.StartNew(() => RefreshSync(tcp));
         }
 
         /// <summary>
@@ -351,8 +348,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Controller
 
         public Task RefreshAsync(ItemData itemData, TreeCreateParameters tcp)
         {
-            Task t = Task.Factory.StartNew(() => RefreshSync(itemData, tcp));
-            return t;
+            return Task.Factory.StartNew(() => RefreshSync(itemData, tcp));
         }
 
         #endregion

@@ -84,8 +84,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Rules.WizardPages.Sources
                                               User = user,
                                               UserGuid = user.Guid
                                           };
-            var list = new List<clAlarmSourceBase>{s};
-            return list;
+            return new List<clAlarmSourceBase>{s};
         }
     }
 }
