@@ -980,7 +980,7 @@ namespace GARVOLIX.ViewModels.ConfigPerimeters
 
             // Duplicates are detected with the device's own Equals, through object, so repeated
             // discovery events do not add rows twice.
-            if (!DeviceSearchResult.ToList().Any(dev => ((object)dev.Device).Equals(device)))
+            if (!DeviceSearchResult.ToList().Any(dev => dev.Device.Equals(device)))
             {
                 // Called for its effect of setting the device's perimeter state before the row
                 // model is built.

@@ -301,7 +301,7 @@ namespace GARVOLIX.ViewModels.ConfigSchedules
                     {
                         // Reference comparison avoids refreshing the views again when the grid
                         // reports the schedule already selected.
-                        if ((object)schedule != (object)SelectedSchedule)
+                        if (schedule != SelectedSchedule)
                             SelectedSchedule = schedule;
                         break; 
                     }

@@ -485,7 +485,7 @@ namespace GARVOLIX.ViewModels.ConfigSecurity
                 // keeps the stored one. A new user gets full validation.
                 if (!_isAdd)
                     return GetError(passwordValidator.ValidateOnWhiteSpace(Password));
-                return GetError(((BaseValidator<string>)passwordValidator).Validate(Password));
+                return GetError(passwordValidator.Validate(Password));
             }
 
             if (property == PropertyLogin)

@@ -396,7 +396,7 @@ namespace GARVOLIX.ViewModels.DownloadArchive
 
         void _systemPerimeters_OnPerimeterChanged(object sender, PerimeterChangedEventArgs e)
         {
-            var data = e.EventChanged as PerimeterChanged;
+            var data = e.EventChanged;
             if (data == null)
             {
                 return;

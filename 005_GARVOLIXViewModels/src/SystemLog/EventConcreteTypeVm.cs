@@ -16,7 +16,7 @@ namespace GARVOLIX.ViewModels.SystemLog
         public override Guid Id
         {
             // The cast to clObject is what exposes Guid on the wrapped type.
-            get { return ((clObject)_eventConcreteType).Guid; }
+            get { return _eventConcreteType.Guid; }
         }
 
         public override string Name

@@ -15,7 +15,7 @@ namespace GARVOLIX.ViewModels.SystemLog
 
         public override Guid Id
         {
-            get { return ((clObject)_eventGeneralType).Guid; }
+            get { return _eventGeneralType.Guid; }
         }
 
         public override string Name

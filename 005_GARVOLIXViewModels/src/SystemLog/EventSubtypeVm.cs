@@ -14,7 +14,7 @@ namespace GARVOLIX.ViewModels.SystemLog
 
         public override Guid Id
         {
-            get { return ((clObject)_eventSubtype).Guid; }
+            get { return _eventSubtype.Guid; }
         }
 
         public override string Name

@@ -87,7 +87,7 @@ namespace GARVOLIX.ViewModels.TreeSettingsDialog
             _settings = settings;
             
             // Настройка формата наименования видеоканала
-            ChannelNameFormatSetting = _settings.GetSetting<ChannelNameFormat>() as ChannelNameFormat;
+            ChannelNameFormatSetting = _settings.GetSetting<ChannelNameFormat>();
             if (ChannelNameFormatSetting != null)
             {
                 // Previous and current start equal, so the apply command stays disabled until
@@ -96,14 +96,14 @@ namespace GARVOLIX.ViewModels.TreeSettingsDialog
             }
 
             // Настройка обработки запросов на построение дерева
-            TreeBuildingScenarioSetting = _settings.GetSetting<TreeBuildingScenario>() as TreeBuildingScenario;
+            TreeBuildingScenarioSetting = _settings.GetSetting<TreeBuildingScenario>();
             if (TreeBuildingScenarioSetting != null)
             {
                 _prevTreeBuilding = _curTreeBuilding = TreeBuildingScenarioSetting.TypedValue;
             }
             
             // Настройка минимальной допустимой длительности записи
-            RecordsMinimumGapValueSetting = _settings.GetSetting<RecordsMinimumGapValue>() as RecordsMinimumGapValue;
+            RecordsMinimumGapValueSetting = _settings.GetSetting<RecordsMinimumGapValue>();
             if (RecordsMinimumGapValueSetting != null)
             {
                 // Assigning through the property raises change notification so the bound editor
@@ -112,7 +112,7 @@ namespace GARVOLIX.ViewModels.TreeSettingsDialog
             }
             
             // Настройка для управления воспроизведением потока 
-            RtspAcceleratedPlaybackSetting = _settings.GetSetting<RtspAcceleratedPlayback>() as RtspAcceleratedPlayback;
+            RtspAcceleratedPlaybackSetting = _settings.GetSetting<RtspAcceleratedPlayback>();
             if (RtspAcceleratedPlaybackSetting != null)
             {
                 RtspAcceleratedPlaybackValueCurrent =

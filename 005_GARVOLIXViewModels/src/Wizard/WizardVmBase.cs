@@ -131,7 +131,7 @@ namespace GARVOLIX.ViewModels.Wizard
 
         protected virtual void PreviousCommandInternal()
         {
-            CurrentPage = (IWizardPageVmBase)_context.Previos(CurrentPageIndex - 1);
+            CurrentPage = _context.Previos(CurrentPageIndex - 1);
         }
 
         protected virtual bool CanNextCommandInternal()
@@ -154,7 +154,7 @@ namespace GARVOLIX.ViewModels.Wizard
 
             if (CurrentPageIndex < (Pages.Count - 1))
             {
-                CurrentPage = (IWizardPageVmBase)_context.Next(CurrentPageIndex + 1);
+                CurrentPage = _context.Next(CurrentPageIndex + 1);
             }
             else
             {

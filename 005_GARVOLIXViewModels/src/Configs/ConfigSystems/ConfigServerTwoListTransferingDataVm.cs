@@ -249,10 +249,10 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSystems
                     if (CheckAddServerVersion(SourceLeft, new List<IConfigServerTransferingData> { newServer }))
                         return;
                     // Добавление в левый список
-                    var remove = SourceRight.FirstOrDefault(cs => ((clConfigServer)cs.ConfigServer).Equals(result));
+                    var remove = SourceRight.FirstOrDefault(cs => cs.ConfigServer.Equals(result));
                     if (remove != null)
                         SourceRight.Remove(remove);
-                    if (!SourceLeft.Any(cs => ((clConfigServer)cs.ConfigServer).Equals(result)))
+                    if (!SourceLeft.Any(cs => cs.ConfigServer.Equals(result)))
                         SourceLeft.Add(newServer);
                 }
             }

@@ -282,7 +282,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Records
         {
             // Matched by stream type rather than by reference. An unknown type changes nothing and
             // does not mark the channel edited.
-            var val = AvaliableStreamTypes.FirstOrDefault(x => (MarshalStreamTypes)x.StreamType == stream.StreamType);
+            var val = AvaliableStreamTypes.FirstOrDefault(x => x.StreamType == stream.StreamType);
 
             if (val != null)
             {
@@ -294,7 +294,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Records
         public void ApplyChanges()
         {
             ApplyRecordStreamChanges();
-            _channel.ChangeScheduleAndRecordSettings(this.RecordableStream != null ? this.RecordableStream.StreamType : (MarshalStreamTypes)_channel.RecordSettings.RecordStreamType, this.RecordingPacketSize, (RecordMode)this.SelectedRecordMode, this.SelectedSchedule);
+            _channel.ChangeScheduleAndRecordSettings(this.RecordableStream != null ? this.RecordableStream.StreamType : (MarshalStreamTypes)_channel.RecordSettings.RecordStreamType, this.RecordingPacketSize, this.SelectedRecordMode, this.SelectedSchedule);
             // The restart baseline moves to the applied size.
             _prevRecordingPacketSize = RecordingPacketSize;
             RaisePropertiesChanged("IsRecordableStreamChanged");

@@ -103,7 +103,7 @@ namespace GARVOLIX.ViewModels.FileBrowserDialog.Module.ServerBrowser.Data
 
          try
          {
-             ((GARVOLIX.Client.clObject)Folder).SetEdited();
+             Folder.SetEdited();
              Folder.Save();
              Folder.OldPath = Folder.Path;
          }
