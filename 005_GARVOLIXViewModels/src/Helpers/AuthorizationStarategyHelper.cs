@@ -26,7 +26,7 @@ namespace GARVOLIX.ViewModels.Helpers
             {
                 // Device type 2 gets the IPC strategy; every other HikVision type gets the NVR
                 // one.
-                return device.DeviceTypeId == 2 ? (ScriptWebAuthorizeStrategy)new WebAutorization.GarvoLix.Vendor2.HikIpcWebAuthorizeStrategy(device) : new WebAutorization.GarvoLix.Vendor2.HikNvrWebAuthorizeStrategy(device);
+                return device.DeviceTypeId == (int)MarshalDeviceType.IPC ? (ScriptWebAuthorizeStrategy)new WebAutorization.GarvoLix.Vendor2.HikIpcWebAuthorizeStrategy(device) : new WebAutorization.GarvoLix.Vendor2.HikNvrWebAuthorizeStrategy(device);
             }
 
             if (device.Vendor.Id == MarshalVendor.Sunell.Id)

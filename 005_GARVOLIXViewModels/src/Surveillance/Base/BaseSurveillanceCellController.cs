@@ -612,7 +612,7 @@ namespace GARVOLIX.ViewModels.Surveillance.Base
             openArchiveMenu.ChildCommands.Add(SurveillanceCellCommands.OpenLocalArchive, isPopular: false);
             // The device archive item is hidden for device type 2 when it has a single channel. It
             // is offered for every other device and for multi-channel ones.
-            if (Channel.CoupledDevice.DeviceTypeId != 2 || Channel.CoupledDevice.Channels.Count > 1)
+            if (Channel.CoupledDevice.DeviceTypeId != (int)MarshalDeviceType.IPC || Channel.CoupledDevice.Channels.Count > 1)
             {
                 openArchiveMenu.ChildCommands.Add(SurveillanceCellCommands.OpenDeviceArchive, isPopular: false);   
             }

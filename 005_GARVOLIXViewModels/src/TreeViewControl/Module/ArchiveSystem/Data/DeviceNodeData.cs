@@ -49,7 +49,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystem.Data
                 // A device of type 2, or any device with exactly one channel, gets the
                 // single-camera icon. For example, a type-1 device with 1 channel gets the
                 // single-camera icon, and with 4 channels it gets the default icon.
-                if (Device.DeviceTypeId == 2 || Device.Channels.Count == 1)
+                if (Device.DeviceTypeId == (int)MarshalDeviceType.IPC || Device.Channels.Count == 1)
                 {
                     return "RemotePerimeterModule.DeviceIpcDefaultColor"; 
                 }

@@ -121,7 +121,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.Perimeters.DataBase
         private string GetStatusIcon()
         {
             // Type id 2 selects the Ipc icon keys; any other id uses the plain device keys.
-            var isIpc = Device.DeviceTypeId == 2;
+            var isIpc = Device.DeviceTypeId == (int)MarshalDeviceType.IPC;
             if (isIpc)
             {
                 if (!_isEnabled)
