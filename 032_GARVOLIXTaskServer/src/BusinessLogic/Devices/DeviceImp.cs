@@ -35,7 +35,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
     /// </summary>
     internal class DeviceImp : BusinessLogicBaseImp<MarshalDevice, Repository.Interfaces.Devices.IDeviceRepository, MarshalObjects.Validator.IValidator<MarshalDevice>>, IDeviceImp
     {
-        private readonly IChannelImp _сhannelImp = IoCServiceServer.Instance.Get<IChannelImp>();
+        private readonly IChannelImp _channelImp = IoCServiceServer.Instance.Get<IChannelImp>();
         private readonly ISystemLogImp _systemLog = IoCServiceServer.Instance.Get<ISystemLogImp>();
         private readonly IConfigServerImp _configServerImp = IoCServiceServer.Instance.Get<IConfigServerImp>();
         private readonly ISystemPerimeter _systemPerimeter = IoCServiceServer.Instance.Get<ISystemPerimeter>();
@@ -340,7 +340,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
             // instead of calling FillData per device, which would issue several queries per
             // device.
             var devicesUnknown = _repository.GetAll();
-            var allChannelsUnknown = _сhannelImp.GetAllQuickLoad();
+            var allChannelsUnknown = _channelImp.GetAllQuickLoad();
             var allOnvifsUnknown = _onvifImp.GetAll();
 
             foreach (var mDevice in devicesUnknown)
@@ -452,7 +452,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                         ch.AssignedRecordFolderGuid = null;
                     }
                     ch.SetCreated();
-                    _сhannelImp.Save(ch);
+                    _channelImp.Save(ch);
                 }
 
                 // Non-admin users get access to the channels they just added so the new device is
@@ -508,7 +508,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                 foreach (var channel in mEntity.Channels.ToList())
                 {
 
-                    _сhannelImp.Save(channel);
+                    _channelImp.Save(channel);
                     if (channel.IsDeleted)
                     {
                         mEntity.Channels.Remove(channel);
@@ -561,7 +561,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                 // Устройство удаляется в случае, если канал уже был удален у пользователей с правами администраторов
                 if (mEntity.Channels.Count == 0)
                 {
-                    mEntity.Channels = _сhannelImp.GetByDeviceGuid(mEntity.Guid);
+                    mEntity.Channels = _channelImp.GetByDeviceGuid(mEntity.Guid);
                 }
 
                 // Удаление onvif параметров
@@ -576,7 +576,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
                 foreach (var channel in mEntity.Channels)
                 {
                     channel.SetDeleted();
-                    _сhannelImp.Save(channel);
+                    _channelImp.Save(channel);
                 }
 
                 // No input count is given, so the default of zero removes every alarm rule tied to
@@ -632,7 +632,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
             if (!isLoadChild) return;
             
             // Загрузка каналов устройства
-            mEntity.Channels = _сhannelImp.GetByDeviceGuid(mEntity.Guid);
+            mEntity.Channels = _channelImp.GetByDeviceGuid(mEntity.Guid);
 
             UpdateChannels(mEntity);
         }
