@@ -18,7 +18,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner
     internal class ArchiveCleanerForFolderStrategy : ArchiveCleanerAbstractStrategy
     {
         private readonly MarshalChannel _channel;
-        private readonly IArchiveCleanerFoldersManagment _сleanerFoldersManagment;
+        private readonly IArchiveCleanerFoldersManagment _cleanerFoldersManagment;
 
         public ArchiveCleanerForFolderStrategy(IArchiveSettingsImp archiveSettingsImp,
         IArchiveCleanerQueueManager archiveQueueManager,
@@ -28,7 +28,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner
             _channel = channel;
             // Both the folder collection and the manager are shared instances, so every channel
             // using this strategy feeds the same folder queue.
-            _сleanerFoldersManagment = ArchiveCleanerFoldersManagment.GetInstance(ArchiveCleanerFolders.Instance, this);
+            _cleanerFoldersManagment = ArchiveCleanerFoldersManagment.GetInstance(ArchiveCleanerFolders.Instance, this);
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner
         /// task to wait on.
         /// </summary>
         public override ThreadedTask<long> StartAsync (MarshalRecordFolder recordFolder, long size) {
-            _сleanerFoldersManagment.StartAsync(recordFolder, _channel.Guid, size);
+            _cleanerFoldersManagment.StartAsync(recordFolder, _channel.Guid, size);
             return null;
         }
 
