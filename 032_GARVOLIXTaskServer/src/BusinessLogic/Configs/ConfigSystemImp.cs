@@ -25,7 +25,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
     internal class ConfigSystemImp : BusinessLogicBaseImp<MarshalConfigSystem, IConfigSystemRepository, IValidator<MarshalConfigSystem>>, IConfigSystemImp, IConfigSystemFacade
     {
         private readonly IConfigServerImp _configServerImp = IoCServiceServer.Instance.Get<IConfigServerImp>();
-        private readonly IConfigClientImp _сonfigClientImp = IoCServiceServer.Instance.Get<IConfigClientImp>();
+        private readonly IConfigClientImp _configClientImp = IoCServiceServer.Instance.Get<IConfigClientImp>();
         #region override
 
         public void RegisterConfigurationIfNotExist(String[] args = null)
@@ -70,7 +70,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
             {
                 throw new BusinessLogicException(String.Format(Core.Resource.ConfigSystemImp_ConfigurationNotFound, configSystemGuid));
             }
-            _сonfigClientImp.Save(configSystemGuid, clientIp);
+            _configClientImp.Save(configSystemGuid, clientIp);
         }
 
         public void LoadConfiguration()
@@ -162,7 +162,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
             }
             configClient.IP = newWorkplaceName;
             configClient.SetEdited();
-            _сonfigClientImp.Save(configClient);
+            _configClientImp.Save(configClient);
             return true;
         }
 
@@ -263,7 +263,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
             foreach (var configClient in mEntity.ConfigClients)
             {
                 configClient.SetCreated();
-                _сonfigClientImp.Save(configClient);
+                _configClientImp.Save(configClient);
             }
         }
 
@@ -278,7 +278,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
 
             foreach (var configClient in mEntity.ConfigClients)
             {
-                _сonfigClientImp.Save(configClient);
+                _configClientImp.Save(configClient);
             }
         }
 
@@ -301,7 +301,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
             {
                 configClient.ResetEdited();
                 configClient.SetDeleted();
-                _сonfigClientImp.Save(configClient);
+                _configClientImp.Save(configClient);
             }
             _repository.Delete(mEntity);
         }
@@ -338,7 +338,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Configs
             if (isLoadChild)
             {
                 mEntity.ConfigServers = _configServerImp.GetByConfigSystem(mEntity.Guid);
-                mEntity.ConfigClients = _сonfigClientImp.GetByConfigSystem(mEntity.Guid);
+                mEntity.ConfigClients = _configClientImp.GetByConfigSystem(mEntity.Guid);
             }
         }
 
