@@ -218,16 +218,16 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy.Destina
         /// <summary>
         /// Builds only the folder part: e.g. &lt;path&gt;\&lt;device Guid&gt;\3 for channel 3.
         /// </summary>
-        private string GenerateFullPathToFile(MarshalChannel сhannel, string path)
+        private string GenerateFullPathToFile(MarshalChannel channel, string path)
         {
             return System.IO.Path.Combine(path,
-                 сhannel.CoupledDevice.Guid.ToString(),
-                 сhannel.ChannelNumber.ToString());
+                 channel.CoupledDevice.Guid.ToString(),
+                 channel.ChannelNumber.ToString());
         }
 
-        private string GenerateFullPathToFile(MarshalChannel сhannel, DateTime startDate, string path)
+        private string GenerateFullPathToFile(MarshalChannel channel, DateTime startDate, string path)
         {
-            return System.IO.Path.Combine(GenerateFullPathToFile(сhannel, path),
+            return System.IO.Path.Combine(GenerateFullPathToFile(channel, path),
                  FileNamingHelper.GenerateFileName(startDate, null));
         }
         #endregion
