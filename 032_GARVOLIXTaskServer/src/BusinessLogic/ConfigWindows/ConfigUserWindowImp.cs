@@ -224,7 +224,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigWindows
 		/// Builds an unsaved pair marked as created with a fresh Guid. Both the navigation objects
 		/// and their Guids are set, so the sorting in GetAll works without FillData.
 		/// </summary>
-		private MarshalConfigUserWindow CreateConfigUserWindow(MarshalConfigClient mConfigClient, MarshalUser mUser, MarshalConfigWindow сonfigWindow)
+		private MarshalConfigUserWindow CreateConfigUserWindow(MarshalConfigClient mConfigClient, MarshalUser mUser, MarshalConfigWindow configWindow)
 		{
 			MarshalConfigUserWindow mConfigUserWindow = new MarshalConfigUserWindow();
 			mConfigUserWindow.IsCreated = true;
@@ -233,8 +233,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ConfigWindows
 			mConfigUserWindow.UserGuid = mUser.Guid;
 			mConfigUserWindow.ConfigClient = mConfigClient;
 			mConfigUserWindow.ConfigClientGuid = mConfigClient.Guid;
-			mConfigUserWindow.ConfigWindow = сonfigWindow;
-			mConfigUserWindow.ConfigWindowGuid = сonfigWindow.Guid;
+			mConfigUserWindow.ConfigWindow = configWindow;
+			mConfigUserWindow.ConfigWindowGuid = configWindow.Guid;
 
 			return mConfigUserWindow;
 		}
