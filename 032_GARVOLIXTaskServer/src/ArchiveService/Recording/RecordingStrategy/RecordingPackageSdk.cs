@@ -163,10 +163,10 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
                         return;
                     }
 
-                    var event4 = new RecordingStartedParams(_channel.Guid,
+                    var startedParams = new RecordingStartedParams(_channel.Guid,
                         _channel.CoupledDevice.Vendor.Id, pathToFile,
                         startTime, param.FrameRate, (MarshalObjects.Marshal.Archive.MarshalEncodeModes) param.EncodeMode, (MarshalObjects.Marshal.Archive.MarshalAudioEncodeModes) param.AudioEncodeMode);
-                    RaiseOnRecordThreadParamsChanged(event4);
+                    RaiseOnRecordThreadParamsChanged(startedParams);
                 }, _tokenSource.Token);
         }
 
