@@ -52,8 +52,8 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
         public void RemoveLinkedAlarmRulesForChannel(System.Guid channelGuid)
         {            
             var alarmRuleImp = IoCServiceServer.Instance.Get<IAlarmRuleImp>();
-            var gg = GetByChannelGuid(channelGuid);
-            foreach (var alarmSourceDetection in gg)
+            var alarmSourceDetections = GetByChannelGuid(channelGuid);
+            foreach (var alarmSourceDetection in alarmSourceDetections)
             {
                 // The rule is loaded with the flag true so it is complete before being marked and
                 // saved.
