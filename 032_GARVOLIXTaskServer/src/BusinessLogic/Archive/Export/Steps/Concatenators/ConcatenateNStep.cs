@@ -55,10 +55,10 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.Export.Steps.Concatenators
             // later pass instead of being lost.
             if (CurrentInput.Count > 2)
             {
-                var vv = CurrentInput.Last();
-                if (vv is IPipelineCommand)
+                var lastInput = CurrentInput.Last();
+                if (lastInput is IPipelineCommand)
                 {
-                    InputData.PushFirst(vv);
+                    InputData.PushFirst(lastInput);
                     currentOutput.IsCompleted = false;
                 }
             }
