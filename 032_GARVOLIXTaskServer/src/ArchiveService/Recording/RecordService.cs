@@ -572,8 +572,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
         {
             if (channel.AssignedRecordFolderGuid != null)
             {
-                MarshalRecordFolder folder = IoCServiceServer.Instance.Get<IRecordFolderImp>().GetByGuid(channel.AssignedRecordFolderGuid.Value);
-                return folder;
+                return IoCServiceServer.Instance.Get<IRecordFolderImp>().GetByGuid(channel.AssignedRecordFolderGuid.Value);
             }
             return null;
         }
