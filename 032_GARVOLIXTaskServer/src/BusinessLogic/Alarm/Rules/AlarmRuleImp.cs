@@ -312,8 +312,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Alarm.Rules
             {
                 FillData(marshalAlarmRule);
             }
-            var external = result.Where(r => r.Source is MarshalAlarmSourceExternal).ToList();
-            return external;
+            return result.Where(r => r.Source is MarshalAlarmSourceExternal).ToList();
         }
 
         protected override void AddEntityInternal(MarshalAlarmRule mEntity)
