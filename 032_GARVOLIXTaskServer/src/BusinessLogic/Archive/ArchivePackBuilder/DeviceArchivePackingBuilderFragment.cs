@@ -123,9 +123,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
                 recordFiles.AddRange(GetRecordFiles(channel, PackInfo.PackFragments));
             }
 
-            var fragmentes = GetCountFragmentForRecords(recordFiles, PackInfo.PackFragments);
-
-            return fragmentes;
+            return GetCountFragmentForRecords(recordFiles, PackInfo.PackFragments);
         }
 
         /// <summary>
