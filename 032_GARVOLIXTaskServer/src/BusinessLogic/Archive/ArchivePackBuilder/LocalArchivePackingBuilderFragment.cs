@@ -110,8 +110,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
 
             else
             {
-                int sum = this.PackInfo.PackFragments.Count * _channels.Count;
-                return sum;
+                return this.PackInfo.PackFragments.Count * _channels.Count;
             }
         }
 
@@ -126,8 +125,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
                 files = GetRecordFiles(channel.Guid, PackInfo.PackFragments);
 
             }
-            var fragments = GetCountFragmentForRecords(files, PackInfo.PackFragments);
-            return fragments;
+            return GetCountFragmentForRecords(files, PackInfo.PackFragments);
         }
 
         public override List<string> GetTempFiles()
