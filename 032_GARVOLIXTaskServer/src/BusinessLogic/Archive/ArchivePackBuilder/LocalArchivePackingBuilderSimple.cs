@@ -70,8 +70,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
 
             // A single failed argument discards every event's arguments. The caller then gets
             // exactly one error-marked FFmpegArgument, so an export never runs partially.
-            var fFmpegArgumentsResul = fFmpegArguments.Any(x => x.HasError) ? new List<FFmpegArgument> { new FFmpegArgument(true) } : fFmpegArguments;
-            return fFmpegArgumentsResul;
+            return fFmpegArguments.Any(x => x.HasError) ? new List<FFmpegArgument> { new FFmpegArgument(true) } : fFmpegArguments;
         }
 
         private IEnumerable<FFmpegArgument> FfmpegRtspArguments(MarshalArchiveEvent archiveEvent)
@@ -506,8 +505,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
 
         protected RecordFileMetadata GenerateRecordFileMetadata(MarshalArchiveEvent archiveEvent)
         {
-            var metadata = new RecordFileMetadata { StartTime = archiveEvent.StartTime, StopTime = (DateTime)archiveEvent.StopTime };
-            return metadata;
+            return new RecordFileMetadata { StartTime = archiveEvent.StartTime, StopTime = (DateTime)archiveEvent.StopTime };
         }
 
         protected string GenerateDurationArguments(MarshalArchiveEvent archiveEvent)
