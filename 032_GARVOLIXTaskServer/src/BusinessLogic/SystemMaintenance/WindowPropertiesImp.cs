@@ -234,8 +234,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.SystemMaintenance
         /// <returns>System.Collections.Generic.IEnumerable`1[T -&gt; MarshalObjects.Marshal.SystemMaintenance.MarshalWindowProperties]</returns>
         private IEnumerable<MarshalWindowProperties> GetAllBySurvGuid(Guid survId)
         {
-            var clients = this._windowPropertiesRepository.GetAllBySurvGuid(survId);
-            return clients;
+            return this._windowPropertiesRepository.GetAllBySurvGuid(survId);
         }
 
         /// <summary>
