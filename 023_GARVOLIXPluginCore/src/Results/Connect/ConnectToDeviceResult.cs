@@ -27,11 +27,11 @@ namespace GARVOLIX.PluginCore.Results.Connect
         /// Конструктор
         /// </summary>
         /// <param name="vendorId">Идентификатор вендора устройства</param>
-        /// <param name="сonnectInfo">Информация о результате подключения к устройству</param>
+        /// <param name="connectInfo">Информация о результате подключения к устройству</param>
         /// <param name="executeResult">Результат выполнения</param>
         public ConnectToDeviceResult(
             int vendorId,
-            ConnectToDeviceInfo сonnectInfo,
+            ConnectToDeviceInfo connectInfo,
             TaskExecuteResult executeResult)
             : base(executeResult)
         {
@@ -40,7 +40,7 @@ namespace GARVOLIX.PluginCore.Results.Connect
             VendorId = vendorId;
             // The parameter name begins with a non-Latin letter; keep it as is when matching named
             // arguments.
-            ConnectInfo = сonnectInfo;
+            ConnectInfo = connectInfo;
         }
     }
 }

@@ -27,11 +27,11 @@ namespace GARVOLIX.PluginCore.Results.Connect
         /// Конструктор
         /// </summary>
         /// <param name="vendorId">Идентификатор вендора устройства</param>
-        /// <param name="сonnectInfo">Информация о результате подключения к видеопотоку</param>
+        /// <param name="connectInfo">Информация о результате подключения к видеопотоку</param>
         /// <param name="executeResult">Результат выполнения</param>
         public ConnectToStreamResult(
             int vendorId,
-            ConnectToStreamInfo сonnectInfo,
+            ConnectToStreamInfo connectInfo,
             TaskExecuteResult executeResult)
             : base(executeResult)
         {
@@ -40,7 +40,7 @@ namespace GARVOLIX.PluginCore.Results.Connect
             VendorId = vendorId;
             // The parameter name begins with a non-Latin letter; keep it as is when matching named
             // arguments.
-            ConnectInfo = сonnectInfo;
+            ConnectInfo = connectInfo;
         }
     }
 }
