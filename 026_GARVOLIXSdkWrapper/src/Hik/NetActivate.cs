@@ -7,7 +7,7 @@ namespace GARVOLIX.SdkWrapper.Hik
     /// Field order is the native layout. C# structs default to sequential layout, so reordering or
     /// inserting a field here or in any struct below moves every later offset.
     /// </summary>
-    public struct NetDvrIpСhanInfo
+    public struct NetDvrIpChanInfo
     {
         public byte Enable;
 

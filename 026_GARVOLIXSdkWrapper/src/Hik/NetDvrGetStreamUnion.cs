@@ -11,7 +11,7 @@ namespace GARVOLIX.SdkWrapper.Hik
         /// <summary>
         /// IP接入用 DVR前端通道 
         /// </summary>
-        public NetDvrIpСhanInfo ChanInfo;
+        public NetDvrIpChanInfo ChanInfo;
 
         /// <summary>
         /// ip服务器方式连接DVR的前端 
