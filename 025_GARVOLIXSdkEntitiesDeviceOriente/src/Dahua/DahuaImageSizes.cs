@@ -38,11 +38,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
         CaptureSize_8M = 26,
         CaptureSize2560X1920 = 27,
         CaptureSize960H = 28,
-        /// <summary>
-        /// The letter between 960 and 720 in this name is not a Latin X, so a lookup by name typed
-        /// with a Latin X will not find it.
-        /// </summary>
-        CaptureSize960Х720 = 29,
+        CaptureSize960X720 = 29,
         CaptureSizeNhd = 30,
         CaptureSizeQnhd = 31,
         CaptureSizeQqnhd = 32,

@@ -283,7 +283,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
                         return new ImageSize(2560, 1920);
                     case DahuaImageSizes.CaptureSize960H:
                         return new ImageSize(960, 576);
-                    case DahuaImageSizes.CaptureSize960Х720:
+                    case DahuaImageSizes.CaptureSize960X720:
                         return new ImageSize(960, 720);
                     case DahuaImageSizes.CaptureSizeNhd:
                         return new ImageSize(640, 360);
