@@ -67,7 +67,7 @@ namespace GARVOLIX.Plugin4.XM.Search
 
                     var vendorId =  VendorId;
                     var ip = struBuf.HostIP.ToString();
-                    var port = (Int32) struBuf.TCPPort;
+                    var port = struBuf.TCPPort;
                     var type = Converters.XmDeviceTypeConverter.ConvertToDeviceType(struBuf.Device_Type).ToString();
                     // The fixed-size char fields are cut at the first null character.
                     var sn =  new string(struBuf.sSn).Split('\0')[0];

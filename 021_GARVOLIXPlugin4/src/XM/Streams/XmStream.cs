@@ -184,7 +184,7 @@ namespace GARVOLIX.Plugin4.Xm.Streams
             {
                 byte[] sDATA = new byte[bufferSize];
 
-                Marshal.Copy(buffer, sDATA, 0, (int)bufferSize);
+                Marshal.Copy(buffer, sDATA, 0, bufferSize);
                 SendNewFrame(sDATA);
             }
             catch
