@@ -86,7 +86,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
 			}
 
 			// Подключаем кастомные события
-			switch ((SdkEventCodeTypes)alarmInfo.iEvent)
+			switch (alarmInfo.iEvent)
 			{
 				case SdkEventCodeTypes.TI_VideoMotion: // Детектор движения
 					OnChannelAlarm(new ChannelAlarmEventArgs(ChannelAlarmTypes.MotionDetect, channel, channelAlarmStatus, (DateTime)alarmInfo.SysTime));
