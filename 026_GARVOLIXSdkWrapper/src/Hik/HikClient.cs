@@ -611,13 +611,13 @@ namespace GARVOLIX.SdkWrapper.Hik
         /// <param name="userId">登陆recorder后得到的值</param>
         public static int PlayBackByTime_V40(int userId, NetDvrVodPara netDvrVodPara)
         {
-            int p = NET_DVR_PlayBackByTime_V40(userId, ref netDvrVodPara);
-            if (p == -1)
+            int handle = NET_DVR_PlayBackByTime_V40(userId, ref netDvrVodPara);
+            if (handle == -1)
             {
                 throw GetLastException();
             }
 
-            return p;
+            return handle;
         }
 
 
@@ -670,13 +670,13 @@ namespace GARVOLIX.SdkWrapper.Hik
         /// <returns>-1 = function failed, otherwise successful and the download handle of the file is returnd. </returns>
         public static int GetFileByTime_V40(int userId, string savedFileName, NetDvrPlayCond netDvrPlayCond)
         {
-            int p = NET_DVR_GetFileByTime_V40(userId, savedFileName, ref netDvrPlayCond);
-            if (p == -1)
+            int handle = NET_DVR_GetFileByTime_V40(userId, savedFileName, ref netDvrPlayCond);
+            if (handle == -1)
             {
                 throw GetLastException();
             }
 
-            return p;
+            return handle;
         }
 
         /// <summary>
