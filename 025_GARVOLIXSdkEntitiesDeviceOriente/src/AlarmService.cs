@@ -76,9 +76,9 @@ namespace GARVOLIX.SdkEntities.DeviceOriented
         {
             // Copy the delegate so an unsubscribe between the check and the call cannot leave it
             // null.
-            var tmp = DeviceAlarmInput;
-            if (tmp != null)
-                tmp(this, e);
+            var handler = DeviceAlarmInput;
+            if (handler != null)
+                handler(this, e);
         }
 
         protected virtual void OnDeviceAlarm(DeviceAlarmEventArgs e)
@@ -121,9 +121,9 @@ namespace GARVOLIX.SdkEntities.DeviceOriented
 
         private void RaiseChannelAlarm(ChannelAlarmEventArgs e)
         {
-            var tmp = ChannelAlarm;
-            if (tmp != null)
-                tmp(this, e);
+            var handler = ChannelAlarm;
+            if (handler != null)
+                handler(this, e);
         }
 
         internal void SubscribeDeviceConnection(DeviceConnection deviceConnection)
