@@ -191,8 +191,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented
         {
             // Guid.Empty marks a device created by detection rather than one stored with its own
             // identity.
-            var d = factory.CreateDevice(deviceSearchInfo.IpAddress, deviceSearchInfo.Port, deviceSearchInfo.UserName ?? DefaultUserName, deviceSearchInfo.Password ?? DefaultPassword, Guid.Empty);
-            return d;
+            return factory.CreateDevice(deviceSearchInfo.IpAddress, deviceSearchInfo.Port, deviceSearchInfo.UserName ?? DefaultUserName, deviceSearchInfo.Password ?? DefaultPassword, Guid.Empty);
         }
 
         /// <summary>
