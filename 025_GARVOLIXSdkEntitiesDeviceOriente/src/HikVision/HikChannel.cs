@@ -149,20 +149,20 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.HikVision
                             continue;
                         }
 
-                        var s = (byte)findData.struStartTime.dwDay;
-                        var s2 = (byte)findData.struStopTime.dwDay;
+                        var startDay = (byte)findData.struStartTime.dwDay;
+                        var stopDay = (byte)findData.struStopTime.dwDay;
                         // A file may run across a month boundary, so each of its start and stop
                         // days is added only when it falls in the asked-for month.
                         if (findData.struStartTime.dwYear == dateTime.Year &&
-                            findData.struStartTime.dwMonth == dateTime.Month && !dates.Contains(s))
+                            findData.struStartTime.dwMonth == dateTime.Month && !dates.Contains(startDay))
                         {
-                            dates.Add(s);
+                            dates.Add(startDay);
                         }
 
                         if (findData.struStopTime.dwYear == dateTime.Year &&
-                            findData.struStopTime.dwMonth == dateTime.Month && !dates.Contains(s2))
+                            findData.struStopTime.dwMonth == dateTime.Month && !dates.Contains(stopDay))
                         {
-                            dates.Add(s2);
+                            dates.Add(stopDay);
                         }
                     }
                 }
