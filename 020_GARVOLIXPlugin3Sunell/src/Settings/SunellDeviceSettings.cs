@@ -482,8 +482,7 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
                     PluginResource.SunellDeviceSettings_ErrorAccessingHttpApi + ex.Message);
                 _logger.Error(message);
                 var taskExecuteResult = new TaskExecuteResult(stopWatch.Elapsed, message);
-                var fildRtspInfosResult = new RtspInformationResult(rtspInformationInfo, null, taskExecuteResult);
-                return fildRtspInfosResult;
+                return new RtspInformationResult(rtspInformationInfo, null, taskExecuteResult);
             }
             finally {
                 stopWatch.Stop();
