@@ -474,8 +474,7 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
                 else {
                     result = PluginResource.SunellDeviceSettings_GetStreamRtspLinkInternal_GetRtspLinkError;
                 }
-                var rtspInformationResult = new RtspInformationResult(rtspInformationInfo, result, new TaskExecuteResult(stopWatch.Elapsed));
-                return rtspInformationResult;
+                return new RtspInformationResult(rtspInformationInfo, result, new TaskExecuteResult(stopWatch.Elapsed));
             }
             catch (Exception ex) {
                 var message = string.Format(PluginResource.SessionSettingError, rtspInformationInfo.DeviceInfo,

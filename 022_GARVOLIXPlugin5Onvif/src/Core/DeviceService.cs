@@ -191,8 +191,7 @@ namespace GARVOLIX.Plugin5.Onvif.Core
             {
                 deviceServiceUrl = _serviceCore.GetDeviceServiceUrl(deviceInfo.Ip, deviceInfo.Port);
             }
-            var deviceClient = _serviceCore.GetDeviceClient(deviceServiceUrl, autorizationInfo.Login, autorizationInfo.Password);
-            return deviceClient;
+            return _serviceCore.GetDeviceClient(deviceServiceUrl, autorizationInfo.Login, autorizationInfo.Password);
         }
 
         private int GetNetworkProtocol(NetworkProtocol[] protocols, NetworkProtocolType protocolType)

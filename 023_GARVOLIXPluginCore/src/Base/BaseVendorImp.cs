@@ -369,8 +369,7 @@ namespace GARVOLIX.PluginCore.Base
                     connectImp.DisposeSessionAsync(disposeInfo, token).Wait();
 
                     var executeInfo = new TaskExecuteResult(stopWatch.Elapsed);
-                    var result = new DisposeDeviceResult(disposeInfo.DeviceInfo, executeInfo);
-                    return result;
+                    return new DisposeDeviceResult(disposeInfo.DeviceInfo, executeInfo);
                 }
                 catch (Exception e)
                 {

@@ -639,8 +639,7 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 		public DeviceInfoV30 GetDeviceInfoV30(Guid deviceGuid)
 		{
 			var keySettings = new KeySettings(typeof(DeviceInfoV30), deviceGuid);
-			var deviceInfoV30 = _settingsHolder.GetByKey<DeviceInfoV30>(keySettings);
-			return deviceInfoV30;
+			return _settingsHolder.GetByKey<DeviceInfoV30>(keySettings);
 		}
 
 		/// <summary>

@@ -693,8 +693,7 @@ namespace GARVOLIX.Plugin4.XM.Settings
         private H264DvrDeviceInfo GetH264DvrDeviceInfo(Guid deviceGuid)
         {
             var keySettings = new KeySettings(typeof(H264DvrDeviceInfo), deviceGuid);
-            var result = _settingsHolder.GetByKey<H264DvrDeviceInfo>(keySettings);
-            return result;
+            return _settingsHolder.GetByKey<H264DvrDeviceInfo>(keySettings);
         }
 
 #pragma warning disable 675

@@ -189,8 +189,7 @@ namespace GARVOLIX.PluginCore.Base.Streams
       {
         var errorMessage = string.Format(PluginCoreResources.BaseDeviceStream_SessionIsNull, _deviceInfo, StreamInfo);
         var executeResult = new TaskExecuteResult(session.ExecuteResult.TimeExecute, errorMessage);
-        var startResult = new StreamStartResult<TSID>(session.SessionId, StreamInfo, executeResult);
-        return startResult;
+        return new StreamStartResult<TSID>(session.SessionId, StreamInfo, executeResult);
       }
 
       AddObserver(streamObserver);
