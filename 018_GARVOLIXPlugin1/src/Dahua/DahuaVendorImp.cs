@@ -5,6 +5,7 @@ namespace GARVOLIX.Plugin1.Dahua
     using GARVOLIX.PluginCore.Base;
     using GARVOLIX.Plugin1.Dahua.VendorPartImp;
     using GARVOLIX.SdkWrapper.Dahua;
+    using GARVOLIX.PluginCore.Enums;
 
     internal class DahuaVendorImp
         : BaseVendorImp<IDahuaVendorAlarmImp,
@@ -31,7 +32,7 @@ namespace GARVOLIX.Plugin1.Dahua
             AutoCloseSessionId(loginId);
         }
 
-        protected override int VendorId => 1;
+        protected override int VendorId => (int)Vendor.Dahua;
 
         protected override void InitializationInternal()
         {

@@ -13,6 +13,7 @@ namespace GARVOLIX.Plugin1.Dahua.Alarm
     using GARVOLIX.PluginCore.Results.Alarm.Enum;
     using GARVOLIX.Plugin1.Dahua.Interfaces;
     using GARVOLIX.SdkWrapper.Dahua;
+    using GARVOLIX.PluginCore.Enums;
 
     internal class DahuaDeviceAlarm
         : BaseDeviceAlarm<IDahuaDeviceAlarmRegisterHolder, int>, IDahuaDeviceAlarm
@@ -35,7 +36,7 @@ namespace GARVOLIX.Plugin1.Dahua.Alarm
             _fMessCallBack = MessCallBack;
         }
 
-        protected override int VendorId => 1;
+        protected override int VendorId => (int)Vendor.Dahua;
 
         /// <summary>
         /// Registers the callback once for the whole client; it receives messages for every login,

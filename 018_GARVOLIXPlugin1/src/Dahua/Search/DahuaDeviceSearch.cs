@@ -5,6 +5,7 @@ using GARVOLIX.SdkWrapper.Dahua;
 using System;
 using System.Threading;
 using GARVOLIX.Plugin1.Dahua.Interfaces;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin1.Dahua.Search
 {
@@ -17,7 +18,7 @@ namespace GARVOLIX.Plugin1.Dahua.Search
         private FSearchDevices _cbSearchDevices;
         private int _searchHandle;
 
-        protected override int VendorId => 1;
+        protected override int VendorId => (int)Vendor.Dahua;
 
         /// <summary>
         /// Returns false instead of throwing when the SDK fails to start the search; the error is

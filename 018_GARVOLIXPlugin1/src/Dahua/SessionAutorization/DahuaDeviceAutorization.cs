@@ -1,5 +1,6 @@
 using GARVOLIX.PluginCore.Base.SessionAutorization;
 using GARVOLIX.PluginCore.Info;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin1.Dahua.SessionAutorization
 {
@@ -9,7 +10,7 @@ namespace GARVOLIX.Plugin1.Dahua.SessionAutorization
         {
         }
 
-        protected override int VendorId => 1;
+        protected override int VendorId => (int)Vendor.Dahua;
 
         /// <summary>
         /// Login is attempted only when both login and password are non-empty.

@@ -101,7 +101,7 @@ namespace GARVOLIX.Plugin1.Dahua.Settings
 	    {
 	    }
 
-	    protected override int VendorId => 1;
+	    protected override int VendorId => (int)Vendor.Dahua;
 
 	    protected override DeviceInformationResult GetDeviceInformationInternal( ISessionStartResult<int> sessionStartResult, CancellationToken token )
         {

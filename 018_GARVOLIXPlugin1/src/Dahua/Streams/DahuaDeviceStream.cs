@@ -1,4 +1,5 @@
 using GARVOLIX.PluginCore.Base.Streams;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin1.Dahua.Streams
 {
@@ -27,7 +28,7 @@ namespace GARVOLIX.Plugin1.Dahua.Streams
         protected override int VendorId
         {
             // Fixed vendor identifier for this device family; it must not change.
-            get { return 1; }
+            get { return (int)Vendor.Dahua; }
         }
     }
 }
