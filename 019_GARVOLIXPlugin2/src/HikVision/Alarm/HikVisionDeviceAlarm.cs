@@ -12,6 +12,7 @@ using GARVOLIX.PluginCore.Results;
 using GARVOLIX.PluginCore.Results.Alarm.Actions;
 using GARVOLIX.PluginCore.Results.Alarm.Enum;
 using GARVOLIX.SdkWrapper.Hik;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin2.HikVision.Alarm
 {
@@ -48,7 +49,7 @@ namespace GARVOLIX.Plugin2.HikVision.Alarm
 
     protected override int VendorId
     {
-      get { return 2; }
+      get { return (int)Vendor.HikVision; }
     }
 
     #endregion Properties

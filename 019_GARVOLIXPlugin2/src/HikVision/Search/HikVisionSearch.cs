@@ -8,6 +8,7 @@ using GARVOLIX.PluginCore.Info.DeviceSearch;
 using GARVOLIX.PluginCore.Results.DeviceSearch;
 
 using GARVOLIX.SdkWrapper.Hik.Sadp;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin2.HikVision.Search
 {
@@ -20,7 +21,7 @@ namespace GARVOLIX.Plugin2.HikVision.Search
         private FDeviceSearch _cbDeviceSearch;
         protected override int VendorId
         {
-            get { return 2; }
+            get { return (int)Vendor.HikVision; }
         }
 
         #region BaseDeviceSearch Members

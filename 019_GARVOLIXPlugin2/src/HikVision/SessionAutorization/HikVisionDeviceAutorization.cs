@@ -2,6 +2,7 @@ using System;
 
 using GARVOLIX.PluginCore.Base.SessionAutorization;
 using GARVOLIX.PluginCore.Info;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin2.HikVision.SessionAutorization
 {
@@ -24,7 +25,7 @@ namespace GARVOLIX.Plugin2.HikVision.SessionAutorization
 
         protected override int VendorId
         {
-            get { return 2; }
+            get { return (int)Vendor.HikVision; }
         }
 
         /// <summary>

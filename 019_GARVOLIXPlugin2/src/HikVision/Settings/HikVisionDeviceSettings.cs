@@ -60,7 +60,7 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 		/// <summary>
 		/// Vendor code passed to the base class.
 		/// </summary>
-		protected override int VendorId => 2;
+		protected override int VendorId => (int)Vendor.HikVision;
 
 		protected override DeviceInformationResult GetDeviceInformationInternal(ISessionStartResult<HikSessionId> sessionStartResult, CancellationToken token)
 		{

@@ -1,5 +1,6 @@
 using GARVOLIX.Plugin2.HikVision.SessionAutorization;
 using GARVOLIX.PluginCore.Base.Streams;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin2.HikVision.Streams
 {
@@ -15,7 +16,7 @@ namespace GARVOLIX.Plugin2.HikVision.Streams
 
         protected override int VendorId
         {
-            get { return 2; }
+            get { return (int)Vendor.HikVision; }
         }
     }
 }
