@@ -5,6 +5,7 @@ using GARVOLIX.PluginCore.Results;
 using GARVOLIX.PluginCore.Results.Alarm.Actions;
 using GARVOLIX.PluginCore.Results.Alarm.Enum;
 using GARVOLIX.SdkWrapper.Sunell;
+using GARVOLIX.PluginCore.Enums;
 using DeviceInfo = GARVOLIX.PluginCore.Info.DeviceInfo;
 
 namespace GARVOLIX.Plugin3.Sunell.Alarm
@@ -38,7 +39,7 @@ namespace GARVOLIX.Plugin3.Sunell.Alarm
             _cbAlarmCallback = AlarmCallback;
         }
 
-        protected override int VendorId => 3;
+        protected override int VendorId => (int)Vendor.Sunell;
 
         /// <summary>
         /// Must be called before Initialization, which opens the alarm center on this handle.

@@ -6,6 +6,7 @@ using GARVOLIX.PluginCore.Info.DeviceSearch;
 using GARVOLIX.PluginCore.Results.DeviceSearch;
 using GARVOLIX.Plugin3.Sunell.Interfaces;
 using GARVOLIX.SdkWrapper.Sunell;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin3.Sunell.Search {
   public class SunellSearch : BaseDeviceSearch, ISunellDeviceSearch {
@@ -15,7 +16,7 @@ namespace GARVOLIX.Plugin3.Sunell.Search {
     private const byte FiltrateRepeatedIpAddress = 1;
     #region Overrides of BaseDeviceSearch
 
-    protected override int VendorId => 3;
+    protected override int VendorId => (int)Vendor.Sunell;
 
     #endregion
 

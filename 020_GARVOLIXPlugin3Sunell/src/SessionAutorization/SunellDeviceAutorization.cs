@@ -1,5 +1,6 @@
 using GARVOLIX.PluginCore.Base.SessionAutorization;
 using GARVOLIX.PluginCore.Info;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin3.Sunell.SessionAutorization {
   internal sealed class SunellDeviceAutorization : BaseDeviceAutorization<ISunellSessionHolder, ISunellSessionAutorization, int>, ISunellDeviceAutorization {
@@ -12,7 +13,7 @@ namespace GARVOLIX.Plugin3.Sunell.SessionAutorization {
 
     #region Overrides of BaseDeviceAutorization
 
-    protected override int VendorId => 3;
+    protected override int VendorId => (int)Vendor.Sunell;
 
     /// <summary>
     /// Connecting needs both a login and a password; null or empty in either refuses the

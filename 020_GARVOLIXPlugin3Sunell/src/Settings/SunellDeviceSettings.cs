@@ -70,7 +70,7 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
             : base(settingsHolder) {
         }
 
-        protected override int VendorId => 3;
+        protected override int VendorId => (int)Vendor.Sunell;
 
         protected override DeviceInformationResult GetDeviceInformationInternal(ISessionStartResult<int> sessionStartResult, CancellationToken token) {
             var stopWatch = new Stopwatch();

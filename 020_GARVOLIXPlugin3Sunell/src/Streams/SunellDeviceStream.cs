@@ -1,4 +1,5 @@
 using GARVOLIX.PluginCore.Base.Streams;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin3.Sunell.Streams
 {
@@ -10,7 +11,7 @@ namespace GARVOLIX.Plugin3.Sunell.Streams
 
         protected override int VendorId
         {
-            get { return 3; }
+            get { return (int)Vendor.Sunell; }
         }
     }
 }
