@@ -4,6 +4,7 @@ using GARVOLIX.PluginCore;
 using GARVOLIX.PluginCore.Base;
 using GARVOLIX.Plugin4.XM.VendorPartImp;
 using GARVOLIX.SdkWrapper.XM;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin4.XM
 {
@@ -51,7 +52,7 @@ namespace GARVOLIX.Plugin4.XM
         /// </summary>
         protected override int VendorId
         {
-            get { return 4; }
+            get { return (int)Vendor.Xm; }
         }
 
         protected override void InitializationInternal()

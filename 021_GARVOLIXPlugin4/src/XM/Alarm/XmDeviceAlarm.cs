@@ -9,6 +9,7 @@ using GARVOLIX.PluginCore.Results.Alarm.Actions;
 using GARVOLIX.PluginCore.Results.Alarm.Enum;
 using GARVOLIX.Plugin4.XM.Interfaces;
 using GARVOLIX.SdkWrapper.XM;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin4.XM.Alarm
 {
@@ -34,7 +35,7 @@ namespace GARVOLIX.Plugin4.XM.Alarm
         /// Vendor identifier reported to the core; changing it detaches this plugin from the vendor
         /// it is registered under.
         /// </summary>
-        protected override int VendorId { get { return 4; } }
+        protected override int VendorId { get { return (int)Vendor.Xm; } }
 
         protected override void InitializationInternal()
         {

@@ -7,6 +7,7 @@ using GARVOLIX.PluginCore.Info.DeviceSearch;
 using GARVOLIX.PluginCore.Results.DeviceSearch;
 using GARVOLIX.SdkWrapper.XM;
 using GARVOLIX.Plugin4.XM.Interfaces;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin4.XM.Search
 {
@@ -93,7 +94,7 @@ namespace GARVOLIX.Plugin4.XM.Search
         /// Must match the vendor id used by XmDeviceAutorization.
         /// </summary>
         protected override int VendorId {
-            get { return 4; }
+            get { return (int)Vendor.Xm; }
         }
     }
 }

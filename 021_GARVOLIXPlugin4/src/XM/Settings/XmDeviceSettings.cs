@@ -26,6 +26,7 @@ namespace GARVOLIX.Plugin4.XM.Settings
     using PluginCore.Results.Streams.Enums;
 
     using SdkWrapper.XM;
+    using GARVOLIX.PluginCore.Enums;
 
     /// <summary>
     /// Настройки устройства.
@@ -144,7 +145,7 @@ namespace GARVOLIX.Plugin4.XM.Settings
         /// </summary>
         protected override int VendorId
         {
-            get { return 4; }
+            get { return (int)Vendor.Xm; }
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using GARVOLIX.PluginCore.Base.Streams;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin4.Xm.Streams
 {
@@ -16,7 +17,7 @@ namespace GARVOLIX.Plugin4.Xm.Streams
         /// </summary>
         protected override int VendorId
         {
-            get { return 4; }
+            get { return (int)Vendor.Xm; }
         }
     }   
 
