@@ -1,5 +1,6 @@
 using GARVOLIX.PluginCore.Base;
 using GARVOLIX.Plugin5.Onvif.VendorPartImp;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin5.Onvif
 {
@@ -23,7 +24,7 @@ namespace GARVOLIX.Plugin5.Onvif
         /// </summary>
         protected override int VendorId
         {
-            get { return 5; }
+            get { return (int)Vendor.Onvif; }
         }
 
         protected override void InitializationInternal()

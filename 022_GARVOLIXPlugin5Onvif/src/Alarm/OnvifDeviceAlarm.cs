@@ -9,6 +9,7 @@ using GARVOLIX.PluginCore.Info;
 using GARVOLIX.PluginCore.Results;
 using GARVOLIX.PluginCore.Results.Alarm.Actions;
 using GARVOLIX.PluginCore.Results.Alarm.Enum;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin5.Onvif.Alarm
 {
@@ -30,7 +31,7 @@ namespace GARVOLIX.Plugin5.Onvif.Alarm
         {
             // Vendor number this plug-in reports to the core; keep it in step with the plug-in's
             // numbering.
-            get { return 5; }
+            get { return (int)Vendor.Onvif; }
         }
 
         protected override void InitializationInternal()

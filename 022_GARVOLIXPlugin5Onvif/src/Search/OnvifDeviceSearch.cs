@@ -9,6 +9,7 @@ using GARVOLIX.PluginCore.Base.DeviceSearch;
 using GARVOLIX.PluginCore.Info;
 using GARVOLIX.PluginCore.Info.DeviceSearch;
 using GARVOLIX.PluginCore.Results.DeviceSearch;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin5.Onvif.Search
 {
@@ -19,7 +20,7 @@ namespace GARVOLIX.Plugin5.Onvif.Search
 
         protected override int VendorId
         {
-            get { return 5; }
+            get { return (int)Vendor.Onvif; }
         }
 
         private System.ServiceModel.Discovery.DiscoveryClient _discoveryClient;

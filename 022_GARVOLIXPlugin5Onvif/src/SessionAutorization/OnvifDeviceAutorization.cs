@@ -10,6 +10,7 @@ using GARVOLIX.PluginCore.Helpers;
 using GARVOLIX.PluginCore.Info;
 using GARVOLIX.PluginCore.Info.Connect;
 using GARVOLIX.PluginCore.Results;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin5.Onvif.SessionAutorization
 {
@@ -17,7 +18,7 @@ namespace GARVOLIX.Plugin5.Onvif.SessionAutorization
     {
         public int VendorId
         {
-            get { return 5; }
+            get { return (int)Vendor.Onvif; }
         }
 
         public Task<ISessionStartResult<string>> StartAsync(StartSessionInfo startInfo, CancellationToken token)

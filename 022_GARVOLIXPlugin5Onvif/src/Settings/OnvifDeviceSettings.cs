@@ -38,7 +38,7 @@ namespace GARVOLIX.Plugin5.Onvif.Settings
 
         protected override int VendorId
         {
-            get { return 5; }
+            get { return (int)Vendor.Onvif; }
         }
 
         #region Device information
