@@ -235,9 +235,8 @@ namespace GARVOLIX.PluginCore.Base.SessionAutorization
             // Only sessions that have been in the removed list longer than topLimit are returned,
             // so a short gap between stop and start keeps the login.
             IEnumerable<TS> removedSessions = _autorizationHolder.GetRemovedSessions(topLimit);
-            foreach (TS session1 in removedSessions)
+            foreach (TS session in removedSessions)
             {
-                TS session = session1;
                 // Each session is stopped under its own key lock so that a start running at the
                 // same moment cannot reuse it mid-close.
                 using (SessionHybridLocker locker = new SessionHybridLocker(session.SessionKey, CancellationToken.None, false))
