@@ -290,15 +290,15 @@ namespace GARVOLIX.Plugin2.HikVision.Alarm
         {
           try
           {
-            var pair1 = pair.Value.FirstOrDefault(p => p.Value == timer);
+            var inputTimer = pair.Value.FirstOrDefault(p => p.Value == timer);
             // FirstOrDefault on a KeyValuePair gives a default pair with a null Value when nothing
             // matches, so a mismatch means this key does not own the timer.
-            if (pair1.Value != timer)
+            if (inputTimer.Value != timer)
             {
               continue;
             }
             alarmKey = pair.Key;
-            var eventDeviceAlarm = new EventDeviceAlarm(alarmKey.DeviceInfo.Guid, AlarmType.InputCondition, false, pair1.Key);
+            var eventDeviceAlarm = new EventDeviceAlarm(alarmKey.DeviceInfo.Guid, AlarmType.InputCondition, false, inputTimer.Key);
             OnDeviceAlarmInput(eventDeviceAlarm);
             timer.Stop();
             // Closing the timer keeps it from firing again; the input's next signal creates a new
@@ -306,7 +306,7 @@ namespace GARVOLIX.Plugin2.HikVision.Alarm
             timer.Close();
             lock (_alarmInputLockObj)
             {
-              _alarmInputDict[pair.Key].Remove(pair1.Key);
+              _alarmInputDict[pair.Key].Remove(inputTimer.Key);
             }
             break;
           }
