@@ -658,10 +658,10 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
             timeInfo.nMinute = (ushort)dateTime.Minute;
             timeInfo.nSecond = (ushort)dateTime.Second;
 
-            var dateTime1 = ParseDate(ExtractValue(SettingsKeys.Date, settings));
-            timeInfo.nYear = (ushort)dateTime1.Year;
-            timeInfo.nMonth = (ushort)dateTime1.Month;
-            timeInfo.nDay = (ushort)dateTime1.Day;
+            var date = ParseDate(ExtractValue(SettingsKeys.Date, settings));
+            timeInfo.nYear = (ushort)date.Year;
+            timeInfo.nMonth = (ushort)date.Month;
+            timeInfo.nDay = (ushort)date.Day;
 
             SunellClient.SetDeviceTime(sessionId, timeInfo);
         }
