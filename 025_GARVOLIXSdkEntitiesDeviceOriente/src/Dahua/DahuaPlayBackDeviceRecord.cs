@@ -208,7 +208,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.Dahua
                     {
                         if (frameInfo.nType == MediaType.MT_Video)
                         {
-                            if (frameInfo.nSubType == FrameSubType.VF_KEYFRAME || frameInfo.nSubType == 0 ||
+                            if (frameInfo.nSubType == FrameSubType.VF_KEYFRAME || frameInfo.nSubType == FrameSubType.VideoIFrame ||
                                 frameInfo.nSubType == FrameSubType.VF_I ||
                                 frameInfo.nSubType == FrameSubType.VF_P || frameInfo.nSubType == FrameSubType.VF_B)
                             {
