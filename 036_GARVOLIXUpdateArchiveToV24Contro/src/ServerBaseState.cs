@@ -42,7 +42,7 @@ namespace GARVOLIX.UpdateArchiveToV2._4.Controls
 		private DelegateCommand _loginCommand;
 		private DelegateCommand _autoFindCommand;
 		private DelegateCommand _manualCommand;
-		private DelegateCommand _СloseCommand;
+		private DelegateCommand _CloseCommand;
 		private Visibility _manualCommandVisibility;
 		private bool _isEditPasswordEnable;
 
@@ -145,7 +145,7 @@ namespace GARVOLIX.UpdateArchiveToV2._4.Controls
 
 		public DelegateCommand СloseCommand
 		{
-			get { return _СloseCommand ?? (_СloseCommand = new DelegateCommand(СloseInternal)); }
+			get { return _CloseCommand ?? (_CloseCommand = new DelegateCommand(CloseInternal)); }
 		}
 		#endregion //commands
 
@@ -231,7 +231,7 @@ namespace GARVOLIX.UpdateArchiveToV2._4.Controls
 		/// Shutdown only happens when someone listens to OnClose and a main window exists; with no
 		/// listener, closing does nothing.
 		/// </summary>
-		protected void СloseInternal()
+		protected void CloseInternal()
 		{
 			if (OnClose != null)
 			{

@@ -72,7 +72,7 @@ namespace GARVOLIX.ViewModels.ChannelsDialog
 
         public DelegateCommand CancelCommand
         {
-            get { return _cancelCommand ?? (_cancelCommand = new DelegateCommand(Сancel)); }
+            get { return _cancelCommand ?? (_cancelCommand = new DelegateCommand(Cancel)); }
         }
 
         #region Events
@@ -111,7 +111,7 @@ namespace GARVOLIX.ViewModels.ChannelsDialog
 
         public event EventHandler OnApply;
 
-        private void Сancel()
+        private void Cancel()
         {
             TreeControl.LoadState(_treeState);
         }

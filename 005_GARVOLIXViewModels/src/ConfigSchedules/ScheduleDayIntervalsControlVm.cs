@@ -27,8 +27,8 @@ namespace GARVOLIX.ViewModels.ConfigSchedules
 		private bool _isInEditMode;
         private DelegateCommand _addCommand;
         private DelegateCommand _deleteCommand;
-        private DelegateCommand _сleanScheduleCommand;
-        private DelegateCommand _сopyCommand;
+        private DelegateCommand _cleanScheduleCommand;
+        private DelegateCommand _copyCommand;
         private IScheduleIntervalVm _selectedInterval;
         private clDailySchedule _dailySchedule;
         public bool IsInEditMode
@@ -240,7 +240,7 @@ namespace GARVOLIX.ViewModels.ConfigSchedules
 		/// </summary>
         public DelegateCommand CleanScheduleCommand
         {
-            get { return _сleanScheduleCommand ?? (_сleanScheduleCommand = new DelegateCommand(CleanScheduleInternal, CanCleanSchedul)); }
+            get { return _cleanScheduleCommand ?? (_cleanScheduleCommand = new DelegateCommand(CleanScheduleInternal, CanCleanSchedul)); }
         }
 
 	    public void Initialization(clSchedule schedule, clDailySchedule dailySchedule, MarshalDayType dayOfWeek)

@@ -103,11 +103,11 @@ namespace GARVOLIX.ViewModels.ConfigSchedules
 
 		#region CopyCommandDailySchedule
 
-		private DelegateCommand _сopyCommand;
+		private DelegateCommand _copyCommand;
 
 		public DelegateCommand CopyCommandDailySchedule
 		{
-			get { return _сopyCommand ?? (_сopyCommand = new DelegateCommand(CopyInternal, CanCopyInternal)); }
+			get { return _copyCommand ?? (_copyCommand = new DelegateCommand(CopyInternal, CanCopyInternal)); }
 		}
 		private bool CanCopyInternal()
 		{

@@ -5,7 +5,7 @@ namespace GARVOLIX.ViewModels.Surveillance
 {
     public class SurveillanceChangedEventArgs: EventArgs
     {
-        #region Сonstructor
+        #region Constructor
 
         /// <summary>
         /// The grid is stored as given, so a null grid is passed on to the handlers.

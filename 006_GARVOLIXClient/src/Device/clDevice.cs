@@ -25,7 +25,7 @@ namespace GARVOLIX.Client.Device
         /// Starts empty, so HasAllChannels, HasAnyChannel and HasOtherChannels work before any
         /// channels are loaded.
         /// </summary>
-        private List<clChannel> _сhannels = new List<clChannel>();
+        private List<clChannel> _channels = new List<clChannel>();
         private bool _alreadyInPerimeter;
 
         /// <summary>
@@ -84,8 +84,8 @@ namespace GARVOLIX.Client.Device
         /// </summary>
         public List<clChannel> Channels
         {
-            get { return _сhannels; }
-            set { _сhannels = value; }
+            get { return _channels; }
+            set { _channels = value; }
         }
         
         /// <summary>
@@ -143,7 +143,7 @@ namespace GARVOLIX.Client.Device
                 // Each marshal channel is linked to its owning device before it is wrapped, as
                 // CreateMarshalWithChannel does when going the other way.
                 c.CoupledDevice = mDevice;
-                _сhannels.Add(new clChannel(c));
+                _channels.Add(new clChannel(c));
             }
         }
 

@@ -316,16 +316,16 @@ namespace GARVOLIX.Client.SystemLogs
                 _device = value;
             }
         }
-        private string _сhannel;
+        private string _channel;
         public string Channel
         {
             get
             {
-                return _сhannel;
+                return _channel;
             }
             set
             {
-                _сhannel = value;
+                _channel = value;
             }
         }
         private string _message;

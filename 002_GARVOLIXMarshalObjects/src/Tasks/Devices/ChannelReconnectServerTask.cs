@@ -28,14 +28,14 @@ namespace GARVOLIX.MarshalObjects.Tasks.Devices
 
 		private string _channelName;
 
-		public ChannelReconnectServerTask(MarshalChannel сhannel, List<MarshalStreamTypes> streamTypes, string serverId)
+		public ChannelReconnectServerTask(MarshalChannel channel, List<MarshalStreamTypes> streamTypes, string serverId)
 			: base(ID, serverId)
 		{
-			Channel = сhannel;
+			Channel = channel;
 			StreamTypes = streamTypes;
 			// Joins device and channel names with a colon, e.g. device "Gate" and channel "1" give
-			// "Gate:1". сhannel must not be null.
-			_channelName = сhannel.CoupledDevice != null ? string.Format("{0}:{1}", сhannel.CoupledDevice.Name, сhannel.Name) : сhannel.Name;
+			// "Gate:1". channel must not be null.
+			_channelName = channel.CoupledDevice != null ? string.Format("{0}:{1}", channel.CoupledDevice.Name, channel.Name) : channel.Name;
 			_sendOnServer = true;
 			PopulateExceptions = true;
 			TrackMode = BpTrackMode.Track;

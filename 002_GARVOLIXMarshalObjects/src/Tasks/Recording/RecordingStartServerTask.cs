@@ -29,10 +29,10 @@ namespace GARVOLIX.MarshalObjects.Tasks.Recording
 		public MarshalChannel Channel;
 		/// <summary> Тип события записи</summary>
 		public MarshalRecordEventType RecordEventType;
-		public RecordingStartServerTask(string serverId, MarshalChannel сhannel, MarshalRecordEventType recordEventType)
+		public RecordingStartServerTask(string serverId, MarshalChannel channel, MarshalRecordEventType recordEventType)
 		    : base(ID, serverId)
 		{
-			Channel = сhannel;
+			Channel = channel;
 			RecordEventType = recordEventType;
 			_sendOnServer = true;
 			PopulateExceptions = true;

@@ -9,7 +9,7 @@ namespace GARVOLIX.Controls.Surveillance.Base
     {
         #region Fields
 
-        protected T _сontroller;
+        protected T _controller;
 
         #endregion
 
@@ -25,8 +25,8 @@ namespace GARVOLIX.Controls.Surveillance.Base
             // A null controller is rejected before any view registration happens.
             ExceptionHelper.ThrowIfArgumentIsNull(controller);
 
-            _сontroller = controller;
-            _сontroller.SetControllerView(this);
+            _controller = controller;
+            _controller.SetControllerView(this);
         }
 
         #endregion
@@ -37,7 +37,7 @@ namespace GARVOLIX.Controls.Surveillance.Base
         {
             // Resolves lazily when the field is null, so later reads return the same controller
             // instead of resolving a new one each time.
-            get { return _сontroller ?? (CreateController()); }
+            get { return _controller ?? (CreateController()); }
         }
 
         #endregion
@@ -48,9 +48,9 @@ namespace GARVOLIX.Controls.Surveillance.Base
         {
             // The panel is passed to the resolver, then registered as the controller's view before
             // being returned.
-            _сontroller = IoCControls.Instance.ResolveController<T>(this);
-            _сontroller.SetControllerView(this);
-            return _сontroller;
+            _controller = IoCControls.Instance.ResolveController<T>(this);
+            _controller.SetControllerView(this);
+            return _controller;
         }
 
         #endregion

@@ -34,7 +34,7 @@ namespace GARVOLIX.ViewModels.Autorization.Strategies
         private DelegateCommand _loginCommand;
         private DelegateCommand _autoFindCommand;
         private DelegateCommand _manualCommand;
-        private DelegateCommand _сloseCommand;
+        private DelegateCommand _closeCommand;
         private Visibility _manualCommandVisibility;
 
         public abstract clConfigServer Server { get; }
@@ -152,9 +152,9 @@ namespace GARVOLIX.ViewModels.Autorization.Strategies
         /// <summary>
         /// Команда отмены
         /// </summary>
-        public DelegateCommand СloseCommand
+        public DelegateCommand CloseCommand
         {
-            get { return _сloseCommand ?? (_сloseCommand = new DelegateCommand(СloseInternal)); }
+            get { return _closeCommand ?? (_closeCommand = new DelegateCommand(CloseInternal)); }
         }
 
         /// <summary>
@@ -289,7 +289,7 @@ namespace GARVOLIX.ViewModels.Autorization.Strategies
         /// Nothing happens unless someone listens for OnClose; the application is shut down only
         /// when a main window exists.
         /// </summary>
-        protected void СloseInternal()
+        protected void CloseInternal()
         {
             if (OnClose != null)
             {

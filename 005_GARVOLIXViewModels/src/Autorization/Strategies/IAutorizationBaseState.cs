@@ -42,7 +42,7 @@ namespace GARVOLIX.ViewModels.Autorization.Strategies
         /// The name of this member begins with a Cyrillic С, so code must call it by that exact
         /// name.
         /// </summary>
-        DelegateCommand СloseCommand { get; }
+        DelegateCommand CloseCommand { get; }
 
         /// <summary>
         /// Must run before the step is shown.

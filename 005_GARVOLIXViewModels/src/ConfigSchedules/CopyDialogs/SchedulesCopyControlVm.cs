@@ -43,7 +43,7 @@ namespace GARVOLIX.ViewModels.ConfigSchedules.CopyDialogs
 			RaiseCloseWindow(true);
 		}
 
-		private void СancelInternal()
+		private void CancelInternal()
 		{
 			Result = DialogResultForm.Cancel;
 			RaiseCloseWindow(false);
@@ -80,7 +80,7 @@ namespace GARVOLIX.ViewModels.ConfigSchedules.CopyDialogs
 
 		public DelegateCommand CancelCommand
 		{
-			get { return _cancelCommand ?? (_cancelCommand = new DelegateCommand(СancelInternal, true)); }
+			get { return _cancelCommand ?? (_cancelCommand = new DelegateCommand(CancelInternal, true)); }
 		}
 
 		/// <summary>

@@ -23,7 +23,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigClient
         /// <summary>
         /// Конфигурация приема видеопотоков.
         /// </summary>
-        private IConfigStreamSettingsVm сonfigStreamSettingsVm;
+        private IConfigStreamSettingsVm configStreamSettingsVm;
 
         /// <summary>
         /// Конфигурация клавиш быстрого нажатия видеоячейки.
@@ -48,16 +48,16 @@ namespace GARVOLIX.ViewModels.Configs.ConfigClient
         /// Инициализирует новый экземпляр класса ConfigVideoCellVm.
         /// </summary>
         /// <param name="configCellVideoVm">Конфигурация видеоячейки.</param>
-        /// <param name="сonfigStreamSettingsVm">Конфигурация приема видеопотоков.</param>
+        /// <param name="configStreamSettingsVm">Конфигурация приема видеопотоков.</param>
         /// <param name="configHotkeysCellVideoVm">Конфигурация клавиш быстрого нажатия видеоячейки.</param>
         /// <param name="configSoundSettingsVm">Конфигурация режима звука.</param>
         /// <param name="configSnapshotSettingsVm">Конфигурация настроек кадров потокового видео.</param>
-        public ConfigVideoCellVm(IConfigCellVideoVm configCellVideoVm, IConfigStreamSettingsVm сonfigStreamSettingsVm, IConfigHotkeysCellVideoVm configHotkeysCellVideoVm, IConfigSoundSettingsVm configSoundSettingsVm, IConfigSnapshotSettingsVm configSnapshotSettingsVm)
+        public ConfigVideoCellVm(IConfigCellVideoVm configCellVideoVm, IConfigStreamSettingsVm configStreamSettingsVm, IConfigHotkeysCellVideoVm configHotkeysCellVideoVm, IConfigSoundSettingsVm configSoundSettingsVm, IConfigSnapshotSettingsVm configSnapshotSettingsVm)
         {
             // The five sub-page view models are stored as given. Nothing here checks them for
             // null, so every later member assumes all five are present.
             this.ConfigCellVideoVm = configCellVideoVm;
-            this.ConfigStreamSettingsVm = сonfigStreamSettingsVm;
+            this.ConfigStreamSettingsVm = configStreamSettingsVm;
             this.ConfigHotkeysCellVideoVm = configHotkeysCellVideoVm;
             this.ConfigSoundSettingsVm = configSoundSettingsVm;
             this.ConfigSnapshotSettingsVm = configSnapshotSettingsVm;
@@ -90,12 +90,12 @@ namespace GARVOLIX.ViewModels.Configs.ConfigClient
         {
             get
             {
-                return this.сonfigStreamSettingsVm;
+                return this.configStreamSettingsVm;
             }
 
             private set
             {
-                this.сonfigStreamSettingsVm = value;
+                this.configStreamSettingsVm = value;
             }
         }
 

@@ -144,12 +144,12 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSystems
 
             // The move is refused only when the configuration server is the single selected item.
             // In a mixed selection, MoveNode skips that server and moves the rest.
-            var isСonfigurationServer = canMoveRight && selectedServers.Count == 1 && selectedServers[0].ConfigServer.ServerId == ClientParameters.ConfigurationServerId;
+            var isConfigurationServer = canMoveRight && selectedServers.Count == 1 && selectedServers[0].ConfigServer.ServerId == ClientParameters.ConfigurationServerId;
 
-            MoveRightToolTip = isСonfigurationServer
+            MoveRightToolTip = isConfigurationServer
                 ? Resources.ConfigServerTwoListTransferingDataVm_CantMoveRightToolTip
                 : Resources.ConfigServerTwoListTransferingDataVm_CanMoveRightToolTip;
-            return canMoveRight && !isСonfigurationServer;
+            return canMoveRight && !isConfigurationServer;
         }
 
         protected override void MoveRightInternal()

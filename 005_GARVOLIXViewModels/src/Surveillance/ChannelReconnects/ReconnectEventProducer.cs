@@ -20,13 +20,13 @@ namespace GARVOLIX.ViewModels.Surveillance.Channels
             _consumers.Remove(consumer);
         }
 
-        public void ProduceEvent(clChannel сhannel)
+        public void ProduceEvent(clChannel channel)
         {
             // Iterates over a copy so a consumer may subscribe or unsubscribe while handling the
             // event without breaking the loop.
             foreach (var consumer in _consumers.ToList())
             {
-                consumer.ConsumeEvent(сhannel);
+                consumer.ConsumeEvent(channel);
             }
         }
 

@@ -171,9 +171,9 @@ namespace GARVOLIX.ViewModels.TreeViewControl.TreeBuilding {
             }
         }
 
-        private List<ICommandBase> _сommandList = new List<ICommandBase>();
+        private List<ICommandBase> _commandList = new List<ICommandBase>();
         public List<ICommandBase> CommandList {
-            get { return _сommandList; }
+            get { return _commandList; }
         }
 
         public NodeViewData(string name, string hint, string imageKey, string imageKey2, NodeProviderData providerData, NodeStatus status, ItemData nodeData, bool isEnabled = true, bool insertCommandToContextMenu = true) {
@@ -193,7 +193,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.TreeBuilding {
             }
             // Built once from the node data's type. Update and later NodeData changes do not
             // rebuild the commands. A node built without context-menu commands gets none.
-            _сommandList = insertCommandToContextMenu
+            _commandList = insertCommandToContextMenu
                 ? TreeNodeCommandHolder.Instance.GetCommands(nodeData)
                 : new List<ICommandBase>();
             _validationDictionary = new Dictionary<string, ValidationMethod>() { { "NodeCaption", ValidateName } };
@@ -399,7 +399,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.TreeBuilding {
         ~NodeViewData() {
             NodeData = null;
             Parent = null;
-            _сommandList = null;
+            _commandList = null;
             NotifyPropertyChanged("CommandList");
             _validationDictionary = null;
             _nodes = null;

@@ -40,13 +40,13 @@ namespace GARVOLIX.MarshalObjects.Tasks.Events.ClientServer
 
         public ChannelRecordEvent(
             MarshalConfigServer server,
-            Guid сhannelGuid,
+            Guid channelGuid,
             MarshalRecordEventType recordEventType,
             bool isRecord)
             : base(ID)
         {
             Server = server;
-            ChannelGuid = сhannelGuid;
+            ChannelGuid = channelGuid;
             RecordEventType = recordEventType;
             // Date is the local time at the moment of construction, not the time of the recording
             // event.

@@ -33,11 +33,11 @@ namespace GARVOLIX.MarshalObjects.Tasks.Events.ClientServer
         #region Constructors: Public
 
         public PerimeterStreamStatusChanged(
-            MarshalChannel сhannel,
+            MarshalChannel channel,
             MarshalStream stream)
             : base(ID)
         {
-            Channel = сhannel;
+            Channel = channel;
             Stream = stream;
         }
 

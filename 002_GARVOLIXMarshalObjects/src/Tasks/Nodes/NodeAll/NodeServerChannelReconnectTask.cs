@@ -36,18 +36,18 @@ namespace GARVOLIX.MarshalObjects.Tasks.Nodes.NodeAll
 		string _channelName;
 
 		public NodeServerChannelReconnectTask (
-			MarshalChannel сhannel, 
+			MarshalChannel channel, 
 			List<MarshalStreamTypes> streamTypes, 
 			string serverId)
             : base(ID, serverId)
 		{
-			Channel = сhannel;
+			Channel = channel;
 			StreamTypes = streamTypes;
 			// The display name is "Device:Channel" when the channel has a coupled device,
 			// otherwise only the channel name. A null channel throws here.
-			_channelName = сhannel.CoupledDevice != null
-				? string.Format ("{0}:{1}", сhannel.CoupledDevice.Name, сhannel.Name)
-				: сhannel.Name;
+			_channelName = channel.CoupledDevice != null
+				? string.Format ("{0}:{1}", channel.CoupledDevice.Name, channel.Name)
+				: channel.Name;
 			_sendOnServer = true;
             PopulateExceptions = true;
 		    TrackMode = BpTrackMode.Hidden;

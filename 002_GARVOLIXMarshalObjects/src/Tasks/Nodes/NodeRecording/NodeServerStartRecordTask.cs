@@ -57,12 +57,12 @@ namespace GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording
 
         private const string VersionMark_V0 = "V0";
 
-        public NodeServerStartRecordTask(string serverId, int vendorId, MarshalChannel сhannel, MarshalArchiveEvent mEvent,
+        public NodeServerStartRecordTask(string serverId, int vendorId, MarshalChannel channel, MarshalArchiveEvent mEvent,
             MarshalRecordFolder folder, string channelName, bool isNeedLog,
             ushort rtspProxyPort = 0, bool useTcpBackendRtspStreaming = false, bool useTcpForRecording = true)
             : base(ID, serverId)
         {
-            Channel = сhannel;
+            Channel = channel;
             Event = mEvent;
             Folder = folder;
             IsNeedLog = isNeedLog;

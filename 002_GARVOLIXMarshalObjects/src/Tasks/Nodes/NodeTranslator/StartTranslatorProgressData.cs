@@ -43,14 +43,14 @@ namespace GARVOLIX.MarshalObjects.Tasks.Nodes.NodeTranslator
         /// <summary>
         /// Инициализирует новый экземпляр <see cref="StartTranslatorProgressData"/> класса.
         /// </summary>
-        /// <param name="сhannel">Id потока</param>
+        /// <param name="channel">Id потока</param>
         /// <param name="streamType">Id трансляции</param>
         /// <param name="retranlatorIds">Id ретранслятора</param>
         /// <param name="result">Результат выполнения запроса "Старт трансляции" на видеосервере</param>
         /// <param name="isError">true, если при выполнении запроса произошла ошибка</param>
-        public StartTranslatorProgressData(Guid сhannel, uint streamType, List<RetranslatorId> retranlatorIds, StartRetranslatorResult result, bool isError)
+        public StartTranslatorProgressData(Guid channel, uint streamType, List<RetranslatorId> retranlatorIds, StartRetranslatorResult result, bool isError)
         {
-            Channel = сhannel;
+            Channel = channel;
             StreamType = streamType;
             // RetranslatorIds is never left null, so Count in SerializeInternal is always safe
             // after this constructor.
@@ -63,11 +63,11 @@ namespace GARVOLIX.MarshalObjects.Tasks.Nodes.NodeTranslator
         /// <summary>
         /// Инициализирует новый экземпляр <see cref="StartTranslatorProgressData"/> класса.
         /// </summary>
-        /// <param name="сhannel">Id потока</param>
+        /// <param name="channel">Id потока</param>
         /// <param name="streamType">Id трансляции</param>
         /// <param name="retranlatorId">Id ретранслятора</param>
-        public StartTranslatorProgressData(Guid сhannel, uint streamType, RetranslatorId retranlatorId)
-            : this(сhannel, streamType, (retranlatorId == null ? null : new List<RetranslatorId>(){retranlatorId}), null, false)
+        public StartTranslatorProgressData(Guid channel, uint streamType, RetranslatorId retranlatorId)
+            : this(channel, streamType, (retranlatorId == null ? null : new List<RetranslatorId>(){retranlatorId}), null, false)
         {
         }
 

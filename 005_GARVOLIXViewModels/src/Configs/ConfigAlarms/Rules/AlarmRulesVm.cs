@@ -142,23 +142,23 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Rules
             }
         }
 
-        private DelegateCommand _сopySomeCommand;
+        private DelegateCommand _copySomeCommand;
         public DelegateCommand CopySomeCommand
         {
             get
             {
-                return _сopySomeCommand ?? (_сopySomeCommand =
+                return _copySomeCommand ?? (_copySomeCommand =
                         new DelegateCommand(() => CopySome(), CanCopySome, true)
                     );
             }
         }
 
-        private DelegateCommand _сopyAllCommand;
+        private DelegateCommand _copyAllCommand;
         public DelegateCommand CopyAllCommand
         {
             get
             {
-                return _сopyAllCommand ?? (_сopyAllCommand =
+                return _copyAllCommand ?? (_copyAllCommand =
                         new DelegateCommand(() => CopyAll(), CanCopyAll, true)
                     );
             }

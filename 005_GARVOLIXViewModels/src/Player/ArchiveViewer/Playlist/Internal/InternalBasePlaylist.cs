@@ -42,7 +42,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
         /// <summary>
         /// Текущее время проигрывания.
         /// </summary>
-        protected DateTime _сurrentPlayPosition;
+        protected DateTime _currentPlayPosition;
 
         /// <summary>
         /// Плейлист.
@@ -83,7 +83,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
         {
             // Passing true makes the buffering pass also set the current file for the position
             // already stored.
-            BufferingFiles(_сurrentPlayPosition, true);
+            BufferingFiles(_currentPlayPosition, true);
         }
 
         /// <summary>
@@ -93,23 +93,23 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
         public virtual bool MoveToNextFile()
         {
             // Подготавливаем следующий файл.
-            BufferingFiles(_сurrentPlayPosition, false, true, true);
+            BufferingFiles(_currentPlayPosition, false, true, true);
             // CurrentFile is dereferenced here, so this method requires a current file to be set.
             Utils.Logger.Logger.Debug(
                 "MoveToNextFile: current position: {0:dd-MM-yyyy HH:mm:ss.fff}; current fragment start:{1:dd-MM-yyyy HH:mm:ss.fff}; currentFragment end: {2:dd-MM-yyyy HH:mm:ss.fff}", 
-                _сurrentPlayPosition,
+                _currentPlayPosition,
                 CurrentFile.StartTime,
                 CurrentFile.EndTime);
             // The candidate must start at or after the play position and strictly after the
             // current file's start, so the current file itself is never returned even when its
             // start equals the position.
-            var nextFile = _playList.FirstOrDefault(file => (file.StartTime >= _сurrentPlayPosition && file.StartTime > CurrentFile.StartTime));
+            var nextFile = _playList.FirstOrDefault(file => (file.StartTime >= _currentPlayPosition && file.StartTime > CurrentFile.StartTime));
             if (nextFile != null)
             {
                 Utils.Logger.Logger.Debug("Next fragment start: {0:dd-MM-yyyy HH:mm:ss.fff}", nextFile.StartTime);
                 // Only the position moves here; the current file is switched later when
                 // IsNeedNextFile sees the new position.
-                _сurrentPlayPosition = nextFile.StartTime;
+                _currentPlayPosition = nextFile.StartTime;
                 return true;
             }
             return false;
@@ -156,17 +156,17 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
         /// <summary>
         /// Создать плейлист.
         /// </summary>
-        /// <param name="сurrentPlayPosition">Позиция проигрывания.</param>
+        /// <param name="currentPlayPosition">Позиция проигрывания.</param>
         /// <param name="setCurrentFile">Необходимость инициализировать текущий файл.</param>
         /// <param name="writeLog">Необходимость записи в лог информации.</param>
         /// <param name="outOfWindow">Выход за границы запрошенного фрагмента.</param>
-        public abstract void BufferingFiles(DateTime сurrentPlayPosition, bool setCurrentFile = false, bool writeLog = false, bool outOfWindow = false);
+        public abstract void BufferingFiles(DateTime currentPlayPosition, bool setCurrentFile = false, bool writeLog = false, bool outOfWindow = false);
 
         /// <summary>
         /// Расчитать для какой позиции проигрывать фрагмент.
         /// </summary>
-        /// <param name="сurrentPlayPosition">Позиция проигрывания.</param>
-        public abstract TimeSpan FindTimePosition(DateTime сurrentPlayPosition);
+        /// <param name="currentPlayPosition">Позиция проигрывания.</param>
+        public abstract TimeSpan FindTimePosition(DateTime currentPlayPosition);
 
         /// <summary>
         /// Обновить информацию об архивных событиях.
@@ -233,7 +233,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
 
         public DateTime CurrentPlayPosition
         {
-            get { return _сurrentPlayPosition; }
+            get { return _currentPlayPosition; }
         }
 
         BasePlayListValue IBasePlayList.CurrentFile

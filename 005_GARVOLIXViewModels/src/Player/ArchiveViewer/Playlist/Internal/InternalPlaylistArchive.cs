@@ -41,7 +41,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
             {
                 // Playback starts at the later of the interval start and the recording start,
                 // never before the requested interval.
-                _сurrentPlayPosition = file.StartRecord > _allowedInterval.Start ? file.StartRecord : _allowedInterval.Start;
+                _currentPlayPosition = file.StartRecord > _allowedInterval.Start ? file.StartRecord : _allowedInterval.Start;
             }
             else
             {
@@ -52,11 +52,11 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
                 {
                     // When no recording covers the interval start, playback jumps ahead to the
                     // next recording; if there is none, the position keeps its default value.
-                    _сurrentPlayPosition = file.StartRecord;
+                    _currentPlayPosition = file.StartRecord;
                 }
             }
             // Инициализируем проигрывание.
-            Initialization(_сurrentPlayPosition);
+            Initialization(_currentPlayPosition);
         }
 
         /// <summary>
@@ -65,26 +65,26 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
         public override ServerFile CreateFakeFile()
         {
             // A placeholder always covers five seconds from the current play position.
-            return new ServerFile(_сurrentPlayPosition, _сurrentPlayPosition.AddSeconds(5));
+            return new ServerFile(_currentPlayPosition, _currentPlayPosition.AddSeconds(5));
         }
 
         /// <summary>
         /// Буферизовать файлы начиная с позиции проигрывания.
         /// </summary>
-        /// <param name="сurrentPlayPosition">Позиция проигрывания.</param>
-        public override void BufferingFiles(DateTime сurrentPlayPosition, bool setCurrentFile = false, bool writeLog = false, bool outOfWindow = false)
+        /// <param name="currentPlayPosition">Позиция проигрывания.</param>
+        public override void BufferingFiles(DateTime currentPlayPosition, bool setCurrentFile = false, bool writeLog = false, bool outOfWindow = false)
         {
-            _сurrentPlayPosition = сurrentPlayPosition;
+            _currentPlayPosition = currentPlayPosition;
             // The returned value is the number of seconds already covered after the position,
             // either to the end of a recording or the length of a gap.
-            double delayTime = BufferingNextFile(сurrentPlayPosition, setCurrentFile);
+            double delayTime = BufferingNextFile(currentPlayPosition, setCurrentFile);
             // When less than five seconds is covered, the next five seconds are probed every half
             // second so that the following fragment is added ahead of time. For example, with 2
             // seconds covered, probes run at +2, +2.5 and so on up to +5.
             if(delayTime < 5)
             {
-                var startTime = сurrentPlayPosition.AddSeconds(delayTime);
-                var endTime = сurrentPlayPosition.AddSeconds(5);
+                var startTime = currentPlayPosition.AddSeconds(delayTime);
+                var endTime = currentPlayPosition.AddSeconds(5);
                 for(var time = startTime; time <= endTime; time = time.AddSeconds(0.5f))
                 {
                     BufferingNextFile(time);
@@ -95,16 +95,16 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
         /// <summary>
         /// Расчитать для какой позиции проигрывать фрагмент.
         /// </summary>
-        /// <param name="сurrentPlayPosition">Позиция проигрывания.</param>
-        public override TimeSpan FindTimePosition(DateTime сurrentPlayPosition)
+        /// <param name="currentPlayPosition">Позиция проигрывания.</param>
+        public override TimeSpan FindTimePosition(DateTime currentPlayPosition)
         {
             // Initialization rebuilds the playlist around the position and replaces the current
             // file.
-            Initialization(сurrentPlayPosition);
+            Initialization(currentPlayPosition);
             // The offset is counted only inside a ready file; a placeholder or an unready file is
             // played from zero.
             return CurrentFile != null && CurrentFile.Status == PlayListFileStatus.Ready
-                       ? сurrentPlayPosition - CurrentFile.StartTime
+                       ? currentPlayPosition - CurrentFile.StartTime
                        : TimeSpan.Zero;
         }
 
@@ -124,7 +124,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
             // The playlist is emptied before events are reloaded, so fragments are rebuilt on the
             // next buffering pass.
             _playList = new List<ServerFile>();
-            _playListHelper.LoadServerEvents(_channel, _сurrentPlayPosition);
+            _playListHelper.LoadServerEvents(_channel, _currentPlayPosition);
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
             CurrentFile = null;
             // The position is stored before the current file is chosen, because later buffering
             // and CreateFakeFile read this field.
-            _сurrentPlayPosition = currentPlayPosition;
+            _currentPlayPosition = currentPlayPosition;
             // Определяем и устанавливаем новый текущий файл
             CurrentFile = InitializeCurrentFile(currentPlayPosition);
             // Добавляем текущий файл в плейлист

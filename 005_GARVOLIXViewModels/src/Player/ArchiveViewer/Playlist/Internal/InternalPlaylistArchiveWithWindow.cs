@@ -47,7 +47,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
             {
                 // Playback starts at the later of the interval start and the first recording's
                 // start, so it never begins before recorded data.
-                _сurrentPlayPosition = file.StartRecord > _allowedInterval.Start
+                _currentPlayPosition = file.StartRecord > _allowedInterval.Start
                                     ? file.StartRecord
                                     : _allowedInterval.Start;
             }
@@ -56,14 +56,14 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
                 file = _playListHelper.GetNextFile(_allowedInterval.Start);
                 if (file != null)
                 {
-                    _сurrentPlayPosition = file.StartRecord > _allowedInterval.Start
+                    _currentPlayPosition = file.StartRecord > _allowedInterval.Start
                                         ? file.StartRecord
                                         : _allowedInterval.Start;
                 }
             }
 
             BuildPlaylist();
-            BufferingFiles(_сurrentPlayPosition, true);
+            BufferingFiles(_currentPlayPosition, true);
         }
 
         private void BuildPlaylist()
@@ -100,7 +100,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
         public override LocalFile CreateFakeFile()
         {
             // A one-second placeholder at the current position, used when no real file covers it.
-            return LocalFile.CreateFakeLocalFile(_сurrentPlayPosition, _сurrentPlayPosition.AddSeconds(1));
+            return LocalFile.CreateFakeLocalFile(_currentPlayPosition, _currentPlayPosition.AddSeconds(1));
         }
 
         public override void BufferingFiles(DateTime currentPlayPosition,
@@ -116,7 +116,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
                 RemoveNotLoaded();
             }
 
-            _сurrentPlayPosition = currentPlayPosition;
+            _currentPlayPosition = currentPlayPosition;
             _playListWindowHelper.CurrentPosition = currentPlayPosition;
 
             IEnumerable<clRecordFile> files = _playListHelper.GetFiles(_playListWindowHelper.Start, _playListWindowHelper.End);
@@ -135,7 +135,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
                 var files1 = files.Where(f => f.StartRecord >= firstToLoad.StartRecord).ToList();
                 if (outOfWindow)
                 {
-                    var file = _playListHelper.GetNextFile(_сurrentPlayPosition);
+                    var file = _playListHelper.GetNextFile(_currentPlayPosition);
                     if (file != null && !files1.Contains(file))
                     {
                         files1.Add(file);
@@ -209,10 +209,10 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
             }
         }
 
-        public override TimeSpan FindTimePosition(DateTime сurrentPlayPosition)
+        public override TimeSpan FindTimePosition(DateTime currentPlayPosition)
         {
             if (CurrentFile != null && CurrentFile.Status == PlayListFileStatus.Loaded)
-                return сurrentPlayPosition - CurrentFile.StartTime;
+                return currentPlayPosition - CurrentFile.StartTime;
             else
                 return TimeSpan.MinValue;
         }
@@ -221,7 +221,7 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal
         {
             // The list is replaced without disposing the old entries.
             _playList = new List<LocalFile>();
-            _playListHelper.LoadServerEvents(_channel, _сurrentPlayPosition);
+            _playListHelper.LoadServerEvents(_channel, _currentPlayPosition);
         }
 
         public override List<clArchiveEvent> Events

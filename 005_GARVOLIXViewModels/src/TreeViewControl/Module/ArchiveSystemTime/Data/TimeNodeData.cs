@@ -16,14 +16,14 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystemTime.Data
     public class TimeNodeData : NodeDataBase, INodeDataPlay, INodeSelectCtrl, INodeExportChannel, INodeLeaf
 	{
 		public readonly string Name;
-	    private readonly clChannel _сhannel;
+	    private readonly clChannel _channel;
 	    public clArchiveEvent Event { get; private set; }
-		public TimeNodeData(clChannel сhannel, clArchiveEvent ev)
+		public TimeNodeData(clChannel channel, clArchiveEvent ev)
 		{
-			_сhannel = сhannel;
+			_channel = channel;
 			Event = ev;
 			Server = ev.Server;
-			VendorType = сhannel.Vendor.Id;
+			VendorType = channel.Vendor.Id;
 			// A missing stop time counts as the default date here, so such events take the
 			// two-date form.
 			if (ev.StartTime.Day != ev.StopTime.GetValueOrDefault().Day)
@@ -91,7 +91,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystemTime.Data
 		#region iplayable implementation
 
 		public bool IsExplorer { get { return false; } }
-		public string FileName { get { return string.Format("{0}:{1}  {2}", _сhannel.CoupledDevice.Name, _сhannel.Name, 
+		public string FileName { get { return string.Format("{0}:{1}  {2}", _channel.CoupledDevice.Name, _channel.Name, 
 																			StartTime.ToShortDateString()); } }
 
 		private string _path = string.Empty;
@@ -113,7 +113,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystemTime.Data
 		public DateTime? StopTime { get { return Event.StopTime; } }
 		#endregion
 
-		public string DeviceChannelName { get { return string.Format("{0}_{1}", _сhannel.CoupledDevice.Name, _сhannel.Name); } }
+		public string DeviceChannelName { get { return string.Format("{0}_{1}", _channel.CoupledDevice.Name, _channel.Name); } }
 
 		public int VendorType { get; private set; }
 
@@ -122,7 +122,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.ArchiveSystemTime.Data
 
 		clChannel INodeExportChannel.Channel
 		{
-		    get { return _сhannel; }
+		    get { return _channel; }
 		}
 
 	}

@@ -23,18 +23,18 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime.Data
         INodeLeaf
     {
         public readonly string Name;
-        private readonly clChannel _сhannel;
+        private readonly clChannel _channel;
         public readonly clPlayBackDeviceRecord Data;
 
         #region Конструкторы
 
-        public TimeNodeData(clChannel сhannel, clPlayBackDeviceRecord data)
+        public TimeNodeData(clChannel channel, clPlayBackDeviceRecord data)
         {
-            _сhannel = сhannel;
+            _channel = channel;
             // The constructor reads Vendor and Server from the channel, so a channel without a
             // vendor cannot be used here.
-            VendorType = сhannel.Vendor.Id;
-            Server = сhannel.Server;
+            VendorType = channel.Vendor.Id;
+            Server = channel.Server;
             Data = data;
             // The caption is the record's ToString text, captured once at construction.
             Name = data.ToString();
@@ -157,7 +157,7 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Module.DriversDeviceTime.Data
         #region INodeExportChannel
         clChannel INodeExportChannel.Channel
         {
-            get { return _сhannel; }
+            get { return _channel; }
         }
         #endregion
     }

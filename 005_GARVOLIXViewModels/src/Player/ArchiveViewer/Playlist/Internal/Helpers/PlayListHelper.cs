@@ -54,9 +54,9 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal.Helpers
         /// Replaces Events without touching the allowed interval, so GetFiles keeps the interval
         /// from the earlier load.
         /// </summary>
-        public void LoadServerEvents(clChannel channel, DateTime сurrentPlayPosition)
+        public void LoadServerEvents(clChannel channel, DateTime currentPlayPosition)
         {
-            this.Events = EventFileIntersection.ExecuteIntersection(channel.Server, channel.Guid, сurrentPlayPosition)
+            this.Events = EventFileIntersection.ExecuteIntersection(channel.Server, channel.Guid, currentPlayPosition)
                 .OrderBy(ev => ev.StartTime)
                 .ToList(); 
         }

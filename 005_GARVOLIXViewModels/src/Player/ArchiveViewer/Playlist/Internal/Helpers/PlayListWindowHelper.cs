@@ -37,9 +37,9 @@ namespace GARVOLIX.ViewModels.Player.ArchiveViewer.Playlist.Internal.Helpers
             }
         }
 
-        public PlayListWindowHelper(DateTime сurrentPlayPosition)
+        public PlayListWindowHelper(DateTime currentPlayPosition)
         {
-            this.CurrentPosition = сurrentPlayPosition;
+            this.CurrentPosition = currentPlayPosition;
         }
 
         public PlayListWindowHelper()
