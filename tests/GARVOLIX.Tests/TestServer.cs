@@ -8,8 +8,7 @@ using GARVOLIX.Task.Core.Tasks.Events;
 using GARVOLIX.TaskServer;
 using GARVOLIX.TaskServer.Core.Tasks.Events;
 using Ninject;
-using Ninject.Parameters;
-using Ninject.Syntax;
+using Ninject.Activation;
 using EventDataBase = GARVOLIX.MarshalObjects.Tasks.Events.EventDataBase;
 
 namespace GARVOLIX.Tests
@@ -19,9 +18,8 @@ namespace GARVOLIX.Tests
     /// the whole process, so every such test uses this one. It holds the server's own bindings and serves
     /// the fakes a test sets in their place (repositories, where there is no database).
     /// </summary>
-    internal class TestServer : IKernel
+    internal class TestServer : StandardKernel
     {
-        private readonly StandardKernel _kernel = new StandardKernel();
         public readonly Dictionary<Type, object> Fakes = new Dictionary<Type, object>();
 
         public static readonly TestServer Instance = Register();
@@ -36,14 +34,21 @@ namespace GARVOLIX.Tests
             return kernel;
         }
 
-        public IBindingToSyntax<T> Bind<T>() { return _kernel.Bind<T>(); }
-        public T Get<T>(params IParameter[] parameters) { return (T)(Fake(typeof(T)) ?? _kernel.Get<T>(parameters)); }
-        public object TryGet(Type service, params IParameter[] parameters) { return Fake(service) ?? _kernel.TryGet(service, parameters); }
+        // Get<T>() and TryGet(type) come here: a fake set for the requested service is served in its place. Only
+        // for the request made of the container: the services built for its constructor resolve on the bindings.
+        public override IEnumerable<object> Resolve(IRequest request)
+        {
+            object fake = Fake(request);
+            return fake != null ? new[] { fake } : base.Resolve(request);
+        }
 
-        private object Fake(Type service)
+        public override bool CanResolve(IRequest request) { return Fake(request) != null || base.CanResolve(request); }
+        public override bool CanResolve(IRequest request, bool ignoreImplicitBindings) { return Fake(request) != null || base.CanResolve(request, ignoreImplicitBindings); }
+
+        private object Fake(IRequest request)
         {
             object fake;
-            return Fakes.TryGetValue(service, out fake) ? fake : null;
+            return request.ParentRequest == null && Fakes.TryGetValue(request.Service, out fake) ? fake : null;
         }
 
         /// <summary>

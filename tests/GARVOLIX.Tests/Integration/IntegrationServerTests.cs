@@ -27,6 +27,7 @@ using GARVOLIX.Client.Alarm.Templates.TriggerParameters;
 using GARVOLIX.Client.Alarm.Templates.TriggerSource;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Enums;
 using GARVOLIX.TaskServer.Interface.Interfaces;
+using Ninject;
 using Xunit;
 
 namespace GARVOLIX.Tests.Integration

@@ -25,6 +25,7 @@ using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.MultiNodes.Configuration;
 using GARVOLIX.TaskServer.Core.Tasks;
 using GARVOLIX.TaskServer.Interface.Interfaces;
+using Ninject;
 using Xunit;
 
 namespace GARVOLIX.Tests.MainServer

@@ -5,6 +5,7 @@ using GARVOLIX.TaskServer.Schedulers.Archive.Interfaces;
 using GARVOLIX.TaskServer.Schedulers.Base;
 using GARVOLIX.TaskServer.Schedulers.Base.Data;
 using GARVOLIX.TaskServer.Schedulers.Base.Jobs;
+using Ninject;
 using Quartz;
 using Quartz.Impl;
 using Xunit;

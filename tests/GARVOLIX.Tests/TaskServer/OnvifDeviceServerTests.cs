@@ -31,6 +31,7 @@ using GARVOLIX.TaskServer.Domains;
 using GARVOLIX.TaskServer.Domains.Factory;
 using GARVOLIX.TaskServer.Handlers.Device;
 using GARVOLIX.TaskServer.TaskServerFacade.Devices;
+using Ninject;
 using Xunit;
 
 namespace GARVOLIX.Tests.TaskServer

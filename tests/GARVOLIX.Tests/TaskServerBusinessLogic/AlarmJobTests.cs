@@ -41,6 +41,7 @@ using GARVOLIX.TaskServer.Core.ServerParams;
 using GARVOLIX.TaskServer.Core.Tasks;
 using GARVOLIX.TaskServer.Interface.Interfaces;
 using GARVOLIX.TaskServer.Starters.MainNode;
+using Ninject;
 using Xunit;
 
 namespace GARVOLIX.Tests.TaskServerBusinessLogic

@@ -11,6 +11,7 @@ using GARVOLIX.TaskServer.BusinessLogic.Archive.Interfaces;
 using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.ServerParams;
 using GARVOLIX.TaskServer.Interface.Interfaces;
+using Ninject;
 using Xunit;
 
 namespace GARVOLIX.Tests.TaskServerBusinessLogic
