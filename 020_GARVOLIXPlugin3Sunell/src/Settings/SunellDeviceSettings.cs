@@ -70,7 +70,7 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
             : base(settingsHolder) {
         }
 
-        protected override int VendorId => 3;
+        protected override int VendorId => (int)Vendor.Sunell;
 
         protected override DeviceInformationResult GetDeviceInformationInternal(ISessionStartResult<int> sessionStartResult, CancellationToken token) {
             var stopWatch = new Stopwatch();
@@ -474,16 +474,14 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
                 else {
                     result = PluginResource.SunellDeviceSettings_GetStreamRtspLinkInternal_GetRtspLinkError;
                 }
-                var rtspInformationResult = new RtspInformationResult(rtspInformationInfo, result, new TaskExecuteResult(stopWatch.Elapsed));
-                return rtspInformationResult;
+                return new RtspInformationResult(rtspInformationInfo, result, new TaskExecuteResult(stopWatch.Elapsed));
             }
             catch (Exception ex) {
                 var message = string.Format(PluginResource.SessionSettingError, rtspInformationInfo.DeviceInfo,
                     PluginResource.SunellDeviceSettings_ErrorAccessingHttpApi + ex.Message);
                 _logger.Error(message);
                 var taskExecuteResult = new TaskExecuteResult(stopWatch.Elapsed, message);
-                var fildRtspInfosResult = new RtspInformationResult(rtspInformationInfo, null, taskExecuteResult);
-                return fildRtspInfosResult;
+                return new RtspInformationResult(rtspInformationInfo, null, taskExecuteResult);
             }
             finally {
                 stopWatch.Stop();
@@ -660,10 +658,10 @@ namespace GARVOLIX.Plugin3.Sunell.Settings {
             timeInfo.nMinute = (ushort)dateTime.Minute;
             timeInfo.nSecond = (ushort)dateTime.Second;
 
-            var dateTime1 = ParseDate(ExtractValue(SettingsKeys.Date, settings));
-            timeInfo.nYear = (ushort)dateTime1.Year;
-            timeInfo.nMonth = (ushort)dateTime1.Month;
-            timeInfo.nDay = (ushort)dateTime1.Day;
+            var date = ParseDate(ExtractValue(SettingsKeys.Date, settings));
+            timeInfo.nYear = (ushort)date.Year;
+            timeInfo.nMonth = (ushort)date.Month;
+            timeInfo.nDay = (ushort)date.Day;
 
             SunellClient.SetDeviceTime(sessionId, timeInfo);
         }

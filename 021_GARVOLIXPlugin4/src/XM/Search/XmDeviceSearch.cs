@@ -7,6 +7,7 @@ using GARVOLIX.PluginCore.Info.DeviceSearch;
 using GARVOLIX.PluginCore.Results.DeviceSearch;
 using GARVOLIX.SdkWrapper.XM;
 using GARVOLIX.Plugin4.XM.Interfaces;
+using GARVOLIX.PluginCore.Enums;
 
 namespace GARVOLIX.Plugin4.XM.Search
 {
@@ -67,7 +68,7 @@ namespace GARVOLIX.Plugin4.XM.Search
 
                     var vendorId =  VendorId;
                     var ip = struBuf.HostIP.ToString();
-                    var port = (Int32) struBuf.TCPPort;
+                    var port = struBuf.TCPPort;
                     var type = Converters.XmDeviceTypeConverter.ConvertToDeviceType(struBuf.Device_Type).ToString();
                     // The fixed-size char fields are cut at the first null character.
                     var sn =  new string(struBuf.sSn).Split('\0')[0];
@@ -93,7 +94,7 @@ namespace GARVOLIX.Plugin4.XM.Search
         /// Must match the vendor id used by XmDeviceAutorization.
         /// </summary>
         protected override int VendorId {
-            get { return 4; }
+            get { return (int)Vendor.Xm; }
         }
     }
 }

@@ -17,7 +17,7 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase
     /// ServerAvailabilityDispatcher - класс, который периодически (каждую секунду) проверяет доступность сервера
     /// и если он недоступен, то начинает его поиск по UDP
     /// </summary>
-    public class ServerАvailabilityDispatcher
+    public class ServerAvailabilityDispatcher
     {
         //interval - интервал работы
         private int _interval = 1000;
@@ -30,7 +30,7 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase
         //_intervalLost - интервал, при котором сервер еще не считается потерянным
         private int _intervalLost = 30000;
         //Обработчик проверки
-        private Func<ServerMetadata, bool> _poolAction;
+        private Func<ServerMetadata, bool> _pollAction;
         //Список серверов
         private ServerHolder _holder;
         //Обновлятор Ip
@@ -38,30 +38,30 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase
         //Начата ли проверка серверов по UDP
         private bool _isStartedFindServer = false;
 
-        protected ServerАvailabilityDispatcher()
+        protected ServerAvailabilityDispatcher()
         {
             
         }
 
-        public static readonly ServerАvailabilityDispatcher Instance = new ServerАvailabilityDispatcher();
+        public static readonly ServerAvailabilityDispatcher Instance = new ServerAvailabilityDispatcher();
 
         /// <summary>
         /// Запуск RecurrantTask для проверки доступности серверов
         /// </summary>
-        /// <param name="poolAction">Обработчик доступности</param>
+        /// <param name="pollAction">Обработчик доступности</param>
         /// <param name="interval">Интервал Task, по умолчанию 1секунда</param>
         /// <param name="countTry">Кол-во попыток</param>
         /// <param name="intervalLost">Интервал обнаружения серверов по UDP</param>
         /// <param name="holder">Список серверов</param>
         /// <param name="updaterServerIp">Обновлятор ip</param>
-        public void Start(Func<ServerMetadata, bool> poolAction, ServerHolder holder, IUpdaterServerIp updaterServerIp,  int interval = 1000, int intervalLost = 30000, int countTry = 1 )
+        public void Start(Func<ServerMetadata, bool> pollAction, ServerHolder holder, IUpdaterServerIp updaterServerIp,  int interval = 1000, int intervalLost = 30000, int countTry = 1 )
         {
             if (_availabilityServerTask != null)
             {
                 return;
             }
             
-            _poolAction = poolAction;
+            _pollAction = pollAction;
             _holder = holder;
             _updaterServerIp = updaterServerIp;
             _interval = interval;
@@ -255,7 +255,7 @@ namespace GARVOLIX.Task.Core.NodeBase.DiscoveryBase
         /// </summary>
         protected bool PollSatelliteInternal(ServerMetadata serverMetadata)
         {
-            return _poolAction != null && _poolAction(serverMetadata);
+            return _pollAction != null && _pollAction(serverMetadata);
         }
     }
 }
