@@ -1,6 +1,10 @@
 using System;
+using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates;
+using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.Records;
+using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.TriggerSource;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Validator;
+using GARVOLIX.MarshalObjects.Validator.Alarm;
 using GARVOLIX.MarshalObjects.Validator.Devices;
 using GARVOLIX.MarshalObjects.Validator.Schedule;
 using Xunit;
@@ -68,6 +72,17 @@ namespace GARVOLIX.Tests.MarshalObjects
             {
                 Assert.Throws<GARVOLIX.Exceptions.BusinessLogicAggregateException>(() => result.ThrowIfHasException());
             }
+        }
+
+        [Fact]
+        public void RecordChannelTriggerIsCheckedAsARecordTrigger()
+        {
+            var trigger = new MarshalTriggerRecordChannel();
+            ((MarshalTriggerChannelSource)trigger.Source).Channel = new MarshalChannel();
+            var template = new MarshalTemplate { Name = "night", Triggers = { trigger } };
+
+            Assert.Equal(TemplateTriggerType.RecordChannel, trigger.Type);
+            Assert.True(new TemplateValidator().Validate(template).Succeeded);
         }
     }
 }

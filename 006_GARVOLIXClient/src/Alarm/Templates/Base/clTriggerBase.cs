@@ -46,7 +46,7 @@ namespace GARVOLIX.Client.Alarm.Templates.Base
         }
 
         /// <summary>
-        /// A new marshal of this trigger's kind (CreateMarshal sets its type: MarshalTriggerRecordChannel's constructor gives AlarmChannel).
+        /// A new marshal of this trigger's kind (CreateMarshal sets its type).
         /// </summary>
         protected abstract MarshalTriggerBase CreateMarshalTrigger();
 

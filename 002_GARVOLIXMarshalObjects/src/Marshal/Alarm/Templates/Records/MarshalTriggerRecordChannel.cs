@@ -16,7 +16,7 @@ namespace GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.Records
         public MarshalTriggerRecordChannel()
             : base(new MarshalTriggerChannelSource(), new MarshalTriggerRecordParameters())
         {
-            Type = TemplateTriggerType.AlarmChannel;
+            Type = TemplateTriggerType.RecordChannel;
         }
     }
 }
