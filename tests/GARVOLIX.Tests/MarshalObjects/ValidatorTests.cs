@@ -1,5 +1,6 @@
 using System;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates;
+using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.Alarms;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.Records;
 using GARVOLIX.MarshalObjects.Marshal.Alarm.Templates.TriggerSource;
 using GARVOLIX.MarshalObjects.Marshal.Device;
@@ -83,6 +84,16 @@ namespace GARVOLIX.Tests.MarshalObjects
 
             Assert.Equal(TemplateTriggerType.RecordChannel, trigger.Type);
             Assert.True(new TemplateValidator().Validate(template).Succeeded);
+        }
+
+        [Fact]
+        public void TemplateWithAnInvalidSecondTriggerFails()
+        {
+            var valid = new MarshalTriggerAlarmChannel();
+            ((MarshalTriggerChannelSource)valid.Source).Channel = new MarshalChannel();
+            var template = new MarshalTemplate { Name = "night", Triggers = { valid, new MarshalTriggerAlarmChannel() } };
+
+            Assert.False(new TemplateValidator().Validate(template).Succeeded);
         }
     }
 }

@@ -31,26 +31,31 @@ namespace GARVOLIX.MarshalObjects.Validator.Alarm
 			if (!element.IsDeleted && element.Triggers.Count == 0)
 				return new ValidationResult(ResourceValidate.TemplateValidator_TriggersEmpty);
 
-			// Each channel, window, sound or preset case returns at once, so only the first such
-			// trigger in list order is validated.
+			// The triggers are checked in list order, and the first error found is returned.
 			foreach (MarshalTriggerBase trigger in element.Triggers)
 			{
+				var result = new ValidationResult();
 				switch (trigger.Type)
 				{
 					case TemplateTriggerType.RecordChannel:
-						return ValidateRecordChannel(trigger as MarshalTriggerRecordChannel);
+						result = ValidateRecordChannel(trigger as MarshalTriggerRecordChannel);
+						break;
 
 					case TemplateTriggerType.AlarmChannel:
-						return ValidateAlarmChannel(trigger as MarshalTriggerAlarmChannel);
+						result = ValidateAlarmChannel(trigger as MarshalTriggerAlarmChannel);
+						break;
 
 					case TemplateTriggerType.OpenWindow:
-						return ValidateOpenWindow(trigger as MarshalTriggerOpenWindow);
+						result = ValidateOpenWindow(trigger as MarshalTriggerOpenWindow);
+						break;
 
 					case TemplateTriggerType.PlaySound:
-						return ValidatePlaySound(trigger as MarshalTriggerPlaySound);
+						result = ValidatePlaySound(trigger as MarshalTriggerPlaySound);
+						break;
 
 					case TemplateTriggerType.PresetTransferChannel:
-						return ValidatePresetTransfer(trigger as MarshalTriggerPresetTransferChannel);
+						result = ValidatePresetTransfer(trigger as MarshalTriggerPresetTransferChannel);
+						break;
 
 					// Event triggers are skipped here, and the loop goes on to the next trigger.
 					case TemplateTriggerType.RecordEvent:
@@ -63,6 +68,8 @@ namespace GARVOLIX.MarshalObjects.Validator.Alarm
 					default:
 						throw new NotImplementedException();
 				}
+				if (!result.Succeeded)
+					return result;
 			}
 			return new ValidationResult();
 		}
