@@ -143,8 +143,13 @@ namespace GARVOLIX.ViewModels.SystemLog
                 return;
             }
             // Only entries for the logged-in user are shown, with the login compared
-            // case-insensitively. Pushed events skip the type filter from FilterTree.
-            if (eventdata.Login.Equals(ContextDataHelper.GetClientLogin(), StringComparison.OrdinalIgnoreCase))
+            // case-insensitively. Pushed events pass the type filter from FilterTree as the loaded
+            // logs do: no checked type (or no tree loaded yet) filters nothing, as on the server.
+            var selectConcreateTypesGuid = SessionLogSettingVm.FilterTree == null
+                ? new List<Guid>()
+                : FilterTreeHelper.GetSelectConcreteType(SessionLogSettingVm.FilterTree);
+            if (eventdata.Login.Equals(ContextDataHelper.GetClientLogin(), StringComparison.OrdinalIgnoreCase)
+                && (selectConcreateTypesGuid.Count == 0 || selectConcreateTypesGuid.Contains(eventdata.SystemLog.EventConcreteTypeGuid)))
             {                
                 var eventLogView = new clSystemLogView(eventdata.SystemLog);
                 // The newest entry goes first. Removing the item at index NumberRecords drops only
