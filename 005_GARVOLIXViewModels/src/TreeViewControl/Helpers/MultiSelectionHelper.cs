@@ -447,8 +447,8 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Helpers
         }
 
         /// <summary>
-        /// Walks the whole tree; the last server met before a multi-select node is taken as its
-        /// server, so a server must come before its own devices in this walk.
+        /// Walks the whole tree; the last server met before a multi-select node or a device is taken
+        /// as its server, so a server must come before its own devices in this walk.
         /// </summary>
         private void ShiftMultiselect(AsyncObservableCollection<NodeViewData> nodes)
         {
@@ -462,10 +462,10 @@ namespace GARVOLIX.ViewModels.TreeViewControl.Helpers
                     _currentServerIndex = nodes.IndexOf(node);
                 }
 
-                if (node.NodeData is INodeMultiSelectTrue)
+                if (node.NodeData is INodeMultiSelectTrue || node.NodeData is INodeDevice)
                 {
                     // Positions are taken in the collection that holds the node, which is the
-                    // server's child list for devices.
+                    // server's child list for devices, multi-select ones or ordinary ones.
                     if (nodes.IndexOf(_lastSelected) >= 0)
                     {
                         _lastSelectedIndexServer = _currentServerIndex;
