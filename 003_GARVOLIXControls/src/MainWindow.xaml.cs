@@ -72,6 +72,7 @@ namespace GARVOLIX.Controls
         private ArchiveWindow _archiveWindow;
         private readonly SurveillanceWindowState _windowState = SurveillanceWindowState.Instance;
         private readonly WindowPlayerHelper _windowPlayerHelper;
+        private bool _lastLogonSucceeded;
 
         public MainWindow(IMainWindowViewModel windowViewModel, ISystemLogVm systemLogVm, IAlarmWindowVm alarmWindowVm, IBlockService blockService, ISessionLogVm sessionSystemLogVm)
         {
@@ -407,12 +408,14 @@ namespace GARVOLIX.Controls
 
         /// <summary>
         /// Blocking reuses the user-change flow. UnBlock runs only after the operator has
-        /// re-authorized, because a failed authorization closes the window inside UserChanged.
+        /// re-authorized; a failed authorization asks to close the window inside UserChanged, which
+        /// is refused while blocked, so the block stays.
         /// </summary>
         void windowViewModel_OnBlocking(object sender, EventArgs e)
         {
             UserChanged();
-            _blockService.UnBlock();
+            if (_lastLogonSucceeded)
+                _blockService.UnBlock();
 
             _windowPlayerHelper.MinimizePlayer();
         }
@@ -446,6 +449,7 @@ namespace GARVOLIX.Controls
             var currentUserGuid = CurrentUserHelper.GetCurrentLogin();
   
             var showed = ShowAutorizationWindow();
+            _lastLogonSucceeded = showed;
 
             if (!showed)
             {
