@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using GARVOLIX.PluginCore;
 using GARVOLIX.PluginCore.Base.Alarm;
 using GARVOLIX.PluginCore.Base.DeviceRecords;
+using GARVOLIX.PluginCore.Base.Lockers;
 using GARVOLIX.PluginCore.Base.Ptz;
 using GARVOLIX.PluginCore.Base.SessionAutorization;
 using GARVOLIX.PluginCore.Base.SessionAutorization.Info;
@@ -214,6 +215,14 @@ namespace GARVOLIX.Tests.PluginCore
             public void ReceiveNewFrame(byte[] buffer) => throw new System.Runtime.Remoting.RemotingException("client gone");
         }
 
+        /// <summary>A key that lockers share only by reference.</summary>
+        public sealed class TestLockerKey : ILockerKey { }
+
+        public sealed class TestLocker : BaseHybridLocker<TestLockerKey>
+        {
+            public TestLocker(TestLockerKey key, CancellationToken token) : base(key, token) { }
+        }
+
         /// <summary>The device's port, open: the plug-in pings a device before asking it.</summary>
         private static readonly System.Net.Sockets.TcpListener DevicePort = StartDevicePort();
 
@@ -385,6 +394,22 @@ namespace GARVOLIX.Tests.PluginCore
 
             Assert.True(stream.Stop(viewer, none).ExecuteResult.IsSuccess);
             Assert.Equal(1, stream.Stops);
+        }
+
+        /// <summary>
+        /// A call cancelled while another holds the lock leaves it held: the next caller still
+        /// waits.
+        /// </summary>
+        [Fact]
+        public void CancelledCallLeavesTheLockWithItsHolder()
+        {
+            var key = new TestLockerKey();
+            using (var holder = new TestLocker(key, CancellationToken.None))
+            {
+                holder.Enter();
+                Assert.ThrowsAny<OperationCanceledException>(() => new TestLocker(key, new CancellationToken(true)).Enter(_ => 0));
+                Assert.ThrowsAny<OperationCanceledException>(() => new TestLocker(key, new CancellationTokenSource(200).Token).Enter());
+            }
         }
 
         [Fact]

@@ -107,11 +107,11 @@ namespace GARVOLIX.PluginCore.Base.Lockers
 
         private TResult EnterInternal<TResult>(Func<CancellationToken,TResult> action,CancellationToken token)
         {
+            // Enter sits before try: if it times out or is cancelled, the semaphore was not
+            // taken, so Leave must not release it for another holder.
+            Enter();
             try
             {
-                // Enter sits inside try, so if it times out or is cancelled, the finally still
-                // calls Leave.
-                Enter();
                 return action(token);
             }
             finally
