@@ -101,12 +101,11 @@ namespace GARVOLIX.Tests.PluginDahua
 
         /// <summary>
         /// A box drawn in an 800x600 view becomes a centre offset scaled to +-8192 and a zoom of
-        /// view area over box area, negative for a box drawn right to left (zoom out); a click only
-        /// re-centres.
+        /// view area over box area, whichever corner it is drawn from; a click only re-centres.
         /// </summary>
         [Theory]
         [InlineData(300, 100, 500, 300, 0, -2730, 12)]
-        [InlineData(500, 300, 300, 100, 0, -2730, -12)]
+        [InlineData(500, 300, 300, 100, 0, -2730, 12)]
         [InlineData(600, 300, 600, 300, 4096, 0, 0)]
         public void ZoomFrameBecomesSdkCoordinates(int x1, int y1, int x2, int y2, int x, int y, int zoom)
         {

@@ -131,10 +131,9 @@ namespace GARVOLIX.Plugin1.Dahua.Ptz
                 yCenter = Math.Abs(point2Y - point1Y) / 2 + Math.Min(point1Y, point2Y);
                 
                 // Zoom is the view area divided by the box area, so it is only computed when the
-                // box has both width and height. The X width is not wrapped in Math.Abs, so a box
-                // drawn right to left gives a negative zoom.
+                // box has both width and height, whichever corner was drawn first.
                 if (point1X != point2X  && point1Y != point2Y)
-                    zoom = (rightFrame - leftFrame) * (bottomFrame - topFrame) / (Math.Abs(point2Y - point1Y) * (point2X - point1X));
+                    zoom = (rightFrame - leftFrame) * (bottomFrame - topFrame) / (Math.Abs(point2Y - point1Y) * Math.Abs(point2X - point1X));
             }
             // Offset from the view centre scaled to ±8192 across the view. For example, a view
             // from 0 to 800 with x = 600 gives 16384 * 200 / 800 = 4096. A zero-width or
