@@ -81,7 +81,7 @@ namespace GARVOLIX.Tests.PluginHikVision
 
         /// <summary>
         /// Encoding read from the SDK becomes settings strings, and those strings written back give
-        /// the same SDK codes (raw bitrates with the high bit and video codec aside).
+        /// the same SDK codes (video codec aside).
         /// </summary>
         [Fact]
         public void EncodingSettingsRoundTripThroughSdkCodes()
@@ -113,6 +113,21 @@ namespace GARVOLIX.Tests.PluginHikVision
                 Assert.Equal(pair.Item1.byAudioEncType, pair.Item2.byAudioEncType);
                 Assert.Equal(pair.Item1.wIntervalFrameI, pair.Item2.wIntervalFrameI);
             }
+        }
+
+        /// <summary>A bitrate outside the table, sent with the high bit set, reads as its value.</summary>
+        [Fact]
+        public void RawBitrateReadsAsItsValueAndWritesBack()
+        {
+            var settings = new HikVisionDeviceSettings(new HikVisionSettingsHolder());
+            var device = new NetDvrCompressionCfgV30 { struNormHighRecordPara = Stream(19, 0x11, 0x01, 0x80001800, 0x02), struNetPara = Stream(16, 0x0e, 0x00, 0x0f, 0x06) };
+
+            var read = Read(settings, device);
+            Assert.Equal("6144", read[SettingsKeys.BitrateMain]);
+
+            var args = new object[] { new NetDvrCompressionCfgV30(), read };
+            Invoke(settings, "FillEncodeStruct", args);
+            Assert.Equal(0x80001800u, ((NetDvrCompressionCfgV30)args[0]).struNormHighRecordPara.dwVideoBitrate);
         }
 
         [Fact]

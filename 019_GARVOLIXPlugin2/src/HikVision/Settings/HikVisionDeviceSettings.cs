@@ -1256,10 +1256,10 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 		private string ConvertBitrate(uint bitrate)
 		{
 			// When the high bit is set, the value is a raw bitrate rather than a table code. It is
-			// returned unmasked.
+			// returned without that bit, as the setter takes it.
 			if ((bitrate & 0x80000000) == 0x80000000)
 			{
-				return bitrate.ToString();
+				return (bitrate & 0x7FFFFFFF).ToString();
 			}
 
 			switch (bitrate)
