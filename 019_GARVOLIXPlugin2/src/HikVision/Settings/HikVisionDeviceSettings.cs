@@ -413,6 +413,7 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 				if (userNameStr.Equals(login) && userOldPassword.Equals(oldPassword))
 				{
 					var passwordArray = Encoding.ASCII.GetBytes(ExtractValue(SettingsKeys.UserNewPassword, settings));
+					Array.Clear(userInfo.struUser[i].sPassword, 0, userInfo.struUser[i].sPassword.Length);
 					Array.Copy(passwordArray, userInfo.struUser[i].sPassword, Math.Min(passwordArray.Length, 16));
 
 					SetSettings(DvrConfigCommands.SetUserCfgV30, userInfo, sessionId);
@@ -776,8 +777,9 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 			if (timeAction == "NTP")
 			{
 				var ntpServerName = Encoding.ASCII.GetBytes(ExtractValue(SettingsKeys.NtpServer, settings));
-				// Bytes are written over the existing buffer. A name longer than the ntpServer
-				// array throws IndexOutOfRangeException.
+				// The buffer is cleared first, so no tail of a longer old name is left. A name
+				// longer than the ntpServer array throws IndexOutOfRangeException.
+				Array.Clear(ntpInfo.ntpServer, 0, ntpInfo.ntpServer.Length);
 				for (int i = 0; i < ntpServerName.Length; i++)
 				{
 					ntpInfo.ntpServer[i] = ntpServerName[i];
