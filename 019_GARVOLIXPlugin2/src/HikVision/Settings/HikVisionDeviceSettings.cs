@@ -391,9 +391,9 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 			// The new user gets the rights and priority of slot 0.
 			var adminStructure = userInfo.struUser[0];
 
-			// The user is passed by ref so the priority assignment lands in userStructure. The
-			// arrays are copied element by element into the user's existing arrays.
-			CopyRights(adminStructure, ref userStructure);
+			// The slot itself is passed by ref so the priority assignment lands in the table that
+			// is written. The arrays are copied element by element into the user's existing arrays.
+			CopyRights(adminStructure, ref userInfo.struUser[freeIndex]);
 
 			SetSettings(DvrConfigCommands.SetUserCfgV30, userInfo, sessionId);
 		}
