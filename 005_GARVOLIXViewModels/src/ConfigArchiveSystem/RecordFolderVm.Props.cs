@@ -70,6 +70,7 @@ namespace GARVOLIX.ViewModels.ConfigArchiveSystem
             get { return RecordFolder.IsAccessible ? _archiveSpace / ClientParameters.BytesInGb : 0; }
             set
             {
+                long oldArchiveSpaceInGb = ArchiveSpaceInGb;
                 // The input is in GB and the stored value is in bytes, e.g. 2 GB gives 2 *
                 // BytesInGb.
                 _archiveSpace = value * ClientParameters.BytesInGb;
@@ -86,10 +87,9 @@ namespace GARVOLIX.ViewModels.ConfigArchiveSystem
                     IsTemporarilyChangedArchiveSpace = false;
                 }
 
-                // ArchiveSpaceInGb is read after _archiveSpace has been set to value, so for an
-                // accessible folder this difference is 0, and for an inaccessible one it is
-                // -value.
-                long lostArchiveSpace = ArchiveSpaceInGb - value;
+                // The size taken before and after the change: for an accessible folder the drive
+                // gets back the old size and gives up the new one; an inaccessible one takes none.
+                long lostArchiveSpace = oldArchiveSpaceInGb - ArchiveSpaceInGb;
                 _driveSpace.FreeSpaceInGb += lostArchiveSpace;
 
                 RecordFolder.MaxSize = _archiveSpace;
