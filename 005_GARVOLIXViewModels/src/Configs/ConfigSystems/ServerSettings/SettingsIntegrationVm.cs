@@ -36,9 +36,9 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSystems.ServerSettings
                 if (_entity == null) return false;
 
                 // Edited when the IP, port, enabled flag or protocol differs; the protocol counts
-                // as unchanged when the stored value ends with the lower-case selection, e.g.
-                // "tcp".
-                return !(_entity.IP.Equals(IP) && _entity.Port == Port && _entity.Protocol.EndsWith(SelectedProtocol.ToLower()))||!(_entity.IsEnabled==IsEnabled);
+                // as unchanged when the stored value ends with the selection in any case, e.g.
+                // "tcp" or "TCP".
+                return !(_entity.IP.Equals(IP) && _entity.Port == Port && _entity.Protocol.EndsWith(SelectedProtocol, true, System.Globalization.CultureInfo.InvariantCulture))||!(_entity.IsEnabled==IsEnabled);
             }
         }
 
