@@ -41,6 +41,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Rules
         }
 
         private CancellationTokenSource _tokenSource;
+        private System.Threading.Tasks.Task _loadTask;
 
         private bool _isLoading;
         public bool IsLoading
@@ -67,7 +68,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Rules
             var cancellationToken = _tokenSource.Token;
             // Rules are read on a background task, and this method returns before Source is
             // filled.
-            System.Threading.Tasks.Task.Factory.StartNew(() =>
+            _loadTask = System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 try
                 {
@@ -363,7 +364,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Rules
 
         /// <summary>
         /// The previously selected rule is looked up again by AlarmGuid, because Initialization
-        /// replaces every row object.
+        /// replaces every row object; the load runs in the background, so the lookup waits for it.
         /// </summary>
         private void ReloadAll()
         {
@@ -371,7 +372,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Rules
             Initialization();
             if (oldRule != null)
             {
-                SelectedItem = Source.FirstOrDefault(vm => vm.AlarmGuid == oldRule.AlarmGuid);
+                _loadTask.ContinueWith(t => SelectedItem = Source.FirstOrDefault(vm => vm.AlarmGuid == oldRule.AlarmGuid));
             }
         }
 
