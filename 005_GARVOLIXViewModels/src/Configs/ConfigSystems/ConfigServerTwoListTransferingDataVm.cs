@@ -277,10 +277,9 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSystems
                     .Max(version => version);
 
             // Only servers from another system are checked. Servers of the current system pass
-            // whatever their version. An empty version string counts as missing, while null does
-            // not.
+            // whatever their version. A null or empty version string counts as missing.
             var newWithoutVersionServer = added.FirstOrDefault(item =>
-                                            item.ConfigServer.ConfigSystemGuid != ClientParameters.CurrentConfigSystem && item.Version == string.Empty);
+                                            item.ConfigServer.ConfigSystemGuid != ClientParameters.CurrentConfigSystem && string.IsNullOrEmpty(item.Version));
 
             if (newWithoutVersionServer != null)
             {
