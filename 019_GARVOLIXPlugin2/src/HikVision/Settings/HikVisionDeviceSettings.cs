@@ -391,9 +391,9 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 			// The new user gets the rights and priority of slot 0.
 			var adminStructure = userInfo.struUser[0];
 
-			// The user is passed by ref so the priority assignment lands in userStructure. The
-			// arrays are copied element by element into the user's existing arrays.
-			CopyRights(adminStructure, ref userStructure);
+			// The slot itself is passed by ref so the priority assignment lands in the table that
+			// is written. The arrays are copied element by element into the user's existing arrays.
+			CopyRights(adminStructure, ref userInfo.struUser[freeIndex]);
 
 			SetSettings(DvrConfigCommands.SetUserCfgV30, userInfo, sessionId);
 		}
@@ -413,6 +413,7 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 				if (userNameStr.Equals(login) && userOldPassword.Equals(oldPassword))
 				{
 					var passwordArray = Encoding.ASCII.GetBytes(ExtractValue(SettingsKeys.UserNewPassword, settings));
+					Array.Clear(userInfo.struUser[i].sPassword, 0, userInfo.struUser[i].sPassword.Length);
 					Array.Copy(passwordArray, userInfo.struUser[i].sPassword, Math.Min(passwordArray.Length, 16));
 
 					SetSettings(DvrConfigCommands.SetUserCfgV30, userInfo, sessionId);
@@ -776,8 +777,9 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 			if (timeAction == "NTP")
 			{
 				var ntpServerName = Encoding.ASCII.GetBytes(ExtractValue(SettingsKeys.NtpServer, settings));
-				// Bytes are written over the existing buffer. A name longer than the ntpServer
-				// array throws IndexOutOfRangeException.
+				// The buffer is cleared first, so no tail of a longer old name is left. A name
+				// longer than the ntpServer array throws IndexOutOfRangeException.
+				Array.Clear(ntpInfo.ntpServer, 0, ntpInfo.ntpServer.Length);
 				for (int i = 0; i < ntpServerName.Length; i++)
 				{
 					ntpInfo.ntpServer[i] = ntpServerName[i];
@@ -1256,10 +1258,10 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 		private string ConvertBitrate(uint bitrate)
 		{
 			// When the high bit is set, the value is a raw bitrate rather than a table code. It is
-			// returned unmasked.
+			// returned without that bit, as the setter takes it.
 			if ((bitrate & 0x80000000) == 0x80000000)
 			{
-				return bitrate.ToString();
+				return (bitrate & 0x7FFFFFFF).ToString();
 			}
 
 			switch (bitrate)
