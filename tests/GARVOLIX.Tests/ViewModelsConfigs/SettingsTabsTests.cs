@@ -7,12 +7,15 @@ using System.Runtime.Remoting.Proxies;
 using GARVOLIX.ViewModels;
 using GARVOLIX.ViewModels.AppMenuItems;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms;
+using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem;
 using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Interfaces;
+using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.SnapshotArchiveDialogs.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigClient.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigDevices.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigSync;
 using GARVOLIX.ViewModels.Configs.ConfigSystems.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigWindows;
+using GARVOLIX.ViewModels.ListServers;
 using GARVOLIX.ViewModels.ConfigPerimeters.Interfaces;
 using GARVOLIX.ViewModels.ConfigSchedules.Interfaces;
 using GARVOLIX.ViewModels.ConfigSecurity.Interfaces;
@@ -69,6 +72,22 @@ namespace GARVOLIX.Tests.ViewModelsConfigs
             vm.SelectedIndexTabItem = (int)AppSettingTabs.ArchiveSystemSettingsControlVm;
             Assert.Equal(3, vm.SelectedIndexTabItem);
             Assert.Equal(new[] { "ISchedulesViewModel.ResetActivate()", "IArchiveSystemSettingsControlVm.Activate(0)" }, log);
+        }
+
+        /// <summary>
+        /// The folder tab's model, disposed while the shared server list lives on, no longer
+        /// listens to the list's selection (else it would keep loading on every change).
+        /// </summary>
+        [Fact]
+        public void DisposedFolderTabStopsListeningToTheServerList()
+        {
+            var log = new List<string>();
+            using (var servers = new ListServersControlVm())
+            {
+                new VideoArchiveVm(servers, Tab<IVideoArchiveCatalogsVm>(log), Tab<IVideoArchiveCatalogsRecordingVm>(log), Tab<ISnapshotArchiveVm>(log)).Dispose();
+
+                Assert.Null(typeof(ListServersControlVm).GetField("OnSelectedServerChanged", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(servers));
+            }
         }
 
         private static T Tab<T>(List<string> log) where T : class

@@ -282,6 +282,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
     public void Dispose()
     {
       _eventSubscription.Dispose();
+      _listServersControl.OnSelectedServerChanged -= _listServersControl_OnSelectedServerChanged;
       VideoArchiveCatalogsVm.OnAddRecordPath -= VideoArchiveCatalogsVm_OnAddRecordPath;
       VideoArchiveCatalogsVm.OnDeleteRecordPath -= VideoArchiveCatalogsVm_OnDeleteRecordPath;
       VideoArchiveCatalogsVm.OnChangeFolder -= VideoArchiveCatalogsVm_OnChangeFolder;
