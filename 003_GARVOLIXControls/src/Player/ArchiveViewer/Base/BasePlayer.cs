@@ -227,15 +227,16 @@ namespace GARVOLIX.Controls.Player.ArchiveViewer.Base
                     CurrentSource = (IFileMediaSource)mediaSource;
                     CurrentSource.MediaEnded += _currentSource_MediaEnded;
                     CurrentSource.PositionChanged += _currentSource_PositionChanged;
+
+                    // The draw handle is read on the UI thread. The open runs inside the lock, so an
+                    // overlapping open cannot replace or dispose the source while it is opened.
+                    var handle = DispatcherHelper.CheckInvokeOnUI(() => DrawHandle);
+
+                    CurrentSource.Open(handle);
+                    CurrentSource.SetAspectRatio(false);
+                    ZoomController.SetMediaSource(CurrentSource);
+                    ZoomController.Restore();
                 }
-
-                // The draw handle is read on the UI thread. The open below runs outside the lock.
-                var handle = DispatcherHelper.CheckInvokeOnUI(() => DrawHandle);
-
-                CurrentSource.Open(handle);
-                CurrentSource.SetAspectRatio(false);
-                ZoomController.SetMediaSource(CurrentSource);
-                ZoomController.Restore();
 
                 return true;
             }, token);
