@@ -7,6 +7,8 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using GARVOLIX.Client.SystemMaintenance;
 using GARVOLIX.MarshalObjects.Marshal.SystemMaintenance.Enums;
+using GARVOLIX.ViewModels.ArchivePlayer;
+using GARVOLIX.ViewModels.ArchivePlayer.MementoPlayer;
 using GARVOLIX.ViewModels.Surveillance;
 using GARVOLIX.ViewModels.Surveillance.Online;
 using GARVOLIX.ViewModels.Surveillance.SurveillanceEventArgs;
@@ -53,6 +55,23 @@ namespace GARVOLIX.Tests.ViewModelsViews
                 state.OnAddSurveillance -= onAdd;
                 opened.ForEach(e => state.RemoveByKey(e.ViewModel));
             }
+        }
+
+        /// <summary>
+        /// The inline player maximized for the first time: the player window the main window then
+        /// opens (WindowViewModelOnOpenPlayerWindow) from the saved state keeps its automatic size.
+        /// </summary>
+        [Fact]
+        public void FirstPlayerWindowOpenedFromTheInlinePlayerKeepsItsAutomaticSize()
+        {
+            var caretaker = new Caretaker();
+            var archive = new ArchiveVm(new PlayerControlVm(caretaker));
+            PlayerWindowVm window = null;
+            archive.OpenWindow += (s, e) => window = new PlayerWindowVm(caretaker);
+
+            archive.PlayerVm.MaximizeCommand.Execute(null);
+
+            Assert.True(double.IsNaN(window.Width) && double.IsNaN(window.Height));
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace GARVOLIX.ViewModels.ArchivePlayer.MementoPlayer
     public class Memento
     {
         public string Test { get; set; }
-        public double Width { get; set; }
-        public double Height { get; set; }
+        public double Width { get; set; } = double.NaN;
+        public double Height { get; set; } = double.NaN;
     }
 }
