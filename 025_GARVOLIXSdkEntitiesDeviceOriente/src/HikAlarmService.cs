@@ -163,35 +163,38 @@ namespace GARVOLIX.SdkEntities.DeviceOriented
 
             IDevice device = null;
 
-            foreach (var pair in _alarmInputDict)
+            lock (_alarmInputLockObj)
             {
-                try
+                foreach (var pair in _alarmInputDict)
                 {
-                    KeyValuePair<int, Timer> keyValuePair = pair.Value.FirstOrDefault(pair1 => pair1.Value == timer);
-                    // FirstOrDefault yields a default pair with a null timer when nothing matches,
-                    // so this check tells a real match from no match.
-                    if (keyValuePair.Value != timer)
+                    try
                     {
-                        continue;
+                        KeyValuePair<int, Timer> keyValuePair = pair.Value.FirstOrDefault(pair1 => pair1.Value == timer);
+                        // FirstOrDefault yields a default pair with a null timer when nothing matches,
+                        // so this check tells a real match from no match.
+                        if (keyValuePair.Value != timer)
+                        {
+                            continue;
+                        }
+
+                        device = pair.Key;
+                        OnDeviceAlarmInput(new DeviceAlarmInputEventArgs(device, false, keyValuePair.Key));
+                        // Stop and Close come after the end event so the timer cannot fire a second
+                        // time.
+                        timer.Stop();
+                        timer.Close();
+
+                        lock (_alarmInputLockObj)
+                        {
+                            _alarmInputDict[pair.Key].Remove(keyValuePair.Key);
+                        }
+                        break;
                     }
-
-                    device = pair.Key;
-                    OnDeviceAlarmInput(new DeviceAlarmInputEventArgs(device, false, keyValuePair.Key));
-                    // Stop and Close come after the end event so the timer cannot fire a second
-                    // time.
-                    timer.Stop();
-                    timer.Close();
-
-                    lock (_alarmInputLockObj)
+                    catch (Exception exp)
                     {
-                        _alarmInputDict[pair.Key].Remove(keyValuePair.Key);
+                        Logger.Error(exp);
+                        return;
                     }
-                    break;
-                }
-                catch (Exception exp)
-                {
-                    Logger.Error(exp);
-                    return;
                 }
             }
 
@@ -203,7 +206,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented
 
             lock (_alarmInputLockObj)
             {
-                if (_alarmInputDict[device].Count == 0)
+                if (_alarmInputDict.ContainsKey(device) && _alarmInputDict[device].Count == 0)
                 {
                     _alarmInputDict.Remove(device);
                 }
@@ -222,27 +225,30 @@ namespace GARVOLIX.SdkEntities.DeviceOriented
                 return;
             }
 
-            try
+            lock (_motionLockObj)
             {
-                var dictEl = _motionDetectDict.Where(e => e.Value == timer).Select(p => new {p.Key, p.Value}).FirstOrDefault();
-                // A timer already removed gives no match; nothing is raised for it.
-                if (dictEl == null)
+                try
                 {
-                    return;
-                }
-                IChannel channel = dictEl.Key;
-                OnChannelAlarm(new ChannelAlarmEventArgs(ChannelAlarmTypes.MotionDetect, channel, false));
-                timer.Stop();
-                timer.Close();
+                    var dictEl = _motionDetectDict.Where(e => e.Value == timer).Select(p => new {p.Key, p.Value}).FirstOrDefault();
+                    // A timer already removed gives no match; nothing is raised for it.
+                    if (dictEl == null)
+                    {
+                        return;
+                    }
+                    IChannel channel = dictEl.Key;
+                    OnChannelAlarm(new ChannelAlarmEventArgs(ChannelAlarmTypes.MotionDetect, channel, false));
+                    timer.Stop();
+                    timer.Close();
 
-                lock (_motionLockObj)
-                {
-                    _motionDetectDict.Remove(channel);
+                    lock (_motionLockObj)
+                    {
+                        _motionDetectDict.Remove(channel);
+                    }
                 }
-            }
-            catch (Exception exp)
-            {
-                Logger.Error(exp);
+                catch (Exception exp)
+                {
+                    Logger.Error(exp);
+                }
             }
         }
     }
