@@ -50,8 +50,8 @@ namespace GARVOLIX.Plugin5.Onvif.Core
             var keyCache = string.Format("{0}_{1}_{2}", deviceInfo, profile.token, "GetPresets");
             return GetOrAdd(keyCache, s =>
             {
-                // A failed request caches an empty array, so later calls also see no presets until
-                // the cache entry goes away.
+                // A failed request gives null, which is not cached, so the next call asks the camera
+                // again; this call sees no presets.
                 try
                 {
                     var client = GetPtzClient(deviceInfo, autorizationInfo);
@@ -59,9 +59,9 @@ namespace GARVOLIX.Plugin5.Onvif.Core
                 }
                 catch
                 {
-                    return new PTZPreset[0];
+                    return null;
                 }
-            });
+            }) ?? new PTZPreset[0];
         }
 
         public PresetTour[] GetPresetTours(DeviceInfo deviceInfo,
@@ -78,9 +78,9 @@ namespace GARVOLIX.Plugin5.Onvif.Core
                 }
                 catch
                 {
-                    return new PresetTour[0];
+                    return null;
                 }
-            });
+            }) ?? new PresetTour[0];
         }
 
         public void GotoPreset(DeviceInfo deviceInfo,

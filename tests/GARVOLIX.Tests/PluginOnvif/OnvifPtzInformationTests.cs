@@ -33,5 +33,26 @@ namespace GARVOLIX.Tests.PluginOnvif
             Assert.True(result.PtzResult.MaxPresetIndex < result.PtzResult.MinPesetIndex);
             Assert.True(result.PtzResult.MaxTourIndex < result.PtzResult.MinTourIndex);
         }
+
+        /// <summary>
+        /// Presets the camera failed to give are asked for again on the next look, not remembered as
+        /// none: the first look fails (Mono can't build the client), then the camera's two presets are
+        /// where the plug-in keeps them once asked.
+        /// </summary>
+        [Fact]
+        public void PresetsAreAskedAgainAfterAFailedRequest()
+        {
+            var device = new DeviceInfo(new AutorizationInfo("admin", "12345"), new OnvifInfo(null), Guid.NewGuid(), "127.0.0.1", 1, null, null, false);
+            var expiry = DateTimeOffset.Now.AddMinutes(1);
+            MemoryCache.Default.Add(string.Format("{0}_0_GetStreamProfile_True", device), new Profile { token = "Profile_1", PTZConfiguration = new GARVOLIX.Plugin5.MediaManagment.PTZConfiguration() }, expiry);
+            MemoryCache.Default.Add(string.Format("{0}_Profile_1_GetPresetTours", device), new PresetTour[0], expiry);
+            var settings = new OnvifDeviceSettings(new OnvifSettingsHolder());
+            settings.GetPtzInformationInternal(null, new PtzInformationInfo(device, 0), CancellationToken.None);
+            MemoryCache.Default.Add(string.Format("{0}_Profile_1_GetPresets", device), new[] { new PTZPreset(), new PTZPreset() }, expiry);
+
+            var result = settings.GetPtzInformationInternal(null, new PtzInformationInfo(device, 0), CancellationToken.None);
+
+            Assert.Equal(1, result.PtzResult.MaxPresetIndex);
+        }
     }
 }
