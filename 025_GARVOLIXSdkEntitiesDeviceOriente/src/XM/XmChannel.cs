@@ -63,7 +63,8 @@ namespace GARVOLIX.SdkEntities.DeviceOriented.XM
 		internal SdkConfigEncode GetChannelEncode()
 		{
 			// Reads the cached config loaded by GetDeviceSettings; empty if that load failed.
-			return ((XmDevice) CoupledDevice).EncodeConfigAll.vEncodeConfigAll[ChannelNumber];
+			var encodeConfigAll = ((XmDevice) CoupledDevice).EncodeConfigAll.vEncodeConfigAll;
+			return encodeConfigAll == null ? new SdkConfigEncode() : encodeConfigAll[ChannelNumber];
 		}
 
 		#endregion

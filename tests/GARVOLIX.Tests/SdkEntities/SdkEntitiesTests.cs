@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.SdkEntities.DeviceOriented;
@@ -158,6 +159,19 @@ namespace GARVOLIX.Tests.SdkEntities
             Assert.Equal(0, readShort.Second);
             Assert.Equal("Cam 1", SdkImplementor.DefaultBytesToString(new byte[] { 0x43, 0x61, 0x6D, 0x20, 0x31, 0, 0x58, 0 }));
             Assert.Equal("Камера", SdkImplementor.DefaultBytesToString(new byte[] { 0xCA, 0xE0, 0xEC, 0xE5, 0xF0, 0xE0, 0 }));
+        }
+
+        // An XM device whose encode settings could not be read at connect has none for its
+        // channels: a channel's encode config comes back empty.
+        [Fact]
+        public void XmChannelEncodeIsEmptyWhenTheDeviceSettingsWereNotRead()
+        {
+            var deviceType = typeof(XmChannel).Assembly.GetType("GARVOLIX.SdkEntities.DeviceOriented.XM.XmDevice");
+            var channel = new XmChannel((Device)FormatterServices.GetUninitializedObject(deviceType), 0, Guid.Empty, "Cam 1", StreamTypes.MainStream);
+
+            var encode = (SdkConfigEncode)typeof(XmChannel).GetMethod("GetChannelEncode", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(channel, null);
+
+            Assert.Null(encode.dstMainFmt);
         }
     }
 }
