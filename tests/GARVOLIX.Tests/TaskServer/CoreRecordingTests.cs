@@ -18,6 +18,7 @@ using GARVOLIX.TaskServer.ArchiveService.Recording;
 using GARVOLIX.TaskServer.ArchiveService.Cleaner.Interfaces;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingChannels;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingParams;
+using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues.Interfaces;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy.EventArgs;
@@ -177,6 +178,15 @@ namespace GARVOLIX.Tests.TaskServer
                 ServerTaskHandlerHolder.Instance.RegisterHandlerType(NodeServerStartRecordTask.ID, typeof(NodeServerStartRecordTaskServerHandler));
                 TaskDispatcher.Instance = savedDispatcher;
             }
+        }
+
+        [Fact]
+        public void QueueItemsOfDifferentKeys_CompareOppositeWays()
+        {
+            var a = new RecordingEvent(new MarshalRecordFile(null) { ChannelGuid = Guid.NewGuid(), Guid = Guid.NewGuid() }, RecordingEventState.AddOrUpdate);
+            var b = new RecordingEvent(new MarshalRecordFile(null) { ChannelGuid = Guid.NewGuid(), Guid = Guid.NewGuid() }, RecordingEventState.AddOrUpdate);
+
+            Assert.Equal(-Math.Sign(a.CompareTo(b)), Math.Sign(b.CompareTo(a)));
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues
 {
     /// <summary>
     /// One queued recording item holding either an archive event or a record file, with its state.
-    /// Items are matched by Key and payload, and sorted by state and then by age.
+    /// Items are matched by Key and payload, and sorted by key, then by state and then by age.
     /// </summary>
     [Serializable]
     class RecordingEvent: IComparable
@@ -177,7 +177,7 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues
                 return 1;
 
             if (Key != e.Key)
-                return -1;
+                return String.CompareOrdinal(Key, e.Key);
 
             // The order is AddOrUpdate, Remove.
             if (State != e.State)
