@@ -189,6 +189,18 @@ namespace GARVOLIX.Tests.TaskServer
             Assert.Equal(-Math.Sign(a.CompareTo(b)), Math.Sign(b.CompareTo(a)));
         }
 
+        [Fact]
+        public void RecordTask_WhoseThreadCannotBeMade_ReportsTheChannelInError()
+        {
+            var channel = MakeParams(false).Channel;
+            channel.PreRecordSettings = null;
+            var task = new NodeServerStartRecordTask("main", 1, channel, null, null, "cam:ch3", false);
+
+            new NodeServerStartRecordTaskServerHandler().Execute(task);
+
+            Assert.True(SatelliteThreadStatusCache.Instance.GetThreadRecording(channel.Guid).IsError);
+        }
+
         /// <summary>
         /// Records until a stop leaves nothing to record, as the channel's record task does: such a
         /// stop is reported handled and the task ends.

@@ -53,19 +53,20 @@ namespace GARVOLIX.TaskServer.Handlers.Nodes.Recording
             }
             catch (Exception e)
             {
-                // If the constructor threw, _thread is null here and this call itself throws.
-                _thread.WriteErrorInLog(e.Message);
+                // If the constructor threw, _thread is null here: no path and no types are recorded.
+                _thread?.WriteErrorInLog(e.Message);
                 _isStarted = false;
 
-                task.SetForRecordProgress(_stopwatch.Elapsed, false, true, task.Channel.Guid, _thread.Path, _thread.Types);
+                task.SetForRecordProgress(_stopwatch.Elapsed, false, true, task.Channel.Guid, _thread?.Path ?? String.Empty,
+                    _thread?.Types ?? new List<MarshalObjects.Marshal.Archive.MarshalRecordEventType>());
                 SatelliteThreadStatusCache.Instance.Update(task.RecordProgressData);
             }
             finally
             {
-                _thread.Dispose();
+                _thread?.Dispose();
                 // The channel's thread records nothing more: its last state says so, or the channel would stay recording
                 // the types it last had (RecordingChannelHolder reads the channels' states from this cache).
-                task.SetForRecordProgress(_stopwatch.Elapsed, false, task.RecordProgressData.IsError, task.Channel.Guid, _thread.Path,
+                task.SetForRecordProgress(_stopwatch.Elapsed, false, task.RecordProgressData.IsError, task.Channel.Guid, _thread?.Path ?? String.Empty,
                     new List<MarshalObjects.Marshal.Archive.MarshalRecordEventType>());
                 SatelliteThreadStatusCache.Instance.Update(task.RecordProgressData);
             }
@@ -75,7 +76,7 @@ namespace GARVOLIX.TaskServer.Handlers.Nodes.Recording
         {
             try
             {
-                _thread.Dispose();
+                _thread?.Dispose();
             }
             finally
             {
