@@ -3,9 +3,15 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using GARVOLIX.MarshalObjects.Marshal.Archive;
+using GARVOLIX.MarshalObjects.Marshal.Configs;
+using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Tasks.Retranslator;
+using GARVOLIX.TaskServer.Core;
+using GARVOLIX.TaskServer.Domains.Factory;
 using GARVOLIX.TaskServer.Retranslator.Helpers;
 using GARVOLIX.TaskServer.Retranslator.Listeners.Udp;
+using GARVOLIX.TaskServer.Retranslator.Streamers.Archive;
 using Xunit;
 
 namespace GARVOLIX.Tests.TaskServer
@@ -42,6 +48,36 @@ namespace GARVOLIX.Tests.TaskServer
 
             Assert.True(first.IsCancellationRequested);
             Assert.False(none.CanBeCanceled);
+        }
+
+        /// <summary>
+        /// A device record relay disposed while it runs (its task's stop for all) stops the device's replay.
+        /// </summary>
+        [Fact]
+        public void DeviceFileStreamer_DisposedWhileRunning_StopsTheDeviceReplay()
+        {
+            if (ServerNodeParameters.Instance.CurrentServer.ConfigRetranslator == null)
+            {
+                ServerNodeParameters.Instance.CurrentServer.ConfigRetranslator = new MarshalConfigRetranslator { IP = "127.0.0.1" };
+            }
+            var stops = 0;
+            TestServer.Instance.Fake<IVendorFactory>(TestServer.Call("DeviceOnlineRecordStopAsync", args => { stops++; return null; }));
+            try
+            {
+                var device = new MarshalDevice(null) { Guid = Guid.NewGuid(), Ip = "127.0.0.1", Port = 8000, VendorId = 2 };
+                var channel = new MarshalChannel { Guid = Guid.NewGuid(), ChannelNumber = 0, CoupledDevice = device };
+                var streamer = new ArchiveTcpDeviceFileStreamer(device, channel, new MarshalDeviceRecord { StartTime = DateTime.Today, EndTime = DateTime.Now },
+                    TimeSpan.Zero, new CancellationTokenSource());
+                streamer.Start();
+
+                streamer.Dispose();
+
+                Assert.NotEqual(0, stops);
+            }
+            finally
+            {
+                TestServer.Instance.Fakes.Remove(typeof(IVendorFactory));
+            }
         }
 
         /// <summary>

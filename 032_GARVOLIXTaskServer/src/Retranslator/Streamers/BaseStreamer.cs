@@ -234,13 +234,19 @@ namespace GARVOLIX.TaskServer.Retranslator.Streamers
 			if (_isDisposed) return;
 
 			_isDisposed = true;
-			// The listener and token source are disposed before DisposeInternal, so StopInternal
-			// then acts on a disposed listener.
+			// DisposeInternal stops the streamer first, while the listener and token source are
+			// still live; they are disposed after it, even when the stop throws.
 			_clients.Clear();
 
-			_serverListener.Dispose();
-			_tokenSource.Dispose();
-		    DisposeInternal();
+			try
+			{
+				DisposeInternal();
+			}
+			finally
+			{
+				_serverListener.Dispose();
+				_tokenSource.Dispose();
+			}
 		}
 
 		#endregion
