@@ -79,6 +79,28 @@ namespace GARVOLIX.Tests.TaskServerBusinessLogic
         }
 
         /// <summary>
+        /// A user without the administrator's role, linked to a channel, has on that channel the operations of
+        /// its role, stored as the role editor saves them.
+        /// </summary>
+        [Fact]
+        public void CheckObjectAccess_ChannelLinkedToTheUser_GivesTheOperationsOfItsRole()
+        {
+            var role = new MarshalRole { Guid = Guid.NewGuid(), Name = "Operators" };
+            var securityObjects = new SecurityObjects();
+            securityObjects.Save(new MarshalSecurityObject { Guid = Guid.NewGuid(), AccessSubjectGuid = role.Guid, SecurityOperation = MarshalSecurityOperation.ChannelOnline });
+            Server.Fakes[typeof(ISecurityObjectRepository)] = securityObjects;
+            Server.Fake<IRoleRepository>(TestServer.Call("GetByUserGuid", args => new List<MarshalRole> { role }));
+            Server.Fake<IUserRepository>(TestServer.Call("FindByLogin", args => new MarshalUser { Guid = Guid.NewGuid(), Login = (string)args[0] }),
+                                         TestServer.Call("ExistChannel", args => true));
+
+            var access = new AuthorizationFacade().CheckObjectAccess(Guid.NewGuid(), MarshalSecurityObjectType.Channel,
+                new List<MarshalSecurityOperation> { MarshalSecurityOperation.ChannelOnline, MarshalSecurityOperation.ChannelExport });
+
+            Assert.True(access[MarshalSecurityOperation.ChannelOnline]);
+            Assert.False(access[MarshalSecurityOperation.ChannelExport]);
+        }
+
+        /// <summary>
         /// A saved role reaches the clients as RoleChanged with the role's users, as a saved user does as
         /// UserChanged: the roles screens of the other clients update from it.
         /// </summary>

@@ -52,7 +52,9 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
                     }
                     else
                     {
-                        return CheckObjectAccessListInternal(userLogin, Guid.Empty, MarshalSecurityObjectType.Channel, operations);                        
+                        // The channel is checked by the user's link above; the role's operations
+                        // are stored with no object and no object type, as RoleImp saves them.
+                        return CheckObjectAccessListInternal(userLogin, Guid.Empty, MarshalSecurityObjectType.None, operations);                        
                     }
                 }
                 else
@@ -70,7 +72,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Security
             var ret = new Dictionary<MarshalObject, Dictionary<MarshalSecurityOperation, bool>>();
             foreach (var kvp in operations)
             {
-                var resInternal = CheckObjectAccessListInternal(userLogin, kvp.Key.Guid, GetObjectType(kvp.Key), kvp.Value);
+                var resInternal = CheckObjectAccess(kvp.Key.Guid, GetObjectType(kvp.Key), kvp.Value);
 
                 ret.Add(kvp.Key, resInternal);
             }
