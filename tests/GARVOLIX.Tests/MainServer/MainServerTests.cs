@@ -14,6 +14,8 @@ using GARVOLIX.MarshalObjects.Marshal.SystemMaintenance.Enums;
 using GARVOLIX.TaskClient.Core;
 using GARVOLIX.TaskServer;
 using GARVOLIX.TaskServer.BusinessLogic.Configs.Interfaces;
+using GARVOLIX.TaskServer.BusinessLogic.SystemLogs;
+using GARVOLIX.TaskServer.BusinessLogic.SystemLogs.Interfaces;
 using GARVOLIX.TaskServer.Core;
 using Xunit;
 
@@ -106,6 +108,26 @@ namespace GARVOLIX.Tests.MainServer
             var logs = clSystemLogs.GetSystemLogs(configServer, DateTime.Now.AddHours(-1), DateTime.Now.AddMinutes(1), new List<Guid>(), 100);
 
             Assert.Contains("admin: System started", logs.Select(log => log.Username + ": " + log.Message));
+        }
+
+        /// <summary>
+        /// The journal's clean (SystemLogCleaner, started with the server) that fails once, as on a database error,
+        /// doesn't keep the next clean from another thread waiting.
+        /// </summary>
+        [Fact]
+        public void JournalCleanThatFailsLeavesTheNextCleanFree()
+        {
+            var clears = 0;
+            var journal = TestServer.Stub<ISystemLogImp>(TestServer.Call("Clear", args =>
+            {
+                if (++clears == 1) throw new InvalidOperationException("database");
+                return false;
+            }));
+            var cleaner = new SystemLogCleaner(journal);
+
+            Assert.Throws<InvalidOperationException>(() => cleaner.Start(30));
+            Assert.True(System.Threading.Tasks.Task.Run(() => cleaner.Start(30)).Wait(5000));
+            Assert.Equal(2, clears);
         }
 
         [Fact]

@@ -52,14 +52,20 @@ namespace GARVOLIX.TaskServer.BusinessLogic.SystemLogs
         private void InternalCleaner()
         {
             // Locks on the timer object so a timer tick and a manual start never clear at the same
-            // time; an exception in Clear leaves the lock held.
+            // time; the lock is released even when Clear throws.
             Monitor.Enter(_timer);
-            if (_systemLogsImp.Clear(_keepingDay))
+            try
             {
-                _systemLogsImp.AddLogRecord(DateTime.Now, SystemLogEventTypes.SystemLogCleanup, ContextDataHelper.GetClientLogin(),
-                                   new[] { _keepingDay.ToString() });
+                if (_systemLogsImp.Clear(_keepingDay))
+                {
+                    _systemLogsImp.AddLogRecord(DateTime.Now, SystemLogEventTypes.SystemLogCleanup, ContextDataHelper.GetClientLogin(),
+                                       new[] { _keepingDay.ToString() });
+                }
             }
-            Monitor.Exit(_timer);
+            finally
+            {
+                Monitor.Exit(_timer);
+            }
         }
         #endregion Private methods
     }
