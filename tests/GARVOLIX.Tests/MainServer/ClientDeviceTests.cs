@@ -83,6 +83,29 @@ namespace GARVOLIX.Tests.MainServer
         }
 
         /// <summary>
+        /// The device settings' save (IndividualConfigDevicesVm: the device with its channels) that the database
+        /// refuses, here for a name longer than its column, fails on the client and keeps none of the change.
+        /// </summary>
+        [Fact]
+        public void DeviceSaveTheDatabaseRefusesFailsAndKeepsNoneOfTheChange()
+        {
+            var server = Start();
+            using (var camera = new Camera(CameraPort + 6, "admin", "secret", CameraPort + 7, 0))
+            {
+                camera.Start();
+                Assert.IsType<PerimeterDeviceAdd>(AddByHand(server, CameraPort + 6, "secret"));
+                var device = clDevice.GetAllFromBd().Single(d => d.Port == CameraPort + 6);
+                device.Name = new string('n', 300);
+                device.SetEdited();
+                device.Channels.Single().Name = "Gate";
+                device.Channels.Single().SetEdited();
+
+                Assert.ThrowsAny<Exception>(() => device.Save(true));
+                Assert.Equal("Channel 1", clDevice.GetAllFromBd().Single(d => d.Port == CameraPort + 6).Channels.Single().Name);
+            }
+        }
+
+        /// <summary>
         /// The tree's device reconnect while the camera is stopped shows the device unavailable on the client; once
         /// the camera runs again on the same ports, the next reconnect shows it connected.
         /// </summary>

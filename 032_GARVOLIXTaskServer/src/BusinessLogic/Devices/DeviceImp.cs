@@ -542,11 +542,13 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Devices
             {
                 Logger.Error(GARVOLIX.TaskServer.Core.Resource.ErrorOccurredWhileUpdatingDeviceInformationDatabase, ex.ToString());
                 _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.SystemError, string.Format(GARVOLIX.TaskServer.Core.Resource.ExceptionOccurredWhileSavingDevice, mEntity.Ip, ex.Message));
+                throw new BusinessLogicException(ex.Message);
             }
             catch (Exception ex)
             {
                 Logger.Error(GARVOLIX.TaskServer.Core.Resource.ErrorOccurredWhileUpdatingDeviceInformationDatabase, ex.ToString());
                 _systemLog.AddLogRecord(DateTime.Now, SystemLogEventTypes.SystemError, string.Format(GARVOLIX.TaskServer.Core.Resource.ExceptionOccurredWhileSavingDevice, mEntity.Ip, ex.Message));
+                throw new BusinessLogicException(ex.Message);
             }
         }
 
