@@ -6,7 +6,10 @@ using System.Runtime.Serialization;
 using GARVOLIX.Exceptions;
 using GARVOLIX.MarshalObjects.CustomSerialization;
 using GARVOLIX.MarshalObjects.Tasks;
+using GARVOLIX.MarshalObjects.Tasks.Events;
+using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 using GARVOLIX.MarshalObjects.Tasks.Synchronization;
+using GARVOLIX.TaskClient.Tasks.Events;
 using Xunit;
 
 namespace GARVOLIX.Tests.MarshalObjects
@@ -115,6 +118,21 @@ namespace GARVOLIX.Tests.MarshalObjects
             Assert.Equal(new List<string> { "s2", "s3" }, copy.ServerIds);
             Assert.True(copy.Result.IsFailed);
             Assert.Equal("boom", copy.Result.FatalException.Message);
+        }
+
+        [Fact]
+        public void EventReadBackCanBeSentAgainAsASubEvent()
+        {
+            EventTypeHolder.Instance.RegisterEventType(OpenSettingsWindowEvent.ID, typeof(OpenSettingsWindowEvent));
+            var received = TaskSerializer.GetObjectFromByteArray<OpenSettingsWindowEvent>(
+                TaskSerializer.GetByteArrayFromObject(new OpenSettingsWindowEvent()));
+            var outer = new ArchiveSettingsChanged("server-1");
+            outer.SubEvents.Add(received);
+
+            var copy = TaskSerializer.GetObjectFromByteArray<ArchiveSettingsChanged>(TaskSerializer.GetByteArrayFromObject(outer));
+
+            Assert.Equal(ArchiveSettingsChanged.ID, copy.EventTypeId);
+            Assert.IsType<OpenSettingsWindowEvent>(Assert.Single(copy.SubEvents));
         }
 
         [Fact]

@@ -97,11 +97,12 @@ namespace GARVOLIX.MarshalObjects.Tasks.Events
             {
                 using (var bw = new CustomBinaryWriter(ms))
                 {
+                    bw.Write(EventTypeId);
                     SerializeInternal(bw);
                 }
 
-                // The whole event is stored as one byte array under the key "_"; the constructor
-                // below reads that key.
+                // The whole event, its type id first, is stored as one byte array under the key
+                // "_"; the constructor below reads that key.
                 info.AddValue("_", ms.ToArray());
             }
         }
@@ -128,6 +129,7 @@ namespace GARVOLIX.MarshalObjects.Tasks.Events
             {
                 using (var br = new CustomBinaryReader(ms))
                 {
+                    EventTypeId = br.ReadString();
                     DeserializeInternal(br);
                 }
             }
