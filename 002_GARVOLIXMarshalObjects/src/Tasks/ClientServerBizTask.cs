@@ -32,8 +32,7 @@ namespace GARVOLIX.MarshalObjects.Tasks
         }
 
         /// <summary>
-        /// Flags are copied but _serverId is not, so a clone keeps the default empty string unless
-        /// the subclass sets it.
+        /// Flags and _serverId are copied, so a clone targets the same server as its origin.
         /// </summary>
         protected ClientServerBizTask(ClientServerBizTask origin, BpCloneContext cloneContext)
             : base(origin, cloneContext)
@@ -41,6 +40,7 @@ namespace GARVOLIX.MarshalObjects.Tasks
             _sendOnServer = origin._sendOnServer;
             _dontChangeServerNode = origin._dontChangeServerNode;
             _callServerAsynchronously = origin._callServerAsynchronously;
+            _serverId = origin._serverId;
         }
 
         /// <summary>

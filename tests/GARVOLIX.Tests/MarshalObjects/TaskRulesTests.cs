@@ -61,6 +61,16 @@ namespace GARVOLIX.Tests.MarshalObjects
         }
 
         [Fact]
+        public void StatusCopyOfAClientServerTaskKeepsItsServer()
+        {
+            var task = new SynchronizationTask("server-1", new System.Collections.Generic.List<string>());
+
+            var copy = (IClientServerBizTask)task.Clone(BpCloneContext.Status);
+
+            Assert.Equal("server-1", copy.ServerId);
+        }
+
+        [Fact]
         public void ExportOfARecordingStillRunningGetsItsCaption()
         {
             var running = new MarshalArchiveEvent(null) { StartTime = DateTime.Now };
