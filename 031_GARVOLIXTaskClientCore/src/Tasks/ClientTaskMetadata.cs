@@ -163,9 +163,9 @@ namespace GARVOLIX.TaskClient.Core.Tasks
             var res = SendTaskMsgResult.NotHandled;
             if (_isSentOnServer)
                 res = ProcessManager.GetProcessDispatcher(Server).SendTaskMsg(Task.Id, msg);
-            // Falls back to the local handler when the server does not know the task or did not
-            // handle the message.
-            if (res.HasAnyFlag(SendTaskMsgResult.NotFound, SendTaskMsgResult.NotHandled))
+            // Falls back to the local handler, if there is one, when the server does not know the
+            // task or did not handle the message.
+            if (Handler != null && res.HasAnyFlag(SendTaskMsgResult.NotFound, SendTaskMsgResult.NotHandled))
                 res = Handler.HandleMessage(Task, msg) ? SendTaskMsgResult.Handled : SendTaskMsgResult.NotReceived;
             return res;
         }

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.MarshalObjects.Tasks.Events;
+using GARVOLIX.MarshalObjects.Tasks.TaskMsg;
 using GARVOLIX.MarshalObjects.Tasks.Messages.Satellite;
+using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.TaskClient.Core.Tasks;
 using GARVOLIX.TaskClient.Core.Tasks.Messages;
 using GARVOLIX.TaskClient.Handlers.Device;
@@ -42,6 +44,11 @@ namespace GARVOLIX.Tests.TaskClient
             public override void AfterExecute(StepTask task) { Steps.Add("after"); }
             public override void OnError(StepTask task) { Steps.Add("error"); }
             public override void OnFinish(StepTask task) { Steps.Add("finish"); }
+        }
+
+        private class RemoteTask : ClientServerBizTask
+        {
+            public RemoteTask(string serverId) : base("Tests.TaskClient.RemoteTask", serverId) { }
         }
 
         /// <summary>Exposes the registrations the client starter makes on start.</summary>
@@ -93,6 +100,15 @@ namespace GARVOLIX.Tests.TaskClient
             Assert.Equal(new[] { "before", "execute", "error", "finish" }, StepHandler.Steps);
             Assert.True(task.Result.IsFailed);
             Assert.Equal(BpStatus.Completed, task.Status);
+        }
+
+        [Fact]
+        public void MessageToAServerTaskWithoutLocalHandlerIsReportedNotHandled()
+        {
+            ServerHolder.Instance.RegisterOrUpdate(new ServerMetadata("http://127.0.0.1:1/", "srv-msg"));
+            var meta = new ClientTaskMetadata(new RemoteTask("srv-msg"), false, null);
+
+            Assert.Equal(SendTaskMsgResult.NotHandled, meta.SendMessage(BpCancelMsg.Msg));
         }
 
         [Fact]
