@@ -10,6 +10,7 @@ using GARVOLIX.TaskClient.Core.Tasks.Messages;
 using GARVOLIX.TaskClient.Handlers.Device;
 using GARVOLIX.TaskClient.Handlers.Export;
 using GARVOLIX.TaskClient.Handlers.Messages;
+using GARVOLIX.TaskClient.Tasks.Device;
 using GARVOLIX.TaskClient.Tasks.Events;
 using Xunit;
 
@@ -100,6 +101,17 @@ namespace GARVOLIX.Tests.TaskClient
             Assert.Equal(new[] { "before", "execute", "error", "finish" }, StepHandler.Steps);
             Assert.True(task.Result.IsFailed);
             Assert.Equal(BpStatus.Completed, task.Status);
+        }
+
+        [Fact]
+        public void ManualAddTaskKeepsItsRtspChoiceOverTheWire()
+        {
+            var task = new DeviceAddManualClientTask("srv-1", "10.0.0.1", "80", false, true, null, null, Guid.Empty, false);
+
+            var copy = (DeviceAddManualClientTask)TaskSerializer.GetTaskFromByteArray(TaskSerializer.GetByteArrayFromTask(task));
+
+            Assert.True(copy.UseRtsp);
+            Assert.Equal("80", copy.Ports);
         }
 
         [Fact]

@@ -136,13 +136,15 @@ namespace GARVOLIX.TaskClient.Tasks.Device
             // layout. The only layout it currently accepts is the one for "V0".
             bw.Write(VersionMark_V0); // Версия
             // The fields are written in a fixed order: ServerId, IpAddresses, Ports,
-            // UseSpecifiedLogin, Login, Password, DeviceConfigServerGuid, UseSdkControlProtocol.
+            // UseSpecifiedLogin, UseRtsp, Login, Password, DeviceConfigServerGuid,
+            // UseSdkControlProtocol.
             // DeserializeInternal must read them back in exactly this order and with the same
             // types.
             bw.Write(ServerId);
             bw.Write(IpAddresses);
             bw.Write(Ports);
             bw.Write(UseSpecifiedLogin);
+            bw.Write(UseRtsp);
             bw.Write(Login);
             bw.Write(Password);
             bw.Write(DeviceConfigServerGuid);
@@ -173,13 +175,14 @@ namespace GARVOLIX.TaskClient.Tasks.Device
             // to the exception branch below, and no task field is assigned.
             if (versionMark == VersionMark_V0)
             {
-                // This read sequence must match the write sequence one for one. It is eight
-                // values: six strings, then a Guid, then a bool, with the booleans and strings
-                // interleaved as they were written.
+                // This read sequence must match the write sequence one for one. It is nine
+                // values: five strings, three bools and a Guid, interleaved as they were
+                // written.
                 ServerId = br.ReadString();
                 IpAddresses = br.ReadString();
                 Ports = br.ReadString();
                 UseSpecifiedLogin = br.ReadBoolean();
+                UseRtsp = br.ReadBoolean();
                 Login = br.ReadString();
                 Password = br.ReadString();
                 DeviceConfigServerGuid = br.ReadGuid();
