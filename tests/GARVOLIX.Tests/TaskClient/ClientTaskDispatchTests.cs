@@ -115,6 +115,15 @@ namespace GARVOLIX.Tests.TaskClient
         }
 
         [Fact]
+        public void StatusCopyOfADeviceSearchKeepsItsServerAndProtocols()
+        {
+            var copy = (DeviceFindClientTask)new DeviceFindClientTask("srv-1", true, false).Clone(BpCloneContext.Status);
+
+            Assert.Equal("srv-1", copy.ServerId);
+            Assert.True(copy.UseSdkProtocol);
+        }
+
+        [Fact]
         public void MessageToAServerTaskWithoutLocalHandlerIsReportedNotHandled()
         {
             ServerHolder.Instance.RegisterOrUpdate(new ServerMetadata("http://127.0.0.1:1/", "srv-msg"));

@@ -54,14 +54,10 @@ namespace GARVOLIX.TaskClient.Tasks.Device
         public DeviceFindClientTask(DeviceFindClientTask origin, BpCloneContext cloneContext)
             : base(origin, cloneContext)
         {
-            // Only a remote transfer carries the search settings; any other clone context leaves
-            // ServerId null and both protocol flags false.
-            if (cloneContext == BpCloneContext.SendOnServer)
-            {
-                ServerId = origin.ServerId;
-                UseSdkProtocol = origin.UseSdkProtocol;
-                UseOnvifProtocol = origin.UseOnvifProtocol;
-            }
+            // Every clone context carries the search settings.
+            ServerId = origin.ServerId;
+            UseSdkProtocol = origin.UseSdkProtocol;
+            UseOnvifProtocol = origin.UseOnvifProtocol;
         }
 
 
