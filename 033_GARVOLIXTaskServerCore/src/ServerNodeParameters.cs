@@ -143,7 +143,7 @@ namespace GARVOLIX.TaskServer.Core
         /// <summary>
         /// Memory limit in bytes before the process is restarted.
         /// </summary>
-        public int MemoryMbBeforeRestart { get; private set; }
+        public long MemoryMbBeforeRestart { get; private set; }
 
         /// <summary>
         /// Export logging setting.
@@ -495,16 +495,16 @@ namespace GARVOLIX.TaskServer.Core
         /// Gets memory limit in bytes (configured in Mb) after which the process will be restarted.
         /// </summary>
         /// <returns>Memory limit in bytes after which the process will be restarted.</returns>
-        private int GetMemoryMbBeforeRestart()
+        private long GetMemoryMbBeforeRestart()
         {
             const string key = "MemoryMbBeforeRestart";
             // Default 1200 MB, 1258291200 bytes. The property holds bytes although its name says
-            // Mb, and values of 2048 or more wrap.
+            // Mb.
             const int defaultValue = 1200 << 20;
 
             int result;
             return (int.TryParse(ConfigurationManager.AppSettings[key], out result))
-                       ? (result << 20)
+                       ? ((long)result << 20)
                        : defaultValue;
         }
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.ServiceModel.Channels;
 using System.Transactions;
+using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.NodePerimeter;
 using GARVOLIX.TaskServer.Core.Starters.MainServer;
 using GARVOLIX.TaskServer.Core.Tasks;
@@ -44,6 +46,30 @@ namespace GARVOLIX.Tests.TaskServerCore
             Assert.False(Tx.IsInTx);
             Assert.Equal(TransactionStatus.Committed, committed.Status);
             Assert.Equal(TransactionStatus.Aborted, aborted.Status);
+        }
+
+        private static void ReadMemoryLimit()
+        {
+            ServerNodeParameters.Instance.InitializeFromConfigFile(false);
+            AppDomain.CurrentDomain.SetData("limit", ServerNodeParameters.Instance.MemoryMbBeforeRestart);
+        }
+
+        [Fact]
+        public void MemoryLimitOfFourGigabytesIsKeptInBytes()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, "<configuration><appSettings><add key=\"MemoryMbBeforeRestart\" value=\"4096\" /></appSettings></configuration>");
+            var domain = AppDomain.CreateDomain("limit", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file });
+            try
+            {
+                domain.DoCallBack(ReadMemoryLimit);
+                Assert.Equal(4096L << 20, Convert.ToInt64(domain.GetData("limit")));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                File.Delete(file);
+            }
         }
 
         [Fact]
