@@ -2,12 +2,15 @@ using System;
 using System.Collections.Generic;
 using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.MarshalObjects.Tasks.Events;
+using GARVOLIX.MarshalObjects.Tasks.TaskMsg;
 using GARVOLIX.MarshalObjects.Tasks.Messages.Satellite;
+using GARVOLIX.Task.Core.DiscoveryServers;
 using GARVOLIX.TaskClient.Core.Tasks;
 using GARVOLIX.TaskClient.Core.Tasks.Messages;
 using GARVOLIX.TaskClient.Handlers.Device;
 using GARVOLIX.TaskClient.Handlers.Export;
 using GARVOLIX.TaskClient.Handlers.Messages;
+using GARVOLIX.TaskClient.Tasks.Device;
 using GARVOLIX.TaskClient.Tasks.Events;
 using Xunit;
 
@@ -42,6 +45,11 @@ namespace GARVOLIX.Tests.TaskClient
             public override void AfterExecute(StepTask task) { Steps.Add("after"); }
             public override void OnError(StepTask task) { Steps.Add("error"); }
             public override void OnFinish(StepTask task) { Steps.Add("finish"); }
+        }
+
+        private class RemoteTask : ClientServerBizTask
+        {
+            public RemoteTask(string serverId) : base("Tests.TaskClient.RemoteTask", serverId) { }
         }
 
         /// <summary>Exposes the registrations the client starter makes on start.</summary>
@@ -93,6 +101,35 @@ namespace GARVOLIX.Tests.TaskClient
             Assert.Equal(new[] { "before", "execute", "error", "finish" }, StepHandler.Steps);
             Assert.True(task.Result.IsFailed);
             Assert.Equal(BpStatus.Completed, task.Status);
+        }
+
+        [Fact]
+        public void ManualAddTaskKeepsItsRtspChoiceOverTheWire()
+        {
+            var task = new DeviceAddManualClientTask("srv-1", "10.0.0.1", "80", false, true, null, null, Guid.Empty, false);
+
+            var copy = (DeviceAddManualClientTask)TaskSerializer.GetTaskFromByteArray(TaskSerializer.GetByteArrayFromTask(task));
+
+            Assert.True(copy.UseRtsp);
+            Assert.Equal("80", copy.Ports);
+        }
+
+        [Fact]
+        public void StatusCopyOfADeviceSearchKeepsItsServerAndProtocols()
+        {
+            var copy = (DeviceFindClientTask)new DeviceFindClientTask("srv-1", true, false).Clone(BpCloneContext.Status);
+
+            Assert.Equal("srv-1", copy.ServerId);
+            Assert.True(copy.UseSdkProtocol);
+        }
+
+        [Fact]
+        public void MessageToAServerTaskWithoutLocalHandlerIsReportedNotHandled()
+        {
+            ServerHolder.Instance.RegisterOrUpdate(new ServerMetadata("http://127.0.0.1:1/", "srv-msg"));
+            var meta = new ClientTaskMetadata(new RemoteTask("srv-msg"), false, null);
+
+            Assert.Equal(SendTaskMsgResult.NotHandled, meta.SendMessage(BpCancelMsg.Msg));
         }
 
         [Fact]
