@@ -184,10 +184,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented
                         timer.Stop();
                         timer.Close();
 
-                        lock (_alarmInputLockObj)
-                        {
-                            _alarmInputDict[pair.Key].Remove(keyValuePair.Key);
-                        }
+                        _alarmInputDict[pair.Key].Remove(keyValuePair.Key);
                         break;
                     }
                     catch (Exception exp)
@@ -240,10 +237,7 @@ namespace GARVOLIX.SdkEntities.DeviceOriented
                     timer.Stop();
                     timer.Close();
 
-                    lock (_motionLockObj)
-                    {
-                        _motionDetectDict.Remove(channel);
-                    }
+                    _motionDetectDict.Remove(channel);
                 }
                 catch (Exception exp)
                 {
