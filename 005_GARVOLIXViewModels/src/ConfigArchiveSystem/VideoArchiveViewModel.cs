@@ -142,18 +142,18 @@ namespace GARVOLIX.ViewModels.ConfigArchiveSystem
             // assigned above.
             if (VideoArchiveCatalogsVm.Source == null) return;
 
+            _settings.SetEdited();
+            _settings.Save();
+
             //Сохраняем изменение квот
             var temporarilyChangedArchiveSpace =VideoArchiveCatalogsVm.Source.Where(recordFolderVm => recordFolderVm.IsTemporarilyChangedArchiveSpace);
-            // Pending quota edits become the saved values here, so CanApplyCommand sees no
-            // difference after saving.
+            // Pending quota edits become the saved values only once Save has not thrown, so
+            // CanApplyCommand sees no difference after saving and keeps Apply on after a failure.
             foreach (var source in temporarilyChangedArchiveSpace)
             {
                 source.SavedArchiveSpace = source.TemporarilyArchiveSpace;
                 source.IsTemporarilyChangedArchiveSpace = false;
             }
-
-            _settings.SetEdited();
-            _settings.Save();
 
             // SetSavedOK runs only if Save did not throw; OnSaved is raised only after a
             // successful save.
