@@ -42,6 +42,7 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Rules
 
         private CancellationTokenSource _tokenSource;
         private System.Threading.Tasks.Task _loadTask;
+        private readonly object _loadLock = new object();
 
         private bool _isLoading;
         public bool IsLoading
@@ -59,7 +60,8 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Rules
 
         /// <summary>
         /// Each call cancels any load still running and starts a new one, so the newest load is the
-        /// one that gets to fill Source.
+        /// one that gets to fill Source. Loads run one at a time, and one cancelled before its turn
+        /// leaves Source as it is.
         /// </summary>
         public void Initialization()
         {
@@ -70,8 +72,13 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Rules
             // filled.
             _loadTask = System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
+                Monitor.Enter(_loadLock);
                 try
                 {
+                    if (cancellationToken.IsCancellationRequested)
+                    {
+                        return;
+                    }
                     IsLoading = true;
                     // Source is cleared inside the task, so a reload always starts from an empty
                     // list.
@@ -90,8 +97,9 @@ namespace GARVOLIX.ViewModels.Configs.ConfigAlarms.Rules
                 finally
                 {
                     // This runs on cancel and on exception too, so IsLoading never stays true
-                    // after the task ends.
+                    // after the task ends, and the next load gets its turn.
                     IsLoading = false;
+                    Monitor.Exit(_loadLock);
                 }
             }, cancellationToken);
         }
