@@ -4,6 +4,13 @@ using System.Reflection;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Threading;
+using GARVOLIX.Client.Configs;
+using GARVOLIX.Client.Wcf;
+using GARVOLIX.MarshalObjects.Marshal.ArchiveSystemSettings;
+using GARVOLIX.MarshalObjects.Marshal.Configs;
+using GARVOLIX.Task.Core.DiscoveryServers;
+using GARVOLIX.TaskServer.Interface.Interfaces;
 using GARVOLIX.ViewModels;
 using GARVOLIX.ViewModels.AppMenuItems;
 using GARVOLIX.ViewModels.Configs.ConfigAlarms;
@@ -23,6 +30,13 @@ using Xunit;
 
 namespace GARVOLIX.Tests.ViewModelsConfigs
 {
+    /// <summary>The main server's archive settings facade: every server's settings are empty.</summary>
+    public class EmptyArchiveSettingsFacade : IArchiveSettingsFacade
+    {
+        public MarshalArchiveSettings GetOrCreate(Guid configServerGuid) { return new MarshalArchiveSettings { Guid = Guid.NewGuid() }; }
+        public Guid Save(MarshalArchiveSettings settings) { return Guid.Empty; }
+    }
+
     /// <summary>
     /// The settings window's tabs: the window selects its tab by the AppSettingTabs index the
     /// settings view model activates, and that tab opens the asked child tab.
@@ -90,9 +104,109 @@ namespace GARVOLIX.Tests.ViewModelsConfigs
             }
         }
 
+        /// <summary>
+        /// The folder tab's Apply, pressed while the folders of a newly chosen server are being
+        /// loaded, waits for that load, so it never works on half-loaded child models.
+        /// </summary>
+        [Fact]
+        public void FolderTabApplyWaitsForTheLoadInProgress()
+        {
+            var log = new List<string>();
+            var loading = new ManualResetEventSlim();
+            var release = new ManualResetEventSlim();
+            var loaded = new ManualResetEventSlim();
+            var server = new MarshalConfigServer { Guid = Guid.NewGuid(), ServerId = "archive-apply", Protocol = "net.tcp", IP = "127.0.0.1" };
+            using (var servers = new ListServersControlVm())
+            {
+                servers.SelectedServer = new clConfigServer(server);
+                var vm = new VideoArchiveVm(servers,
+                    LoadStep<IVideoArchiveCatalogsVm>(log, () => { loading.Set(); release.Wait(); }),
+                    LoadStep<IVideoArchiveCatalogsRecordingVm>(log, null), LoadStep<ISnapshotArchiveVm>(log, loaded.Set));
+                var apply = typeof(VideoArchiveVm).GetMethod("ApplyInternal", BindingFlags.Instance | BindingFlags.NonPublic);
+
+                TestWcfHost.WithServer(typeof(EmptyArchiveSettingsFacade), typeof(IArchiveSettingsFacade), "ArchiveSettingsFacade", port =>
+                {
+                    server.Port = port;
+                    ServerHolder.Instance.Register(new List<MarshalConfigServer> { server });
+                    ProcessManager.ResetMainServer();
+                    ProcessManager.MainServerId = "archive-apply";
+                    try
+                    {
+                        vm.Initialization();
+                        Assert.True(loading.Wait(10000));
+                        var applying = new Thread(() => apply.Invoke(vm, null));
+                        applying.Start();
+                        Thread.Sleep(500);
+                        release.Set();
+                        applying.Join();
+                        Assert.True(loaded.Wait(10000));
+                    }
+                    finally
+                    {
+                        release.Set();
+                        ProcessManager.ResetMainServer();
+                        ServerHolder.Instance.RemoveIfNotList(new List<string>());
+                    }
+                });
+                vm.Dispose();
+            }
+
+            Assert.Equal(new[] { "IVideoArchiveCatalogsVm.Initialization", "IVideoArchiveCatalogsRecordingVm.Initialization",
+                "ISnapshotArchiveVm.Initialization", "ISnapshotArchiveVm.Apply" }, log);
+        }
+
         private static T Tab<T>(List<string> log) where T : class
         {
             return (T)new TabProxy(typeof(T), log).GetTransparentProxy();
+        }
+
+        private static T LoadStep<T>(List<string> log, Action onInitialization) where T : class
+        {
+            return (T)new LoadStepProxy(typeof(T), log, onInitialization).GetTransparentProxy();
+        }
+
+        /// <summary>
+        /// Stands in for a child model of the folder tab: logs Initialization (then runs the given
+        /// step) and Apply, and offers a change to apply.
+        /// </summary>
+        private class LoadStepProxy : RealProxy, IRemotingTypeInfo
+        {
+            private readonly Type _type;
+            private readonly List<string> _log;
+            private readonly Action _onInitialization;
+
+            public LoadStepProxy(Type type, List<string> log, Action onInitialization) : base(type)
+            {
+                _type = type;
+                _log = log;
+                _onInitialization = onInitialization;
+            }
+
+            public string TypeName { get; set; }
+
+            public bool CanCastTo(Type fromType, object o)
+            {
+                return fromType.IsInterface;
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var returnType = ((MethodInfo)call.MethodBase).ReturnType;
+                object value = null;
+                if (call.MethodName == "Initialization" || call.MethodName == "Apply")
+                {
+                    lock (_log)
+                        _log.Add(_type.Name + "." + call.MethodName);
+                    if (call.MethodName == "Initialization" && _onInitialization != null)
+                        _onInitialization();
+                }
+                else if (call.MethodName == "get_CanApply")
+                    value = true;
+                else if (returnType.IsValueType && returnType != typeof(void))
+                    value = Activator.CreateInstance(returnType);
+                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+            }
         }
 
         /// <summary>Stands in for a settings tab: logs Activate and ResetActivate and names its header.</summary>

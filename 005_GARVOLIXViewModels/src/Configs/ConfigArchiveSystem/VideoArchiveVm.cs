@@ -31,8 +31,8 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
   {
     private clArchiveSettings _settings;
     /// <summary>
-    /// Starts signalled so the first load runs at once; each load waits on it and sets it again in
-    /// finally, so only one load runs at a time.
+    /// Starts signalled so the first load runs at once; each load and each Apply waits on it and
+    /// sets it again in finally, so only one of them runs at a time.
     /// </summary>
     private readonly AutoResetEvent _initializationFinishedEvent = new AutoResetEvent(true);
     private readonly IListServersControlVm _listServersControl;
@@ -146,16 +146,26 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
 
     private void ApplyInternal()
     {
-      //Применяем снимки
-      if (SnapshotArchiveVm.CanApply)
+      // Takes the loads' gate, so Apply waits for a load in progress and a new load waits for
+      // Apply: the settings and the child view models saved are always those of one finished load.
+      _initializationFinishedEvent.WaitOne();
+      try
       {
-        SnapshotArchiveVm.Apply();
-      }
+        //Применяем снимки
+        if (SnapshotArchiveVm.CanApply)
+        {
+          SnapshotArchiveVm.Apply();
+        }
 
-      // Применяем папки архива
-      if (CanApplyRecordFolderSettings())
+        // Применяем папки архива
+        if (CanApplyRecordFolderSettings())
+        {
+          ApplyRecordFolderSettings();
+        }
+      }
+      finally
       {
-        ApplyRecordFolderSettings();
+        _initializationFinishedEvent.Set();
       }
     }
   
