@@ -267,12 +267,11 @@ namespace GARVOLIX.ViewModels.Configs.ConfigSystems
             IEnumerable<IConfigServerTransferingData> added)
         {
             // This is the highest version among servers already in the current system that report
-            // a version. If none do, Max over an empty sequence of Version returns null. A null
-            // version string is skipped here, but an empty one is passed to new Version, which
-            // throws on an empty string.
+            // a version. If none do, Max over an empty sequence of Version returns null. A null or
+            // empty version string counts as missing and is skipped here.
             var currentVersion =
                 etalon.Where(item => item.ConfigServer.ConfigSystemGuid == ClientParameters.CurrentConfigSystem &&
-                                     item.Version != null)
+                                     !string.IsNullOrEmpty(item.Version))
                     .Select(item => new Version(item.Version))
                     .Max(version => version);
 
