@@ -10,6 +10,7 @@ using GARVOLIX.Client.Wcf;
 using GARVOLIX.MarshalObjects.Marshal.ArchiveSystemSettings;
 using GARVOLIX.MarshalObjects.Marshal.Configs;
 using GARVOLIX.Task.Core.DiscoveryServers;
+using GARVOLIX.TaskClient.Core;
 using GARVOLIX.TaskServer.Interface.Interfaces;
 using GARVOLIX.ViewModels;
 using GARVOLIX.ViewModels.AppMenuItems;
@@ -17,6 +18,7 @@ using GARVOLIX.ViewModels.Configs.ConfigAlarms;
 using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem;
 using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.SnapshotArchiveDialogs.Interfaces;
+using GARVOLIX.ViewModels.Configs.ConfigClient;
 using GARVOLIX.ViewModels.Configs.ConfigClient.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigDevices.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigSync;
@@ -30,6 +32,18 @@ using Xunit;
 
 namespace GARVOLIX.Tests.ViewModelsConfigs
 {
+    /// <summary>The main server's system facade: refuses every client rename, as for a name already taken.</summary>
+    public class RefusingConfigSystemFacade : IConfigSystemFacade
+    {
+        public List<MarshalConfigSystem> GetAll() { return new List<MarshalConfigSystem>(); }
+        public Guid Save(MarshalConfigSystem configSystem) { return Guid.Empty; }
+        public void SaveClient(Guid configSystemGuid, string clientIp) { }
+        public MarshalConfigSystem GetByGuid(Guid guidConfigSystem) { return null; }
+        public bool IsCheckClient(string ip) { return false; }
+        public MarshalCheckManualAddServerResult CheckManualAddServer(string protocol, string ip, ushort port) { return null; }
+        public bool TryRenameClient(string currentWorkplaceName, string newWorkplaceName) { return false; }
+    }
+
     /// <summary>The main server's archive settings facade: every server's settings are empty.</summary>
     public class EmptyArchiveSettingsFacade : IArchiveSettingsFacade
     {
@@ -153,6 +167,40 @@ namespace GARVOLIX.Tests.ViewModelsConfigs
 
             Assert.Equal(new[] { "IVideoArchiveCatalogsVm.Initialization", "IVideoArchiveCatalogsRecordingVm.Initialization",
                 "ISnapshotArchiveVm.Initialization", "ISnapshotArchiveVm.Apply" }, log);
+        }
+
+        /// <summary>
+        /// The client tab's workplace name: a rename the server refuses keeps the old name, and
+        /// the edit stays to be saved.
+        /// </summary>
+        [Fact]
+        public void RefusedWorkplaceRenameKeepsTheOldNameAndTheEditUnsaved()
+        {
+            var vm = new ConfigCurrentWorkplaceVm();
+            vm.Initialization();
+            var saved = ClientParameters.WorkplaceName;
+            vm.WorkplaceName = "Taken workplace";
+            var server = new MarshalConfigServer { Guid = Guid.NewGuid(), ServerId = "workplace-rename", Protocol = "net.tcp", IP = "127.0.0.1" };
+
+            TestWcfHost.WithServer(typeof(RefusingConfigSystemFacade), typeof(IConfigSystemFacade), "ConfigSystemFacade", port =>
+            {
+                server.Port = port;
+                ServerHolder.Instance.Register(new List<MarshalConfigServer> { server });
+                ProcessManager.ResetMainServer();
+                ProcessManager.MainServerId = "workplace-rename";
+                try
+                {
+                    vm.Save();
+                }
+                finally
+                {
+                    ProcessManager.ResetMainServer();
+                    ServerHolder.Instance.RemoveIfNotList(new List<string>());
+                }
+            });
+
+            Assert.Equal(saved, ClientParameters.WorkplaceName);
+            Assert.True(vm.CanSave);
         }
 
         private static T Tab<T>(List<string> log) where T : class

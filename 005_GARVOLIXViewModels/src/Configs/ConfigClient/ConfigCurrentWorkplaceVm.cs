@@ -64,8 +64,9 @@ namespace GARVOLIX.ViewModels.Configs.ConfigClient
 	    private void SaveWorkplaceInternal()
 	    {
 	        // The client is renamed using the previous name, so _savedWorkplaceName must still
-	        // hold the old value here and is updated only afterwards.
-	        clConfigSystem.TryRenameClient(_savedWorkplaceName, WorkplaceName);
+	        // hold the old value here and is updated only afterwards; a refused rename keeps both.
+	        if (!clConfigSystem.TryRenameClient(_savedWorkplaceName, WorkplaceName))
+	            return;
 	        ClientParameters.SetWorkplaceName(WorkplaceName);
 	        _savedWorkplaceName = WorkplaceName;
 	        // Refreshes the command state, which turns false now that the name matches the saved
