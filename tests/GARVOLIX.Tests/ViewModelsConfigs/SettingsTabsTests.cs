@@ -6,6 +6,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using GARVOLIX.Client.Configs;
+using GARVOLIX.Client.FileSystemBrowser.Server;
 using GARVOLIX.Client.Wcf;
 using GARVOLIX.MarshalObjects.Marshal.ArchiveSystemSettings;
 using GARVOLIX.MarshalObjects.Marshal.Configs;
@@ -23,6 +24,7 @@ using GARVOLIX.ViewModels.Configs.ConfigClient.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigDevices.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigSync;
 using GARVOLIX.ViewModels.Configs.ConfigSystems.Interfaces;
+using GARVOLIX.ViewModels.FileBrowserDialog.Module.ServerBrowser.Data;
 using GARVOLIX.ViewModels.Configs.ConfigWindows;
 using GARVOLIX.ViewModels.ListServers;
 using GARVOLIX.ViewModels.ConfigPerimeters.Interfaces;
@@ -201,6 +203,20 @@ namespace GARVOLIX.Tests.ViewModelsConfigs
 
             Assert.Equal(saved, ClientParameters.WorkplaceName);
             Assert.True(vm.CanSave);
+        }
+
+        /// <summary>
+        /// The archive folder dialog's server folders: a rename whose save cannot reach the server
+        /// fails, not passes as saved.
+        /// </summary>
+        [Fact]
+        public void FolderRenameThatCannotReachTheServerFails()
+        {
+            var server = new clConfigServer(new MarshalConfigServer { Guid = Guid.NewGuid(), ServerId = "folder-rename", Protocol = "net.tcp", IP = "127.0.0.1", Port = TestWcfHost.FreePort() });
+            var node = new FolderNodeData(server, new clFolder(server) { Name = "a", Path = "/archive/a" });
+            node.SetName("b");
+
+            Assert.ThrowsAny<Exception>(() => node.Save("b"));
         }
 
         private static T Tab<T>(List<string> log) where T : class

@@ -110,7 +110,7 @@ namespace GARVOLIX.ViewModels.FileBrowserDialog.Module.ServerBrowser.Data
          catch (Exception e)
          {
             // Only BusinessLogicException becomes a user-facing FolderErrorException; other
-            // exceptions are caught and dropped.
+            // exceptions are passed on as they are.
             if (e is BusinessLogicException)
             {
                // If the target path already exists, the error is reported as a name clash instead
@@ -121,6 +121,7 @@ namespace GARVOLIX.ViewModels.FileBrowserDialog.Module.ServerBrowser.Data
                }
                throw new FolderErrorException(e.Message);
             }
+            throw;
          }
       }
       public string Validate(string name)
