@@ -63,10 +63,10 @@ namespace GARVOLIX.ViewModels.Helpers
 
         public static List<clArchiveEvent> ExecuteIntersection(clConfigServer server, System.Guid channelId, System.DateTime date, CancellationToken ct)
         {
-            // The end adds one day plus 23:59:59 to the day start, so the range spans almost two
-            // calendar days: a 5 March date covers 5 March 00:00 to 6 March 23:59:59.
+            // The range is that calendar day: a 5 March date covers 5 March 00:00 to 5 March
+            // 23:59:59.999.
             return ExecuteIntersection(server, channelId,
-                new TimeInterval(date.DayStartDate(), date.DayStartDate() + new System.TimeSpan(1, 23, 59, 59)), ct);
+                new TimeInterval(date.DayStartDate(), date.DayEndDate()), ct);
 
         }
         public static List<clArchiveEvent> ExecuteIntersection(clConfigServer server, System.Guid channelId,
