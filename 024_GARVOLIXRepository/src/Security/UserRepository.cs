@@ -252,9 +252,9 @@ namespace GARVOLIX.Repository.Security
                 result.CHANNEL = context.CHANNEL.Where(ch => channelsGuids.Contains(ch.GUID)).ToList();
 
                 context.SaveChanges();
-                // Only the FindChannels entry is evicted; ExistChannel answers for this user stay
-                // cached with their old value.
-                _repositoryCache.Remove(string.Format(FindChannelsCacheKey, user.Guid));
+                // Removing by the user's Guid evicts every entry whose key holds it, the FindChannels
+                // list and this user's ExistChannel answers alike.
+                _repositoryCache.Remove(user.Guid);
             }
         }
 

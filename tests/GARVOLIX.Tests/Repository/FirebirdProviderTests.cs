@@ -6,6 +6,7 @@ using System.Threading;
 using GARVOLIX.Data;
 using GARVOLIX.MarshalObjects.Marshal.Export;
 using GARVOLIX.MarshalObjects.Marshal.Schedule;
+using GARVOLIX.MarshalObjects.Marshal.Security;
 using GARVOLIX.MarshalObjects.Marshal.Sync;
 using GARVOLIX.Repository;
 using GARVOLIX.Repository.Archive;
@@ -234,6 +235,27 @@ namespace GARVOLIX.Tests.Repository
             var repository = new UserHistoryRepository();
             Assert.Equal("operator", repository.GetLastUser());
             Assert.Equal("admin", repository.GetLastAdminUser());
+        }
+
+        [Fact]
+        public void ExistChannel_AfterTheUsersChannelsAreUpdated_AnswersForTheNewChannels()
+        {
+            var user = Guid.NewGuid();
+            var channel = Guid.NewGuid();
+            using (var context = GarvolixVmsManager.Get)
+            {
+                context.USERS.Add(new USERS { GUID = user.ToString(), LOGIN = "watcher", DATETIME = DateTime.Now });
+                var server = new CONFIG_SERVER { GUID = Guid.NewGuid().ToString(), CONFIG_SYSTEM_ID = context.CONFIG_SYSTEM.First().ID, PORT = 8000 };
+                var device = new DEVICE { GUID = Guid.NewGuid().ToString(), VENDOR_ID = 1, DEVICE_TYPE_ID = 1, CONFIG_SERVER = server, IP = "10.0.0.2", PORT = 37777 };
+                context.CHANNEL.Add(new CHANNEL { GUID = channel.ToString(), DEVICE = device, NAME = "1" });
+                context.SaveChanges();
+            }
+            var repository = new UserRepository();
+            Assert.False(repository.ExistChannel(user, channel));
+
+            repository.UpdateChannelsToUser(new MarshalUser { Guid = user, Channels = new List<Guid> { channel } });
+
+            Assert.True(repository.ExistChannel(user, channel));
         }
 
         [Fact]
