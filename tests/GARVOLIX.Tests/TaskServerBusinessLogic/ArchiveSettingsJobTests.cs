@@ -4,6 +4,7 @@ using System.Linq;
 using GARVOLIX.Client.ArchiveSystemSettings;
 using GARVOLIX.Client.Device;
 using GARVOLIX.Client.Schedule;
+using GARVOLIX.MarshalObjects.Marshal.ArchiveSystemSettings;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Marshal.Schedule;
 using GARVOLIX.MarshalObjects.Tasks;
@@ -100,6 +101,26 @@ namespace GARVOLIX.Tests.TaskServerBusinessLogic
                 Assert.True(Directory.Exists(path));
                 Assert.True(manager.AreAllRecordFoldersAvailable());
                 Directory.Delete(path, true);
+            }
+        }
+
+        [Fact]
+        public void FoldersAddedWithTheirSettingsGuidAlone_AreStoredUnderThoseSettings()
+        {
+            using (TestDatabase.Create())
+            {
+                var server = TestServer.Instance;
+                var configServer = AlarmJobTests.Channel().CoupledDevice.Server;
+                // The archive settings screen's settings, not stored yet: each folder it adds goes to the server with their Guid alone.
+                var settings = server.Get<IArchiveSettingsFacade>().GetOrCreate(configServer.Guid);
+                for (var i = 0; i < 2; i++)
+                {
+                    server.Get<IRecordFolderFacade>().Save(new MarshalRecordFolder(settings.Server) { Guid = Guid.NewGuid(), IsCreated = true, Path = Path.Combine(Path.GetTempPath(), "garvolix-archive-" + Guid.NewGuid().ToString("N")), MaxSize = 1L << 30, IsAccessible = true, ArchiveSettingGuid = settings.Guid });
+                }
+
+                var saved = server.Get<IArchiveSettingsFacade>().GetOrCreate(configServer.Guid);
+                Assert.Equal(settings.Guid, saved.Guid);
+                Assert.Equal(2, saved.RecordFolders.Count);
             }
         }
     }

@@ -83,6 +83,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings
             {
                 var configServer = _configServerImp.GetByGuid(guidConfigServer);
                 mEntity = CreateArchiveSettings(configServer);
+                mEntity.Guid = guidArchiveSettings;
             }
 
             // Edited is cleared and created set so Save takes the add path rather than the update
