@@ -77,7 +77,7 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Settings.Facade
             var deviceGuid = _deviceSettingsManagerHelper.GetDeviceGuidByChannelGuid(channelGuid);
             var manager = _deviceSettingsManagerHelper.GenerateManager(deviceGuid);
 
-            manager.SendForDevice(settings.Settings, DeviceSettingsHolder.Instance);
+            manager.SendForChannel(channelGuid, settings.Settings, DeviceSettingsHolder.Instance);
         }
 
         #endregion
