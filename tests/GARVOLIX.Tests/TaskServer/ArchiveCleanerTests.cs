@@ -1,8 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.TaskServer.ArchiveService.Cleaner;
+using GARVOLIX.TaskServer.ArchiveService.Cleaner.Holders;
+using GARVOLIX.TaskServer.ArchiveService.Cleaner.Interfaces;
 using Xunit;
+using QueuedFile = GARVOLIX.TaskServer.ArchiveService.Cleaner.Holders.ArchiveCleanerFile;
 
 namespace GARVOLIX.Tests.TaskServer
 {
@@ -52,6 +56,20 @@ namespace GARVOLIX.Tests.TaskServer
             var files = new ArchiveCleanerDirectoryHelper().GetFilesByAge(_dir, 2);
 
             Assert.Equal(new[] { "old.mkv" }, files.Select(f => f.Name).ToArray());
+        }
+
+        [Fact]
+        public void QueueHolder_Disposed_LeavesAnotherHoldersFilesQueued()
+        {
+            var file = new QueuedFile(new MarshalRecordFile(null) { Guid = Guid.NewGuid(), FilePath = Path.Combine(_dir, "a.mkv") });
+            using (var holder = new ArchiveCleanerFileQueueHolder())
+            {
+                holder.Enqueue(file);
+
+                new ArchiveCleanerFileQueueHolder().Dispose();
+
+                Assert.Equal(new IArchiveCleanerFile[] { file }, holder.Files);
+            }
         }
     }
 }

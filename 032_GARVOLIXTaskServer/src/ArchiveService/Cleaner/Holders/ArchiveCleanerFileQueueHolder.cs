@@ -8,12 +8,12 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.Holders
     internal class ArchiveCleanerFileQueueHolder : IArchiveCleanerFileQueueHolder, IDisposable
     {
         /// <summary>
-        /// The list is static and shared by all instances, and so is its lock object, so
-        /// instances exclude one another.
+        /// Each instance has its own list and lock object, so disposing one instance leaves the
+        /// files queued in the others.
         /// </summary>
-        private static readonly LinkedList<IArchiveCleanerFile> _list = new LinkedList<IArchiveCleanerFile>();
+        private readonly LinkedList<IArchiveCleanerFile> _list = new LinkedList<IArchiveCleanerFile>();
 
-        private static readonly object _lockObject = new object();
+        private readonly object _lockObject = new object();
 
         public IEnumerable<IArchiveCleanerFile> Files
         {
@@ -50,7 +50,10 @@ namespace GARVOLIX.TaskServer.ArchiveService.Cleaner.Holders
 
         public void Dispose()
         {
-            _list.Clear();
+            lock (_lockObject)
+            {
+                _list.Clear();
+            }
         }
     }
 }
