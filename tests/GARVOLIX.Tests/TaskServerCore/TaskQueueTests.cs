@@ -109,7 +109,7 @@ namespace GARVOLIX.Tests.TaskServerCore
             }
 
             Assert.False(ran);
-            Assert.Equal(new[] { true, false }, aborted);
+            Assert.Equal(new[] { false }, aborted);
         }
 
         [Fact]

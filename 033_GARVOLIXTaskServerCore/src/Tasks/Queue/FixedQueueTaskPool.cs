@@ -146,11 +146,8 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
             if (task != null)
             {
                 task.Stop();
-                // Removal already reports through the finish callback with true; the call below
-                // reports the abort with false.
-                RemoveTask(taskMetadata);
-
-                ExecuteFinishAction(taskMetadata, false);
+                // The removal reports the abort through the finish callback once, with false.
+                RemoveTaskInternal(taskMetadata, isComplete: false);
             }
 
             // Runs even when nothing was aborted, so waiting tasks still get a worker.
@@ -380,7 +377,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
             _mainResetEvent.Set();
         }
 
-        private void RemoveTaskInternal(TaskInQueueMetadata taskMetadata, bool isSetError = false)
+        private void RemoveTaskInternal(TaskInQueueMetadata taskMetadata, bool isSetError = false, bool isComplete = true)
         {
             TaskInQueueMetadata tm;
             // Only the caller whose TryRemove succeeds disposes the entry and runs its callback. A
@@ -396,7 +393,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
                     tm.Task.Result.SetFailed(exception);
                 }
                 
-                ExecuteFinishAction(tm, true);
+                ExecuteFinishAction(tm, isComplete);
             }
         }
     }
