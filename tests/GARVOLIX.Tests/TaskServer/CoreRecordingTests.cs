@@ -190,6 +190,14 @@ namespace GARVOLIX.Tests.TaskServer
         }
 
         [Fact]
+        public void QueueItem_ComparedWithItself_IsEqual()
+        {
+            var a = new RecordingEvent(new MarshalRecordFile(null) { ChannelGuid = Guid.NewGuid(), Guid = Guid.NewGuid() }, RecordingEventState.AddOrUpdate);
+
+            Assert.Equal(0, a.CompareTo(a));
+        }
+
+        [Fact]
         public void RecordTask_WhoseThreadCannotBeMade_ReportsTheChannelInError()
         {
             var channel = MakeParams(false).Channel;

@@ -188,11 +188,11 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingQueues
                 return 1;
             }
 
-            // The older item sorts first. Equal dates also give -1.
-            if (CreateDate <= e.CreateDate)
+            // The older item sorts first. Equal dates, as for an item compared with itself, give 0.
+            if (CreateDate < e.CreateDate)
                 return -1;
 
-            return 1;
+            return CreateDate > e.CreateDate ? 1 : 0;
         }
     }
 }
