@@ -8,6 +8,7 @@ using System.Threading;
 using GARVOLIX.MarshalObjects.Marshal;
 using GARVOLIX.MarshalObjects.Marshal.Archive;
 using GARVOLIX.MarshalObjects.Marshal.ArchiveSystemSettings;
+using GARVOLIX.MarshalObjects.Marshal.Configs;
 using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.MarshalObjects.Tasks.Nodes.NodeRecording;
@@ -24,6 +25,7 @@ using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy;
 using GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy.EventArgs;
 using GARVOLIX.TaskServer.BusinessLogic.ArchiveSystemSettings.Interfaces;
 using GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter;
+using GARVOLIX.TaskServer.Core;
 using GARVOLIX.TaskServer.Core.Tasks;
 using GARVOLIX.TaskServer.Handlers.Nodes.Recording;
 using Xunit;
@@ -197,6 +199,66 @@ namespace GARVOLIX.Tests.TaskServer
             Assert.Equal(0, a.CompareTo(a));
         }
 
+        /// <summary>
+        /// A control pass over a scheduled channel whose node is gone: the record file the dead node left
+        /// open is closed, and the row of the file the restarted recording opens is left as it is.
+        /// </summary>
+        [Fact]
+        public void RecordService_ControlPassOverADeadNode_ClosesOnlyTheFilesTheDeadNodeLeftOpen()
+        {
+            var savedDispatcher = TaskDispatcher.Instance;
+            var savedServer = ServerNodeParameters.Instance.CurrentServer;
+            TaskDispatcher.Instance = new MainServerTaskDispatcher(null);
+            ServerTaskHandlerHolder.Instance.RegisterHandlerType(NodeServerStartRecordTask.ID, typeof(RecordingOpensAFileHandler));
+            ServerNodeParameters.Instance.InitializeFromConfigFile(false);
+            ServerNodeParameters.Instance.LoadConfiguration(new MarshalConfigServer { ServerId = "main" });
+            var channel = MakeParams(false).Channel;
+            channel.RecordSettings.RecordMode = RecordMode.Schedule;
+            var left = new MarshalRecordFile(null) { ChannelGuid = channel.Guid, Guid = Guid.NewGuid(), FilePath = Path.Combine(_folder, "left.mkv") };
+            var live = new MarshalRecordFile(null) { ChannelGuid = channel.Guid, Guid = Guid.NewGuid(), FilePath = Path.Combine(_folder, "live.mkv") };
+            var closed = new List<MarshalRecordFile>();
+            var files = NullProxy<IRecordFileRepository>.Create(call =>
+            {
+                if (call.MethodName == "GetEntitiesWithNullStopRecord")
+                {
+                    // The channel's open rows, with the restarted recording's own once it has opened its file.
+                    return RecordingOpensAFileHandler.Started.Wait(TimeSpan.FromSeconds(3)) ? new[] { left, live } : new[] { left };
+                }
+                if (call.MethodName == "Delete" || call.MethodName == "SetStop")
+                {
+                    closed.Add((MarshalRecordFile) call.Args[0]);
+                }
+                return null;
+            });
+            var dead = new NodeServerStartRecordTask("gone", 1, channel, null, null, "cam:ch3", false) { IsWaitRunDynamicNode = false };
+            try
+            {
+                RecordingChannelHolder.Instance.AddOrUpdate(dead);
+                using (var service = new RecordService(NullProxy<IArchiveSettingsImp>.Create(), NullProxy<IRecordFolderImp>.Create(),
+                    NullProxy<ISystemPerimeter>.Create(call => channel), NullProxy<IArchiveCleanerManager>.Create(), NullProxy<IRecordingEventManager>.Create(),
+                    NullProxy<IArchiveEventRepository>.Create(), files))
+                {
+                    typeof(RecordService).GetMethod("ControlRecording", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(service, null);
+
+                    Assert.True(RecordingOpensAFileHandler.Started.Wait(TimeSpan.FromSeconds(10)), "the channel is not restarted");
+                    Assert.Equal(new[] { left }, closed);
+                }
+            }
+            finally
+            {
+                RecordingChannelHolder.Instance.Remove(dead.Id);
+                var restarted = RecordingChannelHolder.Instance.GetTaskIdByChannel(channel.Guid);
+                if (restarted != null)
+                {
+                    RecordingChannelHolder.Instance.Remove(restarted.Value);
+                }
+                RecordingOpensAFileHandler.Released.Set();
+                ServerTaskHandlerHolder.Instance.RegisterHandlerType(NodeServerStartRecordTask.ID, typeof(NodeServerStartRecordTaskServerHandler));
+                ServerNodeParameters.Instance.LoadConfiguration(savedServer);
+                TaskDispatcher.Instance = savedDispatcher;
+            }
+        }
+
         [Fact]
         public void RecordTask_WhoseThreadCannotBeMade_ReportsTheChannelInError()
         {
@@ -232,6 +294,21 @@ namespace GARVOLIX.Tests.TaskServer
                 }
                 Stopped.Set();
                 return true;
+            }
+        }
+
+        /// <summary>
+        /// Records as the channel's record task does once it has opened its first file, until released.
+        /// </summary>
+        private class RecordingOpensAFileHandler : ServerTaskHandlerBase<NodeServerStartRecordTask>
+        {
+            public static readonly ManualResetEventSlim Started = new ManualResetEventSlim(false);
+            public static readonly ManualResetEventSlim Released = new ManualResetEventSlim(false);
+
+            public override void Execute(NodeServerStartRecordTask task)
+            {
+                Started.Set();
+                Released.Wait(TimeSpan.FromSeconds(30));
             }
         }
 
@@ -303,24 +380,28 @@ namespace GARVOLIX.Tests.TaskServer
 
         /// <summary>
         /// Stands in for a manager the strategy only hands calls to: every call does nothing and
-        /// returns the type's default.
+        /// returns the type's default, or what the given answer gives for it.
         /// </summary>
         private class NullProxy<T> : RealProxy where T : class
         {
-            private NullProxy() : base(typeof(T))
+            private readonly Func<IMethodCallMessage, object> _answer;
+
+            private NullProxy(Func<IMethodCallMessage, object> answer) : base(typeof(T))
             {
+                _answer = answer;
             }
 
-            public static T Create()
+            public static T Create(Func<IMethodCallMessage, object> answer = null)
             {
-                return (T) new NullProxy<T>().GetTransparentProxy();
+                return (T) new NullProxy<T>(answer).GetTransparentProxy();
             }
 
             public override IMessage Invoke(IMessage msg)
             {
                 var call = (IMethodCallMessage) msg;
                 var returnType = ((MethodInfo) call.MethodBase).ReturnType;
-                var value = returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
+                var value = _answer != null ? _answer(call)
+                    : returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
                 return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
             }
         }

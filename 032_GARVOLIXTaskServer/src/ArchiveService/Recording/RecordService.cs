@@ -622,6 +622,11 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
                                 // messaging the dead one.
                                 _recordingChannels.Remove(task.Id);
 
+                                // Closes the files and events the dead node left open for this
+                                // channel. It runs before the restarts are issued, so the
+                                // restarted recording's own open rows are not picked up here.
+                                Restore(channel.Guid);
+
                                 if (channel.PreRecordSettings != null && channel.PreRecordSettings.IsEnabled)
                                 {
                                     StartWithBufferAsync(channel.Guid);
@@ -631,11 +636,6 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
                                 {
                                     StartInternal(channel, MarshalRecordEventType.Ordinary);
                                 }
-
-                                // Closes the files and events the dead node left open for this
-                                // channel. It must run after the restarts are issued; the
-                                // restarted recording's own open rows may also be picked up here.
-                                Restore(channel.Guid);
                             }
                             else
                             {
