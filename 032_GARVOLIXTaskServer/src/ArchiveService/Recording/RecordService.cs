@@ -414,36 +414,41 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
 
                 _loggerImp.Debug(Resource.RecordService_StartChannelRecordingEventAdded, channelDescription, mChannel.Guid, archiveEvent.StartTime, archiveEvent.EventType);
 
-                Guid? taskId = _recordingChannels.GetTaskIdByChannel(mChannel.Guid);
-
-                if (taskId != null)
+                // Taken by every start, buffer starts included, so two starts on a channel with no
+                // task cannot both see none and create two tasks.
+                lock (_lockStart)
                 {
-                    SendTaskMsg(taskId.Value, new AddEventMsg(archiveEvent));
-                }
-                else
-                {
-                    _loggerImp.Debug(Resource.RecordService_CreateStreamRecordingChannel, channelDescription, mChannel.Guid, archiveEvent.StartTime);
+                    Guid? taskId = _recordingChannels.GetTaskIdByChannel(mChannel.Guid);
 
-                    var writingLogMessages = ServerNodeParameters.Instance.ServerParameters.RecordService_IsLogger;
+                    if (taskId != null)
+                    {
+                        SendTaskMsg(taskId.Value, new AddEventMsg(archiveEvent));
+                    }
+                    else
+                    {
+                        _loggerImp.Debug(Resource.RecordService_CreateStreamRecordingChannel, channelDescription, mChannel.Guid, archiveEvent.StartTime);
 
-                    // An RTSP reading port is taken only for devices with RTSP enabled, from the
-                    // range 20000 to 65535. Zero means no port.
-                    var rtspReadingPort = mChannel.CoupledDevice.RtspEnabled ? FreePortLocator.GetFreeTcpPort(20000, 65535) : (ushort)0;
+                        var writingLogMessages = ServerNodeParameters.Instance.ServerParameters.RecordService_IsLogger;
 
-                    var rtspStreamingUseTcp = ServerNodeParameters.Instance.RtspBackendStreamingTransport.ToLower() == "tcp";
+                        // An RTSP reading port is taken only for devices with RTSP enabled, from the
+                        // range 20000 to 65535. Zero means no port.
+                        var rtspReadingPort = mChannel.CoupledDevice.RtspEnabled ? FreePortLocator.GetFreeTcpPort(20000, 65535) : (ushort)0;
 
-                    var rtspRecordingUseTcp = ServerNodeParameters.Instance.RtspRecordingTransport.ToLower() == "tcp";
+                        var rtspStreamingUseTcp = ServerNodeParameters.Instance.RtspBackendStreamingTransport.ToLower() == "tcp";
 
-                    var startRecordTask = new NodeServerStartRecordTask(ServerId, mChannel.CoupledDevice.VendorId, mChannel, archiveEvent, folder, channelDescription, writingLogMessages, rtspReadingPort, rtspStreamingUseTcp, rtspRecordingUseTcp);
+                        var rtspRecordingUseTcp = ServerNodeParameters.Instance.RtspRecordingTransport.ToLower() == "tcp";
 
-                    // The task is registered before it is started, so a concurrent start or stop
-                    // for the channel finds its id and messages it instead of creating a second
-                    // task.
-                    _recordingChannels.AddOrUpdate(startRecordTask);
+                        var startRecordTask = new NodeServerStartRecordTask(ServerId, mChannel.CoupledDevice.VendorId, mChannel, archiveEvent, folder, channelDescription, writingLogMessages, rtspReadingPort, rtspStreamingUseTcp, rtspRecordingUseTcp);
 
-                    _loggerImp.Debug(Resource.RecordService_StartStreamRecordingChannel, mChannel.Guid, archiveEvent.StartTime);
+                        // The task is registered before it is started, so a concurrent start or stop
+                        // for the channel finds its id and messages it instead of creating a second
+                        // task.
+                        _recordingChannels.AddOrUpdate(startRecordTask);
 
-                    startRecordTask.StartAsync();
+                        _loggerImp.Debug(Resource.RecordService_StartStreamRecordingChannel, mChannel.Guid, archiveEvent.StartTime);
+
+                        startRecordTask.StartAsync();
+                    }
                 }
 
             }
@@ -527,9 +532,8 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording
         }
 
         /// <summary>
-        /// Starts pre-record buffering. The lock serialises buffer starts only, so two of them
-        /// cannot both see no task and create two tasks. Ordinary StartInternal calls are not
-        /// covered by this lock.
+        /// Starts pre-record buffering. The lock is the one StartInternal takes, so a buffer start
+        /// and any other start cannot both see no task and create two tasks.
         /// </summary>
         private void StartWithBufferInternal(Guid channelGuid)
         {
