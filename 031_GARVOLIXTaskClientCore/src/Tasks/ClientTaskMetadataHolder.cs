@@ -28,7 +28,7 @@ namespace GARVOLIX.TaskClient.Core.Tasks
         public ClientTaskMetadata AddTask(BizTask task, Boolean isAsync)
         {
             ClientTaskMetadata ptm = null;
-            // Only a parent that is itself running in this holder lends its cancellation source;
+            // Only a parent that is itself running in this holder links the child's cancellation source to its own;
             // otherwise the child gets its own.
             if (task.ParentTask != null)
             {

@@ -42,9 +42,9 @@ namespace GARVOLIX.TaskServer.Core.Tasks
 
             if (Handler != null)
             {
-                // A child task shares its parent's token source, so cancelling the parent cancels
-                // the children too.
-                Cts = parentTaskMetadata != null && parentTaskMetadata.Cts != null ? parentTaskMetadata.Cts : new CancellationTokenSource();
+                // A child task's token source is linked to its parent's, so cancelling the parent
+                // cancels the children too, and cancelling a child leaves the parent and siblings.
+                Cts = parentTaskMetadata != null && parentTaskMetadata.Cts != null ? CancellationTokenSource.CreateLinkedTokenSource(parentTaskMetadata.Cts.Token) : new CancellationTokenSource();
                 Handler.SetCancellationTokenSource(Cts);
             }
 

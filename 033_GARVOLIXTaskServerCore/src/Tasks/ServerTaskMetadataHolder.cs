@@ -18,8 +18,8 @@ namespace GARVOLIX.TaskServer.Core.Tasks
         }
 
         /// <summary>
-        /// Создать и добавить в коллекцию задачу. A child task whose parent runs here shares the
-        /// parent's cancellation source.
+        /// Создать и добавить в коллекцию задачу. A child task whose parent runs here gets a
+        /// cancellation source linked to the parent's.
         /// </summary>
         public ServerTaskMetadata AddTask(BizTask task, bool isAsync, SatelliteMetadata satellite = null)
         {

@@ -133,6 +133,21 @@ namespace GARVOLIX.Tests.TaskClient
         }
 
         [Fact]
+        public void CancellingAChildLeavesItsSiblingRunning_AndCancellingTheParentStillCancelsIt()
+        {
+            TaskHandlerHolder.Instance.RegisterHandlerType(StepTask.ID, typeof(StepHandler));
+            var parent = new ClientTaskMetadata(new StepTask(false), false, null);
+            var child = new ClientTaskMetadata(new StepTask(false), false, parent);
+            var sibling = new ClientTaskMetadata(new StepTask(false), false, parent);
+
+            child.CancelTask();
+            Assert.False(sibling.Cts.IsCancellationRequested);
+
+            parent.CancelTask();
+            Assert.True(sibling.Cts.IsCancellationRequested);
+        }
+
+        [Fact]
         public void TrackedStatusOutlivesThePollThatNoLongerReportsIt()
         {
             var cache = TrackedTaskStatusCache.Instance;
