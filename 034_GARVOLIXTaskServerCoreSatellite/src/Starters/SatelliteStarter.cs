@@ -18,6 +18,7 @@ using GARVOLIX.TaskServer.Core.Satellite.Resources;
 
 namespace GARVOLIX.TaskServer.Core.Satellite.Starters {
 	public abstract class SatelliteStarter : Starter, ISatelliteInitializer {
+		private string _satelliteName;
 
 		protected override void FillHolders()
 		{
@@ -51,6 +52,7 @@ namespace GARVOLIX.TaskServer.Core.Satellite.Starters {
 			// dispatcher starts.
 			ServerNodeParameters.Instance.InitializeFromCommonServerParameters(satelliteInitData.ServerParameters);
 			ServerParamImp.ReadFromServerNodeParams(ServerNodeParameters.Instance);
+			_satelliteName = satelliteInitData.SatelliteName;
 
 			// Passes null because the satellite persists nothing; its dispatcher never uses the
 			// repository.
@@ -66,7 +68,7 @@ namespace GARVOLIX.TaskServer.Core.Satellite.Starters {
 			TaskDispatcherClientAdapter.Instance = new SatelliteTaskDispatcherClientAdapter();
 			EventHolder.Instance = new SatEventHolder();
 
-			var taskDispatcher = new SatelliteTaskDispatcher();
+			var taskDispatcher = new SatelliteTaskDispatcher(_satelliteName);
 			TaskDispatcher.Instance = taskDispatcher;
 			taskDispatcher.Start(executedTaskRepository);
 		}

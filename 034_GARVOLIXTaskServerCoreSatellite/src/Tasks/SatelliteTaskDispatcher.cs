@@ -11,8 +11,15 @@ namespace GARVOLIX.TaskServer.Core.Satellite.Tasks
 	public class SatelliteTaskDispatcher : ServerTaskDispatcher
     {
         private BpRunningNode _nodeInformation;
+        private readonly string _nodeName;
 
         public override BpRunningNode NodeInformation { get { return this._nodeInformation; } }
+
+        /// <param name="nodeName">The name the main server knows this satellite by (its server id).</param>
+        public SatelliteTaskDispatcher(string nodeName = null)
+        {
+            this._nodeName = nodeName;
+        }
 
         /// <summary>
         /// Starts ServerTaskDispatcher and SatTaskStatusHolder.
@@ -22,7 +29,7 @@ namespace GARVOLIX.TaskServer.Core.Satellite.Tasks
         {
             // Set before base.Start so that NodeInformation is available while the base class
             // starts up.
-            this._nodeInformation = new BpRunningNode(BpRunningNode.Type.Satellite, "ServerName");
+            this._nodeInformation = new BpRunningNode(BpRunningNode.Type.Satellite, this._nodeName);
 
             base.Start(executedTaskRepository);
             // The holder starts after the base class because its collector immediately queries

@@ -143,6 +143,30 @@ namespace GARVOLIX.Tests.MainServer
             }
         }
 
+        [Fact]
+        public void ATaskRunOnASatelliteOfTheSettings_NamesThatSatelliteAsItsNode()
+        {
+            var satellite = SatelliteHolder.Instance.GetAllSatellites().Values.Single(s => s.Port == SatellitePort);
+            Assert.True(SpinWait.SpinUntil(() => !SatelliteHolder.Instance.IsSatelliteActive(satellite.ServerId), 15000), "still active");
+            var start = new ProcessStartInfo("mono", string.Format("GARVOLIX.StreamServiceConsole.exe {0} http 127.0.0.1 {1} tcp 127.0.0.1 {2} 239.0.0.1 239.0.0.10 recording",
+                Process.GetCurrentProcess().Id, SatellitePort, SatellitePort + 1)) { UseShellExecute = false, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (var program = Process.Start(start))
+            {
+                try
+                {
+                    Assert.True(SpinWait.SpinUntil(() => SatelliteHolder.Instance.IsSatelliteActive(satellite.ServerId), 15000), "not active");
+                    var task = new NodeServerDeviceReconnectServerTask(satellite.ServerId, clDevice.GetAllFromBd().Single(d => d.Port == CameraPort).CreateMarshal());
+
+                    Assert.Equal(satellite.ServerId, TestMainServer.OnServer(() => TestMainServer.ServerDispatcher.RunTask(task)).Node.NodeName);
+                }
+                finally
+                {
+                    program.Kill();
+                }
+            }
+        }
+
         /// <summary>As the cell menu's record start and stop run their tasks (see ClientArchiveTests), for each channel.</summary>
         private void OnClient(Func<clChannel, ClientServerBizTask> task)
         {
