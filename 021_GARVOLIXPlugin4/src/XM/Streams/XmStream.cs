@@ -222,13 +222,14 @@ namespace GARVOLIX.Plugin4.Xm.Streams
                 return getStructureResult;
             });
 
-            // Main and Minor both read dstMainFmt[0], so a Minor request reports the main stream's
-            // format. A type with neither flag gets a default struct, which maps to H264 at 0 fps.
+            // Main reads dstMainFmt[0] and Minor dstExtraFmt[0]. A type with neither flag gets a
+            // default struct, which maps to H264 at 0 fps.
             if ((streamInfo.Type & StreamTypes.Main) != 0 || (streamInfo.Type & StreamTypes.Minor) != 0)
             {
                 // ChannelNumber is used directly as an array index; a channel past the end of
                 // vEncodeConfigAll throws, and the caller returns the error result.
-                return configAll.vEncodeConfigAll[streamInfo.ChannelNumber].dstMainFmt[0];
+                var encode = configAll.vEncodeConfigAll[streamInfo.ChannelNumber];
+                return (streamInfo.Type & StreamTypes.Main) != 0 ? encode.dstMainFmt[0] : encode.dstExtraFmt[0];
             }
 
             return default(SdkMediaFormat);
