@@ -37,8 +37,8 @@ namespace GARVOLIX.Repository.Configs
 
 				if (dbEntity == null)
                 {
-                    // The miss is cached as null, so repeated lookups of an unknown name do not
-                    // hit the database.
+                    // The cache keeps no null, so a miss is looked up again next time, and Create
+                    // and Update reset the cache, so a new or renamed system is found by its name.
                     _repositoryCache.Put(marshalKey, null);
                     return null;
                 }

@@ -137,8 +137,8 @@ namespace GARVOLIX.Repository.Security
                 foreach (var so in dbSo)
                 {
                     // Entries are evicted by each object's GUID string and then by the subject
-                    // Guid, not by the "SecurityObjectRepository_..." keys built in the lookup
-                    // methods.
+                    // Guid, which also drops the "SecurityObjectRepository_..." keys built in the
+                    // lookup methods, since each of them holds the subject Guid.
                     _repositoryCache.Remove(so.GUID);
                 }
                 _repositoryCache.Remove(accessSubjectGuid);
