@@ -119,10 +119,7 @@ namespace GARVOLIX.Tests.MainServer
         public void ASatelliteOfTheSettings_StartedByHand_StaysActive_AndTakesATaskThatNamesIt()
         {
             var satellite = SatelliteHolder.Instance.GetAllSatellites().Values.Single(s => s.Port == SatellitePort);
-            var start = new ProcessStartInfo("mono", string.Format("GARVOLIX.StreamServiceConsole.exe {0} http 127.0.0.1 {1} tcp 127.0.0.1 {2} 239.0.0.1 239.0.0.10 recording",
-                Process.GetCurrentProcess().Id, SatellitePort, SatellitePort + 1)) { UseShellExecute = false, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory };
-            start.EnvironmentVariables["MONO_IOMAP"] = "all";
-            using (var program = Process.Start(start))
+            using (var program = StartSatelliteProgram())
             {
                 try
                 {
@@ -148,10 +145,7 @@ namespace GARVOLIX.Tests.MainServer
         {
             var satellite = SatelliteHolder.Instance.GetAllSatellites().Values.Single(s => s.Port == SatellitePort);
             Assert.True(SpinWait.SpinUntil(() => !SatelliteHolder.Instance.IsSatelliteActive(satellite.ServerId), 15000), "still active");
-            var start = new ProcessStartInfo("mono", string.Format("GARVOLIX.StreamServiceConsole.exe {0} http 127.0.0.1 {1} tcp 127.0.0.1 {2} 239.0.0.1 239.0.0.10 recording",
-                Process.GetCurrentProcess().Id, SatellitePort, SatellitePort + 1)) { UseShellExecute = false, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory };
-            start.EnvironmentVariables["MONO_IOMAP"] = "all";
-            using (var program = Process.Start(start))
+            using (var program = StartSatelliteProgram())
             {
                 try
                 {
@@ -165,6 +159,15 @@ namespace GARVOLIX.Tests.MainServer
                     program.Kill();
                 }
             }
+        }
+
+        /// <summary>The satellite program of the settings' satellite, started by hand as the README starts it.</summary>
+        private static Process StartSatelliteProgram()
+        {
+            var start = new ProcessStartInfo("mono", string.Format("GARVOLIX.StreamServiceConsole.exe {0} http 127.0.0.1 {1} tcp 127.0.0.1 {2} 239.0.0.1 239.0.0.10 recording",
+                Process.GetCurrentProcess().Id, SatellitePort, SatellitePort + 1)) { UseShellExecute = false, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            return Process.Start(start);
         }
 
         /// <summary>As the cell menu's record start and stop run their tasks (see ClientArchiveTests), for each channel.</summary>

@@ -219,70 +219,53 @@ namespace GARVOLIX.Tests.ViewModelsConfigs
             Assert.ThrowsAny<Exception>(() => node.Save("b"));
         }
 
+        /// <summary>Stands in for a settings tab: logs Activate and ResetActivate and names its header.</summary>
         private static T Tab<T>(List<string> log) where T : class
         {
-            return (T)new TabProxy(typeof(T), log).GetTransparentProxy();
-        }
-
-        private static T LoadStep<T>(List<string> log, Action onInitialization) where T : class
-        {
-            return (T)new LoadStepProxy(typeof(T), log, onInitialization).GetTransparentProxy();
+            return StandIn.Create<T>(call =>
+            {
+                if (call.MethodName == "get_SelectedTabItemHeader")
+                    return typeof(T).Name + " header";
+                if (call.MethodName == "Activate" || call.MethodName == "ResetActivate")
+                    log.Add(typeof(T).Name + "." + call.MethodName + "(" + string.Join(",", call.Args) + ")");
+                return null;
+            });
         }
 
         /// <summary>
         /// Stands in for a child model of the folder tab: logs Initialization (then runs the given
         /// step) and Apply, and offers a change to apply.
         /// </summary>
-        private class LoadStepProxy : RealProxy, IRemotingTypeInfo
+        private static T LoadStep<T>(List<string> log, Action onInitialization) where T : class
         {
-            private readonly Type _type;
-            private readonly List<string> _log;
-            private readonly Action _onInitialization;
-
-            public LoadStepProxy(Type type, List<string> log, Action onInitialization) : base(type)
+            return StandIn.Create<T>(call =>
             {
-                _type = type;
-                _log = log;
-                _onInitialization = onInitialization;
-            }
-
-            public string TypeName { get; set; }
-
-            public bool CanCastTo(Type fromType, object o)
-            {
-                return fromType.IsInterface;
-            }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                var returnType = ((MethodInfo)call.MethodBase).ReturnType;
-                object value = null;
+                if (call.MethodName == "get_CanApply")
+                    return true;
                 if (call.MethodName == "Initialization" || call.MethodName == "Apply")
                 {
-                    lock (_log)
-                        _log.Add(_type.Name + "." + call.MethodName);
-                    if (call.MethodName == "Initialization" && _onInitialization != null)
-                        _onInitialization();
+                    lock (log)
+                        log.Add(typeof(T).Name + "." + call.MethodName);
+                    if (call.MethodName == "Initialization" && onInitialization != null)
+                        onInitialization();
                 }
-                else if (call.MethodName == "get_CanApply")
-                    value = true;
-                else if (returnType.IsValueType && returnType != typeof(void))
-                    value = Activator.CreateInstance(returnType);
-                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
-            }
+                return null;
+            });
         }
 
-        /// <summary>Stands in for a settings tab: logs Activate and ResetActivate and names its header.</summary>
-        private class TabProxy : RealProxy, IRemotingTypeInfo
+        /// <summary>An interface whose calls the given answer takes; any other value type result is its default.</summary>
+        private class StandIn : RealProxy, IRemotingTypeInfo
         {
-            private readonly Type _type;
-            private readonly List<string> _log;
+            private readonly Func<IMethodCallMessage, object> _answer;
 
-            public TabProxy(Type type, List<string> log) : base(type)
+            private StandIn(Type type, Func<IMethodCallMessage, object> answer) : base(type)
             {
-                _type = type;
-                _log = log;
+                _answer = answer;
+            }
+
+            public static T Create<T>(Func<IMethodCallMessage, object> answer) where T : class
+            {
+                return (T)new StandIn(typeof(T), answer).GetTransparentProxy();
             }
 
             public string TypeName { get; set; }
@@ -296,12 +279,8 @@ namespace GARVOLIX.Tests.ViewModelsConfigs
             {
                 var call = (IMethodCallMessage)msg;
                 var returnType = ((MethodInfo)call.MethodBase).ReturnType;
-                object value = null;
-                if (call.MethodName == "get_SelectedTabItemHeader")
-                    value = _type.Name + " header";
-                else if (call.MethodName == "Activate" || call.MethodName == "ResetActivate")
-                    _log.Add(_type.Name + "." + call.MethodName + "(" + string.Join(",", call.Args) + ")");
-                else if (returnType.IsValueType && returnType != typeof(void))
+                var value = _answer(call);
+                if (value == null && returnType.IsValueType && returnType != typeof(void))
                     value = Activator.CreateInstance(returnType);
                 return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
             }
