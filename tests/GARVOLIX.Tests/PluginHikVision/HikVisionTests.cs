@@ -130,6 +130,24 @@ namespace GARVOLIX.Tests.PluginHikVision
             Assert.Equal(0x80001800u, ((NetDvrCompressionCfgV30)args[0]).struNormHighRecordPara.dwVideoBitrate);
         }
 
+        /// <summary>A codec read from the SDK is written back as the same SDK code and profile.</summary>
+        [Fact]
+        public void VideoCodecWritesBackAsReadCode()
+        {
+            var settings = new HikVisionDeviceSettings(new HikVisionSettingsHolder());
+            var device = new NetDvrCompressionCfgV30 { struNormHighRecordPara = Stream(19, 0x11, 0x01, 0x17, 0x02), struNetPara = Stream(16, 0x0e, 0x00, 0x0f, 0x06) };
+            device.struNormHighRecordPara.byVideoEncType = 2;
+            device.struNormHighRecordPara.byVideoEncComplexity = 1;
+            device.struNetPara.byVideoEncType = 1;
+            device.struNetPara.byVideoEncComplexity = 2;
+
+            var args = new object[] { new NetDvrCompressionCfgV30(), Read(settings, device) };
+            Invoke(settings, "FillEncodeStruct", args);
+            var written = (NetDvrCompressionCfgV30)args[0];
+            Assert.Equal((2, 1), (written.struNormHighRecordPara.byVideoEncType, written.struNormHighRecordPara.byVideoEncComplexity));
+            Assert.Equal((1, 2), (written.struNetPara.byVideoEncType, written.struNetPara.byVideoEncComplexity));
+        }
+
         [Fact]
         public void UnknownResolutionClearsReadSettingsAndIsRefusedOnWrite()
         {

@@ -968,22 +968,22 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 			if ((settingValue = ExtractValue(SettingsKeys.VideoEncodeMain, settings)) != null)
 			{
 				var videoCodec = ConvertVideoCodec(settingValue);
-				// 200 and 250 are in-plugin markers from ConvertVideoCodec, not SDK codes. Every
-				// branch writes encoding type 7; complexity is 0 for H264BASE, 2 for H264HIGH and
-				// 1 otherwise.
+				// 200 and 250 are in-plugin markers from ConvertVideoCodec, not SDK codes. Both
+				// write H.264's code 1, with complexity 0 for H264BASE and 2 for H264HIGH; any other
+				// codec writes its code with complexity 1.
 				if (videoCodec == 200)
 				{
-					encodeStruct.struNormHighRecordPara.byVideoEncType = 7;
+					encodeStruct.struNormHighRecordPara.byVideoEncType = 1;
 					encodeStruct.struNormHighRecordPara.byVideoEncComplexity = 0;
 				}
 				else if (videoCodec == 250)
 				{
-					encodeStruct.struNormHighRecordPara.byVideoEncType = 7;
+					encodeStruct.struNormHighRecordPara.byVideoEncType = 1;
 					encodeStruct.struNormHighRecordPara.byVideoEncComplexity = 2;
 				}
 				else
 				{
-					encodeStruct.struNormHighRecordPara.byVideoEncType = 7;
+					encodeStruct.struNormHighRecordPara.byVideoEncType = videoCodec;
 					encodeStruct.struNormHighRecordPara.byVideoEncComplexity = 1;
 				}
 			}
@@ -1024,17 +1024,17 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 				var videoCodec = ConvertVideoCodec(settingValue);
 				if (videoCodec == 200)
 				{
-					encodeStruct.struNetPara.byVideoEncType = 7;
+					encodeStruct.struNetPara.byVideoEncType = 1;
 					encodeStruct.struNetPara.byVideoEncComplexity = 0;
 				}
 				else if (videoCodec == 250)
 				{
-					encodeStruct.struNetPara.byVideoEncType = 7;
+					encodeStruct.struNetPara.byVideoEncType = 1;
 					encodeStruct.struNetPara.byVideoEncComplexity = 2;
 				}
 				else
 				{
-					encodeStruct.struNetPara.byVideoEncType = 7;
+					encodeStruct.struNetPara.byVideoEncType = videoCodec;
 					encodeStruct.struNetPara.byVideoEncComplexity = 1;
 				}
 			}
@@ -1189,23 +1189,23 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 					case VideoEncodeModes.ASF:
 						return (byte)0;
 					case VideoEncodeModes.JPEG:
-						return (byte)1;
+						return (byte)2;
 					case VideoEncodeModes.H263:
 						return (byte)2;
 					case VideoEncodeModes.H264:
-						return (byte)3;
+						return (byte)1;
 					case VideoEncodeModes.MPEG2:
 						return (byte)4;
 					case VideoEncodeModes.MPEG4:
-						return (byte)5;
+						return (byte)3;
 					case VideoEncodeModes.M7701:
 						return (byte)6;
 					case VideoEncodeModes.H264MAIN:
-						return (byte)7;
+						return (byte)1;
 				}
 			}
 
-			// 200 and 250 lie outside the enum-mapped codes 0–7, so they cannot clash with them.
+			// 200 and 250 lie outside the enum-mapped codes 0–6, so they cannot clash with them.
 			if (videoEncodeMode == "H264BASE")
 			{
 				return (byte)200;
