@@ -148,6 +148,18 @@ namespace GARVOLIX.Tests.PluginHikVision
             Assert.Equal((1, 2), (written.struNetPara.byVideoEncType, written.struNetPara.byVideoEncComplexity));
         }
 
+        /// <summary>The I-frame interval is a 16-bit field, so 300 is written as is.</summary>
+        [Fact]
+        public void IframeIntervalAbove255IsWritten()
+        {
+            var settings = new HikVisionDeviceSettings(new HikVisionSettingsHolder());
+            var args = new object[] { new NetDvrCompressionCfgV30(), new Dictionary<string, string> { { SettingsKeys.IframeMain, "300" }, { SettingsKeys.IframeExtra, "300" } } };
+            Invoke(settings, "FillEncodeStruct", args);
+            var written = (NetDvrCompressionCfgV30)args[0];
+            Assert.Equal(300, written.struNormHighRecordPara.wIntervalFrameI);
+            Assert.Equal(300, written.struNetPara.wIntervalFrameI);
+        }
+
         [Fact]
         public void UnknownResolutionClearsReadSettingsAndIsRefusedOnWrite()
         {

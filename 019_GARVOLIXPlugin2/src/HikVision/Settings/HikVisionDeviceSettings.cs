@@ -1006,9 +1006,8 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 			}
 			if ((settingValue = ExtractValue(SettingsKeys.IframeMain, settings)) != null)
 			{
-				// Convert.ToByte throws OverflowException above 255, although the field can hold
-				// larger values.
-				encodeStruct.struNormHighRecordPara.wIntervalFrameI = Convert.ToByte(settingValue);
+				// The field is 16-bit, so intervals up to 65535 are taken.
+				encodeStruct.struNormHighRecordPara.wIntervalFrameI = Convert.ToUInt16(settingValue);
 			}
 			if ((settingValue = ExtractValue(SettingsKeys.AudioEncodeMain, settings)) != null)
 			{
@@ -1057,7 +1056,7 @@ namespace GARVOLIX.Plugin2.HikVision.Settings
 			}
 			if ((settingValue = ExtractValue(SettingsKeys.IframeExtra, settings)) != null)
 			{
-				encodeStruct.struNetPara.wIntervalFrameI = Convert.ToByte(settingValue);
+				encodeStruct.struNetPara.wIntervalFrameI = Convert.ToUInt16(settingValue);
 			}
 			if ((settingValue = ExtractValue(SettingsKeys.AudioEncodeExtra, settings)) != null)
 			{
