@@ -46,7 +46,7 @@ namespace GARVOLIX.Tests
         /// can leave a later connection to the same listener accepted but never answered, and the client then
         /// waits for the preamble ack without a timeout (the run hung).
         /// </summary>
-        public static void WithServer(Type service, Type contract, string name, Action<ushort> test)
+        public static void WithServer(Type service, Type contract, string name, Action<ushort> test, TransferMode transferMode = TransferMode.Buffered)
         {
             // As the operator client's starter does: every client call carries the caller's context.
             CustomRequestInstance.Instance = new ContextRequest();
@@ -55,7 +55,7 @@ namespace GARVOLIX.Tests
             {
                 var port = FreePort();
                 var holder = new Holder();
-                holder.Add(service, contract, name);
+                holder.Add(service, contract, name, transferMode);
                 WcfStarter.StartHosts(holder, new ClientEndpointElement { Protocol = "net.tcp", Ip = "127.0.0.1", Port = port });
                 try
                 {

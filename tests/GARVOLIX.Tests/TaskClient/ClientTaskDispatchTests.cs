@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.ServiceModel;
+using System.Threading;
 using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.MarshalObjects.Tasks.Events;
 using GARVOLIX.MarshalObjects.Tasks.TaskMsg;
@@ -12,10 +16,22 @@ using GARVOLIX.TaskClient.Handlers.Export;
 using GARVOLIX.TaskClient.Handlers.Messages;
 using GARVOLIX.TaskClient.Tasks.Device;
 using GARVOLIX.TaskClient.Tasks.Events;
+using GARVOLIX.TaskClient.Tasks.Export;
+using GARVOLIX.TaskServer.Interface;
+using GARVOLIX.TaskServer.Interface.DataStreaming;
 using Xunit;
 
 namespace GARVOLIX.Tests.TaskClient
 {
+    /// <summary>The server's data streaming: every stream ends after 4 of the 10 bytes it reports.</summary>
+    public class ShortDataStreaming : IDataStreaming
+    {
+        public DataStreamResult Get(DataStreamParams input)
+        {
+            return new DataStreamResult { Description = new DataStreamDescription { DataSize = 10, FileName = "export.avi" }, Data = new MemoryStream(new byte[4]) };
+        }
+    }
+
     public class ClientTaskDispatchTests
     {
         private class StepTask : BizTask
@@ -167,6 +183,26 @@ namespace GARVOLIX.Tests.TaskClient
             Assert.Null(cache.GetTask(untracked.Id));
             cache.CleanUp(tracked.Id);
             Assert.Null(cache.GetTask(tracked.Id));
+        }
+
+        /// <summary>
+        /// An exported file whose server stream ends before the size the server reported: its copy
+        /// fails (so the export is not reported finished) and the truncated file is not kept.
+        /// </summary>
+        [Fact]
+        public void ExportCopyOfAStreamEndingBeforeItsSizeFailsAndKeepsNoFile()
+        {
+            var target = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".avi");
+            var copy = typeof(ClientExportServerTaskHandler).GetMethod("CopyFileFromServer", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            TestWcfHost.WithServer(typeof(ShortDataStreaming), typeof(IDataStreaming), "DataStreaming", port =>
+            {
+                ServerHolder.Instance.RegisterOrUpdate(new ServerMetadata("net.tcp://127.0.0.1:" + port + "/", "srv-export-short"));
+                var task = new ClientExportServerTask("srv-export-short", null, Path.GetTempPath());
+                Assert.ThrowsAny<Exception>(() => copy.Invoke(new ClientExportServerTaskHandler(), new object[] { task, null, "/archive/export.avi", target, CancellationToken.None }));
+            }, TransferMode.Streamed);
+
+            Assert.False(File.Exists(target));
         }
     }
 }

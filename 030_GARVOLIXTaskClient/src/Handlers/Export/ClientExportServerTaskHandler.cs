@@ -206,7 +206,7 @@ namespace GARVOLIX.TaskClient.Handlers.Export
 
         /// <summary>
         /// Streams one server file into a new client file in 10 MB chunks until the reported data
-        /// size is reached or the stream ends early.
+        /// size is reached; a stream that ends early fails the copy.
         /// </summary>
         private void CopyFileFromServer(ClientExportServerTask task, ExportServerTask serverTask, string serverFileName, string clientFileName, CancellationToken token)
         {
@@ -231,8 +231,8 @@ namespace GARVOLIX.TaskClient.Handlers.Export
                                                    FileAccess.Write, FileShare.None,
                                                    bufferSize, FileOptions.WriteThrough))
                 {
-                    // A zero-byte read ends the copy even if fewer bytes than DataSize arrived, so
-                    // a short file is not reported as an error here.
+                    // A zero-byte read ends the copy; if fewer bytes than DataSize arrived, the
+                    // truncated file is deleted below and the copy fails.
                     while (progress < result.Description.DataSize)
                     {
                         token.ThrowIfCancellationRequested();
@@ -252,6 +252,12 @@ namespace GARVOLIX.TaskClient.Handlers.Export
                             nextSendPingToExport = GetNextSendPingToExport();
                         }
                     }
+                }
+
+                if (progress < result.Description.DataSize)
+                {
+                    File.Delete(clientFileName);
+                    throw new EndOfStreamException(string.Format("Server stream of {0} ended after {1} of {2} bytes", serverFileName, progress, result.Description.DataSize));
                 }
             }
             finally
