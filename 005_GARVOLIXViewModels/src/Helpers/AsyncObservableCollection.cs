@@ -473,9 +473,9 @@ namespace GARVOLIX.ViewModels.Helpers
 					// is enumerated only a single time.
 					var newItems = (collection as IList<T>) ?? collection.ToList();
 
-					// An empty input returns before Replace clears, so ReplaceRange with nothing
-					// keeps the old items; Count, Item[] and Reset notices are still raised.
-					if (newItems.Count == 0)
+					// An empty input changes nothing for Add and Remove; Replace with nothing still
+					// clears. Count, Item[] and Reset notices are raised either way.
+					if (newItems.Count == 0 && action != ProcessRangeAction.Replace)
 						return;
 
 					if (action == ProcessRangeAction.Replace)

@@ -25,6 +25,7 @@ using GARVOLIX.ViewModels.Configs.ConfigDevices.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigSync;
 using GARVOLIX.ViewModels.Configs.ConfigSystems.Interfaces;
 using GARVOLIX.ViewModels.FileBrowserDialog.Module.ServerBrowser.Data;
+using GARVOLIX.ViewModels.Helpers;
 using GARVOLIX.ViewModels.Configs.ConfigWindows;
 using GARVOLIX.ViewModels.ListServers;
 using GARVOLIX.ViewModels.ConfigPerimeters.Interfaces;
@@ -217,6 +218,20 @@ namespace GARVOLIX.Tests.ViewModelsConfigs
             node.SetName("b");
 
             Assert.ThrowsAny<Exception>(() => node.Save("b"));
+        }
+
+        /// <summary>
+        /// The record mode tab's schedule list, which each load refills with ReplaceRange
+        /// (ContinuousRecordModeVm.LoadData): refilled with no schedules, it is emptied.
+        /// </summary>
+        [Fact]
+        public void ScheduleListReplacedByNoSchedulesIsEmptied()
+        {
+            var schedules = new AsyncObservableCollection<string> { "day", "night" };
+
+            schedules.ReplaceRange(new string[0]);
+
+            Assert.Empty(schedules);
         }
 
         /// <summary>Stands in for a settings tab: logs Activate and ResetActivate and names its header.</summary>
