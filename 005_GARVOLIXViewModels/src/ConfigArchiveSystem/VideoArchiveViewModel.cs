@@ -9,6 +9,7 @@ using GARVOLIX.Client.Configs;
 using GARVOLIX.Client.Device;
 using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 using GARVOLIX.TaskClient.Core;
+using GARVOLIX.TaskClient.Tasks;
 using GARVOLIX.ViewModels.ArchiveSystemSettings.VideoArchiveDialogs;
 using GARVOLIX.ViewModels.ConfigArchiveSystem.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem;
@@ -123,8 +124,8 @@ namespace GARVOLIX.ViewModels.ConfigArchiveSystem
         {
             // Apply is enabled when any folder's quota or channel list differs from its saved
             // value, or the default folder's Guid changed; a change of default is ignored while
-            // either side is null.
-            return VideoArchiveCatalogsVm.Source.Any(x => !(x.ArchiveSpace == x.SavedArchiveSpace)) || VideoArchiveCatalogsVm.Source.Any(x=>!ListHelper.ListsEquals(x.RecordFolder.Channels, x.SavedChannels)) || (VideoArchiveCatalogsRecordingVm.DefaultRecordFolderVm != null && _settings.DefaultRecordFolder!=null && !_settings.DefaultRecordFolder.Guid.Equals(VideoArchiveCatalogsRecordingVm.DefaultRecordFolderVm.RecordFolder.Guid));
+            // either side is null. Without settings (a failed load) it stays off.
+            return _settings != null && (VideoArchiveCatalogsVm.Source.Any(x => !(x.ArchiveSpace == x.SavedArchiveSpace)) || VideoArchiveCatalogsVm.Source.Any(x=>!ListHelper.ListsEquals(x.RecordFolder.Channels, x.SavedChannels)) || (VideoArchiveCatalogsRecordingVm.DefaultRecordFolderVm != null && _settings.DefaultRecordFolder!=null && !_settings.DefaultRecordFolder.Guid.Equals(VideoArchiveCatalogsRecordingVm.DefaultRecordFolderVm.RecordFolder.Guid)));
         }
 
         /// <summary>
@@ -219,6 +220,14 @@ namespace GARVOLIX.ViewModels.ConfigArchiveSystem
                         // lists share the same instances.
                         VideoArchiveCatalogsRecordingVm.Initialization(server,_settings, recordFolderViewModels, cancellationToken);
                     }
+                    catch
+                    {
+                        // A failed load drops the previous server's settings, so Apply does not
+                        // save them while this server is chosen; the failure is shown once the wait
+                        // handle is released.
+                        _settings = null;
+                        throw;
+                    }
                     finally
                     {
                         // Loading flags and the wait handle are reset even when loading throws, so
@@ -227,7 +236,9 @@ namespace GARVOLIX.ViewModels.ConfigArchiveSystem
                         VideoArchiveCatalogsRecordingVm.IsLoading = false;
                         _initializationFinishedEvent.Set();
                     }
-                }, cancellationToken);
+                }, cancellationToken).ContinueWith(
+                    task => MessageBoxTask.RunTask(task.Exception.InnerException.Message),
+                    TaskContinuationOptions.OnlyOnFaulted);
         }
         #endregion
 

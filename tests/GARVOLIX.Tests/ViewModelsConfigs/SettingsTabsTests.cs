@@ -173,6 +173,52 @@ namespace GARVOLIX.Tests.ViewModelsConfigs
         }
 
         /// <summary>
+        /// The folder tab reloaded when the server can no longer be reached: the failed load
+        /// leaves no settings of the earlier load for Apply to save.
+        /// </summary>
+        [Fact]
+        public void FolderTabLoadThatCannotReachTheServerLeavesNothingToApply()
+        {
+            var loadsEnded = new SemaphoreSlim(0);
+            var server = new MarshalConfigServer { Guid = Guid.NewGuid(), ServerId = "archive-unreachable", Protocol = "net.tcp", IP = "127.0.0.1" };
+            using (var servers = new ListServersControlVm())
+            {
+                servers.SelectedServer = new clConfigServer(server);
+                var vm = new VideoArchiveVm(servers, StandIn.Create<IVideoArchiveCatalogsVm>(call => call.MethodName == "get_IsEdit" ? (object)true : null),
+                    StandIn.Create<IVideoArchiveCatalogsRecordingVm>(call =>
+                    {
+                        if (call.MethodName == "set_IsLoading" && !(bool)call.Args[0])
+                            loadsEnded.Release();
+                        return null;
+                    }), LoadStep<ISnapshotArchiveVm>(new List<string>(), null));
+                var canApply = typeof(VideoArchiveVm).GetMethod("CanApplyRecordFolderSettings", BindingFlags.Instance | BindingFlags.NonPublic);
+                try
+                {
+                    TestWcfHost.WithServer(typeof(EmptyArchiveSettingsFacade), typeof(IArchiveSettingsFacade), "ArchiveSettingsFacade", port =>
+                    {
+                        server.Port = port;
+                        ServerHolder.Instance.Register(new List<MarshalConfigServer> { server });
+                        ProcessManager.ResetMainServer();
+                        ProcessManager.MainServerId = "archive-unreachable";
+                        vm.Initialization();
+                        Assert.True(loadsEnded.Wait(10000));
+                    });
+                    Assert.True((bool)canApply.Invoke(vm, null));
+
+                    vm.Refresh();
+                    Assert.True(loadsEnded.Wait(60000));
+                    Assert.False((bool)canApply.Invoke(vm, null));
+                }
+                finally
+                {
+                    ProcessManager.ResetMainServer();
+                    ServerHolder.Instance.RemoveIfNotList(new List<string>());
+                }
+                vm.Dispose();
+            }
+        }
+
+        /// <summary>
         /// The client tab's workplace name: a rename the server refuses keeps the old name, and
         /// the edit stays to be saved.
         /// </summary>

@@ -10,6 +10,7 @@ using GARVOLIX.MarshalObjects.Tasks.Events.ClientServer;
 using GARVOLIX.Task.Core.Tasks;
 using GARVOLIX.Task.Core.Tasks.Events;
 using GARVOLIX.TaskClient.Core;
+using GARVOLIX.TaskClient.Tasks;
 using DevExpress.Xpf.Mvvm;
 using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Interfaces;
 using GARVOLIX.ViewModels.Configs.ConfigArchiveSystem.Relocations;
@@ -135,7 +136,8 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
     /// </summary>
     private bool CanApplyRecordFolderSettings()
     {
-      // Null until the first background load has finished, which keeps Apply off while loading.
+      // Null until the first background load has finished, and after a failed load, which keeps
+      // Apply off while loading and keeps it from saving an earlier load's settings.
       if (_settings == null)
       {
         return false;
@@ -235,6 +237,13 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
             // loaded.
             SnapshotArchiveVm.Initialization(_settings);
           }
+          catch
+          {
+            // A failed load drops the earlier load's settings, so Apply does not save them while
+            // another server is chosen; the failure is shown once the gate is released.
+            _settings = null;
+            throw;
+          }
           finally
           {
             // Loading flags and the gate are always reset, even when a step throws; otherwise
@@ -243,7 +252,9 @@ namespace GARVOLIX.ViewModels.Configs.ConfigArchiveSystem
             VideoArchiveCatalogsRecordingVm.IsLoading = false;
             _initializationFinishedEvent.Set();
           }
-        }, cancellationToken);
+        }, cancellationToken).ContinueWith(
+          task => MessageBoxTask.RunTask(task.Exception.InnerException.Message),
+          TaskContinuationOptions.OnlyOnFaulted);
     }
 
     #endregion
