@@ -184,6 +184,9 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
             while (true)
             {
                 _mainResetEvent.WaitOne();
+                // Reset before the pass, so a Set from AddTask, CallNextTask or Stop that arrives
+                // during it is kept and brings one more pass.
+                _mainResetEvent.Reset();
 
                 if (token.IsCancellationRequested || _isDisposed)
                 {
@@ -211,17 +214,13 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
 
                 foreach (var thread in _threads.Values)
                 {
-                    // Only workers not already signalled are woken; busy workers reset their event
-                    // when they finish.
+                    // Only workers not already signalled are woken; a busy worker resets its event
+                    // again when it finishes.
                     if ( ! thread.WaitOne(0))
                     {
                         thread.Set();
                     }
                 }
-
-                // A Set from AddTask or CallNextTask that arrives during this pass is cleared
-                // here. Work queued at that moment waits for the next signal.
-                _mainResetEvent.Reset();
             }
         }
 
@@ -242,12 +241,13 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
                 {
                     return true;
                 }
+                // Reset before looking for a task, so a wake-up that arrives while it looks is kept.
+                _threads[currentThread].Reset();
                 var tm = GetNextTask();
                 if (tm == null)
                 {
                     // Nothing is waiting, so the worker goes back to blocking until the
                     // coordinating thread signals it again.
-                    _threads[currentThread].Reset();
                     continue;
                 }
 
