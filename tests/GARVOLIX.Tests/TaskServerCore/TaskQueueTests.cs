@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using GARVOLIX.MarshalObjects.Tasks;
 using GARVOLIX.TaskServer.Core.Tasks;
@@ -125,6 +126,35 @@ namespace GARVOLIX.Tests.TaskServerCore
 
             Assert.True(worker.Join(TimeSpan.FromSeconds(10)));
             Assert.Equal(TaskState.Aborted, task.State);
+        }
+
+        /// <summary>Clearing a client's queue takes only its waiting tasks; the one a worker runs is left to the worker.</summary>
+        [Fact]
+        public void ClearingAClientsQueueLeavesItsRunningTask()
+        {
+            var running = new ManualResetEventSlim();
+            var release = new ManualResetEventSlim();
+            var finished = new List<TaskInQueueMetadata>();
+            var now = DateTime.Now;
+            var first = Queued(now, token => { running.Set(); release.Wait(TimeSpan.FromSeconds(10)); });
+            var waiting = Queued(now.AddSeconds(1), token => { });
+
+            using (var pool = new FixedQueueTaskPool(1, (tm, complete) => { lock (finished) finished.Add(tm); }))
+            {
+                pool.AddTask(first);
+                pool.AddTask(waiting);
+                pool.Start();
+                Assert.True(running.Wait(TimeSpan.FromSeconds(20)));
+
+                var cleared = pool.ClearQueue(first.Task.BpClientWaitData).ToList();
+
+                Assert.Same(waiting, Assert.Single(cleared));
+                Assert.True(waiting.Task.Result.IsFailed);
+                lock (finished) Assert.Equal(new[] { waiting }, finished);
+                Assert.Equal(TaskState.Started, first.State);
+                Assert.False(first.Task.Result.IsFailed);
+                release.Set();
+            }
         }
 
         /// <summary>A run that only puts the task in the queue gives the calling thread back the current task it had.</summary>

@@ -163,13 +163,18 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
 
         public IEnumerable<TaskInQueueMetadata> ClearQueue(BpClientWaitData clientWaitData)
         {
+            List<TaskInQueueMetadata> tasks;
             // Works on a snapshot list, so removing entries during the loop does not change what
-            // is returned.
-            var tasks = _queue.Values.Where(tm => tm.Task.BpClientWaitData.Equals(clientWaitData)).ToList();
-            foreach (TaskInQueueMetadata task in tasks)
+            // is returned. Only waiting tasks are taken, under the lock GetNextTask picks under, so
+            // a task a worker has taken is left to that worker.
+            lock (_queue)
             {
-                // Each matching task's result is marked failed before its finish callback runs.
-                RemoveTaskInternal(task, true);
+                tasks = _queue.Values.Where(tm => tm.State == TaskState.NonStarted && tm.Task.BpClientWaitData.Equals(clientWaitData)).ToList();
+                foreach (TaskInQueueMetadata task in tasks)
+                {
+                    // Each matching task's result is marked failed before its finish callback runs.
+                    RemoveTaskInternal(task, true);
+                }
             }
 
             CallNextTask();
