@@ -1,8 +1,11 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using GARVOLIX.MarshalObjects.Tasks;
+using GARVOLIX.MarshalObjects.Utils;
 using GARVOLIX.TaskServer.Core.Tasks;
 using GARVOLIX.TaskServer.Core.Tasks.Queue;
 using Xunit;
@@ -155,6 +158,32 @@ namespace GARVOLIX.Tests.TaskServerCore
                 Assert.False(first.Task.Result.IsFailed);
                 release.Set();
             }
+        }
+
+        private static List<Thread> Workers(FixedQueueTaskPool pool)
+        {
+            var threads = (IDictionary) typeof(FixedQueueTaskPool).GetField("_threads", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pool);
+            return threads.Keys.Cast<ThreadedTask<CancellationToken, bool>>().Select(t => t.GetThread()).ToList();
+        }
+
+        /// <summary>Stop lets an idle worker go, and so does disposing a pool that never started.</summary>
+        [Fact]
+        public void StoppingOrDisposingThePoolEndsItsIdleWorkers()
+        {
+            var finishes = new CountdownEvent(2);
+            var stopped = new FixedQueueTaskPool(1, (tm, complete) => finishes.Signal());
+            var neverStarted = new FixedQueueTaskPool(1);
+            var workers = Workers(stopped).Concat(Workers(neverStarted)).ToList();
+
+            // One task run to its end (both finish callbacks) leaves the worker idle.
+            stopped.AddTask(Queued(DateTime.Now, token => { }));
+            stopped.Start();
+            Assert.True(finishes.Wait(TimeSpan.FromSeconds(20)));
+            stopped.Stop();
+            neverStarted.Dispose();
+
+            Assert.All(workers, w => Assert.True(w.Join(TimeSpan.FromSeconds(5))));
+            stopped.Dispose();
         }
 
         /// <summary>A run that only puts the task in the queue gives the calling thread back the current task it had.</summary>

@@ -98,8 +98,18 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
                     _mainThreadTokenSource.Cancel();
                     _mainThreadTokenSource.Dispose();
                 }
-                // Wakes the coordinating thread so it sees the cancellation and returns.
+                // Wakes the coordinating thread so it sees the cancellation and returns; it is
+                // waited for, so it starts no worker after the workers are let go below.
                 _mainResetEvent.Set();
+                _mainThread.Wait();
+
+                // Each worker leaves the dictionary and is woken: an idle one sees the cancellation
+                // and a busy one no longer finds itself after its task, and both return.
+                foreach (var thread in _threads)
+                {
+                    ManualResetEvent resetEvent;
+                    if (_threads.TryRemove(thread.Key, out resetEvent)) resetEvent.Set();
+                }
 
                 var threads = _queue.Values.Where(tm => tm.State == TaskState.Started).ToList();
                 foreach (TaskInQueueMetadata thread in threads)
@@ -241,13 +251,16 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
                     return true;
                 }
 
-                _threads[currentThread].WaitOne();
+                // Held here, since Stop takes the worker out of the dictionary even while it runs a
+                // task.
+                ManualResetEvent resetEvent = _threads[currentThread];
+                resetEvent.WaitOne();
                 if (token.IsCancellationRequested || _isDisposed)
                 {
                     return true;
                 }
                 // Reset before looking for a task, so a wake-up that arrives while it looks is kept.
-                _threads[currentThread].Reset();
+                resetEvent.Reset();
                 var tm = GetNextTask();
                 if (tm == null)
                 {
@@ -272,7 +285,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
                     // The entry is removed whether the task succeeded or threw, and the next
                     // waiting task is signalled. The worker resets its own event first, so the
                     // wake-up that signal brings is not cleared afterwards.
-                    _threads[currentThread].Reset();
+                    resetEvent.Reset();
                     RemoveTask(tm);
                 }
             }
@@ -380,6 +393,12 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
                 _mainThreadTokenSource.Dispose();
             }
             _mainResetEvent.Set();
+            // A pool never started still has its workers waiting; they are let go as in Stop.
+            foreach (var thread in _threads)
+            {
+                ManualResetEvent resetEvent;
+                if (_threads.TryRemove(thread.Key, out resetEvent)) resetEvent.Set();
+            }
         }
 
         private void RemoveTaskInternal(TaskInQueueMetadata taskMetadata, bool isSetError = false, bool isComplete = true)
