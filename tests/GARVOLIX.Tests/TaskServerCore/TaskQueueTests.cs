@@ -186,6 +186,34 @@ namespace GARVOLIX.Tests.TaskServerCore
             stopped.Dispose();
         }
 
+        /// <summary>A pool started again after Stop has all its workers back: two queued tasks that wait for each other both run.</summary>
+        [Fact]
+        public void APoolStartedAgainAfterStopRunsTasksOnAllItsWorkers()
+        {
+            var barrier = new Barrier(2);
+            var ended = new CountdownEvent(2);
+            int met = 0;
+            var now = DateTime.Now;
+            Action<CancellationToken> meet = token =>
+            {
+                if (barrier.SignalAndWait(TimeSpan.FromSeconds(10))) Interlocked.Increment(ref met);
+                ended.Signal();
+            };
+
+            using (var pool = new FixedQueueTaskPool(2))
+            {
+                pool.Start();
+                pool.Stop();
+                pool.AddTask(Queued(now, meet));
+                pool.AddTask(Queued(now.AddSeconds(1), meet));
+                pool.Start();
+
+                Assert.True(ended.Wait(TimeSpan.FromSeconds(30)));
+            }
+
+            Assert.Equal(2, met);
+        }
+
         /// <summary>A run that only puts the task in the queue gives the calling thread back the current task it had.</summary>
         [Fact]
         public void QueuingATaskLeavesTheCallersCurrentTaskAsItWas()

@@ -44,7 +44,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
         #endregion
 
         private readonly ThreadedTask<CancellationToken, bool> _mainThread;
-        private readonly CancellationTokenSource _mainThreadTokenSource;
+        private CancellationTokenSource _mainThreadTokenSource;
 
         private bool _isDisposed;
         private bool _isStarted;
@@ -79,6 +79,10 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
             if (_isStarted) return;
 
             _isStarted = true;
+            // Stop cancels and disposes the source and lets the workers go, so a start after it
+            // takes a new source; the coordinating thread then puts new workers in their place.
+            if (_mainThreadTokenSource.IsCancellationRequested)
+                _mainThreadTokenSource = new CancellationTokenSource();
             _mainThread.Start(_mainThreadTokenSource.Token);
             // Signalled so the coordinating thread makes a first pass at once; tasks added before
             // Start are then picked up.
@@ -217,7 +221,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
 
                     // Replaces workers that have left the dictionary, keeping the count at the
                     // configured limit.
-                    if (_threads.Count < _maxCountThread)
+                    while (_threads.Count < _maxCountThread)
                     {
                         CreateNewThread(token);
                     }
