@@ -3,14 +3,21 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using GARVOLIX.MarshalObjects.Marshal;
+using GARVOLIX.MarshalObjects.Marshal.Archive;
+using GARVOLIX.MarshalObjects.Marshal.Configs;
+using GARVOLIX.MarshalObjects.Marshal.Device;
 using GARVOLIX.MarshalObjects.Marshal.Export;
 using GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder;
+using GARVOLIX.TaskServer.BusinessLogic.EntitySystemPerimeter;
+using GARVOLIX.TaskServer.Core;
 using Xunit;
 
 namespace GARVOLIX.Tests.TaskServerBusinessLogic
 {
     // Export joins its files pairwise with ffmpeg's concat protocol: a+b into a temporary file,
-    // that file + c into the final one; fewer than two files is an error.
+    // that file + c into the final one; fewer than two files is an error. The local builder cuts
+    // an event out of its record files.
     public class ArchiveConcatChainTests
     {
         private class Builder : ArchivePackBuilderBase
@@ -80,6 +87,49 @@ namespace GARVOLIX.Tests.TaskServerBusinessLogic
         public void GetConcatChain_LessThanTwoFiles_Throws()
         {
             Assert.Throws<ArgumentException>(() => new Builder().Chain("a"));
+        }
+
+        private class LocalBuilder : LocalArchivePackingBuilderSimple
+        {
+            private readonly string _outputDirectory;
+
+            public LocalBuilder(MarshalLocalPackInfo packInfo, string outputDirectory) : base(packInfo)
+            {
+                _outputDirectory = outputDirectory;
+            }
+
+            public override string OutputDirectory { get { return _outputDirectory; } }
+        }
+
+        // An event still being recorded has no stop time: it is exported to the end of its finished record files,
+        // and the file is named up to there.
+        [Fact]
+        public void LocalExport_OfAnEventWithNoStopTimeYet_EndsWithItsFinishedRecordFiles()
+        {
+            ServerNodeParameters.Instance.InitializeFromConfigFile(false);
+            var folder = Path.Combine(Path.GetTempPath(), "garvolix-pack-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var channel = new MarshalChannel { Guid = Guid.NewGuid(), Name = "ch1", CoupledDevice = new MarshalDevice(null) { Name = "cam", RtspEnabled = true, Vendor = MarshalVendor.Dahua } };
+                TestServer.Instance.Fake<ISystemPerimeter>(TestServer.Call("GetChannel", args => channel));
+                var start = new DateTime(2024, 3, 5, 10, 0, 0);
+                var file = Path.Combine(folder, "1.mkv");
+                File.WriteAllText(file, "");
+                var archiveEvent = new MarshalArchiveEvent(new MarshalConfigServer()) { ChannelGuid = channel.Guid, StartTime = start.AddSeconds(10) };
+                archiveEvent.RecordFiles.Add(new MarshalRecordFile(new MarshalConfigServer()) { ChannelGuid = channel.Guid, FilePath = file, StartRecord = start, StopRecord = start.AddMinutes(1) });
+                archiveEvent.RecordFiles.Add(new MarshalRecordFile(new MarshalConfigServer()) { ChannelGuid = channel.Guid, FilePath = file, StartRecord = start.AddMinutes(1) });
+                var builder = new LocalBuilder(new MarshalLocalPackInfo { ArchiveEvents = new List<MarshalArchiveEvent> { archiveEvent } }, folder);
+
+                var argument = Assert.Single(builder.GenerateArguments(null));
+
+                Assert.DoesNotContain("-t ", argument.Args);
+                Assert.Contains("cam_ch1_05.03.2024_10-00-10_05.03.2024_10-01-00", argument.File);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
     }
 }

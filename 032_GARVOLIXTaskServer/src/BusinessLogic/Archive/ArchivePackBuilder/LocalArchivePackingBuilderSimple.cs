@@ -499,8 +499,9 @@ namespace GARVOLIX.TaskServer.BusinessLogic.Archive.ArchivePackBuilder
 
         protected string GenerateFileName(MarshalArchiveEvent archiveEvent)
         {
-            // StopTime is cast directly, so an event without a stop time throws here.
-            return GetFileName(OutputDirectory, _systemPerimeter.GetChannel(archiveEvent.ChannelGuid), archiveEvent.StartTime, (DateTime)archiveEvent.StopTime);
+            // An event without a stop time is exported to the end of its finished record files
+            // (no "-t"), so the name ends there.
+            return GetFileName(OutputDirectory, _systemPerimeter.GetChannel(archiveEvent.ChannelGuid), archiveEvent.StartTime, archiveEvent.StopTime ?? archiveEvent.RecordFiles.Max(rf => rf.StopRecord).Value);
         }
 
         protected RecordFileMetadata GenerateRecordFileMetadata(MarshalArchiveEvent archiveEvent)
