@@ -4,11 +4,14 @@ using System.Data.Entity;
 using System.Linq;
 using System.Threading;
 using GARVOLIX.Data;
+using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules;
+using GARVOLIX.MarshalObjects.Marshal.Alarm.Rules.Enums;
 using GARVOLIX.MarshalObjects.Marshal.Export;
 using GARVOLIX.MarshalObjects.Marshal.Schedule;
 using GARVOLIX.MarshalObjects.Marshal.Security;
 using GARVOLIX.MarshalObjects.Marshal.Sync;
 using GARVOLIX.Repository;
+using GARVOLIX.Repository.Alarm.Rules;
 using GARVOLIX.Repository.Archive;
 using GARVOLIX.Repository.Devices.GroupConfig;
 using GARVOLIX.Repository.Schedules;
@@ -328,6 +331,29 @@ namespace GARVOLIX.Tests.Repository
                 Assert.Equal("first", context.USERS.Single(u => u.GUID == first.ToString()).LOGIN);
                 Assert.Equal("second", context.WINDOW_PROPERTIES.Where(w => w.GUID == window.ToString()).Select(w => w.USERS.LOGIN).Single());
             }
+        }
+
+        [Fact]
+        public void AlarmRule_MovedToAnotherSchedule_IsListedAndCountedUnderTheNewScheduleOnly()
+        {
+            var from = new MarshalSchedule { Guid = Guid.NewGuid(), Name = "weekdays" };
+            var to = new MarshalSchedule { Guid = Guid.NewGuid(), Name = "weekends" };
+            new ScheduleRepository().Create(from);
+            new ScheduleRepository().Create(to);
+            var repository = new AlarmRuleRepository();
+            var rule = new MarshalAlarmRule { Guid = Guid.NewGuid(), Name = "door", SheduleGuid = from.Guid, Mode = MarshalAlarmRuleMode.Active, Type = MarshalAlarmEventType.Input };
+            repository.Create(rule);
+            Assert.Single(repository.GetBySchedule(from.Guid));
+            Assert.True(repository.IsScheduleUsedInRules(from.Guid));
+            Assert.Empty(repository.GetBySchedule(to.Guid));
+            Assert.False(repository.IsScheduleUsedInRules(to.Guid));
+
+            repository.SetSchedule(rule.Guid, to.Guid);
+
+            Assert.Empty(repository.GetBySchedule(from.Guid));
+            Assert.False(repository.IsScheduleUsedInRules(from.Guid));
+            Assert.Equal(rule.Guid, Assert.Single(repository.GetBySchedule(to.Guid)).Guid);
+            Assert.True(repository.IsScheduleUsedInRules(to.Guid));
         }
 
         public class Database : IDisposable

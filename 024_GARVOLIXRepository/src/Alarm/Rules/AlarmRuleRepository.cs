@@ -47,8 +47,8 @@ namespace GARVOLIX.Repository.Alarm.Rules
         }
         
         /// <summary>
-        /// Points every alarm rule at the one schedule. Each rule's cache entry is dropped so later
-        /// reads see the new schedule.
+        /// Points every alarm rule at the one schedule. Each rule's cache entry and the per-schedule
+        /// answers are dropped so later reads see the new schedule.
         /// </summary>
         public void SetSchedule(Guid scheduleId)
         {
@@ -67,6 +67,9 @@ namespace GARVOLIX.Repository.Alarm.Rules
                 }
 
                 db.SaveChanges();
+                // The rules' schedules changed, so the per-schedule answers are dropped too.
+                _repositoryCache.RemoveByContainsKey("AlarmRuleRepository_GetBySchedule_");
+                _repositoryCache.RemoveByContainsKey("AlarmRuleRepository_IsScheduleUsedInRules_");
             }
         }
 
@@ -88,12 +91,14 @@ namespace GARVOLIX.Repository.Alarm.Rules
                                           schedule => schedule.ID,
                                           "GUID");
 
-                    // Only this rule's own cache entry is dropped. The result keys built by the
-                    // query methods stay as they were.
+                    // The rule's own cache entry is dropped, and so are the per-schedule answers
+                    // of GetBySchedule and IsScheduleUsedInRules, which the move changes.
                     _repositoryCache.Remove(alarmRuleGuid);
                 }
 
                 db.SaveChanges();
+                _repositoryCache.RemoveByContainsKey("AlarmRuleRepository_GetBySchedule_");
+                _repositoryCache.RemoveByContainsKey("AlarmRuleRepository_IsScheduleUsedInRules_");
             }
         }
 
