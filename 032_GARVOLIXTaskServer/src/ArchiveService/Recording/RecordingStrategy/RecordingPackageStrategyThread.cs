@@ -406,13 +406,16 @@ namespace GARVOLIX.TaskServer.ArchiveService.Recording.RecordingStrategy
         protected override void DisposeObject()
         {
             // DisposeObject can be reached from the worker thread on cancellation and again from
-            // outside. The flag makes later calls do nothing.
-            if (_isDisposed)
+            // outside. The flag is checked and set under a lock, so only the first call goes on.
+            lock (_lockObjectStop)
             {
-                return;
-            }
+                if (_isDisposed)
+                {
+                    return;
+                }
 
-            _isDisposed = true;
+                _isDisposed = true;
+            }
 
             if (_loggerImp != null)
             {
