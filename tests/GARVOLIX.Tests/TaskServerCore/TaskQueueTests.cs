@@ -1,7 +1,11 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using GARVOLIX.MarshalObjects.Tasks;
+using GARVOLIX.MarshalObjects.Utils;
 using GARVOLIX.TaskServer.Core.Tasks;
 using GARVOLIX.TaskServer.Core.Tasks.Queue;
 using Xunit;
@@ -125,6 +129,89 @@ namespace GARVOLIX.Tests.TaskServerCore
 
             Assert.True(worker.Join(TimeSpan.FromSeconds(10)));
             Assert.Equal(TaskState.Aborted, task.State);
+        }
+
+        /// <summary>Clearing a client's queue takes only its waiting tasks; the one a worker runs is left to the worker.</summary>
+        [Fact]
+        public void ClearingAClientsQueueLeavesItsRunningTask()
+        {
+            var running = new ManualResetEventSlim();
+            var release = new ManualResetEventSlim();
+            var finished = new List<TaskInQueueMetadata>();
+            var now = DateTime.Now;
+            var first = Queued(now, token => { running.Set(); release.Wait(TimeSpan.FromSeconds(10)); });
+            var waiting = Queued(now.AddSeconds(1), token => { });
+
+            using (var pool = new FixedQueueTaskPool(1, (tm, complete) => { lock (finished) finished.Add(tm); }))
+            {
+                pool.AddTask(first);
+                pool.AddTask(waiting);
+                pool.Start();
+                Assert.True(running.Wait(TimeSpan.FromSeconds(20)));
+
+                var cleared = pool.ClearQueue(first.Task.BpClientWaitData).ToList();
+
+                Assert.Same(waiting, Assert.Single(cleared));
+                Assert.True(waiting.Task.Result.IsFailed);
+                lock (finished) Assert.Equal(new[] { waiting }, finished);
+                Assert.Equal(TaskState.Started, first.State);
+                Assert.False(first.Task.Result.IsFailed);
+                release.Set();
+            }
+        }
+
+        private static List<Thread> Workers(FixedQueueTaskPool pool)
+        {
+            var threads = (IDictionary) typeof(FixedQueueTaskPool).GetField("_threads", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pool);
+            return threads.Keys.Cast<ThreadedTask<CancellationToken, bool>>().Select(t => t.GetThread()).ToList();
+        }
+
+        /// <summary>Stop lets an idle worker go, and so does disposing a pool that never started.</summary>
+        [Fact]
+        public void StoppingOrDisposingThePoolEndsItsIdleWorkers()
+        {
+            var finishes = new CountdownEvent(2);
+            var stopped = new FixedQueueTaskPool(1, (tm, complete) => finishes.Signal());
+            var neverStarted = new FixedQueueTaskPool(1);
+            var workers = Workers(stopped).Concat(Workers(neverStarted)).ToList();
+
+            // One task run to its end (both finish callbacks) leaves the worker idle.
+            stopped.AddTask(Queued(DateTime.Now, token => { }));
+            stopped.Start();
+            Assert.True(finishes.Wait(TimeSpan.FromSeconds(20)));
+            stopped.Stop();
+            neverStarted.Dispose();
+
+            Assert.All(workers, w => Assert.True(w.Join(TimeSpan.FromSeconds(5))));
+            stopped.Dispose();
+        }
+
+        /// <summary>A pool started again after Stop has all its workers back: two queued tasks that wait for each other both run.</summary>
+        [Fact]
+        public void APoolStartedAgainAfterStopRunsTasksOnAllItsWorkers()
+        {
+            var barrier = new Barrier(2);
+            var ended = new CountdownEvent(2);
+            int met = 0;
+            var now = DateTime.Now;
+            Action<CancellationToken> meet = token =>
+            {
+                if (barrier.SignalAndWait(TimeSpan.FromSeconds(10))) Interlocked.Increment(ref met);
+                ended.Signal();
+            };
+
+            using (var pool = new FixedQueueTaskPool(2))
+            {
+                pool.Start();
+                pool.Stop();
+                pool.AddTask(Queued(now, meet));
+                pool.AddTask(Queued(now.AddSeconds(1), meet));
+                pool.Start();
+
+                Assert.True(ended.Wait(TimeSpan.FromSeconds(30)));
+            }
+
+            Assert.Equal(2, met);
         }
 
         /// <summary>A run that only puts the task in the queue gives the calling thread back the current task it had.</summary>

@@ -44,7 +44,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
         #endregion
 
         private readonly ThreadedTask<CancellationToken, bool> _mainThread;
-        private readonly CancellationTokenSource _mainThreadTokenSource;
+        private CancellationTokenSource _mainThreadTokenSource;
 
         private bool _isDisposed;
         private bool _isStarted;
@@ -79,6 +79,10 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
             if (_isStarted) return;
 
             _isStarted = true;
+            // Stop cancels and disposes the source and lets the workers go, so a start after it
+            // takes a new source; the coordinating thread then puts new workers in their place.
+            if (_mainThreadTokenSource.IsCancellationRequested)
+                _mainThreadTokenSource = new CancellationTokenSource();
             _mainThread.Start(_mainThreadTokenSource.Token);
             // Signalled so the coordinating thread makes a first pass at once; tasks added before
             // Start are then picked up.
@@ -98,8 +102,18 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
                     _mainThreadTokenSource.Cancel();
                     _mainThreadTokenSource.Dispose();
                 }
-                // Wakes the coordinating thread so it sees the cancellation and returns.
+                // Wakes the coordinating thread so it sees the cancellation and returns; it is
+                // waited for, so it starts no worker after the workers are let go below.
                 _mainResetEvent.Set();
+                _mainThread.Wait();
+
+                // Each worker leaves the dictionary and is woken: an idle one sees the cancellation
+                // and a busy one no longer finds itself after its task, and both return.
+                foreach (var thread in _threads)
+                {
+                    ManualResetEvent resetEvent;
+                    if (_threads.TryRemove(thread.Key, out resetEvent)) resetEvent.Set();
+                }
 
                 var threads = _queue.Values.Where(tm => tm.State == TaskState.Started).ToList();
                 foreach (TaskInQueueMetadata thread in threads)
@@ -163,13 +177,18 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
 
         public IEnumerable<TaskInQueueMetadata> ClearQueue(BpClientWaitData clientWaitData)
         {
+            List<TaskInQueueMetadata> tasks;
             // Works on a snapshot list, so removing entries during the loop does not change what
-            // is returned.
-            var tasks = _queue.Values.Where(tm => tm.Task.BpClientWaitData.Equals(clientWaitData)).ToList();
-            foreach (TaskInQueueMetadata task in tasks)
+            // is returned. Only waiting tasks are taken, under the lock GetNextTask picks under, so
+            // a task a worker has taken is left to that worker.
+            lock (_queue)
             {
-                // Each matching task's result is marked failed before its finish callback runs.
-                RemoveTaskInternal(task, true);
+                tasks = _queue.Values.Where(tm => tm.State == TaskState.NonStarted && tm.Task.BpClientWaitData.Equals(clientWaitData)).ToList();
+                foreach (TaskInQueueMetadata task in tasks)
+                {
+                    // Each matching task's result is marked failed before its finish callback runs.
+                    RemoveTaskInternal(task, true);
+                }
             }
 
             CallNextTask();
@@ -184,6 +203,9 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
             while (true)
             {
                 _mainResetEvent.WaitOne();
+                // Reset before the pass, so a Set from AddTask, CallNextTask or Stop that arrives
+                // during it is kept and brings one more pass.
+                _mainResetEvent.Reset();
 
                 if (token.IsCancellationRequested || _isDisposed)
                 {
@@ -199,7 +221,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
 
                     // Replaces workers that have left the dictionary, keeping the count at the
                     // configured limit.
-                    if (_threads.Count < _maxCountThread)
+                    while (_threads.Count < _maxCountThread)
                     {
                         CreateNewThread(token);
                     }
@@ -211,17 +233,13 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
 
                 foreach (var thread in _threads.Values)
                 {
-                    // Only workers not already signalled are woken; busy workers reset their event
-                    // when they finish.
+                    // Only workers not already signalled are woken; a busy worker resets its event
+                    // again when it finishes.
                     if ( ! thread.WaitOne(0))
                     {
                         thread.Set();
                     }
                 }
-
-                // A Set from AddTask or CallNextTask that arrives during this pass is cleared
-                // here. Work queued at that moment waits for the next signal.
-                _mainResetEvent.Reset();
             }
         }
 
@@ -237,17 +255,21 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
                     return true;
                 }
 
-                _threads[currentThread].WaitOne();
+                // Held here, since Stop takes the worker out of the dictionary even while it runs a
+                // task.
+                ManualResetEvent resetEvent = _threads[currentThread];
+                resetEvent.WaitOne();
                 if (token.IsCancellationRequested || _isDisposed)
                 {
                     return true;
                 }
+                // Reset before looking for a task, so a wake-up that arrives while it looks is kept.
+                resetEvent.Reset();
                 var tm = GetNextTask();
                 if (tm == null)
                 {
                     // Nothing is waiting, so the worker goes back to blocking until the
                     // coordinating thread signals it again.
-                    _threads[currentThread].Reset();
                     continue;
                 }
 
@@ -267,7 +289,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
                     // The entry is removed whether the task succeeded or threw, and the next
                     // waiting task is signalled. The worker resets its own event first, so the
                     // wake-up that signal brings is not cleared afterwards.
-                    _threads[currentThread].Reset();
+                    resetEvent.Reset();
                     RemoveTask(tm);
                 }
             }
@@ -375,6 +397,12 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
                 _mainThreadTokenSource.Dispose();
             }
             _mainResetEvent.Set();
+            // A pool never started still has its workers waiting; they are let go as in Stop.
+            foreach (var thread in _threads)
+            {
+                ManualResetEvent resetEvent;
+                if (_threads.TryRemove(thread.Key, out resetEvent)) resetEvent.Set();
+            }
         }
 
         private void RemoveTaskInternal(TaskInQueueMetadata taskMetadata, bool isSetError = false, bool isComplete = true)
