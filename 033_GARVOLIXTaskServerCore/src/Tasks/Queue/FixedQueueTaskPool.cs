@@ -107,13 +107,7 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
                 _mainResetEvent.Set();
                 _mainThread.Wait();
 
-                // Each worker leaves the dictionary and is woken: an idle one sees the cancellation
-                // and a busy one no longer finds itself after its task, and both return.
-                foreach (var thread in _threads)
-                {
-                    ManualResetEvent resetEvent;
-                    if (_threads.TryRemove(thread.Key, out resetEvent)) resetEvent.Set();
-                }
+                ReleaseWorkers();
 
                 var threads = _queue.Values.Where(tm => tm.State == TaskState.Started).ToList();
                 foreach (TaskInQueueMetadata thread in threads)
@@ -398,6 +392,15 @@ namespace GARVOLIX.TaskServer.Core.Tasks.Queue
             }
             _mainResetEvent.Set();
             // A pool never started still has its workers waiting; they are let go as in Stop.
+            ReleaseWorkers();
+        }
+
+        /// <summary>
+        /// Each worker leaves the dictionary and is woken: an idle one sees the cancellation and a
+        /// busy one no longer finds itself after its task, and both return.
+        /// </summary>
+        private void ReleaseWorkers()
+        {
             foreach (var thread in _threads)
             {
                 ManualResetEvent resetEvent;
