@@ -52,7 +52,9 @@ namespace GARVOLIX.Tests.PluginOnvif
                 Camera.Start();
 
                 var folder = AppDomain.CurrentDomain.BaseDirectory;
-                Domain = AppDomain.CreateDomain("OnvifDomain", null, new AppDomainSetup { ApplicationBase = folder });
+                // Copies of the tests' assemblies (shadow copy): under Mono 6.8, a domain that shares PluginCore and Ninject
+                // with the tests, once unloaded, crashed the next container built in the test process.
+                Domain = AppDomain.CreateDomain("OnvifDomain", null, new AppDomainSetup { ApplicationBase = folder, ShadowCopyFiles = "true" });
                 var assemblyManager = (AssemblyManager)Domain.CreateInstanceAndUnwrap(typeof(AssemblyManager).Assembly.FullName, typeof(AssemblyManager).FullName);
                 // From Plugins/, as the server loads it: under Mono the tests' own copy, loaded again in a domain that is
                 // unloaded, breaks its next load.

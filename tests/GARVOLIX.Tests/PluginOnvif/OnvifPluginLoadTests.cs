@@ -14,7 +14,9 @@ namespace GARVOLIX.Tests.PluginOnvif
         public void PluginManagerLoadsInItsOwnDomain()
         {
             var folder = AppDomain.CurrentDomain.BaseDirectory;
-            var domain = AppDomain.CreateDomain("OnvifDomain", null, new AppDomainSetup { ApplicationBase = folder });
+            // Copies of the tests' assemblies (shadow copy): under Mono 6.8, a domain that shares PluginCore and Ninject
+            // with the tests, once unloaded, crashed the next container built in the test process.
+            var domain = AppDomain.CreateDomain("OnvifDomain", null, new AppDomainSetup { ApplicationBase = folder, ShadowCopyFiles = "true" });
             try
             {
                 var assemblyManager = (AssemblyManager)domain.CreateInstanceAndUnwrap(

@@ -27,7 +27,9 @@ namespace GARVOLIX.Tests.TaskServer
             // Read at the node's start (ServerParamImp): plug-ins run in separate domains.
             ServerNodeParameters.Instance.InitializeFromConfigFile(false);
             // One domain on the tests' folder for every vendor, where the ONVIF plug-in's stand-in is made.
-            var domain = AppDomain.CreateDomain("PluginsDomain", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
+            // Copies of the tests' assemblies (shadow copy): under Mono 6.8, a domain that shares PluginCore and Ninject
+            // with the tests, once unloaded, crashed the next container built in the test process.
+            var domain = AppDomain.CreateDomain("PluginsDomain", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ShadowCopyFiles = "true" });
             var onvif = (OnvifPlugin)domain.CreateInstanceAndUnwrap(typeof(OnvifPlugin).Assembly.FullName, typeof(OnvifPlugin).FullName);
             var created = typeof(PluginsDomain).GetField("_domain", BindingFlags.NonPublic | BindingFlags.Instance);
             var loaded = typeof(PluginsDomain).GetField("_pluginManager", BindingFlags.NonPublic | BindingFlags.Instance);
